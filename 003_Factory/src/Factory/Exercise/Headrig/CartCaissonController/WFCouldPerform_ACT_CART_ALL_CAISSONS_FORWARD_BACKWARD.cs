@@ -1,0 +1,40 @@
+using Factory.Application;
+using Quarevo.Logger;
+
+namespace Factory.Exercise.Headrig.CartCaissonController
+{
+    /// <summary>
+    /// A positive value moves the blocks forward and a negative value moves them back. Zero, or
+    /// pushing into a limit already reached, is always valid.
+    /// </summary>
+    public static class WFCouldPerform_ACT_CART_ALL_CAISSONS_FORWARD_BACKWARD
+    {
+        public static WFCouldPerformResult CouldPerform(float pValue, WFEventSender pSender, WFHeadrigTool pTool)
+        {
+            if (pValue != 0.0f)
+            {
+                // At a limit, movement into it changes nothing, so it passes before the cutting
+                // checks.
+                if (pValue > 0 && pTool.Claw1Caisson.Animation.isAtEnd())
+                {
+                    return WFCouldPerformResult.C_VALID_ANALOG;
+                }
+                if (pValue < 0 && pTool.Claw1Caisson.Animation.isAtStart())
+                {
+                    return WFCouldPerformResult.C_VALID_ANALOG;
+                }
+                if (pTool.getProcessedBillon().isCutting())
+                {
+                    return new WFBlockingCouldPerformResult(WFCouldPerformResultCode.CPRC_CANT_MOVE_CAISSON_WHILE_CUTTING);
+                }
+                // Only forward motion is refused near the blade; pulling back is allowed.
+                if (pTool.getProcessedBillon().isOverOrFrontOfBlade() && pValue > 0.0f)
+                {
+                    return new WFRejectedCouldPerformResultAnalog(WFCouldPerformResultCode.CPRC_CANT_MOVE_CAISSON_WHILE_OVER_OR_IN_FRONT_OF_SAW);
+                }
+            }
+            return WFCouldPerformResult.C_VALID_ANALOG;
+        }
+        public static WFAction C_ACTION = WFAction.ACT_CART_ALL_CAISSONS_FORWARD_BACKWARD;
+    }
+}

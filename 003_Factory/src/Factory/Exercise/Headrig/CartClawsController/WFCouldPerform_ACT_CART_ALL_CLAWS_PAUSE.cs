@@ -1,0 +1,16 @@
+using Factory.Application;
+
+namespace Factory.Exercise.Headrig.CartClawsController
+{
+    /// <summary>
+    /// Pausing the claws is always allowed.
+    /// </summary>
+    public static class WFCouldPerform_ACT_CART_ALL_CLAWS_PAUSE
+    {
+        public static WFCouldPerformResult CouldPerform(float pValue, WFEventSender pSender, WFHeadrigTool pTool)
+        {
+            return WFCouldPerformResult.C_VALID;
+        }
+        public static WFAction C_ACTION = WFAction.ACT_CART_ALL_CLAWS_PAUSE;
+    }
+}

@@ -1,0 +1,46 @@
+using Factory.Application;
+using Quarevo.License;
+using Quarevo.Logger;
+using Quarevo.NetworkLink;
+
+namespace Factory.StateMachine
+{
+    public class WFSimulatorStateInit : WFSimulatorStateAdapter
+    {
+        public WFSimulatorStateInit()
+            : base(WFSimulatorStatesList.SL_INIT)
+        {
+
+        }
+
+        /// <summary>
+        /// Stays in init until the network link reports CONNECTED, then waits for the simulator.
+        /// </summary>
+        protected override WFSimulatorStatesList updateImpl(WFSimulatorContext pContext)
+        {
+            if (pContext.getNetworkLink().getStatus() == MbNLStatus.CONNECTED)
+            {
+                return WFSimulatorStatesList.SL_WAIT_SIM;
+            }
+            return WFSimulatorStatesList.SL_NONE;
+        }
+
+        protected override void onEnterImpl(WFSimulatorContext pContext, WFSimulatorStateAdapter pOldState)
+        {
+            // The connection is started before the licence check, so an invalid licence exits even
+            // after the link is opened.
+            pContext.getNetworkLink().startConnection();
+
+            pContext.getStandbyManager().setStatus(true);
+
+            MbDecodeResult result = pContext.getLicenseManager().getDecodeResult();
+            // Any result other than VALID exits at once, logging the decode result as the error
+            // code.
+            if (result != MbDecodeResult.VALID)
+            {
+                MbLogger.LogError("You don't have a valid license. Error code : " + result);
+                MbUtilities.ExitImmediately(true);
+            }
+        }
+    }
+}

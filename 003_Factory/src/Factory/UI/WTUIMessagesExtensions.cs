@@ -1,0 +1,13 @@
+namespace Factory.UI
+{
+	public static class WTUIMessagesExtensions
+	{
+		/// <summary>
+		/// Gives the integer id that the UI manager's message queues are keyed by.
+		/// </summary>
+		public static int Val(this WFUIMessages pThis)
+		{
+			return (int)pThis;
+		}
+	}
+}

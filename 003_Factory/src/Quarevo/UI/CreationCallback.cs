@@ -1,0 +1,9 @@
+using Quarevo.UI.Component;
+
+namespace Quarevo.UI
+{
+  /// <summary>
+  /// Takes no arguments.
+  /// </summary>
+  public delegate void CreationCallback();
+}

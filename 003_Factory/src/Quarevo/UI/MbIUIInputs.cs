@@ -1,0 +1,10 @@
+namespace Quarevo.UI
+{
+  public interface MbIUIInputs
+  {
+    /// <summary>
+    /// Called once per update cycle.
+    /// </summary>
+    void update();
+  }
+}

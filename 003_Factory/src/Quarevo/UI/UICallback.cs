@@ -1,0 +1,10 @@
+using Quarevo.Tools;
+using Quarevo.UI.Component;
+
+namespace Quarevo.UI
+{
+  /// <summary>
+  /// Routes a message id with JSON data to a view id.
+  /// </summary>
+  public delegate void UICallback(int pViewId, int pMessageId, JSONNode pData);
+}

@@ -1,0 +1,11 @@
+using Quarevo.Tools;
+
+namespace Quarevo.Vulcan.Object
+{
+    /// <summary>
+    /// JSON array of MbLearningVar.
+    /// </summary>
+    public class MbLearningVarSet : MbJsonableArray<MbLearningVar>
+    {
+    }
+}

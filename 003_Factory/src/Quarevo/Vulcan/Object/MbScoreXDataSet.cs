@@ -1,0 +1,11 @@
+using Quarevo.Tools;
+
+namespace Quarevo.Vulcan.Object
+{
+    /// <summary>
+    /// JSON array of MbScoreXData.
+    /// </summary>
+    public class MbScoreXDataSet : MbJsonableArray<MbScoreXData>
+    {
+    }
+}
