@@ -745,7 +745,7 @@ namespace MultiSimuLauncherXL
             }
             else
             {
-                Process.Start(pApp.Website);
+                Process.Start(new ProcessStartInfo(pApp.Website) { UseShellExecute = true });
             }
         }
 

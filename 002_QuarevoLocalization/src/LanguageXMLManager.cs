@@ -38,7 +38,7 @@ namespace Quarevo.Localization
 		/// <summary>
 		/// Only used as an initial value here; Read takes the full path from its caller.
 		/// </summary>
-		private string __LANGUAGE_FOLDER = string.Join('/', new string[] { Application.streamingAssetsPath, Localization.__LANGUAGE_FOLDER });
+		private string __LANGUAGE_FOLDER = string.Join("/", new string[] { Application.streamingAssetsPath, Localization.__LANGUAGE_FOLDER });
 		[SerializeField, HideInInspector]
 		private string m_FilePath = "";
 		public string filePath => m_FilePath;

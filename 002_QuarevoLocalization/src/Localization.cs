@@ -96,7 +96,7 @@ namespace Quarevo.Localization
 		[System.Obsolete("This method is deprecated and will be removed in a future release. Call SetLanguage(Language language) instead")]
 		public void SetLanguage(string language)
 		{
-			SetLanguage(LanguageSwitcher.instance.GetLanguageFromString(language));
+			SetLanguage(LanguageDatabase.instance.GetLanguageFromString(language));
 		}
 		
 		public void SetLanguage(Language language)

@@ -303,7 +303,7 @@ namespace Quarevo.Tools
 			}
 
 			// Text that matches none of the typed round trips is written as a string.
-			aWriter.Write((byte)JSONBinaryTag.TextValue);
+			aWriter.Write((byte)JSONBinaryTag.Value);
 			aWriter.Write(m_Data);
 		}
 	}

@@ -1,0 +1,61 @@
+// The scenes of the two programs, as the editor would have saved them: the GameObjects, the
+// components that the project's code carries, and the fields set in the inspector. A component
+// whose class is not in the build yet is named in the log instead.
+using System;
+using UnityEngine;
+
+namespace FactoryPlayer
+{
+    public static class Scenes
+    {
+        /// <summary>The trainer: a boot scene whose AutoLoadScene loads "Simu" and "GUI" additively.</summary>
+        public static string RegisterTrainer()
+        {
+            Engine.RegisterScene(0, "Boot", () =>
+            {
+                var lLoader = new GameObject("AutoLoadScene").AddComponent<AutoLoadScene>();
+                Engine.Set(lLoader, "m_Simu", "Simu");
+                Engine.Set(lLoader, "m_LoadSimu", true);
+                Engine.Set(lLoader, "m_GUI", "GUI");
+                Engine.Set(lLoader, "m_LoadGUI", true);
+                Engine.Set(lLoader, "m_SetUIActive", true);
+            });
+            Engine.RegisterScene(1, "Simu", () =>
+            {
+                var lCamera = new GameObject("Main Camera", typeof(Camera)) { tag = "MainCamera" };
+                new GameObject("wallpaper");
+                Add(new GameObject("WF_SIMU"), "WF_SIMU");
+            });
+            Engine.RegisterScene(2, "GUI", () =>
+            {
+                Add(new GameObject("WF_GUI"), "WF_GUI");
+                Add(new GameObject("LocaleManager"), "WFLocaleManager");
+            });
+            return "Boot";
+        }
+
+        /// <summary>The sawmill game: scene 0 holds the GameLauncher, which loads scene 1.</summary>
+        public static string RegisterSawmill()
+        {
+            Engine.RegisterScene(0, "Launcher", () => new GameObject("GameLauncher").AddComponent<GameLauncher>());
+            Engine.RegisterScene(1, "Sawmill", () =>
+            {
+                new GameObject("Main Camera", typeof(Camera)) { tag = "MainCamera" };
+                Add(new GameObject("GameManager"), "GameManager");
+            });
+            return "Launcher";
+        }
+
+        /// <summary>Adds the project's component of that class name, or says that it is not in the build yet.</summary>
+        public static Component Add(GameObject pObject, string pType)
+        {
+            var lType = typeof(AutoLoadScene).Assembly.GetType(pType);
+            if (lType == null)
+            {
+                Debug.LogWarning($"Scene {pObject.scene.name}: {pType} on '{pObject.name}' is not in the build yet");
+                return null;
+            }
+            return pObject.AddComponent(lType);
+        }
+    }
+}

@@ -1,0 +1,65 @@
+// Stand-in for the Unity engine: coroutines and the yield instructions that they wait on.
+using System;
+using System.Collections;
+
+namespace UnityEngine
+{
+    public class YieldInstruction { }
+
+    public sealed class Coroutine : YieldInstruction
+    {
+        internal MonoBehaviour mOwner;
+        internal IEnumerator mRoutine;
+        internal bool mDone;
+        internal object mWaitingOn;
+        internal float mResumeTime, mResumeRealTime;
+        internal System.Collections.Generic.Stack<IEnumerator> mStack = new System.Collections.Generic.Stack<IEnumerator>();
+    }
+
+    public sealed class WaitForSeconds : YieldInstruction
+    {
+        internal readonly float mSeconds;
+        public WaitForSeconds(float pSeconds) { mSeconds = pSeconds; }
+    }
+    public sealed class WaitForEndOfFrame : YieldInstruction { }
+    public sealed class WaitForFixedUpdate : YieldInstruction { }
+
+    public abstract class CustomYieldInstruction : IEnumerator
+    {
+        public abstract bool keepWaiting { get; }
+        public object Current { get { return null; } }
+        public bool MoveNext() { return keepWaiting; }
+        public virtual void Reset() { }
+    }
+    public sealed class WaitForSecondsRealtime : CustomYieldInstruction
+    {
+        private readonly float mEnd;
+        public float waitTime { get; set; }
+        public WaitForSecondsRealtime(float pSeconds) { waitTime = pSeconds; mEnd = Time.realtimeSinceStartup + pSeconds; }
+        public override bool keepWaiting { get { return Time.realtimeSinceStartup < mEnd; } }
+    }
+    public sealed class WaitUntil : CustomYieldInstruction
+    {
+        private readonly Func<bool> mPredicate;
+        public WaitUntil(Func<bool> pPredicate) { mPredicate = pPredicate; }
+        public override bool keepWaiting { get { return !mPredicate(); } }
+    }
+    public sealed class WaitWhile : CustomYieldInstruction
+    {
+        private readonly Func<bool> mPredicate;
+        public WaitWhile(Func<bool> pPredicate) { mPredicate = pPredicate; }
+        public override bool keepWaiting { get { return mPredicate(); } }
+    }
+
+    /// <summary>A scene load or another engine task that ends on a later frame.</summary>
+    public class AsyncOperation : YieldInstruction
+    {
+        private bool mDone;
+        public bool isDone { get { return mDone; } }
+        public float progress { get { return mDone ? 1f : 0f; } }
+        public bool allowSceneActivation { get; set; } = true;
+        public int priority { get; set; }
+        public event Action<AsyncOperation> completed;
+        internal void Complete() { mDone = true; completed?.Invoke(this); }
+    }
+}

@@ -1,0 +1,152 @@
+// Stand-in for the Unity engine: the Transform hierarchy, with world and local position, rotation and scale.
+using System.Collections;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public enum Space { World, Self }
+
+    public class Transform : Component, IEnumerable
+    {
+        internal Transform mParent;
+        internal readonly List<Transform> mChildren = new List<Transform>();
+        private Vector3 mLocalPosition = Vector3.zero;
+        private Quaternion mLocalRotation = Quaternion.identity;
+        private Vector3 mLocalScale = Vector3.one;
+
+        public bool hasChanged { get; set; }
+        public Transform parent { get { return mParent; } set { SetParent(value, true); } }
+        public Transform root { get { var t = this; while (t.mParent != null) t = t.mParent; return t; } }
+        public int childCount { get { return mChildren.Count; } }
+        public Transform GetChild(int pIndex) { return mChildren[pIndex]; }
+        public IEnumerator GetEnumerator() { return new List<Transform>(mChildren).GetEnumerator(); }
+        public int GetSiblingIndex() { return mParent != null ? mParent.mChildren.IndexOf(this) : 0; }
+        public void SetSiblingIndex(int pIndex) { if (mParent == null) return; mParent.mChildren.Remove(this); mParent.mChildren.Insert(Mathf.Clamp(pIndex, 0, mParent.mChildren.Count), this); }
+        public void SetAsFirstSibling() { SetSiblingIndex(0); }
+        public void SetAsLastSibling() { SetSiblingIndex(int.MaxValue); }
+        public void DetachChildren() { foreach (var c in new List<Transform>(mChildren)) c.SetParent(null); }
+        public bool IsChildOf(Transform pParent) { for (var t = this; t != null; t = t.mParent) if (t == pParent) return true; return false; }
+
+        public void SetParent(Transform pParent) { SetParent(pParent, true); }
+        public void SetParent(Transform pParent, bool pWorldPositionStays)
+        {
+            Vector3 lPosition = position; Quaternion lRotation = rotation; Vector3 lScale = lossyScale;
+            mParent?.mChildren.Remove(this);
+            mParent = pParent;
+            mParent?.mChildren.Add(this);
+            Engine.ParentChanged(this);
+            if (pWorldPositionStays)
+            {
+                position = lPosition; rotation = lRotation;
+                var lParentScale = mParent != null ? mParent.lossyScale : Vector3.one;
+                mLocalScale = new Vector3(Div(lScale.x, lParentScale.x), Div(lScale.y, lParentScale.y), Div(lScale.z, lParentScale.z));
+            }
+        }
+        private static float Div(float a, float b) { return b == 0f ? a : a / b; }
+
+        public Transform Find(string pPath)
+        {
+            var lCurrent = this;
+            foreach (var lPart in pPath.Split('/'))
+            {
+                Transform lNext = null;
+                foreach (var c in lCurrent.mChildren) if (c.name == lPart) { lNext = c; break; }
+                if (lNext == null) return null;
+                lCurrent = lNext;
+            }
+            return lCurrent;
+        }
+        public Transform FindChild(string pPath) { return Find(pPath); }
+
+        public Vector3 localPosition { get { return mLocalPosition; } set { mLocalPosition = value; hasChanged = true; } }
+        public Quaternion localRotation { get { return mLocalRotation; } set { mLocalRotation = value; hasChanged = true; } }
+        public Vector3 localScale { get { return mLocalScale; } set { mLocalScale = value; hasChanged = true; } }
+        public Vector3 localEulerAngles { get { return mLocalRotation.eulerAngles; } set { localRotation = Quaternion.Euler(value); } }
+
+        public Vector3 position
+        {
+            get { return mParent == null ? mLocalPosition : mParent.TransformPoint(mLocalPosition); }
+            set { localPosition = mParent == null ? value : mParent.InverseTransformPoint(value); }
+        }
+        public Quaternion rotation
+        {
+            get { return mParent == null ? mLocalRotation : mParent.rotation * mLocalRotation; }
+            set { localRotation = mParent == null ? value : Quaternion.Inverse(mParent.rotation) * value; }
+        }
+        public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
+        public Vector3 lossyScale { get { return mParent == null ? mLocalScale : Vector3.Scale(mParent.lossyScale, mLocalScale); } }
+
+        public Vector3 forward { get { return rotation * Vector3.forward; } set { rotation = Quaternion.LookRotation(value); } }
+        public Vector3 up { get { return rotation * Vector3.up; } set { rotation = Quaternion.FromToRotation(Vector3.up, value); } }
+        public Vector3 right { get { return rotation * Vector3.right; } set { rotation = Quaternion.FromToRotation(Vector3.right, value); } }
+
+        public Matrix4x4 localToWorldMatrix { get { var m = Matrix4x4.TRS(mLocalPosition, mLocalRotation, mLocalScale); return mParent == null ? m : mParent.localToWorldMatrix * m; } }
+        public Matrix4x4 worldToLocalMatrix { get { return localToWorldMatrix.inverse; } }
+
+        public Vector3 TransformPoint(Vector3 p) { return localToWorldMatrix.MultiplyPoint3x4(p); }
+        public Vector3 TransformPoint(float x, float y, float z) { return TransformPoint(new Vector3(x, y, z)); }
+        public Vector3 InverseTransformPoint(Vector3 p) { return worldToLocalMatrix.MultiplyPoint3x4(p); }
+        public Vector3 InverseTransformPoint(float x, float y, float z) { return InverseTransformPoint(new Vector3(x, y, z)); }
+        public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
+        public Vector3 TransformDirection(float x, float y, float z) { return TransformDirection(new Vector3(x, y, z)); }
+        public Vector3 InverseTransformDirection(Vector3 d) { return Quaternion.Inverse(rotation) * d; }
+        public Vector3 TransformVector(Vector3 v) { return localToWorldMatrix.MultiplyVector(v); }
+        public Vector3 InverseTransformVector(Vector3 v) { return worldToLocalMatrix.MultiplyVector(v); }
+
+        public void SetPositionAndRotation(Vector3 pPosition, Quaternion pRotation) { position = pPosition; rotation = pRotation; }
+        public void SetLocalPositionAndRotation(Vector3 pPosition, Quaternion pRotation) { localPosition = pPosition; localRotation = pRotation; }
+        public void Translate(Vector3 t) { Translate(t, Space.Self); }
+        public void Translate(Vector3 t, Space pSpace) { position += pSpace == Space.World ? t : TransformDirection(t); }
+        public void Translate(float x, float y, float z) { Translate(new Vector3(x, y, z)); }
+        public void Translate(float x, float y, float z, Space pSpace) { Translate(new Vector3(x, y, z), pSpace); }
+        public void Translate(Vector3 t, Transform pRelativeTo) { position += pRelativeTo != null ? pRelativeTo.TransformDirection(t) : t; }
+        public void Rotate(Vector3 pEuler) { Rotate(pEuler, Space.Self); }
+        public void Rotate(Vector3 pEuler, Space pSpace)
+        {
+            var q = Quaternion.Euler(pEuler);
+            if (pSpace == Space.Self) localRotation = localRotation * q;
+            else rotation = q * rotation;
+        }
+        public void Rotate(float x, float y, float z) { Rotate(new Vector3(x, y, z), Space.Self); }
+        public void Rotate(float x, float y, float z, Space pSpace) { Rotate(new Vector3(x, y, z), pSpace); }
+        public void Rotate(Vector3 pAxis, float pAngle) { Rotate(pAxis, pAngle, Space.Self); }
+        public void Rotate(Vector3 pAxis, float pAngle, Space pSpace)
+        {
+            if (pSpace == Space.Self) localRotation = localRotation * Quaternion.AngleAxis(pAngle, pAxis);
+            else rotation = Quaternion.AngleAxis(pAngle, pAxis) * rotation;
+        }
+        public void RotateAround(Vector3 pPoint, Vector3 pAxis, float pAngle)
+        {
+            var q = Quaternion.AngleAxis(pAngle, pAxis);
+            position = pPoint + q * (position - pPoint);
+            rotation = q * rotation;
+        }
+        public void LookAt(Transform pTarget) { LookAt(pTarget.position, Vector3.up); }
+        public void LookAt(Vector3 pTarget) { LookAt(pTarget, Vector3.up); }
+        public void LookAt(Transform pTarget, Vector3 pUp) { LookAt(pTarget.position, pUp); }
+        public void LookAt(Vector3 pTarget, Vector3 pUp) { var d = pTarget - position; if (d != Vector3.zero) rotation = Quaternion.LookRotation(d, pUp); }
+    }
+
+    /// <summary>The UI rectangle: a Transform with anchors and a size.</summary>
+    public class RectTransform : Transform
+    {
+        public Vector2 anchoredPosition { get; set; }
+        public Vector3 anchoredPosition3D { get; set; }
+        public Vector2 sizeDelta { get; set; } = new Vector2(100f, 100f);
+        public Vector2 anchorMin { get; set; } = new Vector2(0.5f, 0.5f);
+        public Vector2 anchorMax { get; set; } = new Vector2(0.5f, 0.5f);
+        public Vector2 pivot { get; set; } = new Vector2(0.5f, 0.5f);
+        public Vector2 offsetMin { get; set; }
+        public Vector2 offsetMax { get; set; }
+        public Rect rect { get { return new Rect(-sizeDelta.x * pivot.x, -sizeDelta.y * pivot.y, sizeDelta.x, sizeDelta.y); } }
+        public enum Axis { Horizontal, Vertical }
+        public enum Edge { Left, Right, Top, Bottom }
+        public void SetSizeWithCurrentAnchors(Axis pAxis, float pSize) { sizeDelta = pAxis == Axis.Horizontal ? new Vector2(pSize, sizeDelta.y) : new Vector2(sizeDelta.x, pSize); }
+        public void GetWorldCorners(Vector3[] pCorners)
+        {
+            var r = rect;
+            pCorners[0] = TransformPoint(new Vector3(r.xMin, r.yMin)); pCorners[1] = TransformPoint(new Vector3(r.xMin, r.yMax));
+            pCorners[2] = TransformPoint(new Vector3(r.xMax, r.yMax)); pCorners[3] = TransformPoint(new Vector3(r.xMax, r.yMin));
+        }
+    }
+}
