@@ -7,7 +7,7 @@ namespace UnityEngine
     public enum WrapMode { Once = 1, Loop = 2, PingPong = 4, Default = 0, ClampForever = 8, Clamp = 1 }
 
     [System.Serializable]
-    public struct Keyframe
+    public partial struct Keyframe
     {
         public float time { get; set; }
         public float value { get; set; }
@@ -18,7 +18,7 @@ namespace UnityEngine
     }
 
     [System.Serializable]
-    public class AnimationCurve
+    public partial class AnimationCurve
     {
         private List<Keyframe> mKeys = new List<Keyframe>();
         public AnimationCurve(params Keyframe[] pKeys) { mKeys.AddRange(pKeys.OrderBy(k => k.time)); }

@@ -4,7 +4,7 @@ namespace UnityEngine
     public enum AudioType { UNKNOWN = 0, ACC = 1, AIFF = 2, MPEG = 13, OGGVORBIS = 14, WAV = 20 }
     public enum AudioRolloffMode { Logarithmic, Linear, Custom }
 
-    public class AudioClip : Object
+    public partial class AudioClip : Object
     {
         public float length { get; set; }
         public int samples { get; set; }
@@ -16,7 +16,7 @@ namespace UnityEngine
         public bool GetData(float[] pData, int pOffset) { return true; }
     }
 
-    public class AudioSource : Behaviour
+    public partial class AudioSource : Behaviour
     {
         private float mStartTime = -1f;
         public AudioClip clip { get; set; }
@@ -49,7 +49,7 @@ namespace UnityEngine
         public static void PlayClipAtPoint(AudioClip pClip, Vector3 pPosition, float pVolume) { }
     }
 
-    public class AudioListener : Behaviour
+    public partial class AudioListener : Behaviour
     {
         public static float volume { get; set; } = 1f;
         public static bool pause { get; set; }
@@ -58,8 +58,8 @@ namespace UnityEngine
 
 namespace UnityEngine.Audio
 {
-    public class AudioMixerGroup : Object { public AudioMixer audioMixer { get; set; } }
-    public class AudioMixer : Object
+    public partial class AudioMixerGroup : Object { public AudioMixer audioMixer { get; set; } }
+    public partial class AudioMixer : Object
     {
         private readonly System.Collections.Generic.Dictionary<string, float> mValues = new System.Collections.Generic.Dictionary<string, float>();
         public bool SetFloat(string pName, float pValue) { mValues[pName] = pValue; return true; }

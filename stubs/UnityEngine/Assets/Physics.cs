@@ -7,7 +7,7 @@ namespace UnityEngine
     public enum RigidbodyConstraints { None = 0, FreezePositionX = 2, FreezePositionY = 4, FreezePositionZ = 8, FreezeRotationX = 16, FreezeRotationY = 32, FreezeRotationZ = 64, FreezePosition = 14, FreezeRotation = 112, FreezeAll = 126 }
     public enum QueryTriggerInteraction { UseGlobal, Ignore, Collide }
 
-    public class Rigidbody : Component
+    public partial class Rigidbody : Component
     {
         public Vector3 velocity { get; set; }
         public Vector3 angularVelocity { get; set; }
@@ -28,7 +28,7 @@ namespace UnityEngine
         public void WakeUp() { }
     }
 
-    public struct RaycastHit
+    public partial struct RaycastHit
     {
         public Vector3 point { get; set; }
         public Vector3 normal { get; set; }
@@ -38,7 +38,7 @@ namespace UnityEngine
         public Rigidbody rigidbody { get { return collider?.attachedRigidbody; } }
     }
 
-    public class Collision
+    public partial class Collision
     {
         public Collider collider { get; internal set; }
         public GameObject gameObject { get { return collider?.gameObject; } }
@@ -47,7 +47,7 @@ namespace UnityEngine
         public Vector3 relativeVelocity { get; internal set; }
     }
 
-    public static class Physics
+    public static partial class Physics
     {
         public static Vector3 gravity { get; set; } = new Vector3(0f, -9.81f, 0f);
         public const int DefaultRaycastLayers = -5;

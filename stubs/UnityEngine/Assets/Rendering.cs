@@ -10,7 +10,7 @@ namespace UnityEngine
     public enum FilterMode { Point, Bilinear, Trilinear }
     public enum TextureWrapMode { Repeat, Clamp, Mirror, MirrorOnce }
 
-    public class Texture : Object
+    public partial class Texture : Object
     {
         public virtual int width { get; set; }
         public virtual int height { get; set; }
@@ -19,7 +19,7 @@ namespace UnityEngine
         public int anisoLevel { get; set; }
     }
 
-    public class Texture2D : Texture
+    public partial class Texture2D : Texture
     {
         private Color[] mPixels;
         public TextureFormat format { get; private set; }
@@ -52,7 +52,7 @@ namespace UnityEngine
         private static int ReadInt(byte[] d, int i) { return d[i] << 24 | d[i + 1] << 16 | d[i + 2] << 8 | d[i + 3]; }
     }
 
-    public class Sprite : Object
+    public partial class Sprite : Object
     {
         public Texture2D texture { get; private set; }
         public Rect rect { get; private set; }
@@ -60,7 +60,7 @@ namespace UnityEngine
         public static Sprite Create(Texture2D pTexture, Rect pRect, Vector2 pPivot, float pPixelsPerUnit) { return Create(pTexture, pRect, pPivot); }
     }
 
-    public class TextAsset : Object
+    public partial class TextAsset : Object
     {
         private readonly byte[] mBytes;
         public TextAsset() : this("") { }
@@ -70,13 +70,13 @@ namespace UnityEngine
         public byte[] bytes { get { return mBytes; } }
     }
 
-    public class Shader : Object
+    public partial class Shader : Object
     {
         public static Shader Find(string pName) { return new Shader { name = pName }; }
         public static int PropertyToID(string pName) { return pName.GetHashCode(); }
     }
 
-    public class Material : Object
+    public partial class Material : Object
     {
         private readonly Dictionary<string, object> mValues = new Dictionary<string, object>();
         public Shader shader { get; set; }
@@ -104,7 +104,7 @@ namespace UnityEngine
         public void DisableKeyword(string pKeyword) { mValues.Remove("kw:" + pKeyword); }
     }
 
-    public class Renderer : Component
+    public partial class Renderer : Component
     {
         private Material[] mMaterials = { new Material((Shader)null) };
         public bool enabled { get; set; } = true;
@@ -130,9 +130,9 @@ namespace UnityEngine
             }
         }
     }
-    public class MeshRenderer : Renderer { }
-    public class SkinnedMeshRenderer : Renderer { public Mesh sharedMesh { get; set; } }
-    public class LineRenderer : Renderer
+    public partial class MeshRenderer : Renderer { }
+    public partial class SkinnedMeshRenderer : Renderer { public Mesh sharedMesh { get; set; } }
+    public partial class LineRenderer : Renderer
     {
         private Vector3[] mPositions = new Vector3[0];
         public int positionCount { get { return mPositions.Length; } set { Array.Resize(ref mPositions, value); } }
@@ -146,9 +146,9 @@ namespace UnityEngine
         public void SetPositions(Vector3[] p) { mPositions = (Vector3[])p.Clone(); }
     }
 
-    public class LODGroup : Component { public int lodCount { get { return 0; } } }
+    public partial class LODGroup : Component { public int lodCount { get { return 0; } } }
 
-    public class MeshFilter : Component
+    public partial class MeshFilter : Component
     {
         private Mesh mMesh;
         public Mesh sharedMesh { get { return mMesh; } set { mMesh = value; } }
@@ -156,7 +156,7 @@ namespace UnityEngine
     }
 
     public enum CameraClearFlags { Skybox = 1, Color = 2, SolidColor = 2, Depth = 3, Nothing = 4 }
-    public class Camera : Behaviour
+    public partial class Camera : Behaviour
     {
         public static Camera main { get { return Engine.AllGameObjects(false).Where(o => o.tag == "MainCamera").Select(o => o.GetComponent<Camera>()).FirstOrDefault(c => c != null && c.enabled); } }
         public static Camera current { get { return main; } }
@@ -196,7 +196,7 @@ namespace UnityEngine
         }
         public Vector3 WorldToViewportPoint(Vector3 pPoint) { var s = WorldToScreenPoint(pPoint); return new Vector3(s.x / pixelWidth, s.y / pixelHeight, s.z); }
     }
-    public class RenderTexture : Texture
+    public partial class RenderTexture : Texture
     {
         public RenderTexture(int pWidth, int pHeight, int pDepth) { width = pWidth; height = pHeight; }
         public static RenderTexture active { get; set; }
@@ -205,7 +205,7 @@ namespace UnityEngine
     }
 
     public enum LightType { Spot, Directional, Point, Area }
-    public class Light : Behaviour
+    public partial class Light : Behaviour
     {
         public LightType type { get; set; }
         public Color color { get; set; } = Color.white;
@@ -213,7 +213,7 @@ namespace UnityEngine
         public float range { get; set; } = 10f;
     }
 
-    public static class Screen
+    public static partial class Screen
     {
         public static int width { get; set; } = 1920;
         public static int height { get; set; } = 1080;
@@ -221,7 +221,7 @@ namespace UnityEngine
         public static float dpi { get { return 96f; } }
         public static void SetResolution(int pWidth, int pHeight, bool pFullScreen) { width = pWidth; height = pHeight; fullScreen = pFullScreen; }
     }
-    public static class Cursor
+    public static partial class Cursor
     {
         public static bool visible { get; set; } = true;
         public static CursorLockMode lockState { get; set; }

@@ -8,9 +8,9 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    public class ResourceRequest : AsyncOperation { public Object asset { get; internal set; } }
+    public partial class ResourceRequest : AsyncOperation { public Object asset { get; internal set; } }
 
-    public static class Resources
+    public static partial class Resources
     {
         private static readonly Dictionary<string, Func<GameObject>> sPrefabBuilders = new Dictionary<string, Func<GameObject>>();
         private static readonly Dictionary<string, GameObject> sPrefabs = new Dictionary<string, GameObject>();

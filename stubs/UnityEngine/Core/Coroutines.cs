@@ -4,9 +4,9 @@ using System.Collections;
 
 namespace UnityEngine
 {
-    public class YieldInstruction { }
+    public partial class YieldInstruction { }
 
-    public sealed class Coroutine : YieldInstruction
+    public sealed partial class Coroutine : YieldInstruction
     {
         internal MonoBehaviour mOwner;
         internal IEnumerator mRoutine;
@@ -16,35 +16,35 @@ namespace UnityEngine
         internal System.Collections.Generic.Stack<IEnumerator> mStack = new System.Collections.Generic.Stack<IEnumerator>();
     }
 
-    public sealed class WaitForSeconds : YieldInstruction
+    public sealed partial class WaitForSeconds : YieldInstruction
     {
         internal readonly float mSeconds;
         public WaitForSeconds(float pSeconds) { mSeconds = pSeconds; }
     }
-    public sealed class WaitForEndOfFrame : YieldInstruction { }
-    public sealed class WaitForFixedUpdate : YieldInstruction { }
+    public sealed partial class WaitForEndOfFrame : YieldInstruction { }
+    public sealed partial class WaitForFixedUpdate : YieldInstruction { }
 
-    public abstract class CustomYieldInstruction : IEnumerator
+    public abstract partial class CustomYieldInstruction : IEnumerator
     {
         public abstract bool keepWaiting { get; }
         public object Current { get { return null; } }
         public bool MoveNext() { return keepWaiting; }
         public virtual void Reset() { }
     }
-    public sealed class WaitForSecondsRealtime : CustomYieldInstruction
+    public sealed partial class WaitForSecondsRealtime : CustomYieldInstruction
     {
         private readonly float mEnd;
         public float waitTime { get; set; }
         public WaitForSecondsRealtime(float pSeconds) { waitTime = pSeconds; mEnd = Time.realtimeSinceStartup + pSeconds; }
         public override bool keepWaiting { get { return Time.realtimeSinceStartup < mEnd; } }
     }
-    public sealed class WaitUntil : CustomYieldInstruction
+    public sealed partial class WaitUntil : CustomYieldInstruction
     {
         private readonly Func<bool> mPredicate;
         public WaitUntil(Func<bool> pPredicate) { mPredicate = pPredicate; }
         public override bool keepWaiting { get { return !mPredicate(); } }
     }
-    public sealed class WaitWhile : CustomYieldInstruction
+    public sealed partial class WaitWhile : CustomYieldInstruction
     {
         private readonly Func<bool> mPredicate;
         public WaitWhile(Func<bool> pPredicate) { mPredicate = pPredicate; }
@@ -52,7 +52,7 @@ namespace UnityEngine
     }
 
     /// <summary>A scene load or another engine task that ends on a later frame.</summary>
-    public class AsyncOperation : YieldInstruction
+    public partial class AsyncOperation : YieldInstruction
     {
         private bool mDone;
         public bool isDone { get { return mDone; } }

@@ -5,7 +5,7 @@ namespace UnityEngine
 {
     public enum LogType { Error, Assert, Warning, Log, Exception }
 
-    public static class Debug
+    public static partial class Debug
     {
         private static readonly object sLock = new object();
         public static bool isDebugBuild { get { return true; } }

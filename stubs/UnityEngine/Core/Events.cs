@@ -9,13 +9,13 @@ namespace UnityEngine.Events
     public delegate void UnityAction<T0, T1, T2>(T0 arg0, T1 arg1, T2 arg2);
     public delegate void UnityAction<T0, T1, T2, T3>(T0 arg0, T1 arg1, T2 arg2, T3 arg3);
 
-    public abstract class UnityEventBase
+    public abstract partial class UnityEventBase
     {
         public virtual int GetPersistentEventCount() { return 0; }
     }
 
     [System.Serializable]
-    public class UnityEvent : UnityEventBase
+    public partial class UnityEvent : UnityEventBase
     {
         private readonly List<UnityAction> mListeners = new List<UnityAction>();
         public void AddListener(UnityAction pCall) { mListeners.Add(pCall); }
@@ -25,7 +25,7 @@ namespace UnityEngine.Events
     }
 
     [System.Serializable]
-    public class UnityEvent<T0> : UnityEventBase
+    public partial class UnityEvent<T0> : UnityEventBase
     {
         private readonly List<UnityAction<T0>> mListeners = new List<UnityAction<T0>>();
         public void AddListener(UnityAction<T0> pCall) { mListeners.Add(pCall); }
@@ -35,7 +35,7 @@ namespace UnityEngine.Events
     }
 
     [System.Serializable]
-    public class UnityEvent<T0, T1> : UnityEventBase
+    public partial class UnityEvent<T0, T1> : UnityEventBase
     {
         private readonly List<UnityAction<T0, T1>> mListeners = new List<UnityAction<T0, T1>>();
         public void AddListener(UnityAction<T0, T1> pCall) { mListeners.Add(pCall); }

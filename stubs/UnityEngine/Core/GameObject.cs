@@ -10,7 +10,7 @@ namespace UnityEngine
     public enum PrimitiveType { Sphere, Capsule, Cylinder, Cube, Plane, Quad }
     public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
 
-    public sealed class GameObject : Object
+    public sealed partial class GameObject : Object
     {
         internal readonly List<Component> mComponents = new List<Component>();
         internal bool mActiveSelf = true;
@@ -106,7 +106,7 @@ namespace UnityEngine
         }
     }
 
-    public class Component : Object
+    public partial class Component : Object
     {
         internal GameObject mGameObject;
         internal bool mAwoken, mStarted, mEnableCalled;
@@ -137,14 +137,14 @@ namespace UnityEngine
         public void BroadcastMessage(string pMethod, object pValue = null, SendMessageOptions pOptions = SendMessageOptions.RequireReceiver) { mGameObject.BroadcastMessage(pMethod, pValue); }
     }
 
-    public class Behaviour : Component
+    public partial class Behaviour : Component
     {
         internal bool mEnabled = true;
         public bool enabled { get { return mEnabled; } set { Engine.SetEnabled(this, value); } }
         public bool isActiveAndEnabled { get { return mEnabled && gameObject != null && gameObject.activeInHierarchy; } }
     }
 
-    public class MonoBehaviour : Behaviour
+    public partial class MonoBehaviour : Behaviour
     {
         public bool useGUILayout { get; set; } = true;
 
@@ -162,7 +162,7 @@ namespace UnityEngine
         public static void print(object pMessage) { Debug.Log(pMessage); }
     }
 
-    public class ScriptableObject : Object
+    public partial class ScriptableObject : Object
     {
         public static T CreateInstance<T>() where T : ScriptableObject { return (T)CreateInstance(typeof(T)); }
         public static ScriptableObject CreateInstance(Type pType)

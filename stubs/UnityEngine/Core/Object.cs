@@ -10,7 +10,7 @@ namespace UnityEngine
     public enum FindObjectsSortMode { None, InstanceID }
     public enum FindObjectsInactive { Exclude, Include }
 
-    public class Object
+    public partial class Object
     {
         private static int s_NextId = 1;
         private readonly int mId = s_NextId++;

@@ -8,7 +8,7 @@ namespace UnityEngine.SceneManagement
     public enum LoadSceneMode { Single, Additive }
     public enum UnloadSceneOptions { None, UnloadAllEmbeddedSceneObjects }
 
-    public struct Scene
+    public partial struct Scene
     {
         internal int mHandle;
         internal string mName;
@@ -29,7 +29,7 @@ namespace UnityEngine.SceneManagement
         public static bool operator !=(Scene a, Scene b) { return a.mHandle != b.mHandle; }
     }
 
-    public static class SceneManager
+    public static partial class SceneManager
     {
         public static event Action<Scene, LoadSceneMode> sceneLoaded;
         public static event Action<Scene> sceneUnloaded;
@@ -68,7 +68,7 @@ namespace UnityEngine.SceneManagement
         public static AsyncOperation UnloadSceneAsync(Scene pScene) { return Engine.QueueUnload(Loaded.FirstOrDefault(s => s.handle == pScene.handle)); }
     }
 
-    public static class SceneUtility
+    public static partial class SceneUtility
     {
         public static int GetBuildIndexByScenePath(string pPath) { return Engine.BuildIndexOf(System.IO.Path.GetFileNameWithoutExtension(pPath)); }
         public static string GetScenePathByBuildIndex(int pIndex) { var n = Engine.SceneNameOf(pIndex); return n == null ? "" : "Assets/Scenes/" + n + ".unity"; }

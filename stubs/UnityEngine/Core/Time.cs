@@ -3,7 +3,7 @@ using System.Diagnostics;
 
 namespace UnityEngine
 {
-    public static class Time
+    public static partial class Time
     {
         private static readonly Stopwatch sClock = Stopwatch.StartNew();
         public static float time { get; private set; }

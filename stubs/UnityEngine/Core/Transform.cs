@@ -6,7 +6,7 @@ namespace UnityEngine
 {
     public enum Space { World, Self }
 
-    public class Transform : Component, IEnumerable
+    public partial class Transform : Component, IEnumerable
     {
         internal Transform mParent;
         internal readonly List<Transform> mChildren = new List<Transform>();
@@ -128,7 +128,7 @@ namespace UnityEngine
     }
 
     /// <summary>The UI rectangle: a Transform with anchors and a size.</summary>
-    public class RectTransform : Transform
+    public partial class RectTransform : Transform
     {
         public Vector2 anchoredPosition { get; set; }
         public Vector3 anchoredPosition3D { get; set; }

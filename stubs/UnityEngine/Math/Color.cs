@@ -5,7 +5,7 @@ using System.Globalization;
 namespace UnityEngine
 {
     [Serializable]
-    public struct Color : IEquatable<Color>
+    public partial struct Color : IEquatable<Color>
     {
         public float r;
         public float g;
@@ -89,7 +89,7 @@ namespace UnityEngine
 
     // 32-bit colour, one byte per channel; converts to and from Color (0..255 <-> 0..1).
     [Serializable]
-    public struct Color32
+    public partial struct Color32
     {
         public byte r;
         public byte g;

@@ -6,7 +6,7 @@ namespace UnityEngine
 {
     // Column-major 4x4 matrix; mRC is row R, column C; it transforms column vectors (M * v).
     [Serializable]
-    public struct Matrix4x4 : IEquatable<Matrix4x4>
+    public partial struct Matrix4x4 : IEquatable<Matrix4x4>
     {
         public float m00, m10, m20, m30;
         public float m01, m11, m21, m31;

@@ -5,7 +5,7 @@ namespace UnityEngine
 {
     // Plane of points p with Dot(normal, p) + distance == 0.
     [Serializable]
-    public struct Plane
+    public partial struct Plane
     {
         private Vector3 m_Normal;
         private float m_Distance;

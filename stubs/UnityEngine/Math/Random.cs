@@ -3,7 +3,7 @@ using System;
 
 namespace UnityEngine
 {
-    public static class Random
+    public static partial class Random
     {
         private static uint s0, s1, s2, s3;
         private static readonly object sLock = new object();

@@ -4,7 +4,7 @@ using System;
 namespace UnityEngine
 {
     [Serializable]
-    public struct Ray
+    public partial struct Ray
     {
         private Vector3 m_Origin;
         private Vector3 m_Direction;
@@ -19,7 +19,7 @@ namespace UnityEngine
     }
 
     [Serializable]
-    public struct Ray2D
+    public partial struct Ray2D
     {
         private Vector2 m_Origin;
         private Vector2 m_Direction;

@@ -6,7 +6,7 @@ namespace UnityEngine
 {
     // x, y is the minimum corner.
     [Serializable]
-    public struct Rect : IEquatable<Rect>
+    public partial struct Rect : IEquatable<Rect>
     {
         private float m_XMin;
         private float m_YMin;

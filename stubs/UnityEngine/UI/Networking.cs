@@ -7,24 +7,24 @@ using System.Text;
 
 namespace UnityEngine.Networking
 {
-    public class DownloadHandler : IDisposable
+    public partial class DownloadHandler : IDisposable
     {
         public byte[] data { get; internal set; }
         public string text { get { return data == null ? null : Encoding.UTF8.GetString(data); } }
         public bool isDone { get; internal set; }
         public void Dispose() { }
     }
-    public class DownloadHandlerBuffer : DownloadHandler { }
-    public class DownloadHandlerTexture : DownloadHandler
+    public partial class DownloadHandlerBuffer : DownloadHandler { }
+    public partial class DownloadHandlerTexture : DownloadHandler
     {
         public Texture2D texture { get { var t = new Texture2D(2, 2); if (data != null) t.LoadImage(data); return t; } }
         public static Texture2D GetContent(UnityWebRequest pRequest) { return ((DownloadHandlerTexture)pRequest.downloadHandler).texture; }
     }
-    public class UploadHandler : IDisposable { public byte[] data { get; internal set; } public string contentType { get; set; } public void Dispose() { } }
-    public class UploadHandlerRaw : UploadHandler { public UploadHandlerRaw(byte[] pData) { data = pData; } }
-    public class UnityWebRequestAsyncOperation : AsyncOperation { public UnityWebRequest webRequest { get; internal set; } }
+    public partial class UploadHandler : IDisposable { public byte[] data { get; internal set; } public string contentType { get; set; } public void Dispose() { } }
+    public partial class UploadHandlerRaw : UploadHandler { public UploadHandlerRaw(byte[] pData) { data = pData; } }
+    public partial class UnityWebRequestAsyncOperation : AsyncOperation { public UnityWebRequest webRequest { get; internal set; } }
 
-    public class UnityWebRequest : IDisposable
+    public partial class UnityWebRequest : IDisposable
     {
         public enum Result { InProgress, Success, ConnectionError, ProtocolError, DataProcessingError }
         public const string kHttpVerbGET = "GET", kHttpVerbPOST = "POST", kHttpVerbPUT = "PUT", kHttpVerbDELETE = "DELETE";

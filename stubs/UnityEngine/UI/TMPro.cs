@@ -10,10 +10,10 @@ namespace TMPro
     public enum TextAlignmentOptions { TopLeft = 257, Top = 258, TopRight = 260, Left = 513, Center = 514, Right = 516, BottomLeft = 1025, Bottom = 1026, BottomRight = 1028, Justified = 520 }
     public enum FontStyles { Normal = 0, Bold = 1, Italic = 2, Underline = 4, UpperCase = 16 }
     public enum TextOverflowModes { Overflow, Ellipsis, Masking, Truncate, ScrollRect, Page, Linked }
-    public class TMP_FontAsset : ScriptableObject { }
-    public class TMP_SpriteAsset : ScriptableObject { }
+    public partial class TMP_FontAsset : ScriptableObject { }
+    public partial class TMP_SpriteAsset : ScriptableObject { }
 
-    public class TMP_Text : MaskableGraphic
+    public partial class TMP_Text : MaskableGraphic
     {
         private string mText = "";
         public virtual string text { get { return mText; } set { mText = value ?? ""; } }
@@ -33,13 +33,13 @@ namespace TMPro
         public Color faceColor { get { return color; } set { color = value; } }
         public void ForceMeshUpdate() { }
     }
-    public class TextMeshProUGUI : TMP_Text { }
-    public class TextMeshPro : TMP_Text { }
+    public partial class TextMeshProUGUI : TMP_Text { }
+    public partial class TextMeshPro : TMP_Text { }
 
-    public class TMP_InputField : Selectable
+    public partial class TMP_InputField : Selectable
     {
-        [Serializable] public class SubmitEvent : UnityEvent<string> { }
-        [Serializable] public class OnChangeEvent : UnityEvent<string> { }
+        [Serializable] public partial class SubmitEvent : UnityEvent<string> { }
+        [Serializable] public partial class OnChangeEvent : UnityEvent<string> { }
         private string mText = "";
         public SubmitEvent onEndEdit { get; set; } = new SubmitEvent();
         public SubmitEvent onSubmit { get; set; } = new SubmitEvent();
@@ -51,10 +51,10 @@ namespace TMPro
         public void DeactivateInputField() { }
     }
 
-    public class TMP_Dropdown : Selectable
+    public partial class TMP_Dropdown : Selectable
     {
-        [Serializable] public class DropdownEvent : UnityEvent<int> { }
-        public class OptionData { public string text { get; set; } public Sprite image { get; set; } public OptionData() { } public OptionData(string pText) { text = pText; } public OptionData(string pText, Sprite pImage) { text = pText; image = pImage; } }
+        [Serializable] public partial class DropdownEvent : UnityEvent<int> { }
+        public partial class OptionData { public string text { get; set; } public Sprite image { get; set; } public OptionData() { } public OptionData(string pText) { text = pText; } public OptionData(string pText, Sprite pImage) { text = pText; image = pImage; } }
         private int mValue;
         public DropdownEvent onValueChanged { get; set; } = new DropdownEvent();
         public List<OptionData> options { get; set; } = new List<OptionData>();

@@ -9,7 +9,7 @@ using UnityEngine.EventSystems;
 namespace UnityEngine
 {
     public enum RenderMode { ScreenSpaceOverlay, ScreenSpaceCamera, WorldSpace }
-    public class Canvas : Behaviour
+    public partial class Canvas : Behaviour
     {
         public RenderMode renderMode { get; set; }
         public Camera worldCamera { get; set; }
@@ -19,19 +19,19 @@ namespace UnityEngine
         public bool overrideSorting { get; set; }
         public static void ForceUpdateCanvases() { }
     }
-    public class CanvasGroup : Behaviour
+    public partial class CanvasGroup : Behaviour
     {
         public float alpha { get; set; } = 1f;
         public bool interactable { get; set; } = true;
         public bool blocksRaycasts { get; set; } = true;
     }
-    public class CanvasRenderer : Component { }
+    public partial class CanvasRenderer : Component { }
 }
 
 namespace UnityEngine.UI
 {
     [RequireComponent(typeof(RectTransform))]
-    public class Graphic : UIBehaviour
+    public partial class Graphic : UIBehaviour
     {
         public virtual Color color { get; set; } = Color.white;
         public virtual Material material { get; set; }
@@ -43,9 +43,9 @@ namespace UnityEngine.UI
         public virtual void SetAllDirty() { }
         public virtual void SetVerticesDirty() { }
     }
-    public class MaskableGraphic : Graphic { public bool maskable { get; set; } = true; }
+    public partial class MaskableGraphic : Graphic { public bool maskable { get; set; } = true; }
 
-    public class Text : MaskableGraphic
+    public partial class Text : MaskableGraphic
     {
         public virtual string text { get; set; } = "";
         public int fontSize { get; set; } = 14;
@@ -55,7 +55,7 @@ namespace UnityEngine.UI
         public bool supportRichText { get; set; } = true;
         public bool resizeTextForBestFit { get; set; }
     }
-    public class Image : MaskableGraphic
+    public partial class Image : MaskableGraphic
     {
         public enum Type { Simple, Sliced, Tiled, Filled }
         public enum FillMethod { Horizontal, Vertical, Radial90, Radial180, Radial360 }
@@ -67,14 +67,14 @@ namespace UnityEngine.UI
         public bool preserveAspect { get; set; }
         public void SetNativeSize() { }
     }
-    public class RawImage : MaskableGraphic
+    public partial class RawImage : MaskableGraphic
     {
         public Texture texture { get; set; }
         public Rect uvRect { get; set; } = new Rect(0, 0, 1, 1);
     }
 
     [Serializable]
-    public struct ColorBlock
+    public partial struct ColorBlock
     {
         public Color normalColor { get; set; }
         public Color highlightedColor { get; set; }
@@ -85,9 +85,9 @@ namespace UnityEngine.UI
         public float fadeDuration { get; set; }
         public static ColorBlock defaultColorBlock { get { return new ColorBlock { normalColor = Color.white, highlightedColor = Color.white, pressedColor = Color.white, selectedColor = Color.white, disabledColor = Color.white, colorMultiplier = 1f, fadeDuration = 0.1f }; } }
     }
-    public struct Navigation { public enum Mode { None = 0, Horizontal = 1, Vertical = 2, Automatic = 3, Explicit = 4 } public Mode mode { get; set; } }
+    public partial struct Navigation { public enum Mode { None = 0, Horizontal = 1, Vertical = 2, Automatic = 3, Explicit = 4 } public Mode mode { get; set; } }
 
-    public class Selectable : UIBehaviour, IPointerClickHandler
+    public partial class Selectable : UIBehaviour, IPointerClickHandler
     {
         public bool interactable { get; set; } = true;
         public ColorBlock colors { get; set; } = ColorBlock.defaultColorBlock;
@@ -98,15 +98,15 @@ namespace UnityEngine.UI
         public virtual void OnPointerClick(PointerEventData pEventData) { }
         public bool IsInteractable() { return interactable && isActiveAndEnabled; }
     }
-    public class Button : Selectable
+    public partial class Button : Selectable
     {
-        [Serializable] public class ButtonClickedEvent : UnityEvent { }
+        [Serializable] public partial class ButtonClickedEvent : UnityEvent { }
         public ButtonClickedEvent onClick { get; set; } = new ButtonClickedEvent();
         public override void OnPointerClick(PointerEventData pEventData) { if (IsInteractable()) onClick.Invoke(); }
     }
-    public class Toggle : Selectable
+    public partial class Toggle : Selectable
     {
-        [Serializable] public class ToggleEvent : UnityEvent<bool> { }
+        [Serializable] public partial class ToggleEvent : UnityEvent<bool> { }
         private bool mIsOn;
         public ToggleEvent onValueChanged { get; set; } = new ToggleEvent();
         public ToggleGroup group { get; set; }
@@ -115,10 +115,10 @@ namespace UnityEngine.UI
         public void SetIsOnWithoutNotify(bool pValue) { mIsOn = pValue; }
         public override void OnPointerClick(PointerEventData pEventData) { if (IsInteractable()) isOn = !isOn; }
     }
-    public class ToggleGroup : UIBehaviour { public bool allowSwitchOff { get; set; } }
-    public class Slider : Selectable
+    public partial class ToggleGroup : UIBehaviour { public bool allowSwitchOff { get; set; } }
+    public partial class Slider : Selectable
     {
-        [Serializable] public class SliderEvent : UnityEvent<float> { }
+        [Serializable] public partial class SliderEvent : UnityEvent<float> { }
         private float mValue;
         public SliderEvent onValueChanged { get; set; } = new SliderEvent();
         public float minValue { get; set; }
@@ -132,26 +132,26 @@ namespace UnityEngine.UI
         }
         public void SetValueWithoutNotify(float pValue) { mValue = Mathf.Clamp(pValue, minValue, maxValue); }
     }
-    public class Scrollbar : Selectable { public float value { get; set; } public float size { get; set; } }
-    public class ScrollRect : UIBehaviour
+    public partial class Scrollbar : Selectable { public float value { get; set; } public float size { get; set; } }
+    public partial class ScrollRect : UIBehaviour
     {
         public RectTransform content { get; set; }
         public Vector2 normalizedPosition { get; set; }
         public float verticalNormalizedPosition { get; set; }
         public float horizontalNormalizedPosition { get; set; }
     }
-    public class Mask : UIBehaviour { }
-    public class RectMask2D : UIBehaviour { }
-    public class LayoutElement : UIBehaviour { public float preferredWidth { get; set; } public float preferredHeight { get; set; } public bool ignoreLayout { get; set; } }
-    public class HorizontalOrVerticalLayoutGroup : UIBehaviour { public float spacing { get; set; } }
-    public class VerticalLayoutGroup : HorizontalOrVerticalLayoutGroup { }
-    public class HorizontalLayoutGroup : HorizontalOrVerticalLayoutGroup { }
-    public class GridLayoutGroup : UIBehaviour { public Vector2 cellSize { get; set; } }
-    public class ContentSizeFitter : UIBehaviour { }
-    public class CanvasScaler : UIBehaviour { public Vector2 referenceResolution { get; set; } }
-    public class GraphicRaycaster : UIBehaviour { }
+    public partial class Mask : UIBehaviour { }
+    public partial class RectMask2D : UIBehaviour { }
+    public partial class LayoutElement : UIBehaviour { public float preferredWidth { get; set; } public float preferredHeight { get; set; } public bool ignoreLayout { get; set; } }
+    public partial class HorizontalOrVerticalLayoutGroup : UIBehaviour { public float spacing { get; set; } }
+    public partial class VerticalLayoutGroup : HorizontalOrVerticalLayoutGroup { }
+    public partial class HorizontalLayoutGroup : HorizontalOrVerticalLayoutGroup { }
+    public partial class GridLayoutGroup : UIBehaviour { public Vector2 cellSize { get; set; } }
+    public partial class ContentSizeFitter : UIBehaviour { }
+    public partial class CanvasScaler : UIBehaviour { public Vector2 referenceResolution { get; set; } }
+    public partial class GraphicRaycaster : UIBehaviour { }
 
-    public static class LayoutRebuilder
+    public static partial class LayoutRebuilder
     {
         public static void ForceRebuildLayoutImmediate(RectTransform pLayoutRoot) { }
         public static void MarkLayoutForRebuild(RectTransform pRect) { }
@@ -162,12 +162,12 @@ namespace UnityEngine
 {
     public enum FontStyle { Normal, Bold, Italic, BoldAndItalic }
     public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
-    public class Font : Object { }
+    public partial class Font : Object { }
 }
 
 namespace UnityEngine.EventSystems
 {
-    public class UIBehaviour : MonoBehaviour { public virtual bool IsActive() { return isActiveAndEnabled; } }
+    public partial class UIBehaviour : MonoBehaviour { public virtual bool IsActive() { return isActiveAndEnabled; } }
     public interface IEventSystemHandler { }
     public interface IPointerClickHandler : IEventSystemHandler { void OnPointerClick(PointerEventData eventData); }
     public interface IPointerDownHandler : IEventSystemHandler { void OnPointerDown(PointerEventData eventData); }
@@ -179,8 +179,8 @@ namespace UnityEngine.EventSystems
     public interface ISubmitHandler : IEventSystemHandler { void OnSubmit(BaseEventData eventData); }
     public interface IDragHandler : IEventSystemHandler { void OnDrag(PointerEventData eventData); }
 
-    public class BaseEventData { public BaseEventData(EventSystem pEventSystem) { } public GameObject selectedObject { get; set; } }
-    public class PointerEventData : BaseEventData
+    public partial class BaseEventData { public BaseEventData(EventSystem pEventSystem) { } public GameObject selectedObject { get; set; } }
+    public partial class PointerEventData : BaseEventData
     {
         public enum InputButton { Left, Right, Middle }
         public PointerEventData(EventSystem pEventSystem) : base(pEventSystem) { }
@@ -189,7 +189,7 @@ namespace UnityEngine.EventSystems
         public GameObject pointerPress { get; set; }
     }
 
-    public class EventSystem : UIBehaviour
+    public partial class EventSystem : UIBehaviour
     {
         private static EventSystem sCurrent;
         public static EventSystem current { get { return sCurrent ? sCurrent : (sCurrent = FindObjectOfType<EventSystem>()); } set { sCurrent = value; } }
@@ -208,5 +208,5 @@ namespace UnityEngine.EventSystems
             return true;
         }
     }
-    public class StandaloneInputModule : UIBehaviour { }
+    public partial class StandaloneInputModule : UIBehaviour { }
 }
