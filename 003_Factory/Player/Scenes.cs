@@ -6,7 +6,7 @@ using UnityEngine;
 
 namespace FactoryPlayer
 {
-    public static class Scenes
+    public static partial class Scenes
     {
         /// <summary>The trainer: a boot scene whose AutoLoadScene loads "Simu" and "GUI" additively.</summary>
         public static string RegisterTrainer()
@@ -32,18 +32,6 @@ namespace FactoryPlayer
                 Add(new GameObject("LocaleManager"), "WFLocaleManager");
             });
             return "Boot";
-        }
-
-        /// <summary>The sawmill game: scene 0 holds the GameLauncher, which loads scene 1.</summary>
-        public static string RegisterSawmill()
-        {
-            Engine.RegisterScene(0, "Launcher", () => new GameObject("GameLauncher").AddComponent<GameLauncher>());
-            Engine.RegisterScene(1, "Sawmill", () =>
-            {
-                new GameObject("Main Camera", typeof(Camera)) { tag = "MainCamera" };
-                Add(new GameObject("GameManager"), "GameManager");
-            });
-            return "Launcher";
         }
 
         /// <summary>Adds the project's component of that class name, or says that it is not in the build yet.</summary>
