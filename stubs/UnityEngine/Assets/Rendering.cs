@@ -221,6 +221,15 @@ namespace UnityEngine
         public static float dpi { get { return 96f; } }
         public static void SetResolution(int pWidth, int pHeight, bool pFullScreen) { width = pWidth; height = pHeight; fullScreen = pFullScreen; }
     }
+    public static partial class QualitySettings
+    {
+        public static string[] names { get; } = { "Very Low", "Low", "Medium", "High", "Very High", "Ultra" };
+        public static int GetQualityLevel() { return sLevel; }
+        public static void SetQualityLevel(int pIndex, bool pApplyExpensiveChanges = true) { sLevel = pIndex; }
+        private static int sLevel = 5;
+        public static int vSyncCount { get; set; }
+        public static int antiAliasing { get; set; }
+    }
     public static partial class Cursor
     {
         public static bool visible { get; set; } = true;
