@@ -1,6 +1,5 @@
 using Quarevo.Configuration;
 using Quarevo.Logger;
-using Quarevo.Simulator;
 using Quarevo.Tools;
 using Quarevo.Vulcan.Object;
 using System;

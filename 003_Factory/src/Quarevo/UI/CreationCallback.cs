@@ -1,4 +1,3 @@
-using Quarevo.UI.Component;
 
 namespace Quarevo.UI
 {

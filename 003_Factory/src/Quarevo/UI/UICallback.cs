@@ -1,5 +1,4 @@
 using Quarevo.Tools;
-using Quarevo.UI.Component;
 
 namespace Quarevo.UI
 {
