@@ -203,7 +203,15 @@ public static class MbUtilities
     /// </summary>
     public static Color[] ConvertByteArrayToColorArray(byte[] pBytes)
     {
-        Color[] lColors = new Color[pBytes.Length / 4];
+        return ConvertByteArrayToColor32Array(pBytes).Select(c => (Color)c).ToArray();
+    }
+
+    /// <summary>
+    /// RGBA bytes, four a pixel, to colours.
+    /// </summary>
+    public static Color32[] ConvertByteArrayToColor32Array(byte[] pBytes)
+    {
+        Color32[] lColors = new Color32[pBytes.Length / 4];
         for (int i = 0; i < lColors.Length; ++i)
         {
             lColors[i] = new Color32(pBytes[i * 4], pBytes[i * 4 + 1], pBytes[i * 4 + 2], pBytes[i * 4 + 3]);
@@ -224,9 +232,14 @@ public static class MbUtilities
         return lBytes;
     }
 
-    public static T[,] InitializeTwoDimArray<T>(int pWidth, int pHeight)
+    /// <summary>
+    /// pWidth rows of pHeight default values.
+    /// </summary>
+    public static T[][] InitializeTwoDimArray<T>(int pWidth, int pHeight)
     {
-        return new T[pWidth, pHeight];
+        T[][] lArray = new T[pWidth][];
+        for (int i = 0; i < pWidth; ++i) lArray[i] = new T[pHeight];
+        return lArray;
     }
 
     public static string NewGuid()

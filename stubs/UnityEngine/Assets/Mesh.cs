@@ -80,6 +80,14 @@ namespace UnityEngine
         public Rigidbody attachedRigidbody { get { return GetComponentInParent<Rigidbody>(); } }
         public virtual Bounds bounds { get { var r = GetComponent<Renderer>(); return r != null ? r.bounds : new Bounds(transform.position, transform.lossyScale); } }
         public Vector3 ClosestPoint(Vector3 pPoint) { return bounds.ClosestPoint(pPoint); }
+        /// <summary>A ray against the collider's bounds.</summary>
+        public bool Raycast(Ray pRay, out RaycastHit pHit, float pMaxDistance)
+        {
+            pHit = default(RaycastHit);
+            if (!bounds.IntersectRay(pRay, out float lDistance) || lDistance > pMaxDistance) return false;
+            pHit = new RaycastHit { collider = this, distance = lDistance, point = pRay.GetPoint(lDistance), normal = -pRay.direction };
+            return true;
+        }
     }
     public partial class BoxCollider : Collider
     {

@@ -48,6 +48,7 @@ namespace UnityEngine
             return true;
         }
         public void LoadRawTextureData(byte[] pData) { RawData = pData; }
+        public void ReadPixels(Rect pSource, int pDestX, int pDestY) { }
         public byte[] EncodeToPNG() { return RawData ?? new byte[0]; }
         private static int ReadInt(byte[] d, int i) { return d[i] << 24 | d[i + 1] << 16 | d[i + 2] << 8 | d[i + 3]; }
     }
@@ -100,6 +101,10 @@ namespace UnityEngine
         public Texture GetTexture(string pName) { return mValues.TryGetValue(pName, out var v) ? v as Texture : null; }
         public void SetTextureOffset(string pName, Vector2 pValue) { mValues[pName + "_ST_offset"] = pValue; }
         public void SetTextureScale(string pName, Vector2 pValue) { mValues[pName + "_ST_scale"] = pValue; }
+        public void SetFloat(int pId, float pValue) { mValues["#" + pId] = pValue; }
+        public void SetColor(int pId, Color pValue) { mValues["#" + pId] = pValue; }
+        public void SetTexture(int pId, Texture pValue) { mValues["#" + pId] = pValue; }
+        public bool SetPass(int pPass) { return true; }
         public void EnableKeyword(string pKeyword) { mValues["kw:" + pKeyword] = true; }
         public void DisableKeyword(string pKeyword) { mValues.Remove("kw:" + pKeyword); }
     }
@@ -174,6 +179,11 @@ namespace UnityEngine
         public RenderTexture targetTexture { get; set; }
         public Rect rect { get; set; } = new Rect(0, 0, 1, 1);
         public int targetDisplay { get; set; }
+        public Matrix4x4 projectionMatrix { get { return mProjection ?? Matrix4x4.Perspective(fieldOfView, aspect, nearClipPlane, farClipPlane); } set { mProjection = value; } }
+        private Matrix4x4? mProjection;
+        public void ResetProjectionMatrix() { mProjection = null; }
+        public Matrix4x4 worldToCameraMatrix { get { return Matrix4x4.Scale(new Vector3(1, 1, -1)) * transform.worldToLocalMatrix; } set { } }
+        public Matrix4x4 cameraToWorldMatrix { get { return worldToCameraMatrix.inverse; } }
         public int pixelWidth { get { return Screen.width; } }
         public int pixelHeight { get { return Screen.height; } }
         public void Render() { }
@@ -220,6 +230,23 @@ namespace UnityEngine
         public static bool fullScreen { get; set; }
         public static float dpi { get { return 96f; } }
         public static void SetResolution(int pWidth, int pHeight, bool pFullScreen) { width = pWidth; height = pHeight; fullScreen = pFullScreen; }
+    }
+    public partial struct LayerMask
+    {
+        private static readonly System.Collections.Generic.List<string> sNames = new System.Collections.Generic.List<string> { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI" };
+        public int value { get; set; }
+        public static implicit operator int(LayerMask pMask) { return pMask.value; }
+        public static implicit operator LayerMask(int pValue) { return new LayerMask { value = pValue }; }
+        /// <summary>A layer of the project's tag manager; a name not seen before takes the next free layer.</summary>
+        public static int NameToLayer(string pName) { int i = sNames.IndexOf(pName); if (i < 0 && sNames.Count < 32) { sNames.Add(pName); i = sNames.Count - 1; } return i; }
+        public static string LayerToName(int pLayer) { return pLayer >= 0 && pLayer < sNames.Count ? sNames[pLayer] : ""; }
+        public static int GetMask(params string[] pNames) { int m = 0; foreach (var n in pNames) { int l = NameToLayer(n); if (l >= 0) m |= 1 << l; } return m; }
+    }
+    public static partial class Graphics
+    {
+        public static void DrawMeshNow(Mesh pMesh, Matrix4x4 pMatrix) { }
+        public static void DrawMeshNow(Mesh pMesh, Vector3 pPosition, Quaternion pRotation) { }
+        public static void Blit(Texture pSource, RenderTexture pDest) { }
     }
     public static partial class QualitySettings
     {

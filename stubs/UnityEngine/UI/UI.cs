@@ -162,7 +162,7 @@ namespace UnityEngine
 {
     public enum FontStyle { Normal, Bold, Italic, BoldAndItalic }
     public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
-    public partial class Font : Object { }
+    public partial class Font : Object { public Material material { get; set; } }
 }
 
 namespace UnityEngine.EventSystems

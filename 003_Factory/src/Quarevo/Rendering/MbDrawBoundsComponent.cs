@@ -30,7 +30,7 @@ namespace Quarevo.Rendering
 			mLastDrawOption						= mDrawOption;
 			mCube								= new GameObject();
 			mCube.name							= oGameObject.name + ":BOUNDS";
-			GameObject oBoundsGameObject		= MbPrimitives.BuildTransparentCubeFromBounds(mCube.name + ":" + mDrawOption.ToString(), mLastBounds, mLastColor, mLastColor.a, mCube);
+			GameObject oBoundsGameObject		= MbPrimitives.BuildTransparentCubeFromBounds(mCube.name + ":" + mDrawOption.ToString(), mLastBounds, mLastColor, mLastColor.a, mCube, null);
 			// The collider is removed so the helper cube does not collide or take raycasts.
 			DestroyImmediate( oBoundsGameObject.GetComponent<Collider>() );
 		}

@@ -16,8 +16,8 @@ namespace Quarevo.VRDevice
     /// </summary>
     public class MbSmartTrackManagement
     {
-        protected static readonly string C_CTL_NAME = Application.dataPath + "/StreamingAssets/Tools/SmartTrackCtl_LS.exe";
-        protected static readonly string C_WOL_NAME = Application.dataPath + "/StreamingAssets/Tools/SmartTrackWOL.exe";
+        protected static readonly string C_CTL_NAME = UnityEngine.Application.dataPath + "/StreamingAssets/Tools/SmartTrackCtl_LS.exe";
+        protected static readonly string C_WOL_NAME = UnityEngine.Application.dataPath + "/StreamingAssets/Tools/SmartTrackWOL.exe";
         protected static readonly string C_DEFAULT_CONFIG_PATH = "c:/LS/config/";
         protected static readonly float C_DEFAULT_SCALE = 0.001f;
         protected static readonly string C_NULL_HMAC = "000000000000";
