@@ -33,6 +33,7 @@ namespace UnityEngine
         public Vector3 point { get; set; }
         public Vector3 normal { get; set; }
         public float distance { get; set; }
+        public Vector2 textureCoord { get; set; }
         public Collider collider { get; set; }
         public Transform transform { get { return collider?.transform; } }
         public Rigidbody rigidbody { get { return collider?.attachedRigidbody; } }
