@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using Factory.Application.WFBillonParameters;
+using static Factory.Application.WFBillonParameters;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -7,9 +7,9 @@ using static Factory.Application.WFBillonParameters.Product;
 using static Factory.Application.WFBillonParameters.WFDiameter;
 using static Factory.Application.WFBillonParameters.WFQuality;
 using static Factory.Application.WFBillonParameters.WFLength;
-using Factory.Exercise.HeadrigG4.WFd300;
-using Factory.Exercise.HeadrigG4.WFd400;
-using Factory.Exercise.HeadrigG4.WFd500;
+using static Factory.Exercise.HeadrigG4.WFd300;
+using static Factory.Exercise.HeadrigG4.WFd400;
+using static Factory.Exercise.HeadrigG4.WFd500;
 using Factory.Exercise.HeadrigG4;
 
 public class WFUIHeadrigG4ProgrammingOrder : MonoBehaviour

@@ -1,9 +1,6 @@
 using Factory.Application;
-using Quarevo.Common;
 using Quarevo.Locale;
 using Quarevo.Logger;
-using Quarevo.Properties;
-using Quarevo.Vulcan.Net;
 using Quarevo.Vulcan.Object;
 using System;
 using System.Text.RegularExpressions;

@@ -5,7 +5,6 @@ using Quarevo.Configuration;
 using Quarevo.Device;
 using Quarevo.Locale;
 using Quarevo.Logger;
-using Quarevo.MbObject;
 using Quarevo.NetworkLink;
 using Quarevo.NetworkLink.TCP;
 using Quarevo.Sound;

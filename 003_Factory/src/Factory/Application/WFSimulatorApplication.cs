@@ -5,7 +5,6 @@ using Quarevo.Device;
 using Quarevo.StateMachine;
 using Quarevo.Tools;
 using Factory.StateMachine;
-using Factory.Sound;
 using Factory.License;
 using Factory;
 

@@ -3,17 +3,11 @@ using UnityEngine;
 using Quarevo.Application;
 using Quarevo.Configuration;
 using Quarevo.Device;
-using Quarevo.Domain.Log;
-using Quarevo.Domain.Log.Default;
-using Quarevo.EventDispatch;
 using Quarevo.Localization;
 using Quarevo.Logger;
 using Quarevo.NetworkLink;
-using Quarevo.NetworkLink.Enum;
 using Quarevo.NetworkLink.TCP;
-using Quarevo.Reflection;
 using Quarevo.Sound;
-using Quarevo.TimerEvent.DoublingUpSlidingTime;
 
 using Factory.License;
 

@@ -1,9 +1,6 @@
 using Factory.Device;
 using Quarevo.Device;
 using Quarevo.Logger;
-using Quarevo.Lang;
-using Quarevo.Object;
-using Quarevo.Store;
 using Quarevo.Tools;
 using UnityEngine;
 

@@ -1,15 +1,11 @@
 using Factory.Analyzer;
-using Factory.Rendering.ConveyorSystem;
-using Factory.Rendering.ConveyorSystem.Elements;
 using Factory.Application;
 using Quarevo.Exercise;
-using Quarevo.Network;
 using Quarevo.Tools;
 using Quarevo.Vulcan;
 using System.Threading;
 using UnityEngine;
 using Quarevo.NetworkLink;
-using Quarevo.Log;
 using System;
 using System.Collections.Concurrent;
 using Quarevo.Vulcan.Object;

@@ -1,14 +1,8 @@
 using Factory.Application;
-using Factory.Rendering.Delegate;
-using Factory.Rendering.Gui.Overlay;
 using Quarevo.Application;
 using Quarevo.Configuration;
 using Quarevo.Device;
 using Quarevo.Exercise;
-using Quarevo.Rendering.Planetarium;
-using Quarevo.Rendering.Scene.Basic;
-using Quarevo.Rendering.Scene.Minimap;
-using Quarevo.Rendering.Scene.Minimap.Element;
 using Quarevo.Tools;
 using Quarevo.Vulcan;
 using System;

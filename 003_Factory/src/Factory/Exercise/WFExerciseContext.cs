@@ -6,7 +6,6 @@ using Quarevo.Configuration;
 using Quarevo.Exercise;
 using Quarevo.Logger;
 using Quarevo.NetworkLink;
-using Quarevo.Random;
 using Quarevo.Sound;
 using Quarevo.Vulcan.Object;
 

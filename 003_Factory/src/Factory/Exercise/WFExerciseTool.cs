@@ -12,7 +12,6 @@ using Quarevo.Rendering;
 using Scene = UnityEngine.SceneManagement.SceneManager;
 using Quarevo.Logger;
 using UnityEngine.Rendering;
-using Factory.Application.Audio;
 
 namespace Factory.Exercise
 {

@@ -2,7 +2,6 @@ using UnityEngine;
 
 using Quarevo.Tools;
 using Quarevo.Vulcan.Object;
-using Quarevo.Resources;
 
 namespace Factory.StateMachine
 {

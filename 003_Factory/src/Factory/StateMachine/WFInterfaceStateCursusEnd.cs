@@ -8,7 +8,6 @@ using Quarevo.Vulcan.Object;
 using Quarevo.Exercise;
 using Quarevo.NetworkLink;
 using Quarevo.UI;
-using Quarevo.Resources;
 
 using Factory.Application;
 using Factory.Network;

@@ -4,7 +4,6 @@ namespace Factory.StateMachine
 	using Factory.Application;
 	using Factory.Network;
 	using Factory.UI;
-	using Quarevo.DBM;
 	using Quarevo.License;
 	using Quarevo.NetworkLink;
 	using Quarevo.StateMachine;

@@ -1,6 +1,5 @@
 using System;
 using Quarevo.Rendering;
-using Quarevo.Simulation;
 using UnityEngine;
 using Quarevo;
 

@@ -1,15 +1,9 @@
 using System.Collections.Generic;
 using UnityEngine;
-using Quarevo.Collision;
 using Quarevo.Logger;
 using Quarevo.Rendering;
 using Quarevo.Vulcan.Object;
-using Quarevo.Vulcan.Player;
-using Quarevo.Vulcan.UI;
 using Quarevo.Tools;
-using Quarevo.Common;
-using Factory.Application.Guides.HUD.Poke;
-using Quarevo.Audio;
 using Factory.Application;
 
 

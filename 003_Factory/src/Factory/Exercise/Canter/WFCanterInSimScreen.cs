@@ -2,13 +2,10 @@ using System;
 using UnityEngine;
 using Coherent.UI.Binding;
 using Quarevo;
-using Quarevo.Collision;
 using Quarevo.Logger;
 using Quarevo.Rendering;
 using Quarevo.Tools;
 using Quarevo.Vulcan.Object;
-using Quarevo.Vulcan.Player;
-using Quarevo.Vulcan.UI;
 
 namespace Factory.Exercise.Canter
 {

@@ -1,13 +1,10 @@
 using UnityEngine;
-using Quarevo.Common;
 using Quarevo.Logger;
 using Quarevo.Vulcan.Object;
-using Quarevo.Vulcan.Player;
 using Quarevo.Tools;
 
 using Factory.Application;
 using Factory.Application.Guides;
-using Factory.Application.Guides.Message.Requests;
 
 namespace Factory.Exercise.Canter
 {

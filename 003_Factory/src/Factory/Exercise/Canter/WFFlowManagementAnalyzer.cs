@@ -2,7 +2,6 @@ using Factory.Analyzer;
 using Quarevo.Analyzer;
 using Quarevo.Vulcan.Object;
 using Quarevo.Logger;
-using Quarevo.Vulcan.Exercise;
 
 namespace Factory.Exercise.Canter
 {

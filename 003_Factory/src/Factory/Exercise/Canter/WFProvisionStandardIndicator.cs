@@ -2,8 +2,6 @@ using UnityEngine;
 using Coherent.UI.Binding;
 using Quarevo.Logger;
 using Quarevo.Vulcan.Object;
-using Quarevo.Vulcan.Player;
-using Quarevo.Vulcan.UI;
 
 namespace Factory.Exercise.Canter
 {

@@ -2,7 +2,6 @@ using UnityEngine;
 using Quarevo.Vulcan.Object;
 using Factory.Analyzer;
 using Factory.Application.Guides.HUD;
-using Factory.Column;
 
 namespace Factory.Exercise.Headrig
 {

@@ -1,7 +1,6 @@
 using Quarevo.Vulcan.Object;
 using Factory.Analyzer;
 using Factory.Application.Guides.HUD;
-using Factory.Column;
 
 namespace Factory.Exercise.Headrig
 {

@@ -1,6 +1,5 @@
 using UnityEngine;
 using Factory.Analyzer;
-using Factory.Column;
 
 namespace Factory.Exercise.Headrig
 {

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 
 using Quarevo.Vulcan.Object;
-using Quarevo.HMI;
 
 namespace Factory.Exercise.Headrig
 {

@@ -1,5 +1,3 @@
-using Quarevo.MainHMI;
-using Quarevo.HMI;
 
 namespace Factory.Exercise.Headrig
 {

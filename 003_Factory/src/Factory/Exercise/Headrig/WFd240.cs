@@ -1,4 +1,4 @@
-using Factory.Application.WFBillonParameters;
+using static Factory.Application.WFBillonParameters;
 using System.Collections.Generic;
 
 namespace Factory.Exercise.Headrig

@@ -5,18 +5,13 @@ using Factory.Exercise.HeadrigG4;
 using UnityEngine;
 using FMEXP;
 using Factory.Analyzer;
-using Factory.Data;
 using Quarevo;
 using Quarevo.Analyzer;
 using Quarevo.Logger;
-using Quarevo.Plugin;
-using Quarevo.Util;
 using Quarevo.Vulcan.Object;
 using FMEV;
 using System.Collections.Generic;
-using Factory.LiveEvaluation;
 using TMPro;
-using Factory.Util;
 namespace Factory.Exercise.HeadrigG4
 {
     /// <summary>

@@ -2,9 +2,8 @@ using System.Collections.Generic;
 
 using UnityEngine;
 
-using Quarevo.Log;
 using Factory.Application;
-using Factory.Application.WFBillonParameters;
+using static Factory.Application.WFBillonParameters;
 using Quarevo.Tools;
 
 

@@ -1,9 +1,7 @@
 using Quarevo.Logger;
 using Quarevo.Tools;
 using System.Collections.Generic;
-using Factory.Quarevo.Headrig;
 using System.Linq;
-using Factory.Component.Headrig;
 using Factory.Application;
 using System.Text.RegularExpressions;
 using static Factory.Application.WFBillonParameters;

@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using Factory.Application.WFBillonParameters;
+using static Factory.Application.WFBillonParameters;
 using Quarevo.Tools;
 using UnityEngine;
 

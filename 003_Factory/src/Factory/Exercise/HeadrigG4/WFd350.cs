@@ -5,7 +5,7 @@
 
 using System.Collections.Generic;
 using Factory.Application;
-using Factory.Application.WFBillonParameters;
+using static Factory.Application.WFBillonParameters;
 using Quarevo.Tools;
 
 namespace Factory.Exercise.HeadrigG4

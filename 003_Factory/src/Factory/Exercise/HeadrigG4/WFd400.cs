@@ -1,4 +1,4 @@
-using Factory.Application.WFBillonParameters;
+using static Factory.Application.WFBillonParameters;
 using Quarevo.Tools;
 using System.Collections.Generic;
 

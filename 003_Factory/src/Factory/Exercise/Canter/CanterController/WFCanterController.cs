@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Factory.Application;
 using UnityEngine;
 using Factory.Exercise.Canter.Element;
-using Quarevo.IO;
 using Quarevo.Rendering;
 using Quarevo.Animations;
 using Quarevo.Logger;

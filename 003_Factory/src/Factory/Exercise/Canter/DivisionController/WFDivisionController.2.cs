@@ -1,7 +1,6 @@
 using Factory.Application;
 using UnityEngine;
 using Quarevo.Logger;
-using Quarevo.IO;
 using Quarevo.Rendering;
 using Quarevo.Sound;
 

@@ -2,7 +2,6 @@ using Factory.Application;
 using UnityEngine;
 using Quarevo.Animations;
 using Quarevo.Logger;
-using Quarevo.IO;
 using Quarevo.Rendering;
 using Factory.Exercise.Canter.ProvisionController;
 using Quarevo.Sound;

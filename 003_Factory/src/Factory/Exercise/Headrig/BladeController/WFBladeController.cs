@@ -1,4 +1,3 @@
-using Factory.Addon.ErgoUI;
 
 namespace Factory.Exercise.Headrig.BladeController
 {

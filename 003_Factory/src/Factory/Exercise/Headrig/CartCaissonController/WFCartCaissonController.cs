@@ -2,7 +2,6 @@ using UnityEngine;
 
 using System;
 
-using Factory.Addon.ErgoUI;
 namespace Factory.Exercise.Headrig.CartCaissonController
 {
 	/// <summary>

@@ -1,5 +1,4 @@
 using Factory.Application;
-using Quarevo.DrawingObject;
 using System;
 using UnityEngine;
 namespace Factory.Exercise.Headrig.CartCaissonControllerAutopilot

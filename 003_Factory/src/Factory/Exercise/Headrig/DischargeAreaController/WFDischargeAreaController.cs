@@ -2,7 +2,6 @@ using UnityEngine;
 using Quarevo;
 using Quarevo.Animations;
 using Quarevo.Logger;
-using Quarevo.GameObjectSystem;
 using Quarevo.Rendering;
 using Quarevo.Tools;
 using Factory.Application;

@@ -2,13 +2,10 @@ using System;
 using UnityEngine;
 using Quarevo.Logger;
 using Quarevo.Tools;
-using Quarevo.GameObjectSystem;
-using Quarevo.GameSystem;
 using Quarevo.Exercise;
 using Factory.Application;
 using Factory.Exercise;
 using Factory.Exercise.Headrig;
-using Factory.Models;
 
 namespace Factory.Exercise.Headrig.DivisionController
 {

@@ -2,9 +2,6 @@ using System;
 using System.Collections.Generic;
 
 using Factory.Application;
-using Factory.Tools.Impl;
-using Factory.Tcp.Protocol;
-using Factory.Ui;
 
 namespace Factory.Exercise.HeadrigG4.CartCaissonControllerAutopilot 
 { 

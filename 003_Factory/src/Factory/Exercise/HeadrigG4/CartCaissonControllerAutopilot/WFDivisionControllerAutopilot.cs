@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Factory.Column;
 using Factory.Application;
 using Factory.Exercise.HeadrigG4.DivisionController;
 

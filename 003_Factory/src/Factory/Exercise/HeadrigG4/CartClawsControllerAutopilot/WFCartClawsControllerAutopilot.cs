@@ -1,7 +1,4 @@
 using Factory.Application;
-using Factory.Tcp.Protocol;
-using Factory.Tools.Impl;
-using Factory.Ui;
 
 namespace Factory.Exercise.HeadrigG4.CartClawsControllerAutopilot
 {

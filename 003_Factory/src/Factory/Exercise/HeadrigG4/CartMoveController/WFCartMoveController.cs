@@ -1,9 +1,7 @@
 using Quarevo.Logger;
 using Quarevo.Rendering;
-using Factory.Path;
 using Factory.Application;
 using Factory.Device;
-using Factory.Sound;
 using UnityEngine;
 
 namespace Factory.Exercise.HeadrigG4.CartMoveController

@@ -2,9 +2,6 @@ using System;
 using System.Collections.Generic;
 
 using Factory.Application;
-using Factory.Tcp.Protocol;
-using Factory.Tools.Impl;
-using Factory.Ui;
 
 namespace Factory.Exercise.HeadrigG4.CartMoveControllerAutopilot
 {

@@ -1,12 +1,9 @@
 using System;
 
 using Factory.Application;
-using Factory.Tools.Impl;
-using Factory.Ui;
 
 namespace Factory.Exercise.HeadrigG4.DischargeAreaControllerAutopilot
 {
-	using Factory.Tcp.Protocol;
 	using Quarevo.Logger;
 
 	using DischargeAreaController;

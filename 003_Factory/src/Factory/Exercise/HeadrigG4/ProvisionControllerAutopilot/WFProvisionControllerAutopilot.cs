@@ -1,7 +1,5 @@
 using Quarevo.Logger;
 using UnityEngine;
-using Factory.Tcp.Protocol;
-using Factory.Tools.Impl;
 using Factory.Application;
 
 namespace Factory.Exercise.HeadrigG4.ProvisionControllerAutopilot
