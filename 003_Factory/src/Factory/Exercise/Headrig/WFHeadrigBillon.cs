@@ -702,14 +702,14 @@ namespace Factory.Exercise.Headrig
 			// Before the blade means both corners of the world bounds are on the start detector's
 			// positive side. A log straddling either detector counts as over or in front of the
 			// blade.
-			if( pCutter.mCutStartDetectorPlane.getPointSide( lWorldBounds.min ) == MbPlane.WXEPlanePointSide.PPS_ON
-			&&  pCutter.mCutStartDetectorPlane.getPointSide( lWorldBounds.max ) == MbPlane.WXEPlanePointSide.PPS_ON )
+			if( pCutter.mCutStartDetectorPlane.getPointSide( lWorldBounds.min ) == MbPlane.MbSide.PS_FRONT
+			&&  pCutter.mCutStartDetectorPlane.getPointSide( lWorldBounds.max ) == MbPlane.MbSide.PS_FRONT )
 			{
 				return WFCutZone.CZ_BEFORE_BLADE;
 			}
 
-			if( pCutter.mCutEndDetectorPlane.getPointSide( lWorldBounds.min ) == MbPlane.WXEPlanePointSide.PPS_ON
-			&&  pCutter.mCutEndDetectorPlane.getPointSide( lWorldBounds.max ) == MbPlane.WXEPlanePointSide.PPS_ON )
+			if( pCutter.mCutEndDetectorPlane.getPointSide( lWorldBounds.min ) == MbPlane.MbSide.PS_FRONT
+			&&  pCutter.mCutEndDetectorPlane.getPointSide( lWorldBounds.max ) == MbPlane.MbSide.PS_FRONT )
 			{
 				return WFCutZone.CZ_AFTER_BLADE;
 			}
