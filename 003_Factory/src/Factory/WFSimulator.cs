@@ -66,7 +66,7 @@ namespace Factory
                     m_Platform = WFPlatform.IMMERSION;
                     break;
                 case @"TORVELIN":
-                    m_Platform = WFPlatform.TORVELIN;
+                    m_Platform = WFPlatform.ACREOS;
                     break;
             }
             if (m_Platform != lOldPlatform)

@@ -269,3 +269,18 @@ namespace UnityEngine.Rendering
 {
     public enum ShadowCastingMode { Off, On, TwoSided, ShadowsOnly }
 }
+
+namespace UnityEngine
+{
+    /// <summary>A volume texture: its pixels are kept, nothing is drawn.</summary>
+    public partial class Texture3D : Texture
+    {
+        private Color[] mPixels;
+        public int depth { get; private set; }
+        public TextureFormat format { get; private set; }
+        public Texture3D(int pWidth, int pHeight, int pDepth, TextureFormat pFormat, bool pMipChain) { width = pWidth; height = pHeight; depth = pDepth; format = pFormat; mPixels = new Color[pWidth * pHeight * pDepth]; }
+        public void SetPixels(Color[] pColors) { mPixels = (Color[])pColors.Clone(); }
+        public Color[] GetPixels() { return (Color[])mPixels.Clone(); }
+        public void Apply() { }
+    }
+}

@@ -59,7 +59,7 @@ public class WFDeviceBindings : WFJsonableObject
         public WFDivisionBindingsLayer set(WFDivision.UIId pUIId, WFBindings pBindings)
         {
             // An unknown section is ignored.
-            if(pUIId != WFDivision.UIId.DIV_UNKNOWN)
+            if(pUIId != WFDivision.UIId.DIV_UI_UNKNOWN)
                 this[pUIId] = pBindings;
             return this;
         }
@@ -107,7 +107,7 @@ public class WFDeviceBindings : WFJsonableObject
 
         public WFDivisionBindings set(WFDivision.UIId pUIId, int pLayer, WFBindings pBindings)
         {
-            if(pUIId != WFDivision.UIId.DIV_UNKNOWN)
+            if(pUIId != WFDivision.UIId.DIV_UI_UNKNOWN)
                 this.getLayer(pLayer) [pUIId] = pBindings;
             return this;
         }

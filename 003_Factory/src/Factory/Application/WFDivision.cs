@@ -110,7 +110,7 @@ namespace Factory.Application
                         {
                             if (layerJson[uiId.ToString()] != null)
                             {
-                                WFAbstractButton button = layerJson[uiId.ToString()].AsObject.fromJsonSafe<WFAbstractButton>();
+                                WFAbstractButton button = WFJsonableObject.fromJsonSafe<WFAbstractButton>(layerJson[uiId.ToString()].AsObject);
                                 // Buttons that fail to parse or are not visible are dropped on
                                 // load, so saving again removes them from the file.
                                 if (button != null && button.isVisible())
@@ -130,7 +130,7 @@ namespace Factory.Application
                 {
                     if (pJson[uiId.ToString()] != null)
                     {
-                        WFAbstractButton button = pJson[uiId.ToString()].AsObject.fromJsonSafe<WFAbstractButton>();
+                        WFAbstractButton button = WFJsonableObject.fromJsonSafe<WFAbstractButton>(pJson[uiId.ToString()].AsObject);
                         if (button != null && button.isVisible())
                             setButton(uiId, 0, button);
                     }

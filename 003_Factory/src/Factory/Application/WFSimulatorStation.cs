@@ -332,9 +332,9 @@ namespace Factory.Application
 
         protected void onPedalButtonsUpdate(MbAJoystick pJoy, WFBindings pBindings)
         {
-            // Pedal button 0 reads a different physical button index on Windows than on other
-            // platforms.
-            MbAJoystick.Button p0 = WFSimulator.Platform == WFPlatform.Windows ? MbAJoystick.Button.Button3 : MbAJoystick.Button.Button0;
+            // Pedal button 0 reads a different physical button index on the IMMERSION pedal block
+            // than on the other platforms.
+            MbAJoystick.Button p0 = WFSimulator.Platform == WFPlatform.IMMERSION ? MbAJoystick.Button.Button3 : MbAJoystick.Button.Button0;
             onJoystickButtonUpdate(pJoy, pBindings, WFEventSender.PEDAL,
                 p0,
                 WFEvent.EVT_PEDAL_BUTTON_0_DOWN,
@@ -470,8 +470,8 @@ namespace Factory.Application
             mSawTickness = pJson[TAG_SAW_TICKNESS].AsFloat;
             // Replacing these objects breaks any references callers took earlier through
             // getDivision or getDeviceBindings.
-            mDivision = pJson[TAG_DIVISION].AsObject.fromJsonSafe<WFDivision>();
-            mDeviceBinding = pJson[TAG_DEVICE_BINDING].AsObject.fromJsonSafe<WFDeviceBindings>();
+            mDivision = WFJsonableObject.fromJsonSafe<WFDivision>(pJson[TAG_DIVISION].AsObject);
+            mDeviceBinding = WFJsonableObject.fromJsonSafe<WFDeviceBindings>(pJson[TAG_DEVICE_BINDING].AsObject);
 
             // Fix unset elements
             if (mDivision == null)
@@ -563,7 +563,7 @@ namespace Factory.Application
             {
                 foreach (WFDivision.UIId uiId in uiIds)
                 {
-                    add(new WFUIToggleButtonState(uiId, pExpectedState ? WFToggleButton.WFState.ON : WFToggleButton.WFState.OFF));
+                    add(new WFUIToggleButtonState(uiId, pExpectedState ? WFToggleButton.WFState.STATE_ON : WFToggleButton.WFState.STATE_OFF));
                 }
             }
 

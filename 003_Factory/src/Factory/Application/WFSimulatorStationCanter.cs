@@ -206,7 +206,7 @@ namespace Factory.Application
 
         public bool getCouldHaveIncident()
         {
-            return (mPossibleIncidents != Exercise.Canter.WFCanterIncident.NO_INCIDENT);
+            return (mPossibleIncidents != Exercise.Canter.WFCanterIncident.IC_NONE);
         }
 
         /// <summary>

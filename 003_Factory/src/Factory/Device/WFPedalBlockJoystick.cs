@@ -117,7 +117,7 @@ namespace Factory.Device
                         res = -res;
                     }
                     break;
-                case WFPlatform.TORVELIN:
+                case WFPlatform.ACREOS:
                     if (pAxisId == Axis.Vertical)
                         res = -res;
                     break;

@@ -49,7 +49,7 @@ namespace Factory.StateMachine
 					}
 				}
 
-				foreach (var mbExerciseStep in pEx.Steps)
+				foreach (MbExerciseStep mbExerciseStep in pEx.Steps)
 				{
 					JSONClass lStep = new JSONClass();
 					// stepUid

@@ -96,7 +96,7 @@ namespace Factory.StateMachine
                 MbAJoystick lLeftJoystick = null;
                 MbAJoystick lPedalJoystick = null;
 
-                foreach (var joystick in pContext.getJoystickManager())
+                foreach (MbAJoystick joystick in pContext.getJoystickManager())
                 {
                     // The pedal test comes first, so a device that also matches left or right is
                     // taken as the pedal; each role keeps the first matching device.
@@ -147,7 +147,7 @@ namespace Factory.StateMachine
             {
                 if (mStep == WFStep.CS_WAIT_BUT_JOY_RIGHT)
                 {
-                    foreach (var joystick in pContext.getJoystickManager())
+                    foreach (MbAJoystick joystick in pContext.getJoystickManager())
                     {
                         // Any button counts, but a device already mapped to another role is
                         // skipped so one device cannot hold two roles.
@@ -167,7 +167,7 @@ namespace Factory.StateMachine
                 }
                 else if (mStep == WFStep.CS_WAIT_BUT_JOY_LEFT)
                 {
-                    foreach (var joystick in pContext.getJoystickManager())
+                    foreach (MbAJoystick joystick in pContext.getJoystickManager())
                     {
                         if (joystick.isButtonDown(MbAJoystick.Button.ButtonAny)
                             && joystick != mRightJoystick
@@ -183,7 +183,7 @@ namespace Factory.StateMachine
                 }
                 else if (mStep == WFStep.CS_WAIT_BUT_JOY_PEDAL)
                 {
-                    foreach (var joystick in pContext.getJoystickManager())
+                    foreach (MbAJoystick joystick in pContext.getJoystickManager())
                     {
                         if (joystick.isButtonDown(MbAJoystick.Button.ButtonAny)
                             && joystick != mRightJoystick

@@ -222,7 +222,7 @@ namespace Factory.StateMachine
 			{
 				// The DB error is reported only once per outage and only while the network link is
 				// up.
-				if (!mDBErrorRaised && pContext.getNetworkLink().getStatus() == MbNLStatus.CONNECTED)
+				if (!mDBErrorRaised && pContext.getNetworkLink().getStatus() == MbNetworkLinkStatus.NLS_CONNECTED)
 				{
 					// warn to App that we are lost the db
 					if (mDBHasBeenConnected)

@@ -100,7 +100,7 @@ namespace Factory.StateMachine
 							// Filled with the simulator code of the unsupported exercise for
 							// display.
 							string lCode = String.Empty;
-							WFComConstants.ExtractSimulatorIdFromExercise(lVariation, out lCode);
+							WFComConstants.ExtractSimulatorIdFromExercise(lVariation, ref lCode);
 
 							pContext.getUIManager().sendMessage(new MbUIMessage(WFUIMessages.UI_MSG_UNSUPPORTED_EXERCISE.Val(), UI_MSG_UNSUPPORTED_EXERCISE.BuildData(lCode)));
 						}

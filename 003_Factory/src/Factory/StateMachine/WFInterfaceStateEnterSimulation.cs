@@ -47,7 +47,7 @@ namespace Factory.StateMachine
 		{
 			/************************ Gestion des messages réseaux ***********************/
 			// entrée en simulation (tampon entre le domaine et le simulateur du domaine)
-			if (pContext.getNetworkLink().getStatus() == MbNetworkLink.MbNetworkStatus.CONNECTED && pContext.getNetworkLink().hasMessages())
+			if (pContext.getNetworkLink().getStatus() == MbNetworkLinkStatus.NLS_CONNECTED && pContext.getNetworkLink().hasMessages())
 			{
 				//réponse à entrer en simulation
 				if (pContext.getNetworkLink().popMessage(NET_MSG_ENTER_SIMULATION_OK.ID) != null)

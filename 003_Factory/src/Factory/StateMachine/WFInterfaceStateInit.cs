@@ -10,7 +10,6 @@ namespace Factory.StateMachine
 	using Quarevo.UI;
 	using Quarevo.Vulcan.Object;
 	using Quarevo.Vulcan;
-	using static Quarevo.Tools.MbJSONHelper;
 	using static Quarevo.Logger.MbLogger;
 
 	using static Factory.WFComConstants;
@@ -71,7 +70,7 @@ namespace Factory.StateMachine
 
 			// The page must be loaded and the network connected, in either order, before leaving
 			// this state.
-			if (mPageIsLoaded && pContext.getNetworkLink().getStatus() == eConnectionStatus.CONNECTED)
+			if (mPageIsLoaded && pContext.getNetworkLink().getStatus() == MbNetworkLinkStatus.NLS_CONNECTED)
 			{
 				//La page est chargée et on s'est connecté au serveur, c'est bon on peut continuer.
 				if (b && manageFocusToggle(pContext))
@@ -94,7 +93,7 @@ namespace Factory.StateMachine
 
 					//On est passé par la déclaration de la fin du chargement de la page, 
 					//mais il se peut qu'on soit connecté alors qu'on a pas eu connaissance du message.
-					if (pContext.getNetworkLink().getStatus() == eConnectionStatus.CONNECTED)
+					if (pContext.getNetworkLink().getStatus() == MbNetworkLinkStatus.NLS_CONNECTED)
 					{
 						if (manageFocusToggle(pContext))
 						{
@@ -123,7 +122,7 @@ namespace Factory.StateMachine
 			//On s'assure que la license est valide
 			MbDecodeResult result = pContext.getLicenseManager().getDecodeResult();
 			// Without a successfully decoded licence the application quits at once.
-			if (result != MbDecodeResult.MB_SUCCESSED)
+			if (result != MbDecodeResult.DR_OK)
 			{
 				LogError("You don't have a valid license. Error code : " + result);
 				MbUtilities.ExitImmediately(true);

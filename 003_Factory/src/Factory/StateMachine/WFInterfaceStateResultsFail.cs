@@ -15,7 +15,6 @@ using Factory.Application;
 using Factory.Network;
 using Factory.UI;
 
-using R = Quarevo.Resources.Resource;
 
 namespace Factory.StateMachine
 {

@@ -8,7 +8,6 @@ namespace Factory.StateMachine
 	using Quarevo.UI;
 	using Quarevo.Vulcan;
 	using Quarevo.Vulcan.Object;
-	using static Quarevo.Tools.MbJSONHelper;
 
 	using static Factory.WFComConstants;
 	using static Factory.UI.WTUIMessagesExtensions;

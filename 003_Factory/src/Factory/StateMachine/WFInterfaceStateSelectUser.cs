@@ -12,7 +12,6 @@ namespace Factory.StateMachine
 
 	using static Factory.WFComConstants;
 	using static Factory.UI.WTUIMessagesExtensions;
-	using static Quarevo.Tools.MbJSONHelper;
 
 	public static class UI_MSG_LOGIN
 	{

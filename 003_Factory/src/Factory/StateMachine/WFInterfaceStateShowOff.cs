@@ -16,7 +16,6 @@ using Factory.Application;
 using Factory.Network;
 using Factory.UI;
 
-using R = Quarevo.Resources.Resource;
 
 namespace Factory.StateMachine
 {
@@ -34,7 +33,7 @@ namespace Factory.StateMachine
 		protected override WFInterfaceStatesList updateImpl(WFInterfaceContext pContext)
 		{
 			/************************ Gestion des messages réseaux ***********************/
-			if (pContext.getNetworkLink().getStatus() == MbNetworkLink.MbNetworkStatus.CONNECTED && pContext.getNetworkLink().hasMessages())
+			if (pContext.getNetworkLink().getStatus() == MbNetworkLinkStatus.NLS_CONNECTED && pContext.getNetworkLink().hasMessages())
 			{
 				//réponse à entrer en simulation
 				if (pContext.getNetworkLink().popMessage(NET_MSG_ENTER_SIMULATION_OK.ID) != null)
@@ -71,7 +70,7 @@ namespace Factory.StateMachine
 					JSONNode lDatas = null;
 
 					// on extrait la situation
-					NET_MSG_SIMULATION_MESSAGE.ExtractData(pContext.getNetworkLink().popMessage(NET_MSG_SIMULATION_MESSAGE.ID), out lMessage, out lDatas);
+					NET_MSG_SIMULATION_MESSAGE.ExtractData(pContext.getNetworkLink().popMessage(NET_MSG_SIMULATION_MESSAGE.ID), ref lMessage, ref lDatas);
 
 					if (lMessage == EX_MSG_FATAL_ERROR.ID)
 					{

@@ -94,7 +94,7 @@ namespace Factory.StateMachine
             }
 
             // Network messages are read only while the link reports OK.
-            if (pContext.getNetworkLink().getStatus() == MbNetwork.Result.OK && pContext.getNetworkLink().hasMessages())
+            if (pContext.getNetworkLink().getStatus() == MbNetworkLinkStatus.NLS_CONNECTED && pContext.getNetworkLink().hasMessages())
             {
                 MbNetworkMessage lMessage = null;
 

@@ -46,7 +46,7 @@ namespace Factory.StateMachine
 				// over the following frames.
 				if((lNetMessage = pContext.getNetworkLink().popMessage(NET_MSG_SOUND_STATUS.ID)) != null)
 				{
-					bool lSoundStatus = NET_MSG_SOUND_STATUS.ExtractData(lNetMessage);
+					int lSoundStatus = NET_MSG_SOUND_STATUS.ExtractData(lNetMessage);
 					pContext.getSoundManager().setVolume(lSoundStatus);
 				}
 				if((lNetMessage = pContext.getNetworkLink().popMessage(NET_MSG_GET_CONFIGURATION.ID)) != null)
@@ -73,12 +73,12 @@ namespace Factory.StateMachine
 					// Every set and previous set is used without a null check, so the message must
 					// carry all three stations.
 					NET_MSG_UPDATE_CONFIGURATION.ExtractData(lNetMessage,
-															 out lConfSetHeadrig, out lPrevConfSetHeadrig,
-															 out lConfFileNameHeadrig,
-															 out lConfSetHeadrigG4, out lPrevConfSetHeadrigG4,
-															 out lConfFileNameHeadrigG4,
-															 out lConfSetCanter, out lPrevConfSetCanter,
-															 out lConfFileNameCanter
+															 ref lConfSetHeadrig, ref lPrevConfSetHeadrig,
+															 ref lConfFileNameHeadrig,
+															 ref lConfSetHeadrigG4, ref lPrevConfSetHeadrigG4,
+															 ref lConfFileNameHeadrigG4,
+															 ref lConfSetCanter, ref lPrevConfSetCanter,
+															 ref lConfFileNameCanter
 															 );
 
 					// New sets are saved before the previous ones are removed, so a failure

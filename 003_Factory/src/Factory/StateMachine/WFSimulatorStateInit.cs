@@ -18,7 +18,7 @@ namespace Factory.StateMachine
         /// </summary>
         protected override WFSimulatorStatesList updateImpl(WFSimulatorContext pContext)
         {
-            if (pContext.getNetworkLink().getStatus() == MbNLStatus.CONNECTED)
+            if (pContext.getNetworkLink().getStatus() == MbNetworkLinkStatus.NLS_CONNECTED)
             {
                 return WFSimulatorStatesList.SL_WAIT_SIM;
             }
@@ -36,7 +36,7 @@ namespace Factory.StateMachine
             MbDecodeResult result = pContext.getLicenseManager().getDecodeResult();
             // Any result other than VALID exits at once, logging the decode result as the error
             // code.
-            if (result != MbDecodeResult.VALID)
+            if (result != MbDecodeResult.DR_OK)
             {
                 MbLogger.LogError("You don't have a valid license. Error code : " + result);
                 MbUtilities.ExitImmediately(true);

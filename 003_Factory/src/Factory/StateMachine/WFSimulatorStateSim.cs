@@ -34,7 +34,7 @@ namespace Factory.StateMachine
 		protected override WFSimulatorStatesList	updateImpl(WFSimulatorContext pContext)
 		{
 			// Network messages reception
-			if(pContext.getNetworkLink().getStatus() == MbNetworkLink.MbNetworkLinkStatus.NL_STATUS_SUCCESSFULL &&
+			if(pContext.getNetworkLink().getStatus() == MbNetworkLinkStatus.NLS_CONNECTED &&
 				pContext.getNetworkLink().hasMessages())
 			{
 				MbNetworkMessage	lNetMessage = null;
@@ -43,9 +43,9 @@ namespace Factory.StateMachine
 				// later frames.
 				if((lNetMessage = pContext.getNetworkLink().popMessage(NET_MSG_SIMULATION_MESSAGE.ID)) != null) 
 				{
-					int	 		lMessageID;
-					JSONNode 	lParams;
-					NET_MSG_SIMULATION_MESSAGE.ExtractData(lNetMessage, out lMessageID, out lParams);
+					int	 		lMessageID = 0;
+					JSONNode 	lParams = null;
+					NET_MSG_SIMULATION_MESSAGE.ExtractData(lNetMessage, ref lMessageID, ref lParams);
 					mExercise.receiveMessage(lMessageID, lParams);
 				}
 				// All pending input-cache messages are drained in this frame and handed to the
@@ -57,7 +57,7 @@ namespace Factory.StateMachine
 					{
 						lNetMessage = pContext.getNetworkLink().popMessage(NET_MSG_SET_INPUT_CACHE.ID);
 						string	lInput  = string.Empty;
-						NET_MSG_SET_INPUT_CACHE.ExtractData(lNetMessage, out lInput);
+						NET_MSG_SET_INPUT_CACHE.ExtractData(lNetMessage, ref lInput);
 						lBuffer.Enqueue(lInput);
 					}
 					// The exercise receives the whole batch in a single call rather than one call

@@ -29,7 +29,7 @@ namespace Factory.StateMachine
 
 		protected override WFSimulatorStatesList  updateImpl(WFSimulatorContext pContext)
 		{
-			if(pContext.getNetworkLink().getStatus() == MbNetworkLink.MbNetworkLinkStatus.NL_STATUS_SUCCESSFULL &&
+			if(pContext.getNetworkLink().getStatus() == MbNetworkLinkStatus.NLS_CONNECTED &&
 				pContext.getNetworkLink().hasMessages())
 			{
 				MbNetworkMessage	lNetMessage = null;
@@ -37,7 +37,7 @@ namespace Factory.StateMachine
 				if((lNetMessage = pContext.getNetworkLink().popMessage(NET_MSG_ENTER_SIMULATION.ID)) != null) 
 				{
 					MbExerciseVariation	lVariation = null;
-					NET_MSG_ENTER_SIMULATION.ExtractData(lNetMessage, out lVariation);
+					NET_MSG_ENTER_SIMULATION.ExtractData(lNetMessage, ref lVariation);
 					// A null result means the variation could not be turned into an exercise; the
 					// failure is reported back and the state stays put.
 					mExercise = WFExerciseFactory.BuildExerciseFromDatas(lVariation, pContext);

@@ -55,7 +55,7 @@ namespace Quarevo.Device
                 switch (WFSimulator.Platform)
                 {
                     case WFPlatform.ERM: return C_LEFT_DEVICE_NAMES_ERM;
-                    case WFPlatform.TORVELIN: return C_LEFT_DEVICE_NAMES_TORVELIN;
+                    case WFPlatform.ACREOS: return C_LEFT_DEVICE_NAMES_TORVELIN;
                     default: return null;
                 }
             }
@@ -69,7 +69,7 @@ namespace Quarevo.Device
                 switch (WFSimulator.Platform)
                 {
                     case WFPlatform.ERM: return C_RIGHT_DEVICE_NAMES_ERM;
-                    case WFPlatform.TORVELIN: return C_RIGHT_DEVICE_NAMES_TORVELIN;
+                    case WFPlatform.ACREOS: return C_RIGHT_DEVICE_NAMES_TORVELIN;
                     default: return null;
                 }
             }
@@ -93,7 +93,7 @@ namespace Quarevo.Device
         {
             switch (WFSimulator.Platform)
             {
-                case WFPlatform.TORVELIN:
+                case WFPlatform.ACREOS:
                     // the pedal block is bridged through a button of the left or right device
                     return (isLeftDevice(pJoystick) || isRightDevice(pJoystick))
                             && Input.GetKey((KeyCode)((int)msJoystickButtonBaseToKeyCodeMap[(int)pJoystick.Mapping] + C_PEDAL_BLOCK_BUTTON_BRIDGE));
@@ -172,7 +172,7 @@ namespace Quarevo.Device
             {
                 // Joystick indices follow Input.GetJoystickNames order; entries may have empty
                 // names when a device has been unplugged.
-                MbAJoystick lDev = new MbJoystick((MbAJoystick.Joystick)(MbAJoystick.Joystick.Joystick0 + ii), lJoystickNames[ii]);
+                MbAJoystick lDev = new MbJoystick((MbAJoystick.Joystick)(MbAJoystick.Joystick.Joystick1 + ii), lJoystickNames[ii]);
 
                 // creates a Factory.Device.WFPedalBlockJoystick if matching
                 onInitialize(ref lDev);
