@@ -123,7 +123,7 @@ namespace Quarevo.Vulcan.Object
             {
                 List<string> lExtract = new List<string>(this.TimeArray.ToArray()).GetRange(pFirst, pSize);
                 lSampling.TimeArray.setData(String.Join(", ", lExtract.ToArray()));
-                lSampling.TimeArray.setCount(pSize - pFirst);
+                lSampling.TimeArray.setCount(pSize);
             }
 
             foreach (MbLearningVarSampling lValue in this.LearningVarSamplingSet)
@@ -133,7 +133,7 @@ namespace Quarevo.Vulcan.Object
                     MbLearningVarSampling lVarSampling = new MbLearningVarSampling(lValue);
                     List<string> lExtract = new List<string>(lValue.ValueArray.ToArray()).GetRange(pFirst, pSize);
                     lVarSampling.ValueArray.setData(String.Join(", ", lExtract.ToArray()));
-                    lVarSampling.Count = pSize - pFirst;
+                    lVarSampling.Count = pSize;
                     lSampling.LearningVarSamplingSet.Values.Add(lVarSampling);
                 }
             }
