@@ -84,3 +84,29 @@ namespace UnityEngine
         public static void IgnoreCollision(Collider a, Collider b, bool pIgnore = true) { }
     }
 }
+
+namespace UnityEngine
+{
+    public enum ConfigurableJointMotion { Locked, Limited, Free }
+    /// <summary>Joints hold their settings: nothing is simulated.</summary>
+    public partial class Joint : Component
+    {
+        public Rigidbody connectedBody { get; set; }
+        public Vector3 anchor { get; set; }
+        public Vector3 connectedAnchor { get; set; }
+        public Vector3 axis { get; set; } = Vector3.right;
+        public bool autoConfigureConnectedAnchor { get; set; } = true;
+        public bool configuredInWorldSpace { get; set; }
+        public float breakForce { get; set; } = Mathf.Infinity;
+    }
+    public partial class ConfigurableJoint : Joint
+    {
+        public ConfigurableJointMotion xMotion { get; set; } = ConfigurableJointMotion.Free;
+        public ConfigurableJointMotion yMotion { get; set; } = ConfigurableJointMotion.Free;
+        public ConfigurableJointMotion zMotion { get; set; } = ConfigurableJointMotion.Free;
+        public ConfigurableJointMotion angularXMotion { get; set; } = ConfigurableJointMotion.Free;
+        public ConfigurableJointMotion angularYMotion { get; set; } = ConfigurableJointMotion.Free;
+        public ConfigurableJointMotion angularZMotion { get; set; } = ConfigurableJointMotion.Free;
+        public Vector3 secondaryAxis { get; set; } = Vector3.up;
+    }
+}

@@ -100,6 +100,7 @@ namespace UnityEngine
         public void SetTexture(string pName, Texture pValue) { mValues[pName] = pValue; }
         public Texture GetTexture(string pName) { return mValues.TryGetValue(pName, out var v) ? v as Texture : null; }
         public void SetTextureOffset(string pName, Vector2 pValue) { mValues[pName + "_ST_offset"] = pValue; }
+        public Vector2 GetTextureOffset(string pName) { return mValues.TryGetValue(pName + "_ST_offset", out var v) && v is Vector2 o ? o : Vector2.zero; }
         public void SetTextureScale(string pName, Vector2 pValue) { mValues[pName + "_ST_scale"] = pValue; }
         public void SetFloat(int pId, float pValue) { mValues["#" + pId] = pValue; }
         public void SetColor(int pId, Color pValue) { mValues["#" + pId] = pValue; }
@@ -121,6 +122,7 @@ namespace UnityEngine
         public int sortingOrder { get; set; }
         public bool receiveShadows { get; set; }
         public Rendering.ShadowCastingMode shadowCastingMode { get; set; }
+        public Rendering.LightProbeUsage lightProbeUsage { get; set; }
         public virtual Bounds bounds
         {
             get
@@ -215,12 +217,25 @@ namespace UnityEngine
     }
 
     public enum LightType { Spot, Directional, Point, Area }
+    public enum LightShadows { None, Hard, Soft }
+    public static partial class RenderSettings
+    {
+        public static Color ambientLight { get; set; } = new Color(0.2f, 0.2f, 0.2f);
+        public static float ambientIntensity { get; set; } = 1f;
+        public static bool fog { get; set; }
+    }
     public partial class Light : Behaviour
     {
         public LightType type { get; set; }
         public Color color { get; set; } = Color.white;
         public float intensity { get; set; } = 1f;
         public float range { get; set; } = 10f;
+        public float spotAngle { get; set; } = 30f;
+        public int cullingMask { get; set; } = -1;
+        public Texture cookie { get; set; }
+        public float cookieSize { get; set; } = 10f;
+        public float bounceIntensity { get; set; } = 1f;
+        public LightShadows shadows { get; set; }
     }
 
     public static partial class Screen
@@ -268,6 +283,7 @@ namespace UnityEngine
 namespace UnityEngine.Rendering
 {
     public enum ShadowCastingMode { Off, On, TwoSided, ShadowsOnly }
+    public enum LightProbeUsage { Off, BlendProbes, UseProxyVolume, CustomProvided }
 }
 
 namespace UnityEngine

@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine: Resources, read from Application.dataPath + "/Resources".
 // Text files load as TextAsset, PNG and JPG files as Texture2D (and Sprite), WAV/OGG as AudioClip,
-// and a prefab from what the host registered under its path (Resources.RegisterPrefab).
+// a .prefab file as a prefab (Prefabs.cs), and a prefab that the host registered (RegisterPrefab).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -17,6 +17,8 @@ namespace UnityEngine
 
         /// <summary>Host hook: the prefab at this path under Resources (built once, on first load, as an object outside the scenes).</summary>
         public static void RegisterPrefab(string pPath, Func<GameObject> pBuilder) { sPrefabBuilders[pPath] = pBuilder; sPrefabs.Remove(pPath); }
+        /// <summary>Host hook: forgets the prefabs built so far (a new player, or a test).</summary>
+        public static void ClearPrefabs() { sPrefabs.Clear(); sPrefabBuilders.Clear(); }
 
         private static string Root { get { return Path.Combine(Application.dataPath, "Resources"); } }
 
@@ -33,6 +35,11 @@ namespace UnityEngine
             if (lFile == null) return null;
             string lExtension = Path.GetExtension(lFile).ToLowerInvariant();
             string lName = Path.GetFileNameWithoutExtension(lFile);
+            if (lExtension == ".prefab")
+            {
+                if (!sPrefabs.TryGetValue(pPath, out var lPrefab) || lPrefab == null) sPrefabs[pPath] = lPrefab = Engine.LoadPrefab(File.ReadAllText(lFile));
+                return typeof(Component).IsAssignableFrom(pType) ? (Object)lPrefab.GetComponent(pType) : pType.IsAssignableFrom(typeof(GameObject)) ? lPrefab : null;
+            }
             if (lExtension == ".png" || lExtension == ".jpg" || lExtension == ".jpeg" || lExtension == ".tga")
             {
                 var lTexture = new Texture2D(2, 2) { name = lName };
