@@ -59,9 +59,8 @@ namespace Quarevo.NetworkLink.TCP
 
             // Create background thread for continuous message receive
             mThread = new Thread(new ThreadStart(listenForClients));
-            mThread.Start();
-
             mRunning = true;
+            mThread.Start();
         }
 
         public override void stopConnection()
