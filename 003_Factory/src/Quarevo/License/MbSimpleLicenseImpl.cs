@@ -67,6 +67,8 @@ namespace Quarevo.License
         /// <returns></returns>
         protected MbDecodeResult internalDecode(string pLicense)
         {
+            try
+            {
             // Parse it
             JSONNode lJSONLicense = JSON.Parse(decodeBase64(pLicense));
 
@@ -91,8 +93,6 @@ namespace Quarevo.License
                 MbLogger.LogError("Could not parse the license file");
                 return MbDecodeResult.DR_INVALID;
             }
-            try
-            {
 
                 // Validate hardware key
                 mHK = lJSONLicenseData["hwKey"].Value;
