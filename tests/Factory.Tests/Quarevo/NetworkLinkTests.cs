@@ -19,7 +19,7 @@ namespace FactoryTests
 	/// </summary>
 	public class NetworkLinkTests
 	{
-		private static bool WaitFor(System.Func<bool> pCondition, int pMs = 5000)
+		internal static bool WaitFor(System.Func<bool> pCondition, int pMs = 5000)
 		{
 			var lWatch = Stopwatch.StartNew();
 			while (!pCondition() && lWatch.ElapsedMilliseconds < pMs) Thread.Sleep(10);
