@@ -1,0 +1,11 @@
+// Stand-in for the Unity engine: ParticleSystem. Nothing is drawn: it holds whether it plays.
+namespace UnityEngine
+{
+    public partial class ParticleSystem : Component
+    {
+        public bool isPlaying { get; private set; }
+        public bool isStopped { get { return !isPlaying; } }
+        public void Play() { isPlaying = true; }
+        public void Stop() { isPlaying = false; }
+    }
+}
