@@ -4,6 +4,7 @@ using UnityEngine.UI;
 using UnityEngine.InputSystem.Samples.RebindUI;
 using UnityEngine.InputSystem;
 using UnityEngine.Events;
+using Quarevo.Localization;
 
 /// <summary>
 /// Drives the three-step calibration popup: start, capture the maximum, then validate. Each step
