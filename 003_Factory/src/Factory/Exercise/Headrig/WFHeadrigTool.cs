@@ -393,21 +393,21 @@ namespace Factory.Exercise.Headrig
 
       //Collides names sorted following WFHeadrigBillonCollideState. 
       mCollidesNames = new string[MbEnumTools.GetValuesCount<WFHeadrigBillonCollideState.WFEntry>()];
-      mCollidesNames[(int)WFHeadrigBillonCollideState.WFEntry.PROVISION_CONVEYOR] = WFHeadrigTool.C_COL_PROVISION_CONVEYOR_NAME;
-      mCollidesNames[(int)WFHeadrigBillonCollideState.WFEntry.CART] = WFHeadrigTool.C_COL_CART_NAME;
-      mCollidesNames[(int)WFHeadrigBillonCollideState.WFEntry.TRUNK_ROTATE] = WFHeadrigTool.C_COL_CART_ROTATE_MECA_NAME;
-      mCollidesNames[(int)WFHeadrigBillonCollideState.WFEntry.CLAW2_ROTATE] = WFHeadrigTool.C_COL_CART_ROTATE_CLAW_2_NAME;
-      mCollidesNames[(int)WFHeadrigBillonCollideState.WFEntry.CLAW1_ROTATE] = WFHeadrigTool.C_COL_CART_ROTATE_CLAW_1_NAME;
-      mCollidesNames[(int)WFHeadrigBillonCollideState.WFEntry.CAISSON1] = WFHeadrigTool.C_COL_CART_CAISSON_1_NAME;
-      mCollidesNames[(int)WFHeadrigBillonCollideState.WFEntry.CAISSON2] = WFHeadrigTool.C_COL_CART_CAISSON_2_NAME;
-      mCollidesNames[(int)WFHeadrigBillonCollideState.WFEntry.CLAW1] = WFHeadrigTool.C_COL_CLAW1_NAME;
-      mCollidesNames[(int)WFHeadrigBillonCollideState.WFEntry.CLAW2] = WFHeadrigTool.C_COL_CLAW2_NAME;
-      mCollidesNames[(int)WFHeadrigBillonCollideState.WFEntry.CUTTER] = tLame;
-      mCollidesNames[(int)WFHeadrigBillonCollideState.WFEntry.EVACUATION_CONVEYOR_2] =
+      mCollidesNames[(int)WFHeadrigBillonCollideState.WFEntry.C_PROVISION_CONVEYOR] = WFHeadrigTool.C_COL_PROVISION_CONVEYOR_NAME;
+      mCollidesNames[(int)WFHeadrigBillonCollideState.WFEntry.C_CART] = WFHeadrigTool.C_COL_CART_NAME;
+      mCollidesNames[(int)WFHeadrigBillonCollideState.WFEntry.C_CART_ROTATE_MECA] = WFHeadrigTool.C_COL_CART_ROTATE_MECA_NAME;
+      mCollidesNames[(int)WFHeadrigBillonCollideState.WFEntry.C_CART_ROTATE_CLAW_2] = WFHeadrigTool.C_COL_CART_ROTATE_CLAW_2_NAME;
+      mCollidesNames[(int)WFHeadrigBillonCollideState.WFEntry.C_CART_ROTATE_CLAW_1] = WFHeadrigTool.C_COL_CART_ROTATE_CLAW_1_NAME;
+      mCollidesNames[(int)WFHeadrigBillonCollideState.WFEntry.C_CART_CAISSON_1] = WFHeadrigTool.C_COL_CART_CAISSON_1_NAME;
+      mCollidesNames[(int)WFHeadrigBillonCollideState.WFEntry.C_CART_CAISSON_2] = WFHeadrigTool.C_COL_CART_CAISSON_2_NAME;
+      mCollidesNames[(int)WFHeadrigBillonCollideState.WFEntry.C_CART_CLAW_1] = WFHeadrigTool.C_COL_CLAW1_NAME;
+      mCollidesNames[(int)WFHeadrigBillonCollideState.WFEntry.C_CART_CLAW_2] = WFHeadrigTool.C_COL_CLAW2_NAME;
+      mCollidesNames[(int)WFHeadrigBillonCollideState.WFEntry.C_LAME] = tLame;
+      mCollidesNames[(int)WFHeadrigBillonCollideState.WFEntry.C_EVACUATION_CONVEYOR] =
         parseGOName(C_COL_EVAC_CONVEYOR_2_PATTERN, WFParseGONameOption.PN_LAYOUT);
-      mCollidesNames[(int)WFHeadrigBillonCollideState.WFEntry.EVACUATION_CONVEYOR_G1] =
+      mCollidesNames[(int)WFHeadrigBillonCollideState.WFEntry.C_EVACUATION_CONVEYOR_G1] =
         parseGOName(C_COL_EVAC_CONVEYOR_G1_PATTERN, WFParseGONameOption.PN_LAYOUT);
-      mCollidesNames[(int)WFHeadrigBillonCollideState.WFEntry.EVACUATION_CONVEYOR_G2] =
+      mCollidesNames[(int)WFHeadrigBillonCollideState.WFEntry.C_EVACUATION_CONVEYOR_G2] =
         parseGOName(C_COL_EVAC_CONVEYOR_G2_PATTERN, WFParseGONameOption.PN_LAYOUT);
 
       //Animate evacuation conveyor spires
@@ -424,7 +424,7 @@ namespace Factory.Exercise.Headrig
 
       //Collides names sorted following WFClawsCollideState. 
       string[] tClawsCollideNames = new string[MbEnumTools.GetValuesCount<WFClawCollideState.WFEntry>()];
-      tClawsCollideNames[(int)WFClawCollideState.WFEntry.CUTTER] = tLame;
+      tClawsCollideNames[(int)WFClawCollideState.WFEntry.C_LAME] = tLame;
 
       //Claws
       mClaws = new WFClaws(
@@ -445,7 +445,7 @@ namespace Factory.Exercise.Headrig
       mDivisionController = new CartCaissonControllerAutopilot.WFDivisionControllerAutopilot(this, mDivisionProgram);
 
       //If someone runs the game while another one is already connected... Need resync.
-      addMessageToSend(EX_MSG_UPDATE_DEVICE_BINDINGS.ID, EX_MSG_UPDATE_DEVICE_BINDINGS.BuildData(getStation().getDeviceBindings()));
+      addMessageToSend(EX_MSG_UPDATE_DEVICE_BINDINGS.ID, EX_MSG_UPDATE_DEVICE_BINDINGS.BuildData(getStation().getDeviceBindings(), null));
     }
 
     /*!\brief Show buttons following discharge area state (yes, they are dynamics).
@@ -1023,7 +1023,7 @@ namespace Factory.Exercise.Headrig
       tLaserLight.cullingMask = 1 << WFConstants.C_LAYER_LASER;
       tLaserLight.cookie = (Texture)Resources.Load<Texture2D>("Laser/cookie");
       //Layout specific parameters
-      if (pLayout == WFSimulatorStation.WFLayout.LAYOUT3)
+      if (pLayout == WFSimulatorStation.WFLayout.LAYOUT1)
       {
         tLaserLight.spotAngle = 2;
         tLaser.transform.rotation = Quaternion.Euler(63.82f, 90, 0);

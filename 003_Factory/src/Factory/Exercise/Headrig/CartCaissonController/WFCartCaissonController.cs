@@ -279,11 +279,11 @@ namespace Factory.Exercise.Headrig.CartCaissonController
 
 									if( deltaPosition > 0.0f )
 									{
-										checkAndSendIfValid( Application.WFAction.ACT_INTERNAL_CART_ALL_CAISSONS_FORWARD_BACKWARD, speed, Application.WFEventSender.INTERNAL );
+										checkAndSendIfValid( Application.WFAction.ACT_INTERNAL_CART_ALL_CAISSONS_FORWARD_BACKWARD, speed, Application.WFEventSender.INTERNAL, false );
 									}
 									else if( deltaPosition < 0.0f )
 									{
-										checkAndSendIfValid( Application.WFAction.ACT_INTERNAL_CART_ALL_CAISSONS_FORWARD_BACKWARD, -speed, Application.WFEventSender.INTERNAL );
+										checkAndSendIfValid( Application.WFAction.ACT_INTERNAL_CART_ALL_CAISSONS_FORWARD_BACKWARD, -speed, Application.WFEventSender.INTERNAL, false );
 									}
 								}
 								else

@@ -47,7 +47,7 @@ namespace Factory.Exercise.Headrig.CartMoveController
                 }
                 // Scales the command so that a value of 1 means the maximum cart speed. Example:
                 // 200 cm/s at speed 1 and a 100 cm/s maximum gives 1 / (200 / 100) = 0.5.
-                lSpeed = lSpeed / (mAnimSpeedCMperS / WFConstants.GetMaxCartSpeed(WFConstants.SpeedUnit.CM_S));
+                lSpeed = (float)(lSpeed / (mAnimSpeedCMperS / WFConstants.GetMaxCartSpeed(WFConstants.SpeedUnit.CM_S)));
 
                 // While one direction's command is nonzero, commands from the other direction are
                 // ignored until the owner sends zero.

@@ -43,8 +43,8 @@ namespace Factory.Exercise.Headrig.CartMoveControllerAutopilot
 						{
 							if( mTool.mCartCaissonController.isAutoMoveDone() == true )
 							{
-								float forwardPos = ( mTool.getStation().getLayout() == Application.WFAbstractStation.WFLayout.UNIT1 ? C_CART_AUTOPILOT_END_POS_LAYOUT_1 : C_CART_AUTOPILOT_END_POS_LAYOUT_2 );
-								float backwardPos = ( mTool.getStation().getLayout() == Application.WFAbstractStation.WFLayout.UNIT1 ? C_CART_AUTOPILOT_START_POS_LAYOUT_1 : C_CART_AUTOPILOT_START_POS_LAYOUT_2 );
+								float forwardPos = ( mTool.getStation().getLayout() == Application.WFSimulatorStation.WFLayout.LAYOUT1 ? C_CART_AUTOPILOT_END_POS_LAYOUT_1 : C_CART_AUTOPILOT_END_POS_LAYOUT_2 );
+								float backwardPos = ( mTool.getStation().getLayout() == Application.WFSimulatorStation.WFLayout.LAYOUT1 ? C_CART_AUTOPILOT_START_POS_LAYOUT_1 : C_CART_AUTOPILOT_START_POS_LAYOUT_2 );
 
 								// mToggleMove latches the direction. It flips to the return run
 								// past the end position and back to the forward run below the
@@ -103,7 +103,7 @@ namespace Factory.Exercise.Headrig.CartMoveControllerAutopilot
 				speed = pCommand;
 			}
 
-			checkAndSendIfValid( Application.WFAction.ACT_CART_CHANGE_SPEED, speed, Application.WFEventSender.INTERNAL );
+			checkAndSendIfValid( Application.WFAction.ACT_CART_CHANGE_SPEED, speed, Application.WFEventSender.INTERNAL, false );
 		}
 	}
 }

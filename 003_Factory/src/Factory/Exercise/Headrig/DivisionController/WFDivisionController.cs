@@ -82,11 +82,11 @@ namespace Factory.Exercise.Headrig.DivisionController
 
         public override void autopilotOnEvent(WFAction pAction, float pValue, WFEventSender pSender)
         {
-            // Only the five actions starting at ACT_VALIDATION_DIVISION_LAYER_1 map to layers 0 to
+            // Only the five actions starting at ACT_SYSTEM_DIVISION_SET_LAYER_0 map to layers 0 to
             // 4; this relies on those enum values being consecutive.
-            if (pAction >= WFAction.ACT_VALIDATION_DIVISION_LAYER_1 && pAction < WFAction.ACT_VALIDATION_DIVISION_LAYER_1 + 5)
+            if (pAction >= WFAction.ACT_SYSTEM_DIVISION_SET_LAYER_0 && pAction < WFAction.ACT_SYSTEM_DIVISION_SET_LAYER_0 + 5)
             {
-                setDivisionLayer((int)pAction - (int)WFAction.ACT_VALIDATION_DIVISION_LAYER_1);
+                setDivisionLayer((int)pAction - (int)WFAction.ACT_SYSTEM_DIVISION_SET_LAYER_0);
             }
         }
 
@@ -97,9 +97,9 @@ namespace Factory.Exercise.Headrig.DivisionController
             mLastFlottantBuffer = string.Empty;
             mLastFixeBuffer = string.Empty;
 
-            if (pAction >= WFAction.ACT_VALIDATION_DIVISION_LAYER_1 && pAction < WFAction.ACT_VALIDATION_DIVISION_LAYER_1 + 5)
+            if (pAction >= WFAction.ACT_SYSTEM_DIVISION_SET_LAYER_0 && pAction < WFAction.ACT_SYSTEM_DIVISION_SET_LAYER_0 + 5)
             {
-                setDivisionLayer((int)pAction - (int)WFAction.ACT_VALIDATION_DIVISION_LAYER_1);
+                setDivisionLayer((int)pAction - (int)WFAction.ACT_SYSTEM_DIVISION_SET_LAYER_0);
             }
 
             // The value loaded by each shortcut does not always match the number in its action

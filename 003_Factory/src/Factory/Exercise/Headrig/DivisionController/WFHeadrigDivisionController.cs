@@ -34,7 +34,7 @@ namespace Factory.Exercise.Headrig.DivisionController
         {
             // In EDITION mode the locked-log rule applies, so a shortcut pressed with no locked
             // log is rejected with a reason.
-            if (pTool.getDivisionProgram().getMode() == Quarevo.Exercise.Division.DivisionMode.EDITION)
+            if (pTool.getDivisionProgram().getMode() == WFHeadrigDivisionProgram.WFMode.WF_FLOTTANT)
                 return DefaultDivisionCheck.CouldPerform(pValue, pSender, pTool);
 
             // In any mode other than EDITION, the shortcut is ignored instead of rejected. No
