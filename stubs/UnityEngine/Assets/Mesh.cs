@@ -66,6 +66,7 @@ namespace UnityEngine
             for (int i = 0; i < 8; i++) lVertices.Add(Vector3.Scale(lSize * 0.5f, new Vector3((i & 1) == 0 ? -1 : 1, (i & 2) == 0 ? -1 : 1, (i & 4) == 0 ? -1 : 1)));
             lMesh.vertices = lVertices.ToArray();
             lMesh.triangles = new[] { 0, 2, 1, 1, 2, 3, 4, 5, 6, 5, 7, 6, 0, 1, 4, 1, 5, 4, 2, 6, 3, 3, 6, 7, 0, 4, 2, 2, 4, 6, 1, 3, 5, 3, 7, 5 };
+            lMesh.uv = lVertices.Select(v => new Vector2(v.x / (lSize.x == 0f ? 1f : lSize.x) + 0.5f, v.y / (lSize.y == 0f ? 1f : lSize.y) + 0.5f)).ToArray();
             lMesh.RecalculateNormals();
             return lMesh;
         }
