@@ -18,7 +18,7 @@ namespace FactoryTests
 				Assert.True(lRun.Tool.isValid());
 				Assert.Equal(MbExerciseUpdateResult.EXERCISE_RUNNING, lRun.Run(10));
 				// The first billon waits at the spawn point, above the provision conveyor; the page and the bindings went out.
-				Assert.Equal(new Vector3(-1f, 0.3f, 3f), lRun.Tool.getProcessedBillon().getGameObject().transform.position);
+				Assert.Equal(new Vector3(-3f, 0.3f, 3f), lRun.Tool.getProcessedBillon().getGameObject().transform.position);
 				Assert.True(lRun.Got(EX_MSG_UPDATE_DEVICE_BINDINGS.ID));
 				Assert.True(NetworkLinkTests.WaitFor(() => { lRun.Collect(); return lRun.Streamed > 0; }));
 

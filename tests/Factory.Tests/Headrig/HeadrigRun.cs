@@ -64,6 +64,7 @@ namespace FactoryTests
 			typeof(WFHeadrigStationConfig).GetField("C_PATH", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).SetValue(null, lStations + "ScieDeTete/");
 			Engine.Step();
 
+			new WFSimulator();
 			MbConfiguration lConfig = new MbConfiguration();
 			lConfig.load<MbConfigurationINI>(MbUtilities.GetAssetsDirectory() + WFConstants.C_SIMU_CONFIG_FILE);
 			lConfig.load<MbConfigurationINI>(MbUtilities.GetAssetsDirectory() + WFConstants.C_COMMON_CONFIG_FILE);
