@@ -176,8 +176,8 @@ public class WFUIHeadrigG4ProgrammingOrder : MonoBehaviour
         m_Orders = new Dictionary<string, Order>();
 
         // Order1
-        int lOrder1Length = (int)WF3000;
-        int lOrder1Quality = (int)JOINERY;
+        int lOrder1Length = (int)WFLength._3000;
+        int lOrder1Quality = (int)WFQuality.Joinery;
         int lOrder1CutMethod = 1;
         List<BillonOrder> lAvailableBillonForOrder1 = new List<BillonOrder>();
         lAvailableBillonForOrder1.Add(new BillonOrder(new WFd300_04()));
@@ -189,8 +189,8 @@ public class WFUIHeadrigG4ProgrammingOrder : MonoBehaviour
         Order lOrderTmp = new Order((WFLength)lOrder1Length, (WFQuality)lOrder1Quality, (CutMethod)lOrder1CutMethod, lAvailableBillonForOrder1);
         m_Orders.Add("ORDER_1", lOrderTmp);
         // Order2 
-        int lOrder2Length = (int)WF3000;
-        int lOrder2Quality = (int)FRAME;
+        int lOrder2Length = (int)WFLength._3000;
+        int lOrder2Quality = (int)WFQuality.Frame;
         int lOrder2CutMethod = 0;
         List<BillonOrder> lAvailableBillonForOrder2 = new List<BillonOrder>();
         lAvailableBillonForOrder2.Add(new BillonOrder(new WFd400_07()));
@@ -203,8 +203,8 @@ public class WFUIHeadrigG4ProgrammingOrder : MonoBehaviour
         lOrderTmp = new Order((WFLength)lOrder2Length, (WFQuality)lOrder2Quality, (CutMethod)lOrder2CutMethod, lAvailableBillonForOrder2);
         m_Orders.Add("ORDER_2", lOrderTmp);
         // Order3 
-        int lOrder3Length = (int)WF5000;
-        int lOrder3Quality = (int)FRAME;
+        int lOrder3Length = (int)WFLength._5000;
+        int lOrder3Quality = (int)WFQuality.Frame;
         int lOrder3CutMethod = 0;
         List<BillonOrder> lAvailableBillonForOrder3 = new List<BillonOrder>();
         lAvailableBillonForOrder3.Add(new BillonOrder(new WFd400_07()));
@@ -217,8 +217,8 @@ public class WFUIHeadrigG4ProgrammingOrder : MonoBehaviour
         lOrderTmp = new Order((WFLength)lOrder3Length, (WFQuality)lOrder3Quality, (CutMethod)lOrder3CutMethod, lAvailableBillonForOrder3);
         m_Orders.Add("ORDER_3", lOrderTmp);
         // Order4 
-        int lOrder4Length = (int)WF5000;
-        int lOrder4Quality = (int)FRAME;
+        int lOrder4Length = (int)WFLength._5000;
+        int lOrder4Quality = (int)WFQuality.Frame;
         int lOrder4CutMethod = 1;
         List<BillonOrder> lAvailableBillonForOrder4 = new List<BillonOrder>();
         lAvailableBillonForOrder4.Add(new BillonOrder(new WFd500_05()));
@@ -227,8 +227,8 @@ public class WFUIHeadrigG4ProgrammingOrder : MonoBehaviour
         lOrderTmp = new Order((WFLength)lOrder4Length, (WFQuality)lOrder4Quality, (CutMethod)lOrder4CutMethod, lAvailableBillonForOrder4);
         m_Orders.Add("ORDER_4", lOrderTmp);
         // Order5 
-        int lOrder5Length = (int)WF3000;
-        int lOrder5Quality = (int)FRAME;
+        int lOrder5Length = (int)WFLength._3000;
+        int lOrder5Quality = (int)WFQuality.Frame;
         int lOrder5CutMethod = 1;
         List<BillonOrder> lAvailableBillonForOrder5 = new List<BillonOrder>();
         lAvailableBillonForOrder5.Add(new BillonOrder(new WFd500_06()));

@@ -53,6 +53,24 @@ namespace Quarevo.Rendering
 		}
 
 		/// <summary>
+		/// An angle in degrees brought into [0, 360).
+		/// </summary>
+		public static float Clamp360Degrees(float pAngle)
+		{
+			return PositiveMod(pAngle, 360.0f);
+		}
+
+		/// <summary>
+		/// The turn about the X axis in [0, 360), over the whole turn (eulerAngles.x stays within
+		/// ±90): the angle from up to the rotated up, seen along X.
+		/// </summary>
+		public static float Get360DegreesPitch(Quaternion pRotation)
+		{
+			Vector3 lUp = pRotation * Vector3.up;
+			return Clamp360Degrees(Mathf.Atan2(lUp.z, lUp.y) * Mathf.Rad2Deg);
+		}
+
+		/// <summary>
 		/// The point of segment [pA, pB] nearest to pPoint, and where it lies on the segment as a
 		/// ratio from pA (0) to pB (1). False when the point projects outside the segment (the
 		/// nearest point is then the closer end).

@@ -3,13 +3,11 @@ using Factory.Application.Guides;
 using Factory.Application.Guides.HUD;
 using Factory.Exercise.HeadrigG4;
 using UnityEngine;
-using FMEXP;
 using Factory.Analyzer;
 using Quarevo;
 using Quarevo.Analyzer;
 using Quarevo.Logger;
 using Quarevo.Vulcan.Object;
-using FMEV;
 using System.Collections.Generic;
 using TMPro;
 namespace Factory.Exercise.HeadrigG4

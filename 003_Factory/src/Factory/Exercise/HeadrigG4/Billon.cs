@@ -1,4 +1,3 @@
-using ESE;
 using Factory;
 using Factory.Tools;
 using UnityEngine;

@@ -292,9 +292,9 @@ namespace Factory.Exercise.HeadrigG4
         }
 
         protected float getAutopilotAfterBladePosition(WFSimulatorStation.WFLayout pLayout) {
-            // Thresholds are in normalized position and depend on the layout: the exterior
-            // maintenance layout uses 0.09 and 0.77, and every other layout uses 0.4 and 0.95.
-            return pLayout == WFSimulatorStation.WFLayout.EXTERIOR_MAINTENANCE
+            // Thresholds are in normalized position and depend on the layout: LAYOUT1
+            // uses 0.09 and 0.77, and every other layout uses 0.4 and 0.95.
+            return pLayout == WFSimulatorStation.WFLayout.LAYOUT1
                 ? C_CART_AUTOPILOT_END_POS_LAYOUT_1
                 : C_CART_AUTOPILOT_END_POS_LAYOUT_2;
         }
@@ -304,7 +304,7 @@ namespace Factory.Exercise.HeadrigG4
         }
 
         protected float getAutopilotBeforeBladePosition(WFSimulatorStation.WFLayout pLayout) {
-            return pLayout == WFSimulatorStation.WFLayout.EXTERIOR_MAINTENANCE
+            return pLayout == WFSimulatorStation.WFLayout.LAYOUT1
                 ? C_CART_AUTOPILOT_START_POS_LAYOUT_1
                 : C_CART_AUTOPILOT_START_POS_LAYOUT_2;
         }

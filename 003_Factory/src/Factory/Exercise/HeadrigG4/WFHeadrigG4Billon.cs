@@ -1,4 +1,3 @@
-using MbUtilities = Quarevo.FTZ.MbUtilities;
 using MbGameObjectTools = Quarevo.Rendering.MbGameObjectTools;
 using MbAttachOptions = Quarevo.Rendering.MbAttachOptions;
 using WFBillon = Factory.Application.WFBillon;
@@ -9,7 +8,7 @@ using WFDiameter = Factory.Application.WFBillonParameters.WFDiameter;
 using WFLength = Factory.Application.WFBillonParameters.WFLength;
 using WFBillonLibrary = Factory.Application.WFBillonLibrary;
 using WFBillonManager = Factory.Application.WFBillonManager;
-using WFConstants = Factory.Application.WFConstants;
+using WFConstants = Factory.WFConstants;
 using WFCuttableObject = Factory.Application.WFCuttableObject;
 using WFBillonScrapComponent = Factory.Application.WFBillonScrapComponent;
 using MbMathTools = Quarevo.Rendering.MbMathTools;

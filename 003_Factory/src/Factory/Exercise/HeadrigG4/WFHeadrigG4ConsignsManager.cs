@@ -189,7 +189,7 @@ namespace Factory.Exercise.HeadrigG4
 				WFAHeadrigG4Consign consign;
 				if ( order != null )
 				{
-					WFBillon nextBillon = order.PeekNextBillon();
+					WFUIHeadrigG4ProgrammingOrder.BillonOrder nextBillon = order.PeekNextBillon();
 					consign = nextBillon.GetConsign();
 				}
 				else

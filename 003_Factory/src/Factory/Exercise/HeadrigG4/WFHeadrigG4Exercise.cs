@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using ESE;
 using Factory;
 
 namespace Factory.Exercise.HeadrigG4

@@ -1,4 +1,3 @@
-using ESE;
 
 namespace Factory.Exercise.HeadrigG4
 {

@@ -300,7 +300,7 @@ namespace Factory.Exercise.HeadrigG4
 			}
 			{
 				String[] clawCollliders = new String[MbEnumTools.GetValuesCount<WFClawElementCollideState.WFEntry>()];
-				clawCollliders[(int)(WFClawElementCollideState.WFEntry.Blade)] = bladeCutterGOName;
+				clawCollliders[(int)(WFClawElementCollideState.WFEntry.C_BLADE)] = bladeCutterGOName;
 				
 				CartElement = new WFCartElement(mAnimations,clawCollliders);
 				CartElement.InitMaps(lSpawnPoint.transform.position.x, m_RetakeCircuit.WoodStockContainerPosition.x);
@@ -308,31 +308,31 @@ namespace Factory.Exercise.HeadrigG4
 				BladeGuideElement = new WFBladeGuideElement(mAnimations,this);
 				
 				mCollidesNames = new String[MbEnumTools.GetValuesCount<WFHeadrigG4BillonCollideState.WFEntry>()];
-				mCollidesNames[(int)WFHeadrigG4BillonCollideState.WFEntry.LoadingConveyor] = C_COL_PROVISION_CONVEYOR_NAME;
-				mCollidesNames[(int)WFHeadrigG4BillonCollideState.WFEntry.LoadingConveyorAppro] = C_COL_PROVISION_CONVEYOR_BUTEE_NAME;
-				mCollidesNames[(int)WFHeadrigG4BillonCollideState.WFEntry.Cart] = C_COL_CART_NAME;
-				mCollidesNames[(int)WFHeadrigG4BillonCollideState.WFEntry.CartRotateMeca1] = C_COL_CART_ROTATE_MECA_1_NAME;
-				mCollidesNames[(int)WFHeadrigG4BillonCollideState.WFEntry.CartRotateMeca2] = C_COL_CART_ROTATE_MECA_2_NAME;
+				mCollidesNames[(int)WFHeadrigG4BillonCollideState.WFEntry.C_PROVISION_CONVEYOR] = C_COL_PROVISION_CONVEYOR_NAME;
+				mCollidesNames[(int)WFHeadrigG4BillonCollideState.WFEntry.C_PROVISION_CONVEYOR_BUTEE] = C_COL_PROVISION_CONVEYOR_BUTEE_NAME;
+				mCollidesNames[(int)WFHeadrigG4BillonCollideState.WFEntry.C_CART] = C_COL_CART_NAME;
+				mCollidesNames[(int)WFHeadrigG4BillonCollideState.WFEntry.C_CART_ROTATE_MECA_1] = C_COL_CART_ROTATE_MECA_1_NAME;
+				mCollidesNames[(int)WFHeadrigG4BillonCollideState.WFEntry.C_CART_ROTATE_MECA_2] = C_COL_CART_ROTATE_MECA_2_NAME;
 				// Claw collider names are crossed over: entry Claw2 takes bloqueur01 and Claw1
 				// takes bloqueur02.
-				mCollidesNames[(int)WFHeadrigG4BillonCollideState.WFEntry.CartRotateClaw2] = C_COL_CART_ROTATE_CLAW_1_NAME;
-				mCollidesNames[(int)WFHeadrigG4BillonCollideState.WFEntry.CartRotateClaw1] = C_COL_CART_ROTATE_CLAW_2_NAME;
+				mCollidesNames[(int)WFHeadrigG4BillonCollideState.WFEntry.C_CART_ROTATE_CLAW_2] = C_COL_CART_ROTATE_CLAW_1_NAME;
+				mCollidesNames[(int)WFHeadrigG4BillonCollideState.WFEntry.C_CART_ROTATE_CLAW_1] = C_COL_CART_ROTATE_CLAW_2_NAME;
 
-				mCollidesNames[(int)WFHeadrigG4BillonCollideState.WFEntry.CartCaisson1] = CartElement.BorneElementSet.BorneElement1.CaissonColliderName;
-				mCollidesNames[(int)WFHeadrigG4BillonCollideState.WFEntry.CartCaisson2] = CartElement.BorneElementSet.BorneElement2.CaissonColliderName;
-				mCollidesNames[(int)WFHeadrigG4BillonCollideState.WFEntry.CartCaisson3] = CartElement.BorneElementSet.BorneElement3.CaissonColliderName;
-				mCollidesNames[(int)WFHeadrigG4BillonCollideState.WFEntry.CartCaisson4] = CartElement.BorneElementSet.BorneElement4.CaissonColliderName;
+				mCollidesNames[(int)WFHeadrigG4BillonCollideState.WFEntry.C_CART_CAISSON_1] = CartElement.BorneElementSet.BorneElement1.CaissonColliderName;
+				mCollidesNames[(int)WFHeadrigG4BillonCollideState.WFEntry.C_CART_CAISSON_2] = CartElement.BorneElementSet.BorneElement2.CaissonColliderName;
+				mCollidesNames[(int)WFHeadrigG4BillonCollideState.WFEntry.C_CART_CAISSON_3] = CartElement.BorneElementSet.BorneElement3.CaissonColliderName;
+				mCollidesNames[(int)WFHeadrigG4BillonCollideState.WFEntry.C_CART_CAISSON_4] = CartElement.BorneElementSet.BorneElement4.CaissonColliderName;
 
-				mCollidesNames[(int)WFHeadrigG4BillonCollideState.WFEntry.CartClaw1] = CartElement.BorneElementSet.ClawElement1.ColliderName;
-				mCollidesNames[(int)WFHeadrigG4BillonCollideState.WFEntry.CartClaw2] = CartElement.BorneElementSet.ClawElement2.ColliderName;
-				mCollidesNames[(int)WFHeadrigG4BillonCollideState.WFEntry.CartClaw3] = CartElement.BorneElementSet.ClawElement3.ColliderName;
-				mCollidesNames[(int)WFHeadrigG4BillonCollideState.WFEntry.CartClaw4] = CartElement.BorneElementSet.ClawElement4.ColliderName;
-				mCollidesNames[(int)WFHeadrigG4BillonCollideState.WFEntry.Blade] = bladeCutterGOName;
-				mCollidesNames[(int)WFHeadrigG4BillonCollideState.WFEntry.EvacuationConveyor] = C_COL_EVAC_CONVEYOR_2_PATTERN;
-				mCollidesNames[(int)WFHeadrigG4BillonCollideState.WFEntry.EvacuationGlissiere1] = C_COL_EVAC_CONVEYOR_G1_PATTERN;
-				mCollidesNames[(int)WFHeadrigG4BillonCollideState.WFEntry.EvacuationGlissiere2] = C_COL_EVAC_CONVEYOR_G2_PATTERN;
+				mCollidesNames[(int)WFHeadrigG4BillonCollideState.WFEntry.C_CART_CLAW_1] = CartElement.BorneElementSet.ClawElement1.ColliderName;
+				mCollidesNames[(int)WFHeadrigG4BillonCollideState.WFEntry.C_CART_CLAW_2] = CartElement.BorneElementSet.ClawElement2.ColliderName;
+				mCollidesNames[(int)WFHeadrigG4BillonCollideState.WFEntry.C_CART_CLAW_3] = CartElement.BorneElementSet.ClawElement3.ColliderName;
+				mCollidesNames[(int)WFHeadrigG4BillonCollideState.WFEntry.C_CART_CLAW_4] = CartElement.BorneElementSet.ClawElement4.ColliderName;
+				mCollidesNames[(int)WFHeadrigG4BillonCollideState.WFEntry.C_BLADE] = bladeCutterGOName;
+				mCollidesNames[(int)WFHeadrigG4BillonCollideState.WFEntry.C_EVACUATION_CONVEYOR] = C_COL_EVAC_CONVEYOR_2_PATTERN;
+				mCollidesNames[(int)WFHeadrigG4BillonCollideState.WFEntry.C_EVACUATION_CONVEYOR_G1] = C_COL_EVAC_CONVEYOR_G1_PATTERN;
+				mCollidesNames[(int)WFHeadrigG4BillonCollideState.WFEntry.C_EVACUATION_CONVEYOR_G2] = C_COL_EVAC_CONVEYOR_G2_PATTERN;
 
-				mCollidesNames[(int)WFHeadrigG4BillonCollideState.WFEntry.RetakeCircuit] = C_RETAKE_CIRCUIT_NAME;
+				mCollidesNames[(int)WFHeadrigG4BillonCollideState.WFEntry.C_RETAKE_CIRCUIT] = C_RETAKE_CIRCUIT_NAME;
 
 				// init controllers
 				mProvisionController = new WFProvisionControllerAutopilot(this);
@@ -1135,7 +1135,7 @@ namespace Factory.Exercise.HeadrigG4
                         m_TrapBillonLeft--;
 						// The trap consign is set after the billon is created, with its flag true
 						// on every level except easy.
-						mConsignManager.SetTrapConsign(mDifficulty != MbExerciseLevel.ME_EASY);
+						mConsignManager.SetTrapConsign(mDifficulty != MbExerciseLevel.BEGINNER);
                     }
 					else
                     {

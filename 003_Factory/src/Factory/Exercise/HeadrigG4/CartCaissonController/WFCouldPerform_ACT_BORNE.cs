@@ -13,7 +13,7 @@ namespace Factory.Exercise.HeadrigG4.CartCaissonController
                 // When the request comes from the GUI, the selection widgets are refreshed so they
                 // return to the real borne state after the rejected click. Other senders get only
                 // the rejection.
-                if (pSender == Factory.Application.WFEventSender.GUI)
+                if (pSender == Factory.Application.WFEventSender.DIVISION)
                 {
                     pTool.updateBorneSelectionDivisionUI();
                 }

@@ -16,7 +16,7 @@ namespace Factory.Exercise.HeadrigG4.DivisionController
         {
             // Only task mode applies the lock rule; any other mode returns an ignored result, not
             // a rejection.
-            if (pTool.getDivisionProgram().getMode() == WFDivisionProgram.Mode.MODE_TASK)
+            if (pTool.getDivisionProgram().getMode() == WFHeadrigG4DivisionProgram.WFMode.WF_FLOTTANT)
             {
                 return DefaultDivisionCheck.CouldPerform(pValue, pSender, pTool);
             }

@@ -165,13 +165,13 @@ namespace Factory.Exercise.HeadrigG4.DivisionController
 
         public override void autopilotOnEvent(WFAction pAction, float pValue, WFEventSender pSender)
         {
-            if (pAction >= WFAction.ACT_SYSTEM_WF_HEADRIG_DIVISION_LAYER_0_NORMAL &&
-                pAction <= WFAction.ACT_SYSTEM_WF_HEADRIG_DIVISION_LAYER_4_CONIC_ALL)
+            if (pAction >= WFAction.ACT_SYSTEM_DIVISION_SET_LAYER_0 &&
+                pAction <= WFAction.ACT_SYSTEM_DIVISION_SET_LAYER_4)
             {
-                // The layer number is the offset from LAYER_0_NORMAL, so these actions must stay
+                // The layer number is the offset from SET_LAYER_0, so these actions must stay
                 // contiguous and in order in the enum; for example the fifth action in the range
                 // gives layer 4.
-                setDivisionLayer(pAction - WFAction.ACT_SYSTEM_WF_HEADRIG_DIVISION_LAYER_0_NORMAL);
+                setDivisionLayer(pAction - WFAction.ACT_SYSTEM_DIVISION_SET_LAYER_0);
             }
         }
 
@@ -196,10 +196,10 @@ namespace Factory.Exercise.HeadrigG4.DivisionController
             mLastFlottantBuffer = string.Empty;
             mLastFixeBuffer = string.Empty;
 
-            if (pAction >= WFAction.ACT_SYSTEM_WF_HEADRIG_DIVISION_LAYER_0_NORMAL &&
-                pAction <= WFAction.ACT_SYSTEM_WF_HEADRIG_DIVISION_LAYER_4_CONIC_ALL)
+            if (pAction >= WFAction.ACT_SYSTEM_DIVISION_SET_LAYER_0 &&
+                pAction <= WFAction.ACT_SYSTEM_DIVISION_SET_LAYER_4)
             {
-                setDivisionLayer(pAction - WFAction.ACT_SYSTEM_WF_HEADRIG_DIVISION_LAYER_0_NORMAL);
+                setDivisionLayer(pAction - WFAction.ACT_SYSTEM_DIVISION_SET_LAYER_0);
             }
 
             if (mShortcutKeys.ContainsKey(pAction))

@@ -30,7 +30,7 @@ namespace Factory.Exercise.HeadrigG4.RetakeCircuitControllerAutopilot
                         mTool.isCartRetakeCircuitProvisioningAllowed() &&
                         !m_RetakeCircuit.DetectedScraps)
                     {
-                        if (m_RetakeCircuit.armState == RetakeCircuit.ArmState.INACTIF)
+                        if (m_RetakeCircuit.armState == RetakeCircuit.ArmState.Down)
                         {
                             //activate the arm before anything to optimize
                             if (!m_RetakeCircuit.DetectedScraps)
@@ -47,7 +47,7 @@ namespace Factory.Exercise.HeadrigG4.RetakeCircuitControllerAutopilot
                 }
                 else if (m_RetakeCircuit.DetectedScrapNeedRetake() == true)
                 {
-                    if (m_RetakeCircuit.armState == RetakeCircuit.ArmState.INACTIF)
+                    if (m_RetakeCircuit.armState == RetakeCircuit.ArmState.Down)
                     {
                         checkAndSendIfValid(WFAction.ACT_RETAKE_ON, 0f, WFEventSender.INTERNAL, false);
                     }
