@@ -1,7 +1,6 @@
 // Stand-in for the Unity engine: what the Headrig exercise uses beyond the rest of the stand-in.
 // A copied Animation gets states of its own for the original's clips (times and speeds of the
-// copy), and a MeshCollider's bounds are those of its mesh.
-using System.Linq;
+// copy).
 
 namespace UnityEngine
 {
