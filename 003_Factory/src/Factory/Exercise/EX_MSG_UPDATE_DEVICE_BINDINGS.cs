@@ -30,7 +30,7 @@ namespace Factory.Exercise
         public static JSONArray BuildBindingsArray(WFBindings pBinding)
         {
             JSONArray lRet = new JSONArray();
-            foreach (var lBinding in pBinding)
+            foreach (KeyValuePair<WFEvent, WFBinding> lBinding in pBinding)
             {
                 JSONClass lNode = new JSONClass();
                 lNode.Add("event", new JSONData(lBinding.Key.ToString()));
@@ -68,7 +68,7 @@ namespace Factory.Exercise
                         // Only the first assignment is looked at. If it is a division digit key,
                         // lAction stays empty and the key is skipped, so digit keys never appear
                         // in the table.
-                        foreach (var lAssign in lPair.Value)
+                        foreach (KeyValuePair<WFEvent, WFBinding> lAssign in lPair.Value)
                         {
                             var lEvent = lAssign.Value.getAction();
                             if (lEvent == WFAction.ACT_SYSTEM_DIVISION_KEY_0_PRESSED ||

@@ -16,15 +16,6 @@ using Factory.StateMachine;
 namespace Factory.Exercise
 {
     /// <summary>
-    /// Delegate used to check if a pAction can be performed with the given dataToTest.
-    /// </summary>
-    /// <param name="pDataToCheck">Data to check if we could perform pAction</param>
-    /// <param name="pSender">The one who sent this</param>
-    /// <param name="pStation">Current station</param>
-    /// <returns></returns>
-    public delegate WFCouldPerformResult CouldPerformActionDelegate<T>(float pDataToCheck, WFEventSender pSender, T pStation);
-
-    /// <summary>
     /// Abstract controller.
     /// </summary>
     /// <typeparam name="T">Tool of this controller.</typeparam>
