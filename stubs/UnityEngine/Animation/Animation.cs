@@ -80,6 +80,8 @@ namespace UnityEngine
             if (clip == null) clip = pClip;
         }
         public void RemoveClip(string pName) { mStates.RemoveAll(s => s.name == pName); }
+        /// <summary>Instantiate: the copy gets states of its own for the original's clips, as Unity copies them.</summary>
+        internal void CopyStates(Animation pOriginal) { foreach (var s in pOriginal.mStates) mStates.Add(new AnimationState { mOwner = this, name = s.name, clip = s.clip, wrapMode = s.wrapMode, layer = s.layer }); }
         public bool Play() { return clip != null && Play(mStates.FirstOrDefault(s => s.clip == clip)?.name); }
         public bool Play(PlayMode pMode) { return Play(); }
         public bool Play(string pName) { return Play(pName, PlayMode.StopSameLayer); }
