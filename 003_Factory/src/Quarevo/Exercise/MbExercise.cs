@@ -12,8 +12,8 @@ namespace Quarevo.Exercise
     /// onMessageToSend, out through the context when that returns true, and then
     /// EX_MSG_STEP_ENDED leaves the step for the next one (the run succeeds after the last one),
     /// and EX_MSG_FATAL_ERROR ends the run as failed (FAILURE_FATAL, its cause as the failure
-    /// code). At its end the run scores its results, calls onExerciseEnded and destroys its
-    /// context; update then returns EXERCISE_ENDED.
+    /// code). At its end the run destroys its context, scores its results and calls
+    /// onExerciseEnded; update then returns EXERCISE_ENDED.
     /// </summary>
     public abstract class MbExercise<C, S, T> : MbIExercise
         where C : MbExerciseContext<T>
@@ -179,9 +179,10 @@ namespace Quarevo.Exercise
         }
 
         /// <summary>
-        /// The step entered is left, the results take the failure code and their score (a success
-        /// under the variation's threshold becomes FAILED), then onExerciseEnded runs with the
-        /// results' status and the context is destroyed.
+        /// The step entered is left and the context is destroyed (its analyzers score their learning
+        /// variables as they are cleared), then the results take the failure code and their score (a
+        /// success under the variation's threshold becomes FAILED) and onExerciseEnded runs with the
+        /// results' status.
         /// </summary>
         protected void endExercise(MbScoreStatus pStatus, string pFailureCode)
         {
@@ -190,10 +191,10 @@ namespace Quarevo.Exercise
             {
                 leaveStep();
             }
+            mContext.destroy();
             getResults().FailureCode = pFailureCode;
             getResults().finished(pStatus, mContext.getExercise().SuccessThreshold);
             onExerciseEnded(getResults().Status);
-            mContext.destroy();
         }
     }
 }
