@@ -20,10 +20,10 @@ namespace Factory.Exercise.Canter
         protected static readonly string C_EFFECT_OBJ_NAME = "effectPlane_";
         protected static readonly string C_OVERLAY_OBJ_NAME = "overlay_";
 
-        protected static readonly string C_ALERT_TEXTURE  = "Graphics\\Models\\Canter\\Misc\\screenAlert.png";
-        protected static readonly string C_NOISE_TEXTURE  = "Graphics\\Models\\Canter\\Misc\\screenNoise.png";
-        protected static readonly string C_OFF_TEXTURE    = "Graphics\\Models\\Canter\\Misc\\screenOff.png";
-        protected static readonly string C_OVERLAY_TEX_PATH = "Graphics\\Models\\Canter\\Misc\\Overlays\\";
+        protected static readonly string C_ALERT_TEXTURE  = "Graphics/Models/Canter/Misc/screenAlert.png";
+        protected static readonly string C_NOISE_TEXTURE  = "Graphics/Models/Canter/Misc/screenNoise.png";
+        protected static readonly string C_OFF_TEXTURE    = "Graphics/Models/Canter/Misc/screenOff.png";
+        protected static readonly string C_OVERLAY_TEX_PATH = "Graphics/Models/Canter/Misc/Overlays/";
         protected static readonly int    C_RTT_RES_X = 640;
         protected static readonly int    C_RTT_RES_Y = 360;
 
