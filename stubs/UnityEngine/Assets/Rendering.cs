@@ -113,11 +113,14 @@ namespace UnityEngine
     public partial class Renderer : Component
     {
         private Material[] mMaterials = { new Material((Shader)null) };
+        // material and materials give the renderer copies of its own, made at their first use (a
+        // copy made by Instantiate shares the original's materials until then), as Unity does.
+        [System.NonSerialized] private bool mInstanced;
         public bool enabled { get; set; } = true;
         public bool isVisible { get { return enabled && gameObject.activeInHierarchy; } }
-        public Material material { get { return mMaterials.Length > 0 ? mMaterials[0] : null; } set { if (mMaterials.Length == 0) mMaterials = new Material[1]; mMaterials[0] = value; } }
-        public Material sharedMaterial { get { return material; } set { material = value; } }
-        public Material[] materials { get { return mMaterials; } set { mMaterials = value; } }
+        public Material material { get { return materials.Length > 0 ? mMaterials[0] : null; } set { sharedMaterial = value; mInstanced = true; } }
+        public Material sharedMaterial { get { return mMaterials.Length > 0 ? mMaterials[0] : null; } set { if (mMaterials.Length == 0) mMaterials = new Material[1]; mMaterials[0] = value; } }
+        public Material[] materials { get { if (!mInstanced) { mInstanced = true; mMaterials = mMaterials.Select(m => m != null ? new Material(m) : null).ToArray(); } return mMaterials; } set { mMaterials = value; mInstanced = true; } }
         public Material[] sharedMaterials { get { return mMaterials; } set { mMaterials = value; } }
         public int sortingOrder { get; set; }
         public bool receiveShadows { get; set; }
