@@ -59,10 +59,15 @@ namespace FactoryTests
 
 		private static MbTCPAsyncServer Start(out WFSimulatorContext pContext)
 		{
-			Assert.StartsWith(MbUtilities.GetAssetsDirectory(), WFConstants.C_STATION_CONFIG_FILE_PATH);
-			// What the Simu scene holds for a run: the camera, the overlay of a failed run, the HUD roots.
+			Assert.True(WFConstants.C_STATION_CONFIG_FILE_PATH.StartsWith(MbUtilities.GetAssetsDirectory()), "WFConstants was used before the data path was set (a test method that names it has it initialized when compiled)");
+			// The GUI half of the player makes the simulator (its platform) in WFInterfaceContext.
+			TestHost.ClearStatics(typeof(WFSimulator));
+			new WFSimulator();
+			// What the Simu scene holds for a run: the camera, the overlays of a failed run and of a handling
+			// error, the HUD roots.
 			new GameObject("Main Camera", typeof(Camera)) { tag = "MainCamera" };
 			new GameObject("exerciseFailed", typeof(GUITexture));
+			new GameObject("guideWarnManipulationError", typeof(GUITexture));
 			new GameObject(WFConstants.C_ROOT_HUD_NAME);
 			new GameObject(WFConstants.C_ROOT_HUD_GUIDE_NAME);
 			new GameObject(WFConstants.C_ROOT_HUD_GUIDE_FREE_PLACEMENT_NAME);
@@ -233,10 +238,18 @@ namespace FactoryTests
 
 		public WFICanterChainElement Element(WFAction pSelectAction) { return Tool.getElement(pSelectAction); }
 
+		/// <summary>Whether the HUD indicator of that name is on (green).</summary>
+		public static bool IsOn(string pIndicator)
+		{
+			return GameObject.Find(pIndicator).transform.Find("ico_autopilotAppro").GetComponent<Renderer>().material.color == WFConstants.C_DEFAULT_GREEN;
+		}
+
 		public void Dispose()
 		{
+			// Each side of the link takes two seconds to stop: both at once.
+			var lStop = System.Threading.Tasks.Task.Run(() => Gui.stopConnection());
 			Context.destroy();
-			Gui.stopConnection();
+			lStop.Wait();
 			Engine.Reset();
 			Engine.FrameTime = 1f / 60f;
 			try { Directory.Delete(mPersistent, true); } catch (IOException) { }
