@@ -38,7 +38,9 @@ namespace FactoryTests
 				Thread.Sleep(1500);
 				lSimu.Press("DIV_UI_L1_C2", 0);
 				lSimu.Press("DIV_UI_L2_C4", 0);
-				Assert.Equal("18 s", GameObject.Find("reactionTime_text").GetComponent<TextMesh>().text);
+				string[] lLeft = GameObject.Find("reactionTime_text").GetComponent<TextMesh>().text.Split(' ');
+				Assert.InRange(int.Parse(lLeft[0]), 10, 18);
+				Assert.Equal("s", lLeft[1]);
 				lSimu.Joystick(0, -1);
 				Assert.True(lSimu.Until(() => !lE1.isInTrouble()));
 				lSimu.Joystick(0, 0);

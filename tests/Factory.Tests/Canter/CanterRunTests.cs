@@ -37,8 +37,9 @@ namespace FactoryTests
 
 				// Element 4 full, the canter's fourth billon stops the whole chain until its eater takes a product.
 				Assert.True(lSimu.Until(() => lP1.isFull() && lMain.isManuallyControlled()));
-				Assert.Equal(3, (int)lSimu.Last(EX_MSG_TO_UI_UPDATE_CANTER.ID)["P1P"].AsInt);
-				Assert.Equal(4, (int)lSimu.Last(EX_MSG_TO_UI_UPDATE_CANTER.ID)["P1Q"].AsInt);
+				// The page is told the products made and ordered (every 50 ms).
+				Assert.True(lSimu.Until(() => lSimu.Last(EX_MSG_TO_UI_UPDATE_CANTER.ID)["P1P"].AsInt == 3));
+				Assert.Equal(4, lSimu.Last(EX_MSG_TO_UI_UPDATE_CANTER.ID)["P1Q"].AsInt);
 				Assert.True(lSimu.Until(() => lP1.getBillonsCount() == 2));
 				Assert.True(lMain.isManuallyControlled());
 				lSimu.Press("DIV_UI_L2_C1", 0); // start the chain
