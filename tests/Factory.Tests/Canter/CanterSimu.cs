@@ -48,8 +48,6 @@ namespace FactoryTests
 		{
 			Engine.Reset();
 			TestHost.ClearStatics(typeof(MbLogger));
-			// Set before any method that names WFConstants is compiled: WFConstants keeps the station
-			// folder of the data path it first sees, so every trainer test takes the real data.
 			Application.SetPaths(Program.FindAssets(), mPersistent);
 			UnityEngine.Random.InitState(7);
 			// Frames of 50 ms of game time: the conveyors move as they would, in fewer frames.
@@ -59,7 +57,7 @@ namespace FactoryTests
 
 		private static MbTCPAsyncServer Start(out WFSimulatorContext pContext)
 		{
-			Assert.True(WFConstants.C_STATION_CONFIG_FILE_PATH.StartsWith(MbUtilities.GetAssetsDirectory()), "WFConstants was used before the data path was set (a test method that names it has it initialized when compiled)");
+			TestHost.PointStationFoldersAtDataPath();
 			// The GUI half of the player makes the simulator (its platform) in WFInterfaceContext.
 			TestHost.ClearStatics(typeof(WFSimulator));
 			new WFSimulator();

@@ -57,11 +57,7 @@ namespace FactoryTests
 				foreach (string lRoot in new[] { "RootHUD", "RootHUDGuide", "RootHUDGuideFree" }) new GameObject(lRoot);
 			});
 			Engine.LoadFirstScene("Simu");
-			// The station folder is read from dataPath once per process, as the first class that
-			// names it loads: made again here for this test's dataPath.
-			string lStations = MbUtilities.GetAssetsDirectory() + "/Config/ERM_PLATFORM/";
-			typeof(WFConstants).GetField("C_STATION_CONFIG_FILE_PATH").SetValue(null, lStations);
-			typeof(WFHeadrigStationConfig).GetField("C_PATH", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).SetValue(null, lStations + "ScieDeTete/");
+			TestHost.PointStationFoldersAtDataPath();
 			Engine.Step();
 
 			new WFSimulator();
