@@ -22,14 +22,18 @@ namespace FactoryPlayer
             });
             Engine.RegisterScene(1, "Simu", () =>
             {
-                var lCamera = new GameObject("Main Camera", typeof(Camera)) { tag = "MainCamera" };
+                new GameObject("Main Camera", typeof(Camera)) { tag = "MainCamera" };
                 new GameObject("wallpaper");
-                Add(new GameObject("WF_SIMU"), "WF_SIMU");
+                foreach (var lRoot in new[] { "RootHUD", "RootHUDGuide", "RootHUDGuideFree" }) new GameObject(lRoot);
+                // The failed overlay and the manipulation error blink: hidden until an exercise shows them.
+                new GameObject("exerciseFailed", typeof(GUITexture)).GetComponent<GUITexture>().enabled = false;
+                new GameObject("guideWarnManipulationError", typeof(GUITexture)).GetComponent<GUITexture>().enabled = false;
+                new GameObject("WF_SIMU", typeof(Factory.Application.WF_SIMU));
             });
             Engine.RegisterScene(2, "GUI", () =>
             {
-                Add(new GameObject("WF_GUI"), "WF_GUI");
-                Add(new GameObject("LocaleManager"), "WFLocaleManager");
+                new GameObject("WF_GUI", typeof(Factory.Application.WF_GUI));
+                new GameObject("LocaleManager", typeof(WFLocaleManager));
             });
             return "Boot";
         }
