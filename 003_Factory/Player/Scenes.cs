@@ -1,6 +1,5 @@
 // The scenes of the two programs, as the editor would have saved them: the GameObjects, the
-// components that the project's code carries, and the fields set in the inspector. A component
-// whose class is not in the build yet is named in the log instead.
+// components that the project's code carries, and the fields set in the inspector.
 using System;
 using UnityEngine;
 
@@ -22,12 +21,7 @@ namespace FactoryPlayer
             });
             Engine.RegisterScene(1, "Simu", () =>
             {
-                new GameObject("Main Camera", typeof(Camera)) { tag = "MainCamera" };
-                new GameObject("wallpaper");
-                foreach (var lRoot in new[] { "RootHUD", "RootHUDGuide", "RootHUDGuideFree" }) new GameObject(lRoot);
-                // The failed overlay and the manipulation error blink: hidden until an exercise shows them.
-                new GameObject("exerciseFailed", typeof(GUITexture)).GetComponent<GUITexture>().enabled = false;
-                new GameObject("guideWarnManipulationError", typeof(GUITexture)).GetComponent<GUITexture>().enabled = false;
+                SimuObjects();
                 new GameObject("WF_SIMU", typeof(Factory.Application.WF_SIMU));
             });
             Engine.RegisterScene(2, "GUI", () =>
@@ -38,16 +32,18 @@ namespace FactoryPlayer
             return "Boot";
         }
 
-        /// <summary>Adds the project's component of that class name, or says that it is not in the build yet.</summary>
-        public static Component Add(GameObject pObject, string pType)
+        /// <summary>What the Simu scene holds beside WF_SIMU: the objects that its code looks up by name.</summary>
+        public static void SimuObjects()
         {
-            var lType = typeof(AutoLoadScene).Assembly.GetType(pType);
-            if (lType == null)
-            {
-                Debug.LogWarning($"Scene {pObject.scene.name}: {pType} on '{pObject.name}' is not in the build yet");
-                return null;
-            }
-            return pObject.AddComponent(lType);
+            new GameObject("Main Camera", typeof(Camera)) { tag = "MainCamera" };
+            new GameObject("wallpaper");
+            foreach (var lRoot in new[] { "RootHUD", "RootHUDGuide", "RootHUDGuideFree" }) new GameObject(lRoot);
+            // The failed overlay and the manipulation error blink: hidden until an exercise shows them.
+            new GameObject("exerciseFailed", typeof(GUITexture)).GetComponent<GUITexture>().enabled = false;
+            new GameObject("guideWarnManipulationError", typeof(GUITexture)).GetComponent<GUITexture>().enabled = false;
+            // The in-cabin camera screen with its programming-order panel (a prefab instance in the scene).
+            var lCameraScreen = Resources.Load<GameObject>("Simu/cameraScreen");
+            if (lCameraScreen != null) UnityEngine.Object.Instantiate(lCameraScreen).name = lCameraScreen.name;
         }
     }
 }

@@ -1,0 +1,152 @@
+using System;
+using System.Collections;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using Factory.Application;
+using Factory.StateMachine;
+using FactoryPlayer;
+using Quarevo.Logger;
+using UnityEngine;
+using Xunit;
+
+namespace FactoryTests
+{
+	/// <summary>
+	/// The trainer's two halves in one process, as the factory start joins them, behind their licence
+	/// gates: the GUI and Simu applications built and initialized as WF_GUI and WF_SIMU do, then what
+	/// their INIT states do before the gate (the link, the Vulcan session, the preloading page), and
+	/// both state machines left in INIT, which goes on once the page is loaded and the link is up.
+	/// The data are a copy of 003_Factory/Assets with the link on a free port; the page's script is
+	/// played through the Coherent UI stand-in.
+	/// </summary>
+	public sealed class Trainer : IDisposable
+	{
+		private readonly TestHost mHost = new TestHost(typeof(MbLogger), typeof(Factory.WFSimulator));
+		public readonly WFInterfaceApplication Gui;
+		public readonly WFSimulatorApplication Simu;
+		private CoherentUIView mView;
+
+		public Trainer()
+		{
+			string lAssets = Path.Combine(mHost.Root, "Assets");
+			TestHost.CopyDirectory(Program.FindAssets(), lAssets);
+			Application.SetPaths(lAssets, Path.Combine(mHost.Root, "Persistent"));
+			TestHost.PointStationFoldersAtDataPath();
+			string lCommon = Path.Combine(lAssets, "Config/configCommon.ini");
+			File.WriteAllText(lCommon, File.ReadAllText(lCommon).Replace("serverPort=40100", "serverPort=" + FreePort()));
+			// The billons' wood grain (half a minute to make here) taken as made: a blank one in the cache.
+			typeof(WFTexture3DManager).GetMethod("AddAndManageInternalTextureCache", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic)
+				.Invoke(null, new object[] { WFBillonManager.GetTex3DGenerationContextForWoodType(WFBillonParameters.WFWoodType.PINUS_PINASTER), new Texture3D(1, 1, 1, TextureFormat.RGBA32, false) });
+			Engine.RegisterScene(0, "Trainer", () =>
+			{
+				Scenes.SimuObjects();
+				new GameObject("LocaleManager", typeof(WFLocaleManager));
+			});
+			Engine.LoadFirstScene("Trainer");
+
+			Simu = new WFSimulatorApplication();
+			Simu.initialize();
+			Gui = new WFInterfaceApplication();
+			Gui.initialize();
+			var lGuiObject = new GameObject("WF_GUI");
+			Gui.getContext().getUIManager().addDefaultView(lGuiObject, true, false);
+			mView = lGuiObject.GetComponent<CoherentUIView>();
+
+			Passed(Simu.getContext().getLicenseManager());
+			Passed(Gui.getContext().getLicenseManager());
+			// INIT of both sides up to their licence gates.
+			Simu.getContext().getNetworkLink().startConnection();
+			Simu.getContext().getStandbyManager().setStatus(true);
+			Gui.getContext().getJoystickManager().initialize();
+			Gui.getContext().getNetworkLink().startConnection();
+			Gui.getContext().getDBManager().startConnection();
+			Gui.getContext().loadNavigationResource("preloadingPage");
+			StartIn(Simu, WFSimulatorStatesList.SL_INIT);
+			StartIn(Gui, WFInterfaceStatesList.SL_INIT);
+		}
+
+		/// <summary>
+		/// What a passed licence check leaves in the licence manager: decoded, valid for a year, with the
+		/// rights on the three stations' domains and exercises. No licence file, key or signature is made.
+		/// </summary>
+		private static void Passed(Quarevo.License.MbLicenseManager pManager)
+		{
+			var lImpl = Engine.Get(pManager, "mImpl");
+			Engine.Set(pManager, "mDecodeResult", Quarevo.License.MbDecodeResult.DR_OK);
+			Engine.Set(lImpl, "mDecodeResult", Quarevo.License.MbDecodeResult.DR_OK);
+			Engine.Set(lImpl, "mExpirationDate", DateTime.Now.AddDays(365));
+			Engine.Set(lImpl, "mSerial", "SN-TEST");
+			Engine.Set(lImpl, "mLicenseeName", "Test site");
+			Engine.Set(lImpl, "mRights", typeof(Factory.WFComConstants).GetFields().Where(f => f.Name.StartsWith("C_DOMAIN_") || f.Name.StartsWith("C_EXERCISE_")).Select(f => f.GetValue(null) as string).Where(r => r != null).ToArray());
+		}
+
+		private static int FreePort()
+		{
+			var lListener = new TcpListener(IPAddress.Loopback, 0);
+			lListener.Start();
+			int lPort = ((IPEndPoint)lListener.LocalEndpoint).Port;
+			lListener.Stop();
+			return lPort;
+		}
+
+		/// <summary>The state machine's active state, set without its onEnter (where the gate is).</summary>
+		private static void StartIn(object pApplication, object pState)
+		{
+			var lMachine = Engine.Get(pApplication, "mStateMachine");
+			Engine.Set(lMachine, "mActiveState", ((IDictionary)Engine.Get(lMachine, "mStates"))[pState]);
+		}
+
+		public object GuiState { get { return ((dynamic)Engine.Get(Engine.Get(Gui, "mStateMachine"), "mActiveState")).getId(); } }
+		public object SimuState { get { return ((dynamic)Engine.Get(Engine.Get(Simu, "mStateMachine"), "mActiveState")).getId(); } }
+
+		/// <summary>One frame of the player: the engine, then both applications as WF_GUI and WF_SIMU update them.</summary>
+		public void Step()
+		{
+			Engine.Step();
+			Simu.update();
+			Gui.update();
+			System.Threading.Thread.Sleep(2);
+		}
+
+		/// <summary>Runs frames until the condition holds (at most about 20 s).</summary>
+		public bool RunUntil(Func<bool> pCondition, int pFrames = 2000)
+		{
+			for (int i = 0; i < pFrames; i++) { if (pCondition()) return true; Step(); System.Threading.Thread.Sleep(8); }
+			return pCondition();
+		}
+
+		/// <summary>What the page's script sends: "event ViewReady", "call msgToApp 4 {...}".</summary>
+		public void Page(string pLine) { Assert.True(CoherentUIView.PageSends("WF_GUI", pLine), pLine); }
+		public void Send(Factory.UI.WFUIMessages pId, string pJson = "{}") { Page("call msgToApp " + (int)pId + " " + pJson); }
+
+		/// <summary>Waits until the screen's page is loaded, then plays its script's start: ViewReady, then PAGE_LOADED.</summary>
+		public void OnPage(string pPage)
+		{
+			Assert.True(RunUntil(() => mView.HasPage && mView.PageFile.EndsWith("/" + pPage)), "page " + pPage + " not shown; it is " + mView.PageFile);
+			Page("event ViewReady");
+			Send(Factory.UI.WFUIMessages.UI_MSG_PAGE_LOADED);
+		}
+
+		/// <summary>Runs frames until the page has received that message; returns its JSON.</summary>
+		public string Await(Factory.UI.WFUIMessages pId)
+		{
+			string lPrefix = "msgFromApp " + (int)pId + " ";
+			int lFrom = Triggered.Count;
+			Assert.True(RunUntil(() => Triggered.Skip(lFrom).Any(t => t.StartsWith(lPrefix))), pId + " not received");
+			return Triggered.Skip(lFrom).First(t => t.StartsWith(lPrefix)).Substring(lPrefix.Length);
+		}
+
+		/// <summary>The messages sent to the page: "msgFromApp &lt;id&gt; &lt;json&gt;".</summary>
+		public System.Collections.Generic.List<string> Triggered { get { return mView.View.Triggered; } }
+
+		public void Dispose()
+		{
+			Gui?.destroy();
+			Simu?.destroy();
+			mHost.Dispose();
+		}
+	}
+
+}

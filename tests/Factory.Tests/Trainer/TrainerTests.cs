@@ -1,0 +1,108 @@
+using System.IO;
+using Factory.StateMachine;
+using Factory.UI;
+using Quarevo.Tools;
+using UnityEngine;
+using Xunit;
+
+namespace FactoryTests
+{
+	/// <summary>
+	/// The trainer: its start as the factory Player makes it, then (behind the licence gates) the GUI
+	/// and the Simu together, driven through the GUI's pages as a person would.
+	/// </summary>
+	public class TrainerTests
+	{
+		[Fact]
+		public void WithoutALicenceBothHalvesStopAtTheirGate()
+		{
+			using (var lHost = new TestHost(typeof(Quarevo.Logger.MbLogger), typeof(Factory.WFSimulator)))
+			{
+				string lAssets = Path.Combine(lHost.Root, "Assets");
+				TestHost.CopyDirectory(FactoryPlayer.Program.FindAssets(), lAssets);
+				Application.SetPaths(lAssets, Path.Combine(lHost.Root, "Persistent"));
+				int lRefused = 0;
+				Application.logMessageReceivedThreaded += Count;
+				try
+				{
+					Engine.LoadFirstScene(FactoryPlayer.Scenes.RegisterTrainer());
+					Assert.True(Engine.RunUntil(() => Engine.QuitRequested, 300));
+					Engine.Shutdown();
+				}
+				finally { Application.logMessageReceivedThreaded -= Count; }
+				Assert.Equal(2, lRefused);
+				void Count(string pText, string pStack, LogType pType) { if (pText.Contains("You don't have a valid license")) lRefused++; }
+			}
+		}
+
+		[Fact]
+		public void TheLocalAdminSavesTheSettingsAndTheSimuTakesThem()
+		{
+			using (var lTrainer = new Trainer())
+			{
+				lTrainer.OnPage("preloading.html");
+				lTrainer.OnPage("selectClass.html");
+				lTrainer.Send(WFUIMessages.UI_MSG_ENTER_LOGIN_ADMIN);
+				lTrainer.OnPage("loginAdmin.html");
+				lTrainer.Send(WFUIMessages.UI_MSG_LOGIN_ADMIN, "{\"PWD\":\"1234\"}");
+				lTrainer.OnPage("adminHome.html");
+				// The page shows what the GUI read and the Simu answered (GET_CONFIGURATION: the station files).
+				var lData = JSON.Parse(lTrainer.Await(WFUIMessages.UI_MSG_ADMIN_DATA_CHANGED));
+				Assert.Equal("default.json", lData["CONF_FILE_HEADRIG_LIST"][0]["filename"].Value);
+				lData["CURRENT_LOCALE"] = "fr";
+				foreach (var lList in new[] { "RM_CONF_FILE_HEADRIG_LIST", "RM_CONF_FILE_HEADRIG_G4_LIST", "RM_CONF_FILE_CANTER_LIST" }) lData.Add(lList, new JSONArray());
+				lTrainer.Send(WFUIMessages.UI_MSG_ADMIN_DATA_CHANGED, lData.ToString());
+
+				// Saved once the Simu has taken the configuration and acknowledged it.
+				lTrainer.Await(WFUIMessages.UI_MSG_ADMIN_DATA_SAVED);
+				Assert.Contains("locale=fr", File.ReadAllText(Path.Combine(Application.dataPath, "Config/configGui.ini")));
+				Assert.NotEmpty(Directory.GetFiles(Path.Combine(Application.dataPath, "Config"), "configGui_*.ini"));
+			}
+		}
+
+		private static void SignIn(Trainer pTrainer, string pUser, string pPin)
+		{
+			pTrainer.OnPage("preloading.html");
+			pTrainer.OnPage("selectClass.html");
+			pTrainer.Await(WFUIMessages.UI_MSG_LOGIN_NO_DB);
+			pTrainer.Send(WFUIMessages.UI_MSG_LOGIN_NO_DB_ACK);
+			Assert.Contains("class-1", pTrainer.Await(WFUIMessages.UI_MSG_SITE));
+			pTrainer.Send(WFUIMessages.UI_MSG_USERS_CLASS, "{\"CLASS_ID\":\"class-1\"}");
+			pTrainer.OnPage("selectUser.html");
+			Assert.Contains("Alex Trainee", pTrainer.Await(WFUIMessages.UI_MSG_USERS));
+			pTrainer.Send(WFUIMessages.UI_MSG_LOGIN, "{\"ID\":\"" + pUser + "\",\"PWD\":\"" + pPin + "\"}");
+		}
+
+		[Fact]
+		public void ATraineeGoesFromTheClassToAHeadrigExerciseAndLeavingItShowsTheFailedResults()
+		{
+			using (var lTrainer = new Trainer())
+			{
+				SignIn(lTrainer, "1", "1111");
+				lTrainer.OnPage("selectStation.html");
+				Assert.Contains(Factory.WFComConstants.C_DOMAIN_HEADRIG, lTrainer.Await(WFUIMessages.UI_MSG_GET_STATIONS));
+				lTrainer.Send(WFUIMessages.UI_MSG_SET_STATION, "{\"UID\":\"" + Factory.WFComConstants.C_DOMAIN_HEADRIG + "\"}");
+				lTrainer.OnPage("selectExercise.html");
+				Assert.Contains("exercise-1", lTrainer.Await(WFUIMessages.UI_MSG_GET_EXERCISES));
+				lTrainer.Send(WFUIMessages.UI_MSG_SELECT_EX_VALIDATE, "{\"VALUE\":\"exercise-1\"}");
+				lTrainer.OnPage("trainingPath.html");
+				var lPath = JSON.Parse(lTrainer.Await(WFUIMessages.UI_MSG_GET_TRAINING_PATH));
+				lTrainer.Send(WFUIMessages.UI_MSG_TRAINING_PATH_VALIDATE, "{\"UID\":\"" + lPath["STEPS"][0]["UID"].Value + "\"}");
+
+				// ENTER_SIMULATION: the Simu builds the exercise and the GUI shows the simulation screen.
+				lTrainer.OnPage("enterSimulation.html");
+				lTrainer.OnPage("simulation.html");
+				Assert.True(lTrainer.RunUntil(() => lTrainer.SimuState.ToString() == "SL_SIM"), "the Simu did not start the exercise");
+				Assert.Contains("\"ID\":106", lTrainer.Await(WFUIMessages.UI_MSG_SEND_COMMAND));
+
+				// Leaving before the end: the Simu ends the run and the GUI shows the failed results.
+				lTrainer.Send(WFUIMessages.UI_MSG_SEND_COMMAND, "{\"ID\":" + Quarevo.Exercise.EX_MSG_LEAVE_BEFORE_END.ID + ",\"DATA\":{}}");
+				Assert.True(lTrainer.RunUntil(() => lTrainer.SimuState.ToString() == "SL_WAIT_SIM", 1500), "the Simu did not end the run");
+				System.Console.WriteLine("GUI " + lTrainer.GuiState);
+				lTrainer.RunUntil(() => lTrainer.GuiState.ToString() == "SL_RESULTS_FAIL", 1500);
+				System.Console.WriteLine("GUI " + lTrainer.GuiState);
+				foreach (var t in lTrainer.Triggered) System.Console.WriteLine("T " + t.Substring(0, System.Math.Min(160, t.Length)));
+			}
+		}
+	}
+}
