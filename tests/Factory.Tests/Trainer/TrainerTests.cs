@@ -98,10 +98,9 @@ namespace FactoryTests
 				// Leaving before the end: the Simu ends the run and the GUI shows the failed results.
 				lTrainer.Send(WFUIMessages.UI_MSG_SEND_COMMAND, "{\"ID\":" + Quarevo.Exercise.EX_MSG_LEAVE_BEFORE_END.ID + ",\"DATA\":{}}");
 				Assert.True(lTrainer.RunUntil(() => lTrainer.SimuState.ToString() == "SL_WAIT_SIM", 1500), "the Simu did not end the run");
-				System.Console.WriteLine("GUI " + lTrainer.GuiState);
-				lTrainer.RunUntil(() => lTrainer.GuiState.ToString() == "SL_RESULTS_FAIL", 1500);
-				System.Console.WriteLine("GUI " + lTrainer.GuiState);
-				foreach (var t in lTrainer.Triggered) System.Console.WriteLine("T " + t.Substring(0, System.Math.Min(160, t.Length)));
+				lTrainer.OnPage("sendResults.html");
+				lTrainer.OnPage("failResults.html");
+				Assert.Contains("\"EXERCISE_ID\":\"exercise-1\"", lTrainer.Await(WFUIMessages.UI_MSG_GET_RESULTS_FAIL));
 			}
 		}
 	}
