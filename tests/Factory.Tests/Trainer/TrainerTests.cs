@@ -60,6 +60,19 @@ namespace FactoryTests
 			}
 		}
 
+		[Fact]
+		public void TheVolumeSetOnAPageReachesTheSimu()
+		{
+			using (var lTrainer = new Trainer())
+			{
+				lTrainer.OnPage("preloading.html");
+				lTrainer.OnPage("selectClass.html");
+				lTrainer.Send(WFUIMessages.UI_MSG_SOUND_STATUS, "{\"VALUE\":40}");
+				Assert.True(lTrainer.RunUntil(() => lTrainer.Simu.getContext().getSoundManager().getVolume() == 40), "the Simu's volume is " + lTrainer.Simu.getContext().getSoundManager().getVolume());
+				Assert.Equal(40, lTrainer.Gui.getContext().getSoundManager().getVolume());
+			}
+		}
+
 		private static void SignIn(Trainer pTrainer, string pUser, string pPin)
 		{
 			pTrainer.OnPage("preloading.html");
