@@ -74,10 +74,7 @@ namespace FactoryTests
 			lConfig.load<MbConfigurationINI>(MbUtilities.GetAssetsDirectory() + WFConstants.C_SIMU_CONFIG_FILE);
 			lConfig.load<MbConfigurationINI>(MbUtilities.GetAssetsDirectory() + WFConstants.C_COMMON_CONFIG_FILE);
 			WFConstants.RegisterDefaultSIMUConfigurationValues(lConfig);
-			var lFree = new TcpListener(IPAddress.Loopback, 0);
-			lFree.Start();
-			lConfig.setKeyValue("Network", "serverPort", ((IPEndPoint)lFree.LocalEndpoint).Port);
-			lFree.Stop();
+			lConfig.setKeyValue("Network", "serverPort", TestHost.FreePort());
 
 			var lGui = new MbTCPAsyncServer(lConfig);
 			lGui.startConnection();

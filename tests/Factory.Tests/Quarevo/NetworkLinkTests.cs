@@ -33,10 +33,7 @@ namespace FactoryTests
 		{
 			using (new TestHost(typeof(MbLogger)))
 			{
-				var lFree = new TcpListener(IPAddress.Loopback, 0);
-				lFree.Start();
-				int lPort = ((IPEndPoint)lFree.LocalEndpoint).Port;
-				lFree.Stop();
+				int lPort = TestHost.FreePort();
 				var lConfig = new MbConfiguration();
 				lConfig.load<MbConfigurationINI>(MbUtilities.GetAssetsDirectory() + "Network/link.ini");
 				lConfig.setKeyValue("Network", "serverPort", lPort);

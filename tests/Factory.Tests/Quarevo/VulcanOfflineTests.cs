@@ -29,10 +29,7 @@ namespace FactoryTests
 		{
 			using (new TestHost(typeof(MbLogger)))
 			{
-				var lFree = new TcpListener(IPAddress.Loopback, 0);
-				lFree.Start();
-				int lPort = ((IPEndPoint)lFree.LocalEndpoint).Port;
-				lFree.Stop();
+				int lPort = TestHost.FreePort();
 				var lConfig = new MbConfiguration();
 				lConfig.load<MbConfigurationINI>(MbUtilities.GetAssetsDirectory() + "Offline/offline.ini");
 				// What a passed licence check leaves in the licence: the serial and the Vulcan part.

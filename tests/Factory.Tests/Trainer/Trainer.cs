@@ -35,7 +35,7 @@ namespace FactoryTests
 			Application.SetPaths(lAssets, Path.Combine(mHost.Root, "Persistent"));
 			TestHost.PointStationFoldersAtDataPath();
 			string lCommon = Path.Combine(lAssets, "Config/configCommon.ini");
-			File.WriteAllText(lCommon, File.ReadAllText(lCommon).Replace("serverPort=40100", "serverPort=" + FreePort()));
+			File.WriteAllText(lCommon, File.ReadAllText(lCommon).Replace("serverPort=40100", "serverPort=" + TestHost.FreePort()));
 			// The billons' wood grain (half a minute to make here) taken as made: a blank one in the cache.
 			typeof(WFTexture3DManager).GetMethod("AddAndManageInternalTextureCache", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic)
 				.Invoke(null, new object[] { WFBillonManager.GetTex3DGenerationContextForWoodType(WFBillonParameters.WFWoodType.PINUS_PINASTER), new Texture3D(1, 1, 1, TextureFormat.RGBA32, false) });
@@ -80,15 +80,6 @@ namespace FactoryTests
 			Engine.Set(lImpl, "mSerial", "SN-TEST");
 			Engine.Set(lImpl, "mLicenseeName", "Test site");
 			Engine.Set(lImpl, "mRights", typeof(Factory.WFComConstants).GetFields().Where(f => f.Name.StartsWith("C_DOMAIN_") || f.Name.StartsWith("C_EXERCISE_")).Select(f => f.GetValue(null) as string).Where(r => r != null).ToArray());
-		}
-
-		private static int FreePort()
-		{
-			var lListener = new TcpListener(IPAddress.Loopback, 0);
-			lListener.Start();
-			int lPort = ((IPEndPoint)lListener.LocalEndpoint).Port;
-			lListener.Stop();
-			return lPort;
 		}
 
 		/// <summary>The state machine's active state, set without its onEnter (where the gate is).</summary>

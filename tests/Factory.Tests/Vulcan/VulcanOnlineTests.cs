@@ -29,10 +29,7 @@ namespace FactoryTests
 
 			public Online()
 			{
-				var lFree = new TcpListener(IPAddress.Loopback, 0);
-				lFree.Start();
-				int lPort = ((IPEndPoint)lFree.LocalEndpoint).Port;
-				lFree.Stop();
+				int lPort = TestHost.FreePort();
 				Server = new VulcanStandIn(lPort, Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "VulcanData"));
 				var lConfig = new MbConfiguration();
 				lConfig.load<MbConfigurationINI>(MbUtilities.GetAssetsDirectory() + "Offline/offline.ini");
