@@ -137,6 +137,26 @@ namespace FactoryTests
 			while ((lMessage = Gui.popMessage(NET_MSG_LEAVE_SIMULATION.ID)) != null) NET_MSG_LEAVE_SIMULATION.ExtractData(lMessage, ref Final);
 		}
 
+		/// <summary>The log laid on the cart: the provision conveyor's push is a contact that the physics stand-in does not make.</summary>
+		public WFHeadrigG4Billon OnCart()
+		{
+			WFHeadrigG4Billon lBillon = Tool.getProcessedBillon();
+			lBillon.getGameObject().transform.position = Tool.getCart3dPosition() + new Vector3(0f, 0.2f, 0.5f);
+			Run(2);
+			return lBillon;
+		}
+
+		/// <summary>The bornes that the log's length asks for (1 and 2, 3 past 2.5 m, 4 past 3.5 m), set on the keypad's fourth layer.</summary>
+		public void SetBornes(WFHeadrigG4Billon pBillon)
+		{
+			WFBorneElementSet lSet = Tool.CartElement.BorneElementSet;
+			WFBorneElement[] lBornes = { lSet.BorneElement1, lSet.BorneElement2, lSet.BorneElement3, lSet.BorneElement4 };
+			bool[] lWanted = { true, true, pBillon.getLengthMM() > 2500f, pBillon.getLengthMM() > 3500f };
+			for (int i = 0; i < 4; i++)
+				if (lBornes[i].isEnabled() != lWanted[i]) { Input(HeadrigRun.Key("DIV_UI_L4_C" + (i + 1), 3)); Run(); }
+			for (int i = 0; i < 4; i++) Assert.Equal(lWanted[i], lBornes[i].isEnabled());
+		}
+
 		public JSONNode Got(int pId) { return Received.FindLast(m => m.Key == pId).Value; }
 
 		public void Dispose()
