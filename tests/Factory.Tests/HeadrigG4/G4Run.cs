@@ -73,6 +73,8 @@ namespace FactoryTests
 			Simu.getNetworkLink().startConnection();
 			Assert.True(NetworkLinkTests.WaitFor(() => Gui.isConnected() && Simu.getNetworkLink().isConnected()));
 
+			// The logs, their order and turn are drawn at random: the same draws on each run.
+			UnityEngine.Random.InitState(1);
 			Variation = HeadrigVariation(pExerciseTag, pVariables);
 			Exercise = Build(Variation, Simu);
 			Quarevo.Application.MbApplication<WFSimulatorContext, Factory.StateMachine.WFSimulatorStatesList>.IsRunning = true;
