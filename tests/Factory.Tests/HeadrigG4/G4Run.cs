@@ -143,7 +143,7 @@ namespace FactoryTests
 		public WFHeadrigG4Billon OnCart()
 		{
 			WFHeadrigG4Billon lBillon = Tool.getProcessedBillon();
-			lBillon.getGameObject().transform.position = Tool.getCart3dPosition() + new Vector3(0f, 0.2f, 0.5f);
+			lBillon.getGameObject().transform.position = Tool.getCart3dPosition() + new Vector3(0f, 0.2f, -0.2f);
 			Run(2);
 			return lBillon;
 		}

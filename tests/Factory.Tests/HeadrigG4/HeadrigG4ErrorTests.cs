@@ -21,6 +21,7 @@ namespace FactoryTests
 				lRun.Run(2);
 				Assert.Equal(0f, lRun.Tool.CartElement.BorneElementSet.ClawElement1.Claw.Animation.getPosition());
 				Assert.Equal(1, lRun.Tool.getManipulationErrorsCount());
+				Assert.True(NetworkLinkTests.WaitFor(() => { lRun.Collect(); return lRun.Got(EX_MSG_MANIPULATION_ERROR.ID) != null; }));
 				Assert.Equal("CPRC_CANT_CLAWS_WHILE_NO_BILLON", lRun.Got(EX_MSG_MANIPULATION_ERROR.ID)["VALUE"].Value);
 			}
 		}
@@ -37,7 +38,7 @@ namespace FactoryTests
 				lRun.Run(60);
 				Assert.True(lBillon.isLocked());
 				// The caissons bring the log across the blade's line, the cart takes it into the blade.
-				for (int i = 0; i < 200 && lBillon.getGameObject().GetComponent<UnityEngine.Collider>().bounds.min.z > -0.1f; i++) { lRun.Input(HeadrigRun.Joy("RIGHT_JOY", 1f, 0f)); lRun.Run(); }
+				for (int i = 0; i < 200 && lBillon.getGameObject().GetComponent<UnityEngine.Collider>().bounds.max.z < 0.1f; i++) { lRun.Input(HeadrigRun.Joy("RIGHT_JOY", 1f, 0f)); lRun.Run(); }
 				lRun.Input(HeadrigRun.Joy("RIGHT_JOY", 0f, 0f));
 				for (int i = 0; i < 600 && !lBillon.isCutting(); i++) { lRun.Input(HeadrigRun.Joy("RIGHT_JOY", 0f, 1f)); lRun.Run(); }
 				Assert.True(lBillon.isCutting(), "cutting");

@@ -1,0 +1,40 @@
+using Factory.Exercise;
+using Quarevo.Exercise;
+using Quarevo.Tools;
+using Xunit;
+
+namespace FactoryTests
+{
+	/// <summary>The HeadrigG4's analyzers: the learning variables' results that leaving the exercise carries.</summary>
+	public class HeadrigG4AnalyzerTests
+	{
+		static float Result(G4Run pRun, string pVariable)
+		{
+			foreach (JSONNode lSensor in JSON.Parse(pRun.Final.toJsonString())["sensors"].AsArray)
+				if (lSensor["tag"].Value.EndsWith("." + pVariable)) return lSensor["result"].AsFloat;
+			throw new System.ArgumentException(pVariable);
+		}
+
+		static void Leave(G4Run pRun)
+		{
+			pRun.Exercise.receiveMessage(EX_MSG_LEAVE_BEFORE_END.ID, EX_MSG_LEAVE_BEFORE_END.BuildData());
+			pRun.Run();
+			Assert.True(NetworkLinkTests.WaitFor(() => { pRun.Collect(); return pRun.Final != null; }));
+		}
+
+		[Fact]
+		public void ManipulationErrorsAndCartSpeedAreScored()
+		{
+			using (var lRun = new G4Run("MONO_CUT_COORDINATION"))
+			{
+				lRun.Run(3);
+				// Claws closed on no log: one error, against a target of 0 and a maximum of 10.
+				lRun.Input(HeadrigRun.Joy("RIGHT_JOY", 0f, 0f, 1));
+				lRun.Run(2);
+				Leave(lRun);
+				Assert.Equal(100f * 9f / 11f, Result(lRun, "ERR_MANIP"), 1);
+				Assert.Equal(100f, Result(lRun, "CART_SPEED"));
+			}
+		}
+	}
+}
