@@ -62,11 +62,26 @@ namespace UnityEngine
         {
             var lMesh = new Mesh { name = pType.ToString() };
             Vector3 lSize = pType == PrimitiveType.Plane ? new Vector3(10f, 0f, 10f) : pType == PrimitiveType.Quad ? new Vector3(1f, 1f, 0f) : pType == PrimitiveType.Capsule || pType == PrimitiveType.Cylinder ? new Vector3(1f, 2f, 1f) : Vector3.one;
+            // Each face with four vertices of its own, as Unity's cube has 24 (flat normals, a UV square a face).
             var lVertices = new List<Vector3>();
-            for (int i = 0; i < 8; i++) lVertices.Add(Vector3.Scale(lSize * 0.5f, new Vector3((i & 1) == 0 ? -1 : 1, (i & 2) == 0 ? -1 : 1, (i & 4) == 0 ? -1 : 1)));
+            var lTriangles = new List<int>();
+            var lUV = new List<Vector2>();
+            for (int lAxis = 0; lAxis < 3; lAxis++)
+                for (int lSign = -1; lSign <= 1; lSign += 2)
+                {
+                    Vector3 lNormal = Vector3.zero, lU = Vector3.zero, lV = Vector3.zero;
+                    lNormal[lAxis] = lSign; lU[(lAxis + 1) % 3] = 1f; lV[(lAxis + 2) % 3] = 1f;
+                    int b = lVertices.Count;
+                    foreach (var c in new[] { new Vector2(-1f, -1f), new Vector2(1f, -1f), new Vector2(1f, 1f), new Vector2(-1f, 1f) })
+                    {
+                        lVertices.Add(Vector3.Scale(lSize * 0.5f, lNormal + lU * c.x + lV * c.y));
+                        lUV.Add(new Vector2((c.x + 1f) / 2f, (c.y + 1f) / 2f));
+                    }
+                    lTriangles.AddRange(lSign < 0 ? new[] { b, b + 2, b + 1, b, b + 3, b + 2 } : new[] { b, b + 1, b + 2, b, b + 2, b + 3 });
+                }
             lMesh.vertices = lVertices.ToArray();
-            lMesh.triangles = new[] { 0, 2, 1, 1, 2, 3, 4, 5, 6, 5, 7, 6, 0, 1, 4, 1, 5, 4, 2, 6, 3, 3, 6, 7, 0, 4, 2, 2, 4, 6, 1, 3, 5, 3, 7, 5 };
-            lMesh.uv = lVertices.Select(v => new Vector2(v.x / (lSize.x == 0f ? 1f : lSize.x) + 0.5f, v.y / (lSize.y == 0f ? 1f : lSize.y) + 0.5f)).ToArray();
+            lMesh.triangles = lTriangles.ToArray();
+            lMesh.uv = lUV.ToArray();
             lMesh.RecalculateNormals();
             return lMesh;
         }

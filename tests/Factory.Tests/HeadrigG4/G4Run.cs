@@ -159,6 +159,32 @@ namespace FactoryTests
 			for (int i = 0; i < 4; i++) Assert.Equal(lWanted[i], lBornes[i].isEnabled());
 		}
 
+		/// <summary>A log on the cart held by the claws, with the bornes that its length asks for.</summary>
+		public WFHeadrigG4Billon Held()
+		{
+			WFHeadrigG4Billon lBillon = OnCart();
+			SetBornes(lBillon);
+			Input(HeadrigRun.Joy("RIGHT_JOY", 0f, 0f, 1));
+			Run(60);
+			Assert.True(lBillon.isLocked(), "claws");
+			return lBillon;
+		}
+
+		/// <summary>One pass of the held log: the caissons forward until the blade is pRefMM from the bornes, the cart through the blade, shifted, and back.</summary>
+		public void Pass(float pRefMM)
+		{
+			for (int i = 0; i < 300 && Tool.getRefDistanceMM() > pRefMM; i++) { Input(HeadrigRun.Joy("RIGHT_JOY", 0.2f, 0f)); Run(); }
+			Input(HeadrigRun.Joy("RIGHT_JOY", 0f, 0f));
+			Run();
+			for (int i = 0; i < 900 && !Tool.CartElement.isAtEndPosition(); i++) { Input(HeadrigRun.Joy("RIGHT_JOY", 0f, 1f)); Run(); }
+			// The caissons shifted back off the blade for the way back (keypad, fourth layer).
+			Input(HeadrigRun.Key("DIV_UI_L4_C9", 3));
+			Run(20);
+			for (int i = 0; i < 900 && !Tool.CartElement.isAtStartPosition(); i++) { Input(HeadrigRun.Joy("RIGHT_JOY", 0f, -1f)); Run(); }
+			Input(HeadrigRun.Joy("RIGHT_JOY", 0f, 0f));
+			Run();
+		}
+
 		public JSONNode Got(int pId) { return Received.FindLast(m => m.Key == pId).Value; }
 
 		public void Dispose()

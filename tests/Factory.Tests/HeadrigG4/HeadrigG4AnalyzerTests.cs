@@ -1,4 +1,6 @@
 using Factory.Exercise;
+using Factory.Exercise.HeadrigG4;
+using Factory.StateSendResults;
 using Quarevo.Exercise;
 using Quarevo.Tools;
 using Xunit;
@@ -34,6 +36,27 @@ namespace FactoryTests
 				Leave(lRun);
 				Assert.Equal(100f * 9f / 11f, Result(lRun, "ERR_MANIP"), 1);
 				Assert.Equal(100f, Result(lRun, "CART_SPEED"));
+			}
+		}
+
+		[Fact]
+		public void TheYieldCountsTheBoardsNotTheSlab()
+		{
+			using (var lRun = new G4Run("MONO_CUT_PROGRAMMING", "AUTOPILOT_BLADE_GUIDE=true"))
+			{
+				lRun.Run(3);
+				WFHeadrigG4Billon lBillon = lRun.Held();
+				lRun.Pass(150f);
+				Assert.Equal(1, lBillon.getCutQuantity());
+				Assert.Equal(0f, WFHeadrigG4Tool.billonCutResults[0].yield);
+				lRun.Pass(120f);
+				Assert.Equal(2, lBillon.getCutQuantity());
+				// What the send-results screen shows for the log: 0.65 of the board's volume over the log's.
+				float lYield = UI_MSG_GET_HEADRIG_PROGRAMMING_RESULTS.BuildData(WFHeadrigG4Tool.billonCutResults, lRun.Variation)[0]["EFFICIENCY"].AsFloat;
+				Assert.InRange(lYield, 1f, 20f);
+				Leave(lRun);
+				// Under the 40 % minimum: no score.
+				Assert.Equal(0f, Result(lRun, "YIELD"));
 			}
 		}
 	}
