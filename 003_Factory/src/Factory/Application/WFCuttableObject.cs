@@ -338,10 +338,10 @@ namespace Factory.Application {
       var e = gameObject.AddComponent<MeshRenderer>();
       e.materials = mMaterials;
 
+      // The transform is applied first so the returned centre offset can be turned by the
+      // object's rotation before that rotation is cleared.
+      pLocalTransform.setWorld(gameObject);
       if (recenter) {
-        // The transform is applied first so the returned centre offset can be turned by the
-        // object's rotation before that rotation is cleared.
-        pLocalTransform.setWorld(gameObject);
         gameObject.transform.position = gameObject.transform.position + gameObject.transform.rotation * lRecenterDelta;
         gameObject.transform.rotation = Quaternion.identity;
         pLocalTransform.R = Quaternion.identity;

@@ -340,7 +340,7 @@ namespace Factory.Exercise.Headrig
 
 				lScrap.initialize(pCutterInfo.mScrapColliderNames, pCutterInfo.mEvacuationConveyorSpeed,
 					pCutterInfo.mScrapBoundsStation, pCutterInfo.mScrapLifeTimeS, WFBillonScrapComponent.WFLifeOptions.LOPT_BOUNDS
-					| WFBillonScrapComponent.WFLifeOptions.LOPT_TIME_AT_START_MOVING );
+					| WFBillonScrapComponent.WFLifeOptions.LOPT_TIME_AT_START_MOVING, false );
 			}
 
 			pGO.GetComponent<Renderer>().lightProbeUsage = UnityEngine.Rendering.LightProbeUsage.BlendProbes;
