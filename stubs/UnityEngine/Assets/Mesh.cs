@@ -57,17 +57,31 @@ namespace UnityEngine
         public void MarkDynamic() { }
         public void UploadMeshData(bool pMarkNoLongerReadable) { }
 
-        /// <summary>The unit shape that GameObject.CreatePrimitive gives its object (a box for the round ones).</summary>
+        /// <summary>
+        /// The unit shape that GameObject.CreatePrimitive gives its object (a box for the round ones): as Unity's cube,
+        /// four vertices a face (24), each face with its own normal and UVs.
+        /// </summary>
         internal static Mesh Primitive(PrimitiveType pType)
         {
             var lMesh = new Mesh { name = pType.ToString() };
             Vector3 lSize = pType == PrimitiveType.Plane ? new Vector3(10f, 0f, 10f) : pType == PrimitiveType.Quad ? new Vector3(1f, 1f, 0f) : pType == PrimitiveType.Capsule || pType == PrimitiveType.Cylinder ? new Vector3(1f, 2f, 1f) : Vector3.one;
-            var lVertices = new List<Vector3>();
-            for (int i = 0; i < 8; i++) lVertices.Add(Vector3.Scale(lSize * 0.5f, new Vector3((i & 1) == 0 ? -1 : 1, (i & 2) == 0 ? -1 : 1, (i & 4) == 0 ? -1 : 1)));
+            var lVertices = new List<Vector3>(); var lNormals = new List<Vector3>(); var lUVs = new List<Vector2>(); var lTriangles = new List<int>();
+            foreach (var lNormal in new[] { Vector3.right, Vector3.left, Vector3.up, Vector3.down, Vector3.forward, Vector3.back })
+            {
+                Vector3 lU = lNormal.x != 0f ? Vector3.forward : Vector3.right, lV = Vector3.Cross(lNormal, lU);
+                int lFirst = lVertices.Count;
+                for (int i = 0; i < 4; i++)
+                {
+                    float a = (i & 1) == 0 ? -1f : 1f, b = (i & 2) == 0 ? -1f : 1f;
+                    lVertices.Add(Vector3.Scale(lSize * 0.5f, lNormal + lU * a + lV * b)); lNormals.Add(lNormal); lUVs.Add(new Vector2((a + 1f) / 2f, (b + 1f) / 2f));
+                }
+                // Cross(v1 - v0, v2 - v0) points out of the box, as RecalculateNormals reads it.
+                lTriangles.AddRange(new[] { lFirst, lFirst + 1, lFirst + 2, lFirst + 1, lFirst + 3, lFirst + 2 });
+            }
             lMesh.vertices = lVertices.ToArray();
-            lMesh.triangles = new[] { 0, 2, 1, 1, 2, 3, 4, 5, 6, 5, 7, 6, 0, 1, 4, 1, 5, 4, 2, 6, 3, 3, 6, 7, 0, 4, 2, 2, 4, 6, 1, 3, 5, 3, 7, 5 };
-            lMesh.uv = lVertices.Select(v => new Vector2(v.x / (lSize.x == 0f ? 1f : lSize.x) + 0.5f, v.y / (lSize.y == 0f ? 1f : lSize.y) + 0.5f)).ToArray();
-            lMesh.RecalculateNormals();
+            lMesh.triangles = lTriangles.ToArray();
+            lMesh.uv = lUVs.ToArray();
+            lMesh.normals = lNormals.ToArray();
             return lMesh;
         }
     }
@@ -106,7 +120,23 @@ namespace UnityEngine
     }
     public partial class SphereCollider : Collider { public Vector3 center { get; set; } public float radius { get; set; } = 0.5f; }
     public partial class CapsuleCollider : Collider { public Vector3 center { get; set; } public float radius { get; set; } = 0.5f; public float height { get; set; } = 2f; public int direction { get; set; } = 1; }
-    public partial class MeshCollider : Collider { public Mesh sharedMesh { get; set; } public bool convex { get; set; } }
+    public partial class MeshCollider : Collider
+    {
+        public Mesh sharedMesh { get; set; }
+        public bool convex { get; set; }
+        /// <summary>The bounds of its mesh when it has one, else those of the object's renderer.</summary>
+        public override Bounds bounds
+        {
+            get
+            {
+                if (sharedMesh == null) return base.bounds;
+                var lLocal = sharedMesh.bounds;
+                var lResult = new Bounds(transform.TransformPoint(lLocal.center), Vector3.zero);
+                for (int i = 0; i < 8; i++) lResult.Encapsulate(transform.TransformPoint(lLocal.center + Vector3.Scale(lLocal.extents, new Vector3((i & 1) == 0 ? -1 : 1, (i & 2) == 0 ? -1 : 1, (i & 4) == 0 ? -1 : 1))));
+                return lResult;
+            }
+        }
+    }
     public partial class PhysicMaterial : Object { public float dynamicFriction { get; set; } public float staticFriction { get; set; } public float bounciness { get; set; } }
 }
 

@@ -1,4 +1,5 @@
-// Stand-in for the Unity engine: rigidbodies hold their state; Physics.Raycast tests the colliders' bounds.
+// Stand-in for the Unity engine: rigidbodies hold their state (the physics step, Triggers.cs, moves them by their
+// velocity and reports contacts as Collision); Physics.Raycast tests the colliders' bounds.
 using System.Linq;
 
 namespace UnityEngine
@@ -43,13 +44,37 @@ namespace UnityEngine
         public Rigidbody rigidbody { get { return collider?.attachedRigidbody; } }
     }
 
+    /// <summary>A contact as the physics step reports it to one side: the other collider, and its Rigidbody's object when it has one.</summary>
     public partial class Collision
     {
+        public Collision() { }
+        internal Collision(Collider pSelf, Collider pOther)
+        {
+            collider = pOther;
+            Rigidbody lSelf = pSelf.attachedRigidbody, lOther = pOther.attachedRigidbody;
+            relativeVelocity = (lSelf != null ? lSelf.velocity : Vector3.zero) - (lOther != null ? lOther.velocity : Vector3.zero);
+            Bounds lMine = pSelf.bounds, lTheirs = pOther.bounds;
+            Vector3 lPoint = lTheirs.ClosestPoint(lMine.center);
+            contacts = new[] { new ContactPoint { point = lPoint, normal = (lMine.center - lPoint).normalized, thisCollider = pSelf, otherCollider = pOther } };
+        }
         public Collider collider { get; internal set; }
-        public GameObject gameObject { get { return collider?.gameObject; } }
-        public Transform transform { get { return collider?.transform; } }
         public Rigidbody rigidbody { get { return collider?.attachedRigidbody; } }
+        public GameObject gameObject { get { return rigidbody != null ? rigidbody.gameObject : collider?.gameObject; } }
+        public Transform transform { get { return gameObject?.transform; } }
         public Vector3 relativeVelocity { get; internal set; }
+        public Vector3 impulse { get { return Vector3.zero; } }
+        public ContactPoint[] contacts { get; internal set; } = new ContactPoint[0];
+        public int contactCount { get { return contacts.Length; } }
+        public ContactPoint GetContact(int pIndex) { return contacts[pIndex]; }
+    }
+
+    public partial struct ContactPoint
+    {
+        public Vector3 point { get; internal set; }
+        public Vector3 normal { get; internal set; }
+        public Collider thisCollider { get; internal set; }
+        public Collider otherCollider { get; internal set; }
+        public float separation { get; internal set; }
     }
 
     public static partial class Physics

@@ -1,5 +1,6 @@
 using System.Threading;
 using Factory.Exercise;
+using Factory.Exercise.Headrig;
 using Quarevo.Exercise;
 using Quarevo.Vulcan.Object;
 using UnityEngine;
@@ -17,8 +18,8 @@ namespace FactoryTests
 			{
 				Assert.True(lRun.Tool.isValid());
 				Assert.Equal(MbExerciseUpdateResult.EXERCISE_RUNNING, lRun.Run(10));
-				// The first billon waits at the spawn point, above the provision conveyor; the page and the bindings went out.
-				Assert.Equal(new Vector3(-3f, 0.3f, 3f), lRun.Tool.getProcessedBillon().getGameObject().transform.position);
+				// The first billon waits at the spawn point on the provision conveyor, which stopped it; the page and the bindings went out.
+				Assert.Equal(new Vector3(-3f, 0.3f, 0.6f), lRun.Tool.getProcessedBillon().getGameObject().transform.position);
 				Assert.True(lRun.Got(EX_MSG_UPDATE_DEVICE_BINDINGS.ID));
 				Assert.True(NetworkLinkTests.WaitFor(() => { lRun.Collect(); return lRun.Streamed > 0; }));
 
@@ -31,5 +32,43 @@ namespace FactoryTests
 				Assert.True(lStream.Join(2000));
 			}
 		}
+
+		[Fact]
+		public void TheConveyorBringsTheBillonToTheCartWhichCarriesItThroughTheBladeIntoABillonAndAScrap()
+		{
+			using (var lRun = new HeadrigRun("MONO_CUT_COORDINATION"))
+			{
+				Engine.FrameTime = 0.05f;
+				lRun.Run(3);
+				Assert.True(lRun.Billon.isOnProvisionConveyor());
+				// The pedal runs the provision conveyor until the billon lies on the cart.
+				lRun.Input(HeadrigRun.Joy("PEDAL_JOY", 0f, 0f, 1));
+				Assert.True(lRun.Until(() => lRun.Billon.isOnCart() && !lRun.Billon.isOnProvisionConveyor()));
+				lRun.Input(HeadrigRun.Joy("PEDAL_JOY", 0f, 0f, 4));
+				// The caissons come to the billon, the claws close on it, the caissons set it 2 to 5 cm past the saw line.
+				Assert.True(lRun.Until(() => lRun.Billon.getState().CollideCartCaissons, HeadrigRun.Joy("RIGHT_JOY", 1f, 0f)));
+				lRun.Input(HeadrigRun.Joy("RIGHT_JOY", 0f, 0f, 1));
+				Assert.True(lRun.Until(() => lRun.Billon.isLocked()));
+				Assert.True(lRun.Until(() => Bounds(lRun.Billon.getGameObject()).max.z < 0.05f, HeadrigRun.Joy("RIGHT_JOY", -1f, 0f)));
+				GameObject lLog = lRun.Billon.getGameObject();
+				// The cart carries it through the blade: the cut leaves the billon and a scrap beside it; the next step of the consign is active.
+				Assert.IsType<WFHeadrigConsignStepNoRefCut>(lRun.Tool.getConsignManager().getActiveStep());
+				lRun.Input(HeadrigRun.Joy("RIGHT_JOY", 0f, 0.3f));
+				Assert.True(lRun.Until(() => lRun.Billon.getCutQuantity() == 1));
+				Assert.IsType<WFHeadrigConsignStepCut>(lRun.Tool.getConsignManager().getActiveStep());
+				Assert.Same(lLog, lRun.Billon.getGameObject());
+				Assert.True(Bounds(lLog).max.z < 0f);
+				Transform lScrap = GameObject.Find("Scraps").transform.GetChild(0);
+				Assert.True(Bounds(lScrap.gameObject).min.z > 0f);
+				Assert.InRange(lScrap.position.x, lLog.transform.position.x - 0.5f, lLog.transform.position.x + 0.5f);
+				Assert.Equal(0, lRun.Tool.getManipulationErrorsCount());
+				// Thrown off the blade, the scrap reaches the evacuation conveyor, which carries it away.
+				float lX = lScrap.position.x;
+				lRun.Run(20);
+				Assert.True(lScrap.position.x > lX + 1f);
+			}
+		}
+
+		static Bounds Bounds(GameObject pObject) { return pObject.GetComponent<Renderer>().bounds; }
 	}
 }

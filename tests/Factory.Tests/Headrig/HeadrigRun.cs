@@ -117,6 +117,19 @@ namespace FactoryTests
 			return lResult;
 		}
 
+		/// <summary>Frames until the condition holds (at most pFrames), the GUI sending the input cache each frame when one is given.</summary>
+		public bool Until(Func<bool> pCondition, string pCacheJson = null, int pFrames = 300)
+		{
+			for (int i = 0; i < pFrames && !pCondition(); i++)
+			{
+				if (pCacheJson != null) Input(pCacheJson);
+				Run();
+			}
+			return pCondition();
+		}
+
+		public WFHeadrigBillon Billon { get { return Tool.getProcessedBillon(); } }
+
 		/// <summary>An input cache of the GUI, as NET_MSG_SET_INPUT_CACHE brings it, for the next frame.</summary>
 		public void Input(string pCacheJson)
 		{
