@@ -28,10 +28,12 @@ namespace FactoryTests
 		public readonly WFSimulatorApplication Simu;
 		private CoherentUIView mView;
 
-		public Trainer()
+		/// <param name="pFile">A file of the data (under Assets) changed in the copy by pChange before the start.</param>
+		public Trainer(string pFile = null, Func<string, string> pChange = null)
 		{
 			string lAssets = Path.Combine(mHost.Root, "Assets");
 			TestHost.CopyDirectory(Program.FindAssets(), lAssets);
+			if (pFile != null) File.WriteAllText(Path.Combine(lAssets, pFile), pChange(File.ReadAllText(Path.Combine(lAssets, pFile))));
 			Application.SetPaths(lAssets, Path.Combine(mHost.Root, "Persistent"));
 			TestHost.PointStationFoldersAtDataPath();
 			string lCommon = Path.Combine(lAssets, "Config/configCommon.ini");
@@ -127,6 +129,36 @@ namespace FactoryTests
 			int lFrom = Triggered.Count;
 			Assert.True(RunUntil(() => Triggered.Skip(lFrom).Any(t => t.StartsWith(lPrefix))), pId + " not received");
 			return Triggered.Skip(lFrom).First(t => t.StartsWith(lPrefix)).Substring(lPrefix.Length);
+		}
+
+		/// <summary>From the first page to a trainee's login: the no-database warning acknowledged, class 1, then the user.</summary>
+		public void SignIn(string pUser = "1", string pPin = "1111")
+		{
+			OnPage("preloading.html");
+			OnPage("selectClass.html");
+			Await(Factory.UI.WFUIMessages.UI_MSG_LOGIN_NO_DB);
+			Send(Factory.UI.WFUIMessages.UI_MSG_LOGIN_NO_DB_ACK);
+			Assert.Contains("class-1", Await(Factory.UI.WFUIMessages.UI_MSG_SITE));
+			Send(Factory.UI.WFUIMessages.UI_MSG_USERS_CLASS, "{\"CLASS_ID\":\"class-1\"}");
+			OnPage("selectUser.html");
+			Assert.Contains("Alex Trainee", Await(Factory.UI.WFUIMessages.UI_MSG_USERS));
+			Send(Factory.UI.WFUIMessages.UI_MSG_LOGIN, "{\"ID\":\"" + pUser + "\",\"PWD\":\"" + pPin + "\"}");
+		}
+
+		/// <summary>From the training path page: its first path validated, then the ENTER_SIMULATION page.</summary>
+		public void ValidatePath()
+		{
+			OnPage("trainingPath.html");
+			var lPath = Quarevo.Tools.JSON.Parse(Await(Factory.UI.WFUIMessages.UI_MSG_GET_TRAINING_PATH));
+			Send(Factory.UI.WFUIMessages.UI_MSG_TRAINING_PATH_VALIDATE, "{\"UID\":\"" + lPath["STEPS"][0]["UID"].Value + "\"}");
+			OnPage("enterSimulation.html");
+		}
+
+		/// <summary>The simulation screen shown and the Simu running the exercise.</summary>
+		public void InSimulation()
+		{
+			OnPage("simulation.html");
+			Assert.True(RunUntil(() => SimuState.ToString() == "SL_SIM"), "the Simu did not start the exercise");
 		}
 
 		/// <summary>The messages sent to the page: "msgFromApp &lt;id&gt; &lt;json&gt;".</summary>

@@ -73,39 +73,21 @@ namespace FactoryTests
 			}
 		}
 
-		private static void SignIn(Trainer pTrainer, string pUser, string pPin)
-		{
-			pTrainer.OnPage("preloading.html");
-			pTrainer.OnPage("selectClass.html");
-			pTrainer.Await(WFUIMessages.UI_MSG_LOGIN_NO_DB);
-			pTrainer.Send(WFUIMessages.UI_MSG_LOGIN_NO_DB_ACK);
-			Assert.Contains("class-1", pTrainer.Await(WFUIMessages.UI_MSG_SITE));
-			pTrainer.Send(WFUIMessages.UI_MSG_USERS_CLASS, "{\"CLASS_ID\":\"class-1\"}");
-			pTrainer.OnPage("selectUser.html");
-			Assert.Contains("Alex Trainee", pTrainer.Await(WFUIMessages.UI_MSG_USERS));
-			pTrainer.Send(WFUIMessages.UI_MSG_LOGIN, "{\"ID\":\"" + pUser + "\",\"PWD\":\"" + pPin + "\"}");
-		}
-
 		[Fact]
 		public void ATraineeGoesFromTheClassToAHeadrigExerciseAndLeavingItShowsTheFailedResults()
 		{
 			using (var lTrainer = new Trainer())
 			{
-				SignIn(lTrainer, "1", "1111");
+				lTrainer.SignIn();
 				lTrainer.OnPage("selectStation.html");
 				Assert.Contains(Factory.WFComConstants.C_DOMAIN_HEADRIG, lTrainer.Await(WFUIMessages.UI_MSG_GET_STATIONS));
 				lTrainer.Send(WFUIMessages.UI_MSG_SET_STATION, "{\"UID\":\"" + Factory.WFComConstants.C_DOMAIN_HEADRIG + "\"}");
 				lTrainer.OnPage("selectExercise.html");
 				Assert.Contains("exercise-1", lTrainer.Await(WFUIMessages.UI_MSG_GET_EXERCISES));
 				lTrainer.Send(WFUIMessages.UI_MSG_SELECT_EX_VALIDATE, "{\"VALUE\":\"exercise-1\"}");
-				lTrainer.OnPage("trainingPath.html");
-				var lPath = JSON.Parse(lTrainer.Await(WFUIMessages.UI_MSG_GET_TRAINING_PATH));
-				lTrainer.Send(WFUIMessages.UI_MSG_TRAINING_PATH_VALIDATE, "{\"UID\":\"" + lPath["STEPS"][0]["UID"].Value + "\"}");
-
 				// ENTER_SIMULATION: the Simu builds the exercise and the GUI shows the simulation screen.
-				lTrainer.OnPage("enterSimulation.html");
-				lTrainer.OnPage("simulation.html");
-				Assert.True(lTrainer.RunUntil(() => lTrainer.SimuState.ToString() == "SL_SIM"), "the Simu did not start the exercise");
+				lTrainer.ValidatePath();
+				lTrainer.InSimulation();
 				Assert.Contains("\"ID\":106", lTrainer.Await(WFUIMessages.UI_MSG_SEND_COMMAND));
 
 				// Leaving before the end: the Simu ends the run and the GUI shows the failed results.
@@ -114,6 +96,20 @@ namespace FactoryTests
 				lTrainer.OnPage("sendResults.html");
 				lTrainer.OnPage("failResults.html");
 				Assert.Contains("\"EXERCISE_ID\":\"exercise-1\"", lTrainer.Await(WFUIMessages.UI_MSG_GET_RESULTS_FAIL));
+			}
+		}
+
+		[Fact]
+		public void AnImposedCursusLeadsFromTheUserToItsRecommendedExercise()
+		{
+			using (var lTrainer = new Trainer("Config/Offline/cursus.json", t => t.Replace("\"FREE\"", "\"IMPOSED\"")))
+			{
+				lTrainer.SignIn();
+				lTrainer.OnPage("cursus.html");
+				Assert.Equal("exercise-1", JSON.Parse(lTrainer.Await(WFUIMessages.UI_MSG_GET_CURSUS))["ID"].Value);
+				lTrainer.Send(WFUIMessages.UI_MSG_CURSUS_VALIDATE);
+				lTrainer.ValidatePath();
+				lTrainer.InSimulation();
 			}
 		}
 	}
