@@ -73,7 +73,7 @@ namespace FactoryTests
 		/// What a passed licence check leaves in the licence manager: decoded, valid for a year, with the
 		/// rights on the three stations' domains and exercises. No licence file, key or signature is made.
 		/// </summary>
-		private static void Passed(Quarevo.License.MbLicenseManager pManager)
+		private static void Passed(Quarevo.License.MbLicenseManager pManager, bool pExercises = true)
 		{
 			var lImpl = Engine.Get(pManager, "mImpl");
 			Engine.Set(pManager, "mDecodeResult", Quarevo.License.MbDecodeResult.DR_OK);
@@ -81,8 +81,11 @@ namespace FactoryTests
 			Engine.Set(lImpl, "mExpirationDate", DateTime.Now.AddDays(365));
 			Engine.Set(lImpl, "mSerial", "SN-TEST");
 			Engine.Set(lImpl, "mLicenseeName", "Test site");
-			Engine.Set(lImpl, "mRights", typeof(Factory.WFComConstants).GetFields().Where(f => f.Name.StartsWith("C_DOMAIN_") || f.Name.StartsWith("C_EXERCISE_")).Select(f => f.GetValue(null) as string).Where(r => r != null).ToArray());
+			Engine.Set(lImpl, "mRights", typeof(Factory.WFComConstants).GetFields().Where(f => f.Name.StartsWith("C_DOMAIN_") || pExercises && f.Name.StartsWith("C_EXERCISE_")).Select(f => f.GetValue(null) as string).Where(r => r != null).ToArray());
 		}
+
+		/// <summary>The Simu's licence as passed with the rights on the domains only (pExercises false), or on their exercises too.</summary>
+		public void SimuRights(bool pExercises) { Passed(Simu.getContext().getLicenseManager(), pExercises); }
 
 		/// <summary>The state machine's active state, set without its onEnter (where the gate is).</summary>
 		private static void StartIn(object pApplication, object pState)

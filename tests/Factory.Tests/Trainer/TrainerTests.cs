@@ -100,7 +100,7 @@ namespace FactoryTests
 		}
 
 		[Fact]
-		public void AnImposedCursusLeadsFromTheUserToItsRecommendedExercise()
+		public void AnImposedCursusLeadsToItsExerciseAndAnExerciseTheSimuCannotBuildBackToTheTrainingPath()
 		{
 			using (var lTrainer = new Trainer("Config/Offline/cursus.json", t => t.Replace("\"FREE\"", "\"IMPOSED\"")))
 			{
@@ -108,6 +108,13 @@ namespace FactoryTests
 				lTrainer.OnPage("cursus.html");
 				Assert.Equal("exercise-1", JSON.Parse(lTrainer.Await(WFUIMessages.UI_MSG_GET_CURSUS))["ID"].Value);
 				lTrainer.Send(WFUIMessages.UI_MSG_CURSUS_VALIDATE);
+
+				// ENTER_SIMULATION_FAILED: the Simu's licence lacks the exercise; the page shows the error, its OK goes back.
+				lTrainer.SimuRights(false);
+				lTrainer.ValidatePath();
+				lTrainer.Await(WFUIMessages.UI_MSG_SIMULATOR_ERROR);
+				lTrainer.Send(WFUIMessages.UI_MSG_SIMULATOR_ERROR);
+				lTrainer.SimuRights(true);
 				lTrainer.ValidatePath();
 				lTrainer.InSimulation();
 			}
