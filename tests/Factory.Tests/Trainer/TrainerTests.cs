@@ -90,6 +90,10 @@ namespace FactoryTests
 				lTrainer.InSimulation();
 				Assert.Contains("\"ID\":106", lTrainer.Await(WFUIMessages.UI_MSG_SEND_COMMAND));
 
+				// The division's key 1 pressed on the page goes in the input cache to the Simu, whose keypad shows it typed.
+				lTrainer.Send(WFUIMessages.UI_MSG_DIVISION_EVENT, "{\"UID\":\"DIV_UI_L1_C1\",\"LAYER\":0,\"VALUE\":\"EVT_PUSH_BUTTON_DOWN\"}");
+				Assert.True(lTrainer.RunUntil(() => lTrainer.Triggered.Exists(t => t.Contains("\"typedText\":\"1\""))), "the key did not reach the Simu");
+
 				// Leaving before the end: the Simu ends the run and the GUI shows the failed results.
 				lTrainer.Send(WFUIMessages.UI_MSG_SEND_COMMAND, "{\"ID\":" + Quarevo.Exercise.EX_MSG_LEAVE_BEFORE_END.ID + ",\"DATA\":{}}");
 				Assert.True(lTrainer.RunUntil(() => lTrainer.SimuState.ToString() == "SL_WAIT_SIM", 1500), "the Simu did not end the run");
