@@ -82,7 +82,7 @@ namespace UnityEngine
         public static float GetAxis(string pName) { return sAxes.TryGetValue(pName, out var v) ? v : 0f; }
         public static float GetAxisRaw(string pName) { return GetAxis(pName); }
         public static Touch GetTouch(int pIndex) { return touches[pIndex]; }
-        public static string[] GetJoystickNames() { return new string[0]; }
+        public static string[] GetJoystickNames() { return (string[])JoystickNames.Clone(); }
         public static void ResetInputAxes() { sAxes.Clear(); }
     }
 }

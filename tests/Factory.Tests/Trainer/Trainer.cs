@@ -171,6 +171,7 @@ namespace FactoryTests
 		{
 			Gui?.destroy();
 			Simu?.destroy();
+			Input.JoystickNames = new string[0];
 			mHost.Dispose();
 		}
 	}

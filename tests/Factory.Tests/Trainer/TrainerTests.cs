@@ -123,5 +123,41 @@ namespace FactoryTests
 				lTrainer.InSimulation();
 			}
 		}
+
+		[Fact]
+		public void TheClassPagePromptsTheCalibrationAndOnceItIsDoneShowOffRunsAnExercise()
+		{
+			Input.JoystickNames = new[] { "Stick A", "Stick B", "Pedals" };
+			using (var lTrainer = new Trainer())
+			{
+				lTrainer.OnPage("preloading.html");
+				lTrainer.OnPage("selectClass.html");
+				lTrainer.Await(WFUIMessages.UI_MSG_LOGIN_NO_DB);
+				lTrainer.Send(WFUIMessages.UI_MSG_LOGIN_NO_DB_ACK);
+				lTrainer.Await(WFUIMessages.UI_MSG_CALIB_START);
+				lTrainer.Send(WFUIMessages.UI_MSG_SHOW_OFF);
+				lTrainer.Send(WFUIMessages.UI_MSG_CALIB_START);
+				lTrainer.Step();
+				// The page asks for each device in turn; a button pressed on one maps it, and the page is told.
+				var lAsked = new[] { WFUIMessages.UI_MSG_CALIB_PRESSED_BUTTON_JOYSTICK_RIGHT, WFUIMessages.UI_MSG_CALIB_PRESSED_BUTTON_JOYSTICK_LEFT, WFUIMessages.UI_MSG_CALIB_PRESSED_BUTTON_JOYSTICK_PEDAL };
+				for (int i = 0; i < 3; i++)
+				{
+					lTrainer.Send(lAsked[i]);
+					lTrainer.Step();
+					Engine.TypeLine("key Joystick" + (i + 1) + "Button0");
+					lTrainer.Await(lAsked[i]);
+				}
+				lTrainer.Send(WFUIMessages.UI_MSG_CALIB_ENDED);
+				Assert.Equal("SL_SELECT_CLASS", lTrainer.GuiState.ToString());
+
+				// Show-off: the Simu runs an exercise on autopilot until the page leaves it.
+				lTrainer.Send(WFUIMessages.UI_MSG_SHOW_OFF);
+				lTrainer.OnPage("showOff.html");
+				Assert.True(lTrainer.RunUntil(() => lTrainer.SimuState.ToString() == "SL_SIM"), "the Simu did not start the show-off");
+				lTrainer.Send(WFUIMessages.UI_MSG_LEAVE_SHOW_OFF);
+				lTrainer.OnPage("selectClass.html");
+				Assert.True(lTrainer.RunUntil(() => lTrainer.SimuState.ToString() == "SL_WAIT_SIM"), "the Simu did not end the show-off");
+			}
+		}
 	}
 }
