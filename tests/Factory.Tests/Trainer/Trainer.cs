@@ -27,6 +27,7 @@ namespace FactoryTests
 		public readonly WFInterfaceApplication Gui;
 		public readonly WFSimulatorApplication Simu;
 		private CoherentUIView mView;
+		private readonly string mConfigHome = Environment.GetEnvironmentVariable("XDG_CONFIG_HOME");
 
 		/// <param name="pFile">A file of the data (under Assets) changed in the copy by pChange before the start.</param>
 		public Trainer(string pFile = null, Func<string, string> pChange = null)
@@ -35,6 +36,8 @@ namespace FactoryTests
 			TestHost.CopyDirectory(Program.FindAssets(), lAssets);
 			if (pFile != null) File.WriteAllText(Path.Combine(lAssets, pFile), pChange(File.ReadAllText(Path.Combine(lAssets, pFile))));
 			Application.SetPaths(lAssets, Path.Combine(mHost.Root, "Persistent"));
+			// The user's application data (the usage statistics) in the test's folder.
+			Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Path.Combine(mHost.Root, "AppData"));
 			TestHost.PointStationFoldersAtDataPath();
 			string lCommon = Path.Combine(lAssets, "Config/configCommon.ini");
 			File.WriteAllText(lCommon, File.ReadAllText(lCommon).Replace("serverPort=40100", "serverPort=" + TestHost.FreePort()));
@@ -172,6 +175,7 @@ namespace FactoryTests
 			Gui?.destroy();
 			Simu?.destroy();
 			Input.JoystickNames = new string[0];
+			Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", mConfigHome);
 			mHost.Dispose();
 		}
 	}

@@ -159,5 +159,21 @@ namespace FactoryTests
 				Assert.True(lTrainer.RunUntil(() => lTrainer.SimuState.ToString() == "SL_WAIT_SIM"), "the Simu did not end the show-off");
 			}
 		}
+
+		[Fact]
+		public void ATraineesTimeFromLoginToLogoutIsAddedToTheUsageStatistics()
+		{
+			using (var lTrainer = new Trainer())
+			{
+				lTrainer.SignIn();
+				lTrainer.OnPage("selectStation.html");
+				System.Threading.Thread.Sleep(1100);
+				lTrainer.Send(WFUIMessages.UI_MSG_LOGOUT);
+				lTrainer.OnPage("selectClass.html");
+				// In the [Statistics] subpath (Trainer) of the application data, joined with backslashes as on Windows.
+				string lFile = System.Environment.GetFolderPath(System.Environment.SpecialFolder.ApplicationData) + "\\Trainer\\Statistics.txt";
+				Assert.Matches("TIME_USAGE *= *[1-9]", File.ReadAllText(lFile));
+			}
+		}
 	}
 }
