@@ -44,20 +44,18 @@ namespace FactoryTests
 			// The billons' wood grain (half a minute to make here) taken as made: a blank one in the cache.
 			typeof(WFTexture3DManager).GetMethod("AddAndManageInternalTextureCache", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic)
 				.Invoke(null, new object[] { WFBillonManager.GetTex3DGenerationContextForWoodType(WFBillonParameters.WFWoodType.PINUS_PINASTER), new Texture3D(1, 1, 1, TextureFormat.RGBA32, false) });
+			// The Simu and GUI scenes in one, as the Player builds them: WF_SIMU and WF_GUI build and initialize the applications.
 			Engine.RegisterScene(0, "Trainer", () =>
 			{
 				Scenes.SimuObjects();
+				new GameObject("WF_SIMU", typeof(WF_SIMU));
+				new GameObject("WF_GUI", typeof(WF_GUI));
 				new GameObject("LocaleManager", typeof(WFLocaleManager));
 			});
 			Engine.LoadFirstScene("Trainer");
-
-			Simu = new WFSimulatorApplication();
-			Simu.initialize();
-			Gui = new WFInterfaceApplication();
-			Gui.initialize();
-			var lGuiObject = new GameObject("WF_GUI");
-			Gui.getContext().getUIManager().addDefaultView(lGuiObject, true, false);
-			mView = lGuiObject.GetComponent<CoherentUIView>();
+			Simu = (WFSimulatorApplication)Engine.Get(GameObject.Find("WF_SIMU").GetComponent<WF_SIMU>(), "mApplication");
+			Gui = (WFInterfaceApplication)Engine.Get(GameObject.Find("WF_GUI").GetComponent<WF_GUI>(), "mApplication");
+			mView = GameObject.Find("WF_GUI").GetComponent<CoherentUIView>();
 
 			Passed(Simu.getContext().getLicenseManager());
 			Passed(Gui.getContext().getLicenseManager());
@@ -100,12 +98,10 @@ namespace FactoryTests
 		public object GuiState { get { return ((dynamic)Engine.Get(Engine.Get(Gui, "mStateMachine"), "mActiveState")).getId(); } }
 		public object SimuState { get { return ((dynamic)Engine.Get(Engine.Get(Simu, "mStateMachine"), "mActiveState")).getId(); } }
 
-		/// <summary>One frame of the player: the engine, then both applications as WF_GUI and WF_SIMU update them.</summary>
+		/// <summary>One frame of the player (WF_SIMU and WF_GUI update the applications).</summary>
 		public void Step()
 		{
 			Engine.Step();
-			Simu.update();
-			Gui.update();
 			System.Threading.Thread.Sleep(2);
 		}
 
@@ -172,8 +168,6 @@ namespace FactoryTests
 
 		public void Dispose()
 		{
-			Gui?.destroy();
-			Simu?.destroy();
 			Input.JoystickNames = new string[0];
 			Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", mConfigHome);
 			mHost.Dispose();

@@ -175,5 +175,19 @@ namespace FactoryTests
 				Assert.Matches("TIME_USAGE *= *[1-9]", File.ReadAllText(lFile));
 			}
 		}
+
+		[Fact]
+		public void EscapeQuits()
+		{
+			using (var lTrainer = new Trainer())
+			{
+				lTrainer.OnPage("preloading.html");
+				lTrainer.OnPage("selectClass.html");
+				Assert.False(Engine.QuitRequested);
+				Engine.TypeLine("key Escape");
+				lTrainer.Step();
+				Assert.True(Engine.QuitRequested);
+			}
+		}
 	}
 }
