@@ -189,5 +189,39 @@ namespace FactoryTests
 				Assert.True(Engine.QuitRequested);
 			}
 		}
+
+		[Fact]
+		public void ARunToItsEndShowsTheSuccessResultsAndReplayEntersTheExerciseAgain()
+		{
+			using (var lTrainer = new Trainer("Config/Offline/cursus.json", OneBillonCanter))
+			{
+				lTrainer.SignIn();
+				lTrainer.OnPage("selectStation.html");
+				lTrainer.Send(WFUIMessages.UI_MSG_SET_STATION, "{\"UID\":\"" + Factory.WFComConstants.C_DOMAIN_CANTER + "\"}");
+				lTrainer.OnPage("selectExercise.html");
+				lTrainer.Send(WFUIMessages.UI_MSG_SELECT_EX_VALIDATE, "{\"VALUE\":\"exercise-15\"}");
+				lTrainer.ValidatePath();
+				lTrainer.InSimulation();
+				// The line makes its one product by itself and the run ends as succeeded.
+				Assert.True(lTrainer.RunUntil(() => lTrainer.SimuState.ToString() == "SL_WAIT_SIM", 3000), "the run did not end");
+				lTrainer.OnPage("sendResults.html");
+				lTrainer.OnPage("successResults.html");
+				Assert.Contains("\"EXERCISE_ID\":\"exercise-15\"", lTrainer.Await(WFUIMessages.UI_MSG_GET_RESULTS_SUCCESS));
+				lTrainer.Send(WFUIMessages.UI_MSG_RESULTS_SUCCESS_REPLAY);
+				lTrainer.OnPage("enterSimulation.html");
+				lTrainer.InSimulation();
+			}
+		}
+
+		/// <summary>The Canter concentration exercise with one P1 to make and no incident.</summary>
+		private static string OneBillonCanter(string pCursus)
+		{
+			int lAt = pCursus.IndexOf("\"exercise-15\"");
+			string lExercise = pCursus.Substring(lAt, pCursus.IndexOf("\"levels\"", lAt) - lAt);
+			foreach (var lVariable in new[] { "P2_QUANTITY", "P3_QUANTITY", "INCIDENT_QUANTITY" })
+				lExercise = System.Text.RegularExpressions.Regex.Replace(lExercise, lVariable + "(.*?)\"value\": [0-9]+", lVariable + "$1\"value\": 0");
+			lExercise = System.Text.RegularExpressions.Regex.Replace(lExercise, "P1_QUANTITY(.*?)\"value\": [0-9]+", "P1_QUANTITY$1\"value\": 1");
+			return pCursus.Substring(0, lAt) + lExercise + pCursus.Substring(lAt + lExercise.Length);
+		}
 	}
 }
