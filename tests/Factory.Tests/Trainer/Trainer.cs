@@ -15,8 +15,8 @@ namespace FactoryTests
 {
 	/// <summary>
 	/// The trainer's two halves in one process, as the factory start joins them, behind their licence
-	/// gates: the GUI and Simu applications built and initialized as WF_GUI and WF_SIMU do, then what
-	/// their INIT states do before the gate (the link, the Vulcan session, the preloading page), and
+	/// gates: the scene's WF_SIMU and WF_GUI build and initialize the applications and the frame loop
+	/// updates them; the harness does what their INIT states do before the gate (the link, the Vulcan session, the preloading page), and
 	/// both state machines left in INIT, which goes on once the page is loaded and the link is up.
 	/// The data are a copy of 003_Factory/Assets with the link on a free port; the page's script is
 	/// played through the Coherent UI stand-in.
