@@ -22,6 +22,8 @@ namespace FactoryTests
 				TestHost.CopyDirectory(FactoryPlayer.Program.FindAssets(), lAssets);
 				Application.SetPaths(lAssets, Path.Combine(lHost.Root, "Persistent"));
 				int lRefused = 0;
+				string lConfigHome = System.Environment.GetEnvironmentVariable("XDG_CONFIG_HOME");
+				System.Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Path.Combine(lHost.Root, "AppData"));
 				Application.logMessageReceivedThreaded += Count;
 				try
 				{
@@ -29,7 +31,7 @@ namespace FactoryTests
 					Assert.True(Engine.RunUntil(() => Engine.QuitRequested, 300));
 					Engine.Shutdown();
 				}
-				finally { Application.logMessageReceivedThreaded -= Count; }
+				finally { Application.logMessageReceivedThreaded -= Count; System.Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", lConfigHome); }
 				Assert.Equal(2, lRefused);
 				void Count(string pText, string pStack, LogType pType) { if (pText.Contains("You don't have a valid license")) lRefused++; }
 			}
@@ -170,8 +172,8 @@ namespace FactoryTests
 				System.Threading.Thread.Sleep(1100);
 				lTrainer.Send(WFUIMessages.UI_MSG_LOGOUT);
 				lTrainer.OnPage("selectClass.html");
-				// In the [Statistics] subpath (Trainer) of the application data, joined with backslashes as on Windows.
-				string lFile = System.Environment.GetFolderPath(System.Environment.SpecialFolder.ApplicationData) + "\\Trainer\\Statistics.txt";
+				// In the [Statistics] subpath (Trainer) of the application data.
+				string lFile = Path.Combine(System.Environment.GetFolderPath(System.Environment.SpecialFolder.ApplicationData), "Trainer", "Statistics.txt");
 				Assert.Matches("TIME_USAGE *= *[1-9]", File.ReadAllText(lFile));
 			}
 		}

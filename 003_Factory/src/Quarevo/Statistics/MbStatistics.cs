@@ -168,8 +168,7 @@ namespace Quarevo.Statistics
          */
         protected string getFolderPath()
         {
-            // Backslash separators assume a Windows path layout.
-            return(mAppDataPath + "\\" + mSubPath);
+            return(Path.Combine(mAppDataPath, mSubPath));
         }
 
         /**
@@ -179,7 +178,7 @@ namespace Quarevo.Statistics
         protected string getFullPath()
         {
             // Full path is the folder path plus the file name.
-            return(mAppDataPath + "\\" + mSubPath + "\\" + C_STATISTIC_FILE_NAME);
+            return(Path.Combine(getFolderPath(), C_STATISTIC_FILE_NAME));
         }
     }
 }
