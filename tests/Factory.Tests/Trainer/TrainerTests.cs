@@ -22,6 +22,8 @@ namespace FactoryTests
 				TestHost.CopyDirectory(FactoryPlayer.Program.FindAssets(), lAssets);
 				Application.SetPaths(lAssets, Path.Combine(lHost.Root, "Persistent"));
 				int lRefused = 0;
+				string lConfigHome = System.Environment.GetEnvironmentVariable("XDG_CONFIG_HOME");
+				System.Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Path.Combine(lHost.Root, "AppData"));
 				Application.logMessageReceivedThreaded += Count;
 				try
 				{
@@ -29,7 +31,7 @@ namespace FactoryTests
 					Assert.True(Engine.RunUntil(() => Engine.QuitRequested, 300));
 					Engine.Shutdown();
 				}
-				finally { Application.logMessageReceivedThreaded -= Count; }
+				finally { Application.logMessageReceivedThreaded -= Count; System.Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", lConfigHome); }
 				Assert.Equal(2, lRefused);
 				void Count(string pText, string pStack, LogType pType) { if (pText.Contains("You don't have a valid license")) lRefused++; }
 			}
@@ -73,40 +75,26 @@ namespace FactoryTests
 			}
 		}
 
-		private static void SignIn(Trainer pTrainer, string pUser, string pPin)
-		{
-			pTrainer.OnPage("preloading.html");
-			pTrainer.OnPage("selectClass.html");
-			pTrainer.Await(WFUIMessages.UI_MSG_LOGIN_NO_DB);
-			pTrainer.Send(WFUIMessages.UI_MSG_LOGIN_NO_DB_ACK);
-			Assert.Contains("class-1", pTrainer.Await(WFUIMessages.UI_MSG_SITE));
-			pTrainer.Send(WFUIMessages.UI_MSG_USERS_CLASS, "{\"CLASS_ID\":\"class-1\"}");
-			pTrainer.OnPage("selectUser.html");
-			Assert.Contains("Alex Trainee", pTrainer.Await(WFUIMessages.UI_MSG_USERS));
-			pTrainer.Send(WFUIMessages.UI_MSG_LOGIN, "{\"ID\":\"" + pUser + "\",\"PWD\":\"" + pPin + "\"}");
-		}
-
 		[Fact]
 		public void ATraineeGoesFromTheClassToAHeadrigExerciseAndLeavingItShowsTheFailedResults()
 		{
 			using (var lTrainer = new Trainer())
 			{
-				SignIn(lTrainer, "1", "1111");
+				lTrainer.SignIn();
 				lTrainer.OnPage("selectStation.html");
 				Assert.Contains(Factory.WFComConstants.C_DOMAIN_HEADRIG, lTrainer.Await(WFUIMessages.UI_MSG_GET_STATIONS));
 				lTrainer.Send(WFUIMessages.UI_MSG_SET_STATION, "{\"UID\":\"" + Factory.WFComConstants.C_DOMAIN_HEADRIG + "\"}");
 				lTrainer.OnPage("selectExercise.html");
 				Assert.Contains("exercise-1", lTrainer.Await(WFUIMessages.UI_MSG_GET_EXERCISES));
 				lTrainer.Send(WFUIMessages.UI_MSG_SELECT_EX_VALIDATE, "{\"VALUE\":\"exercise-1\"}");
-				lTrainer.OnPage("trainingPath.html");
-				var lPath = JSON.Parse(lTrainer.Await(WFUIMessages.UI_MSG_GET_TRAINING_PATH));
-				lTrainer.Send(WFUIMessages.UI_MSG_TRAINING_PATH_VALIDATE, "{\"UID\":\"" + lPath["STEPS"][0]["UID"].Value + "\"}");
-
 				// ENTER_SIMULATION: the Simu builds the exercise and the GUI shows the simulation screen.
-				lTrainer.OnPage("enterSimulation.html");
-				lTrainer.OnPage("simulation.html");
-				Assert.True(lTrainer.RunUntil(() => lTrainer.SimuState.ToString() == "SL_SIM"), "the Simu did not start the exercise");
+				lTrainer.ValidatePath();
+				lTrainer.InSimulation();
 				Assert.Contains("\"ID\":106", lTrainer.Await(WFUIMessages.UI_MSG_SEND_COMMAND));
+
+				// The division's key 1 pressed on the page goes in the input cache to the Simu, whose keypad shows it typed.
+				lTrainer.Send(WFUIMessages.UI_MSG_DIVISION_EVENT, "{\"UID\":\"DIV_UI_L1_C1\",\"LAYER\":0,\"VALUE\":\"EVT_PUSH_BUTTON_DOWN\"}");
+				Assert.True(lTrainer.RunUntil(() => lTrainer.Triggered.Exists(t => t.Contains("\"typedText\":\"1\""))), "the key did not reach the Simu");
 
 				// Leaving before the end: the Simu ends the run and the GUI shows the failed results.
 				lTrainer.Send(WFUIMessages.UI_MSG_SEND_COMMAND, "{\"ID\":" + Quarevo.Exercise.EX_MSG_LEAVE_BEFORE_END.ID + ",\"DATA\":{}}");
@@ -115,6 +103,127 @@ namespace FactoryTests
 				lTrainer.OnPage("failResults.html");
 				Assert.Contains("\"EXERCISE_ID\":\"exercise-1\"", lTrainer.Await(WFUIMessages.UI_MSG_GET_RESULTS_FAIL));
 			}
+		}
+
+		[Fact]
+		public void AnImposedCursusLeadsToItsExerciseAndAnExerciseTheSimuCannotBuildBackToTheTrainingPath()
+		{
+			using (var lTrainer = new Trainer("Config/Offline/cursus.json", t => t.Replace("\"FREE\"", "\"IMPOSED\"")))
+			{
+				lTrainer.SignIn();
+				lTrainer.OnPage("cursus.html");
+				Assert.Equal("exercise-1", JSON.Parse(lTrainer.Await(WFUIMessages.UI_MSG_GET_CURSUS))["ID"].Value);
+				lTrainer.Send(WFUIMessages.UI_MSG_CURSUS_VALIDATE);
+
+				// ENTER_SIMULATION_FAILED: the Simu's licence lacks the exercise; the page shows the error, its OK goes back.
+				lTrainer.SimuRights(false);
+				lTrainer.ValidatePath();
+				lTrainer.Await(WFUIMessages.UI_MSG_SIMULATOR_ERROR);
+				lTrainer.Send(WFUIMessages.UI_MSG_SIMULATOR_ERROR);
+				lTrainer.SimuRights(true);
+				lTrainer.ValidatePath();
+				lTrainer.InSimulation();
+			}
+		}
+
+		[Fact]
+		public void TheClassPagePromptsTheCalibrationAndOnceItIsDoneShowOffRunsAnExercise()
+		{
+			Input.JoystickNames = new[] { "Stick A", "Stick B", "Pedals" };
+			using (var lTrainer = new Trainer())
+			{
+				lTrainer.OnPage("preloading.html");
+				lTrainer.OnPage("selectClass.html");
+				lTrainer.Await(WFUIMessages.UI_MSG_LOGIN_NO_DB);
+				lTrainer.Send(WFUIMessages.UI_MSG_LOGIN_NO_DB_ACK);
+				lTrainer.Await(WFUIMessages.UI_MSG_CALIB_START);
+				lTrainer.Send(WFUIMessages.UI_MSG_SHOW_OFF);
+				lTrainer.Send(WFUIMessages.UI_MSG_CALIB_START);
+				lTrainer.Step();
+				// The page asks for each device in turn; a button pressed on one maps it, and the page is told.
+				var lAsked = new[] { WFUIMessages.UI_MSG_CALIB_PRESSED_BUTTON_JOYSTICK_RIGHT, WFUIMessages.UI_MSG_CALIB_PRESSED_BUTTON_JOYSTICK_LEFT, WFUIMessages.UI_MSG_CALIB_PRESSED_BUTTON_JOYSTICK_PEDAL };
+				for (int i = 0; i < 3; i++)
+				{
+					lTrainer.Send(lAsked[i]);
+					lTrainer.Step();
+					Engine.TypeLine("key Joystick" + (i + 1) + "Button0");
+					lTrainer.Await(lAsked[i]);
+				}
+				lTrainer.Send(WFUIMessages.UI_MSG_CALIB_ENDED);
+				Assert.Equal("SL_SELECT_CLASS", lTrainer.GuiState.ToString());
+
+				// Show-off: the Simu runs an exercise on autopilot until the page leaves it.
+				lTrainer.Send(WFUIMessages.UI_MSG_SHOW_OFF);
+				lTrainer.OnPage("showOff.html");
+				Assert.True(lTrainer.RunUntil(() => lTrainer.SimuState.ToString() == "SL_SIM"), "the Simu did not start the show-off");
+				lTrainer.Send(WFUIMessages.UI_MSG_LEAVE_SHOW_OFF);
+				lTrainer.OnPage("selectClass.html");
+				Assert.True(lTrainer.RunUntil(() => lTrainer.SimuState.ToString() == "SL_WAIT_SIM"), "the Simu did not end the show-off");
+			}
+		}
+
+		[Fact]
+		public void ATraineesTimeFromLoginToLogoutIsAddedToTheUsageStatistics()
+		{
+			using (var lTrainer = new Trainer())
+			{
+				lTrainer.SignIn();
+				lTrainer.OnPage("selectStation.html");
+				System.Threading.Thread.Sleep(1100);
+				lTrainer.Send(WFUIMessages.UI_MSG_LOGOUT);
+				lTrainer.OnPage("selectClass.html");
+				// In the [Statistics] subpath (Trainer) of the application data.
+				string lFile = Path.Combine(System.Environment.GetFolderPath(System.Environment.SpecialFolder.ApplicationData), "Trainer", "Statistics.txt");
+				Assert.Matches("TIME_USAGE *= *[1-9]", File.ReadAllText(lFile));
+			}
+		}
+
+		[Fact]
+		public void EscapeQuits()
+		{
+			using (var lTrainer = new Trainer())
+			{
+				lTrainer.OnPage("preloading.html");
+				lTrainer.OnPage("selectClass.html");
+				Assert.False(Engine.QuitRequested);
+				Engine.TypeLine("key Escape");
+				lTrainer.Step();
+				Assert.True(Engine.QuitRequested);
+			}
+		}
+
+		[Fact]
+		public void ARunToItsEndShowsTheSuccessResultsAndReplayEntersTheExerciseAgain()
+		{
+			using (var lTrainer = new Trainer("Config/Offline/cursus.json", OneBillonCanter))
+			{
+				lTrainer.SignIn();
+				lTrainer.OnPage("selectStation.html");
+				lTrainer.Send(WFUIMessages.UI_MSG_SET_STATION, "{\"UID\":\"" + Factory.WFComConstants.C_DOMAIN_CANTER + "\"}");
+				lTrainer.OnPage("selectExercise.html");
+				lTrainer.Send(WFUIMessages.UI_MSG_SELECT_EX_VALIDATE, "{\"VALUE\":\"exercise-15\"}");
+				lTrainer.ValidatePath();
+				lTrainer.InSimulation();
+				// The line makes its one product by itself and the run ends as succeeded.
+				Assert.True(lTrainer.RunUntil(() => lTrainer.SimuState.ToString() == "SL_WAIT_SIM", 3000), "the run did not end");
+				lTrainer.OnPage("sendResults.html");
+				lTrainer.OnPage("successResults.html");
+				Assert.Contains("\"EXERCISE_ID\":\"exercise-15\"", lTrainer.Await(WFUIMessages.UI_MSG_GET_RESULTS_SUCCESS));
+				lTrainer.Send(WFUIMessages.UI_MSG_RESULTS_SUCCESS_REPLAY);
+				lTrainer.OnPage("enterSimulation.html");
+				lTrainer.InSimulation();
+			}
+		}
+
+		/// <summary>The Canter concentration exercise with one P1 to make and no incident.</summary>
+		private static string OneBillonCanter(string pCursus)
+		{
+			int lAt = pCursus.IndexOf("\"exercise-15\"");
+			string lExercise = pCursus.Substring(lAt, pCursus.IndexOf("\"levels\"", lAt) - lAt);
+			foreach (var lVariable in new[] { "P2_QUANTITY", "P3_QUANTITY", "INCIDENT_QUANTITY" })
+				lExercise = System.Text.RegularExpressions.Regex.Replace(lExercise, lVariable + "(.*?)\"value\": [0-9]+", lVariable + "$1\"value\": 0");
+			lExercise = System.Text.RegularExpressions.Regex.Replace(lExercise, "P1_QUANTITY(.*?)\"value\": [0-9]+", "P1_QUANTITY$1\"value\": 1");
+			return pCursus.Substring(0, lAt) + lExercise + pCursus.Substring(lAt + lExercise.Length);
 		}
 	}
 }
