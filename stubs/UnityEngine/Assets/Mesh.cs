@@ -57,32 +57,31 @@ namespace UnityEngine
         public void MarkDynamic() { }
         public void UploadMeshData(bool pMarkNoLongerReadable) { }
 
-        /// <summary>The unit shape that GameObject.CreatePrimitive gives its object (a box for the round ones).</summary>
+        /// <summary>
+        /// The unit shape that GameObject.CreatePrimitive gives its object (a box for the round ones): as Unity's cube,
+        /// four vertices a face (24), each face with its own normal and UVs.
+        /// </summary>
         internal static Mesh Primitive(PrimitiveType pType)
         {
             var lMesh = new Mesh { name = pType.ToString() };
             Vector3 lSize = pType == PrimitiveType.Plane ? new Vector3(10f, 0f, 10f) : pType == PrimitiveType.Quad ? new Vector3(1f, 1f, 0f) : pType == PrimitiveType.Capsule || pType == PrimitiveType.Cylinder ? new Vector3(1f, 2f, 1f) : Vector3.one;
-            // Each face with four vertices of its own, as Unity's cube has 24 (flat normals, a UV square a face).
-            var lVertices = new List<Vector3>();
-            var lTriangles = new List<int>();
-            var lUV = new List<Vector2>();
-            for (int lAxis = 0; lAxis < 3; lAxis++)
-                for (int lSign = -1; lSign <= 1; lSign += 2)
+            var lVertices = new List<Vector3>(); var lNormals = new List<Vector3>(); var lUVs = new List<Vector2>(); var lTriangles = new List<int>();
+            foreach (var lNormal in new[] { Vector3.right, Vector3.left, Vector3.up, Vector3.down, Vector3.forward, Vector3.back })
+            {
+                Vector3 lU = lNormal.x != 0f ? Vector3.forward : Vector3.right, lV = Vector3.Cross(lNormal, lU);
+                int lFirst = lVertices.Count;
+                for (int i = 0; i < 4; i++)
                 {
-                    Vector3 lNormal = Vector3.zero, lU = Vector3.zero, lV = Vector3.zero;
-                    lNormal[lAxis] = lSign; lU[(lAxis + 1) % 3] = 1f; lV[(lAxis + 2) % 3] = 1f;
-                    int b = lVertices.Count;
-                    foreach (var c in new[] { new Vector2(-1f, -1f), new Vector2(1f, -1f), new Vector2(1f, 1f), new Vector2(-1f, 1f) })
-                    {
-                        lVertices.Add(Vector3.Scale(lSize * 0.5f, lNormal + lU * c.x + lV * c.y));
-                        lUV.Add(new Vector2((c.x + 1f) / 2f, (c.y + 1f) / 2f));
-                    }
-                    lTriangles.AddRange(lSign < 0 ? new[] { b, b + 2, b + 1, b, b + 3, b + 2 } : new[] { b, b + 1, b + 2, b, b + 2, b + 3 });
+                    float a = (i & 1) == 0 ? -1f : 1f, b = (i & 2) == 0 ? -1f : 1f;
+                    lVertices.Add(Vector3.Scale(lSize * 0.5f, lNormal + lU * a + lV * b)); lNormals.Add(lNormal); lUVs.Add(new Vector2((a + 1f) / 2f, (b + 1f) / 2f));
                 }
+                // Cross(v1 - v0, v2 - v0) points out of the box, as RecalculateNormals reads it.
+                lTriangles.AddRange(new[] { lFirst, lFirst + 1, lFirst + 2, lFirst + 1, lFirst + 3, lFirst + 2 });
+            }
             lMesh.vertices = lVertices.ToArray();
             lMesh.triangles = lTriangles.ToArray();
-            lMesh.uv = lUV.ToArray();
-            lMesh.RecalculateNormals();
+            lMesh.uv = lUVs.ToArray();
+            lMesh.normals = lNormals.ToArray();
             return lMesh;
         }
     }
@@ -121,7 +120,23 @@ namespace UnityEngine
     }
     public partial class SphereCollider : Collider { public Vector3 center { get; set; } public float radius { get; set; } = 0.5f; }
     public partial class CapsuleCollider : Collider { public Vector3 center { get; set; } public float radius { get; set; } = 0.5f; public float height { get; set; } = 2f; public int direction { get; set; } = 1; }
-    public partial class MeshCollider : Collider { public Mesh sharedMesh { get; set; } public bool convex { get; set; } }
+    public partial class MeshCollider : Collider
+    {
+        public Mesh sharedMesh { get; set; }
+        public bool convex { get; set; }
+        /// <summary>The bounds of its mesh when it has one, else those of the object's renderer.</summary>
+        public override Bounds bounds
+        {
+            get
+            {
+                if (sharedMesh == null) return base.bounds;
+                var lLocal = sharedMesh.bounds;
+                var lResult = new Bounds(transform.TransformPoint(lLocal.center), Vector3.zero);
+                for (int i = 0; i < 8; i++) lResult.Encapsulate(transform.TransformPoint(lLocal.center + Vector3.Scale(lLocal.extents, new Vector3((i & 1) == 0 ? -1 : 1, (i & 2) == 0 ? -1 : 1, (i & 4) == 0 ? -1 : 1))));
+                return lResult;
+            }
+        }
+    }
     public partial class PhysicMaterial : Object { public float dynamicFriction { get; set; } public float staticFriction { get; set; } public float bounciness { get; set; } }
 }
 

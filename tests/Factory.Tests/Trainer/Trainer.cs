@@ -15,8 +15,8 @@ namespace FactoryTests
 {
 	/// <summary>
 	/// The trainer's two halves in one process, as the factory start joins them, behind their licence
-	/// gates: the GUI and Simu applications built and initialized as WF_GUI and WF_SIMU do, then what
-	/// their INIT states do before the gate (the link, the Vulcan session, the preloading page), and
+	/// gates: the scene's WF_SIMU and WF_GUI build and initialize the applications and the frame loop
+	/// updates them; the harness does what their INIT states do before the gate (the link, the Vulcan session, the preloading page), and
 	/// both state machines left in INIT, which goes on once the page is loaded and the link is up.
 	/// The data are a copy of 003_Factory/Assets with the link on a free port; the page's script is
 	/// played through the Coherent UI stand-in.
@@ -27,32 +27,35 @@ namespace FactoryTests
 		public readonly WFInterfaceApplication Gui;
 		public readonly WFSimulatorApplication Simu;
 		private CoherentUIView mView;
+		private readonly string mConfigHome = Environment.GetEnvironmentVariable("XDG_CONFIG_HOME");
 
-		public Trainer()
+		/// <param name="pFile">A file of the data (under Assets) changed in the copy by pChange before the start.</param>
+		public Trainer(string pFile = null, Func<string, string> pChange = null)
 		{
 			string lAssets = Path.Combine(mHost.Root, "Assets");
 			TestHost.CopyDirectory(Program.FindAssets(), lAssets);
+			if (pFile != null) File.WriteAllText(Path.Combine(lAssets, pFile), pChange(File.ReadAllText(Path.Combine(lAssets, pFile))));
 			Application.SetPaths(lAssets, Path.Combine(mHost.Root, "Persistent"));
+			// The user's application data (the usage statistics) in the test's folder.
+			Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Path.Combine(mHost.Root, "AppData"));
 			TestHost.PointStationFoldersAtDataPath();
 			string lCommon = Path.Combine(lAssets, "Config/configCommon.ini");
 			File.WriteAllText(lCommon, File.ReadAllText(lCommon).Replace("serverPort=40100", "serverPort=" + TestHost.FreePort()));
 			// The billons' wood grain (half a minute to make here) taken as made: a blank one in the cache.
 			typeof(WFTexture3DManager).GetMethod("AddAndManageInternalTextureCache", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic)
 				.Invoke(null, new object[] { WFBillonManager.GetTex3DGenerationContextForWoodType(WFBillonParameters.WFWoodType.PINUS_PINASTER), new Texture3D(1, 1, 1, TextureFormat.RGBA32, false) });
+			// The Simu and GUI scenes in one, as the Player builds them: WF_SIMU and WF_GUI build and initialize the applications.
 			Engine.RegisterScene(0, "Trainer", () =>
 			{
 				Scenes.SimuObjects();
+				new GameObject("WF_SIMU", typeof(WF_SIMU));
+				new GameObject("WF_GUI", typeof(WF_GUI));
 				new GameObject("LocaleManager", typeof(WFLocaleManager));
 			});
 			Engine.LoadFirstScene("Trainer");
-
-			Simu = new WFSimulatorApplication();
-			Simu.initialize();
-			Gui = new WFInterfaceApplication();
-			Gui.initialize();
-			var lGuiObject = new GameObject("WF_GUI");
-			Gui.getContext().getUIManager().addDefaultView(lGuiObject, true, false);
-			mView = lGuiObject.GetComponent<CoherentUIView>();
+			Simu = (WFSimulatorApplication)Engine.Get(GameObject.Find("WF_SIMU").GetComponent<WF_SIMU>(), "mApplication");
+			Gui = (WFInterfaceApplication)Engine.Get(GameObject.Find("WF_GUI").GetComponent<WF_GUI>(), "mApplication");
+			mView = GameObject.Find("WF_GUI").GetComponent<CoherentUIView>();
 
 			Passed(Simu.getContext().getLicenseManager());
 			Passed(Gui.getContext().getLicenseManager());
@@ -71,7 +74,7 @@ namespace FactoryTests
 		/// What a passed licence check leaves in the licence manager: decoded, valid for a year, with the
 		/// rights on the three stations' domains and exercises. No licence file, key or signature is made.
 		/// </summary>
-		private static void Passed(Quarevo.License.MbLicenseManager pManager)
+		private static void Passed(Quarevo.License.MbLicenseManager pManager, bool pExercises = true)
 		{
 			var lImpl = Engine.Get(pManager, "mImpl");
 			Engine.Set(pManager, "mDecodeResult", Quarevo.License.MbDecodeResult.DR_OK);
@@ -79,8 +82,11 @@ namespace FactoryTests
 			Engine.Set(lImpl, "mExpirationDate", DateTime.Now.AddDays(365));
 			Engine.Set(lImpl, "mSerial", "SN-TEST");
 			Engine.Set(lImpl, "mLicenseeName", "Test site");
-			Engine.Set(lImpl, "mRights", typeof(Factory.WFComConstants).GetFields().Where(f => f.Name.StartsWith("C_DOMAIN_") || f.Name.StartsWith("C_EXERCISE_")).Select(f => f.GetValue(null) as string).Where(r => r != null).ToArray());
+			Engine.Set(lImpl, "mRights", typeof(Factory.WFComConstants).GetFields().Where(f => f.Name.StartsWith("C_DOMAIN_") || pExercises && f.Name.StartsWith("C_EXERCISE_")).Select(f => f.GetValue(null) as string).Where(r => r != null).ToArray());
 		}
+
+		/// <summary>The Simu's licence as passed with the rights on the domains only (pExercises false), or on their exercises too.</summary>
+		public void SimuRights(bool pExercises) { Passed(Simu.getContext().getLicenseManager(), pExercises); }
 
 		/// <summary>The state machine's active state, set without its onEnter (where the gate is).</summary>
 		private static void StartIn(object pApplication, object pState)
@@ -92,12 +98,10 @@ namespace FactoryTests
 		public object GuiState { get { return ((dynamic)Engine.Get(Engine.Get(Gui, "mStateMachine"), "mActiveState")).getId(); } }
 		public object SimuState { get { return ((dynamic)Engine.Get(Engine.Get(Simu, "mStateMachine"), "mActiveState")).getId(); } }
 
-		/// <summary>One frame of the player: the engine, then both applications as WF_GUI and WF_SIMU update them.</summary>
+		/// <summary>One frame of the player (WF_SIMU and WF_GUI update the applications).</summary>
 		public void Step()
 		{
 			Engine.Step();
-			Simu.update();
-			Gui.update();
 			System.Threading.Thread.Sleep(2);
 		}
 
@@ -129,13 +133,43 @@ namespace FactoryTests
 			return Triggered.Skip(lFrom).First(t => t.StartsWith(lPrefix)).Substring(lPrefix.Length);
 		}
 
+		/// <summary>From the first page to a trainee's login: the no-database warning acknowledged, class 1, then the user.</summary>
+		public void SignIn(string pUser = "1", string pPin = "1111")
+		{
+			OnPage("preloading.html");
+			OnPage("selectClass.html");
+			Await(Factory.UI.WFUIMessages.UI_MSG_LOGIN_NO_DB);
+			Send(Factory.UI.WFUIMessages.UI_MSG_LOGIN_NO_DB_ACK);
+			Assert.Contains("class-1", Await(Factory.UI.WFUIMessages.UI_MSG_SITE));
+			Send(Factory.UI.WFUIMessages.UI_MSG_USERS_CLASS, "{\"CLASS_ID\":\"class-1\"}");
+			OnPage("selectUser.html");
+			Assert.Contains("Alex Trainee", Await(Factory.UI.WFUIMessages.UI_MSG_USERS));
+			Send(Factory.UI.WFUIMessages.UI_MSG_LOGIN, "{\"ID\":\"" + pUser + "\",\"PWD\":\"" + pPin + "\"}");
+		}
+
+		/// <summary>From the training path page: its first path validated, then the ENTER_SIMULATION page.</summary>
+		public void ValidatePath()
+		{
+			OnPage("trainingPath.html");
+			var lPath = Quarevo.Tools.JSON.Parse(Await(Factory.UI.WFUIMessages.UI_MSG_GET_TRAINING_PATH));
+			Send(Factory.UI.WFUIMessages.UI_MSG_TRAINING_PATH_VALIDATE, "{\"UID\":\"" + lPath["STEPS"][0]["UID"].Value + "\"}");
+			OnPage("enterSimulation.html");
+		}
+
+		/// <summary>The simulation screen shown and the Simu running the exercise.</summary>
+		public void InSimulation()
+		{
+			OnPage("simulation.html");
+			Assert.True(RunUntil(() => SimuState.ToString() == "SL_SIM"), "the Simu did not start the exercise");
+		}
+
 		/// <summary>The messages sent to the page: "msgFromApp &lt;id&gt; &lt;json&gt;".</summary>
 		public System.Collections.Generic.List<string> Triggered { get { return mView.View.Triggered; } }
 
 		public void Dispose()
 		{
-			Gui?.destroy();
-			Simu?.destroy();
+			Input.JoystickNames = new string[0];
+			Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", mConfigHome);
 			mHost.Dispose();
 		}
 	}
