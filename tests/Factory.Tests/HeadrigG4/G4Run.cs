@@ -159,6 +159,13 @@ namespace FactoryTests
 			for (int i = 0; i < 4; i++) Assert.Equal(lWanted[i], lBornes[i].isEnabled());
 		}
 
+		/// <summary>Frames until the condition holds (at most pFrames); whether it holds.</summary>
+		public bool Until(Func<bool> pCondition, int pFrames)
+		{
+			for (int i = 0; i < pFrames && !pCondition(); i++) Run();
+			return pCondition();
+		}
+
 		/// <summary>A log on the cart held by the claws, with the bornes that its length asks for.</summary>
 		public WFHeadrigG4Billon Held()
 		{

@@ -1,3 +1,4 @@
+using Factory;
 using Factory.Exercise.HeadrigG4;
 using Xunit;
 
@@ -7,27 +8,23 @@ namespace FactoryTests
 	public class HeadrigG4AutopilotTests
 	{
 		[Fact]
-		public void TheAutopilotsPlaceTheCartBornesCaissonsDivisionAndBladeGuide()
+		public void TheAutopilotsTurnHoldSetAndSawTheLog()
 		{
 			using (var lRun = new G4Run("MONO_CUT_COORDINATION", "AUTOPILOT_PROVISION=true", "AUTOPILOT_CLAWS=true", "AUTOPILOT_DISCHARGE_AREA=true", "AUTOPILOT_CART_MOVE=true", "AUTOPILOT_BLADE_GUIDE=true"))
 			{
-				lRun.Run(3);
+				lRun.Run(40);
 				WFHeadrigG4Tool lTool = lRun.Tool;
+				Assert.True(lTool.ProvisionConveyor.Animation.getSpeed() > 0f, "provision conveyor");
+				// The log rolls off the conveyor under gravity, which the physics stand-in has not: it is laid on the cart.
 				WFHeadrigG4Billon lBillon = lRun.OnCart();
-				lRun.Run(200);
-				Assert.True(lTool.isCartProvisioningAllowed(), "cart at the loading place for the log's length");
-				WFBorneElementSet lSet = lTool.CartElement.BorneElementSet;
-				Assert.Equal(new[] { true, true, lBillon.getLengthMM() > 2500f, lBillon.getLengthMM() > 3500f },
-					new[] { lSet.BorneElement1.isEnabled(), lSet.BorneElement2.isEnabled(), lSet.BorneElement3.isEnabled(), lSet.BorneElement4.isEnabled() });
-
-				// The claws close on the caissons' contact with the log, which the physics stand-in does not make: the log is held here.
-				float lGuide = lTool.BladeGuideElement.getCurrentWorldPosition().y, lCaisson = lSet.BorneElement1.Caisson.Animation.getPosition();
-				lBillon.lockBillon();
-				lRun.Run(200);
+				Assert.True(lRun.Until(() => lBillon.isLocked(), 300), "claws");
+				Assert.True(WFConstants.Is360DegOrientationErrorWithinTolerances(lTool.getBillonOrientationError()), "turned to the consign");
 				Assert.True(lTool.getDivisionProgram().getCommandsQuantity() > 0, "division");
-				Assert.NotEqual(lCaisson, lSet.BorneElement1.Caisson.Animation.getPosition());
-				Assert.NotEqual(lGuide, lTool.BladeGuideElement.getCurrentWorldPosition().y);
+				Assert.True(lRun.Until(() => lBillon.isCutting(), 600), "cart into the blade");
 				Assert.True(lTool.isBladeGuideAtRightPosition(), "blade guide");
+				Assert.True(lRun.Until(() => lBillon.getCutQuantity() == 1, 900), "slab cut");
+				// The next board goes to another discharge zone than the slab's.
+				Assert.True(lRun.Until(() => !lTool.Zone4.Animation.isAtEndPosition(), 900), "discharge zone");
 				Assert.Equal(0, lTool.getManipulationErrorsCount());
 			}
 		}
