@@ -36,5 +36,37 @@ namespace FactoryTests
 				Assert.Equal(1, lResults.Count);
 			}
 		}
+
+		[Fact]
+		public void TheLogsComeOneAfterAnotherTheConicOneAsksForItsButtonAndTheLastEndsTheRun()
+		{
+			using (var lRun = new G4Run("MONO_CUT_COORDINATION", "BILLON_STD_QUANTITY=2", "BILLON_TRAP_QUANTITY=0", "BILLON_CONIC_QUANTITY=1", "BILLON_HUMPBACK_QUANTITY=0"))
+			{
+				lRun.Run(3);
+				WFHeadrigG4Tool lTool = lRun.Tool;
+				int lConic = 0, lLogs = 0;
+				MbExerciseUpdateResult lResult = MbExerciseUpdateResult.EXERCISE_RUNNING;
+				while (lResult == MbExerciseUpdateResult.EXERCISE_RUNNING && lLogs < 5)
+				{
+					WFHeadrigG4Billon lBillon = lTool.getProcessedBillon();
+					lLogs++;
+					if (lTool.m_ConicBillonButtonRequired)
+					{
+						lConic++;
+						lRun.Input(HeadrigRun.Key("DIV_UI_L2_C9", 1));
+						lRun.Run();
+						Assert.False(lTool.m_ConicBillonButtonRequired);
+					}
+					// The log carried out of the station, as the evacuation conveyor's end does: the next one comes.
+					lBillon.getGameObject().transform.position += new Vector3(0f, 0f, 20f);
+					lResult = lRun.Run(3);
+					Assert.True(lResult != MbExerciseUpdateResult.EXERCISE_RUNNING || lBillon != lTool.getProcessedBillon());
+				}
+				Assert.Equal(MbExerciseUpdateResult.EXERCISE_ENDED, lResult);
+				Assert.Equal(3, lLogs);
+				Assert.Equal(1, lConic);
+				Assert.Equal(0, lTool.getManipulationErrorsCount());
+			}
+		}
 	}
 }
