@@ -10,10 +10,13 @@ namespace FactoryTests
 	{
 		static int Down(int pButton) { return 1 << (3 * pButton); }
 
-		[Fact]
-		public void ThePieceToSawAgainIsStackedAndTakenBackToTheCart()
+		/// <summary>By the operator's buttons, or by the retake autopilot that the provision autopilot brings.</summary>
+		[Theory]
+		[InlineData(false)]
+		[InlineData(true)]
+		public void ThePieceToSawAgainIsStackedAndTakenBackToTheCart(bool pAutopilot)
 		{
-			using (var lRun = new G4Run("MONO_CUT_PROGRAMMING", "AUTOPILOT_BLADE_GUIDE=true"))
+			using (var lRun = new G4Run("MONO_CUT_PROGRAMMING", "AUTOPILOT_BLADE_GUIDE=true", "AUTOPILOT_PROVISION=" + pAutopilot))
 			{
 				lRun.Run(3);
 				WFHeadrigG4Tool lTool = lRun.Tool;
@@ -27,9 +30,12 @@ namespace FactoryTests
 				lRun.Run(2);
 				Assert.True(lCircuit.TransitingScraps, "on the chain");
 				// Arm up, chain left: the piece goes onto the stack.
-				lRun.Input(HeadrigRun.Joy("LEFT_JOY", 0f, 0f, Down(4)));
-				lRun.Run(60);
-				lRun.Input(HeadrigRun.Joy("LEFT_JOY", 0f, 0f, Down(5)));
+				if (!pAutopilot)
+				{
+					lRun.Input(HeadrigRun.Joy("LEFT_JOY", 0f, 0f, Down(4)));
+					lRun.Run(60);
+					lRun.Input(HeadrigRun.Joy("LEFT_JOY", 0f, 0f, Down(5)));
+				}
 				Assert.True(lRun.Until(() => lTool.RetakeCircuitWaitingScraps() && !lCircuit.TransitingScraps, 300), "stacked");
 				// The cart unloaded (claws up, the log carried out of the station) and brought in front of the stack.
 				lRun.Input(HeadrigRun.Joy("RIGHT_JOY", 0f, 0f, Down(0)));
@@ -39,7 +45,7 @@ namespace FactoryTests
 				lRun.Input(HeadrigRun.Joy("RIGHT_JOY", 0f, 0f));
 				lRun.Run();
 				// Chain right: the piece comes back onto the cart.
-				lRun.Input(HeadrigRun.Joy("LEFT_JOY", 0f, 0f, Down(6)));
+				if (!pAutopilot) lRun.Input(HeadrigRun.Joy("LEFT_JOY", 0f, 0f, Down(6)));
 				Assert.True(lRun.Until(() => lTool.getProcessedBillon().getGameObject() == lPiece.gameObject, 300), "taken back");
 				Assert.False(lTool.RetakeCircuitWaitingScraps() && !lCircuit.TransitingScraps);
 			}

@@ -91,6 +91,7 @@ namespace Factory.Exercise.HeadrigG4
 
             // Parametres d'automatisation
             lTool.setAutoProvision(WFComConstants.HeadrigG4.GetAutopilotProvision(lSimulationVarSet));
+            lTool.setAutoRetakeCircuit(WFComConstants.HeadrigG4.GetAutopilotProvision(lSimulationVarSet));
             lTool.setAutoClaws(WFComConstants.HeadrigG4.GetAutopilotClaws(lSimulationVarSet));
             lTool.setAutoDischarge(WFComConstants.HeadrigG4.GetAutopilotDischargeArea(lSimulationVarSet));
             lTool.setAutoMove(WFComConstants.HeadrigG4.GetAutopilotMoveCart(lSimulationVarSet));
