@@ -59,5 +59,32 @@ namespace FactoryTests
 				Assert.Equal(0f, Result(lRun, "YIELD"));
 			}
 		}
+
+		/// <summary>The log's turn at its first cut: right, or left as it came (a quarter turn off).</summary>
+		[Theory]
+		[InlineData(true, 100f)]
+		[InlineData(false, 0f)]
+		public void TheOrientationAtTheFirstCutIsScored(bool pTurned, float pScore)
+		{
+			using (var lRun = new G4Run("MONO_CUT_RELEVANCE", "AUTOPILOT_BLADE_GUIDE=true"))
+			{
+				lRun.Run(3);
+				WFHeadrigG4Tool lTool = lRun.Tool;
+				WFHeadrigG4Billon lBillon = lRun.OnCart();
+				if (pTurned)
+				{
+					// The turning gear up, the stick turns the log to its consign, the gear down.
+					lRun.Input(HeadrigRun.Joy("LEFT_JOY", 0f, 0f, 1));
+					lRun.Run(60);
+					Assert.True(lRun.Until(() => { lRun.Input(HeadrigRun.Joy("LEFT_JOY", lTool.getBillonOrientationError() <= 180f ? -0.2f : 0.2f, 0f)); return Factory.WFConstants.Is360DegOrientationErrorWithinTolerances(lTool.getBillonOrientationError()); }, 600));
+					lRun.Input(HeadrigRun.Joy("LEFT_JOY", 0f, 0f, 1));
+					lRun.Run(60);
+				}
+				lRun.Held();
+				lRun.Pass(150f);
+				Leave(lRun);
+				Assert.Equal(pScore, Result(lRun, "BILLON_ORIENTATION"));
+			}
+		}
 	}
 }
