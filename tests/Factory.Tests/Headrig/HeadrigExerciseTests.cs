@@ -38,18 +38,7 @@ namespace FactoryTests
 		{
 			using (var lRun = new HeadrigRun("MONO_CUT_COORDINATION"))
 			{
-				Engine.FrameTime = 0.05f;
-				lRun.Run(3);
-				Assert.True(lRun.Billon.isOnProvisionConveyor());
-				// The pedal runs the provision conveyor until the billon lies on the cart.
-				lRun.Input(HeadrigRun.Joy("PEDAL_JOY", 0f, 0f, 1));
-				Assert.True(lRun.Until(() => lRun.Billon.isOnCart() && !lRun.Billon.isOnProvisionConveyor()));
-				lRun.Input(HeadrigRun.Joy("PEDAL_JOY", 0f, 0f, 4));
-				// The caissons come to the billon, the claws close on it, the caissons set it 2 to 5 cm past the saw line.
-				Assert.True(lRun.Until(() => lRun.Billon.getState().CollideCartCaissons, HeadrigRun.Joy("RIGHT_JOY", 1f, 0f)));
-				lRun.Input(HeadrigRun.Joy("RIGHT_JOY", 0f, 0f, 1));
-				Assert.True(lRun.Until(() => lRun.Billon.isLocked()));
-				Assert.True(lRun.Until(() => Bounds(lRun.Billon.getGameObject()).max.z < 0.05f, HeadrigRun.Joy("RIGHT_JOY", -1f, 0f)));
+				lRun.ClampPastTheSawLine();
 				GameObject lLog = lRun.Billon.getGameObject();
 				// The cart carries it through the blade: the cut leaves the billon and a scrap beside it; the next step of the consign is active.
 				Assert.IsType<WFHeadrigConsignStepNoRefCut>(lRun.Tool.getConsignManager().getActiveStep());
@@ -66,6 +55,20 @@ namespace FactoryTests
 				float lX = lScrap.position.x;
 				lRun.Run(20);
 				Assert.True(lScrap.position.x > lX + 1f);
+			}
+		}
+
+		[Fact]
+		public void TheAutopilotsRunTheMachineWithNoInput()
+		{
+			using (var lRun = new HeadrigRun("MONO_CUT_COORDINATION", "AUTOPILOT_PROVISION=true", "AUTOPILOT_CLAWS=true", "AUTOPILOT_DISCHARGE_AREA=true",
+				"AUTOPILOT_CART_MOVE=true", "AUTOPILOT_BLADE_GUIDE=true", "CONSIGN_FILTER=d300_02", "BILLON_HUMPBACK_QUANTITY=0"))
+			{
+				Engine.FrameTime = 0.05f;
+				// The first face of the consign: its slab and two boards, each pass set by the division; then the half turn is asked for.
+				Assert.True(lRun.Until(() => lRun.Tool.getConsignManager().getActiveStep() is WFHeadrigConsignStepRotate, null, 4000));
+				Assert.Equal(3, lRun.Billon.getCutQuantity());
+				Assert.Equal(0, lRun.Tool.getManipulationErrorsCount());
 			}
 		}
 

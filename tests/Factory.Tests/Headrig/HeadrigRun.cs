@@ -130,6 +130,24 @@ namespace FactoryTests
 
 		public WFHeadrigBillon Billon { get { return Tool.getProcessedBillon(); } }
 
+		/// <summary>
+		/// What the operator does first, at 20 frames a second: the pedal runs the provision conveyor until the billon
+		/// lies on the cart; the caissons come to it, the claws close on it, the caissons set it 2 to 5 cm past the saw line.
+		/// </summary>
+		public void ClampPastTheSawLine()
+		{
+			Engine.FrameTime = 0.05f;
+			Run(3);
+			Assert.True(Billon.isOnProvisionConveyor());
+			Input(Joy("PEDAL_JOY", 0f, 0f, 1));
+			Assert.True(Until(() => Billon.isOnCart() && !Billon.isOnProvisionConveyor()));
+			Input(Joy("PEDAL_JOY", 0f, 0f, 4));
+			Assert.True(Until(() => Billon.getState().CollideCartCaissons, Joy("RIGHT_JOY", 1f, 0f)));
+			Input(Joy("RIGHT_JOY", 0f, 0f, 1));
+			Assert.True(Until(() => Billon.isLocked()));
+			Assert.True(Until(() => Billon.getGameObject().GetComponent<Renderer>().bounds.max.z < 0.05f, Joy("RIGHT_JOY", -1f, 0f)));
+		}
+
 		/// <summary>An input cache of the GUI, as NET_MSG_SET_INPUT_CACHE brings it, for the next frame.</summary>
 		public void Input(string pCacheJson)
 		{
