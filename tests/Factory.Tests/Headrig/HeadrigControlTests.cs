@@ -61,5 +61,23 @@ namespace FactoryTests
 				Assert.Equal(2, lRun.Tool.getManipulationErrorsCount());
 			}
 		}
+
+		[Fact]
+		public void ABlockingForbiddenActionEndsTheRunAsAFatalError()
+		{
+			using (var lRun = new HeadrigRun("MONO_CUT_COORDINATION"))
+			{
+				lRun.ClampPastTheSawLine();
+				lRun.Input(HeadrigRun.Joy("RIGHT_JOY", 0f, 0.3f));
+				Assert.True(lRun.Until(() => lRun.Billon.isCutting()));
+				// The blade guide lowered in the cut.
+				lRun.Input(HeadrigRun.Joy("RIGHT_JOY", 0f, 0.3f, Down(3)));
+				Assert.Equal(Quarevo.Exercise.MbExerciseUpdateResult.EXERCISE_ENDED, lRun.Run(3));
+				Assert.True(NetworkLinkTests.WaitFor(() => { lRun.Collect(); return lRun.Final != null; }));
+				Assert.Equal("WF_RC_CANT_CUT_WHILE_BLADE_GUIDE_DOWN", lRun.Received.Find(m => m.Key == Quarevo.Exercise.EX_MSG_FATAL_ERROR.ID).Value["VALUE"].Value);
+				Assert.Equal(Quarevo.Vulcan.Object.MbScoreStatus.FAILURE_FATAL, lRun.Final.Status);
+				Assert.Equal("WF_RC_CANT_CUT_WHILE_BLADE_GUIDE_DOWN", lRun.Final.FailureCode);
+			}
+		}
 	}
 }
