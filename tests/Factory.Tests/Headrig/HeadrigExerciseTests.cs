@@ -2,6 +2,7 @@ using System.Threading;
 using Factory.Exercise;
 using Factory.Exercise.Headrig;
 using Quarevo.Exercise;
+using Quarevo.Tools;
 using Quarevo.Vulcan.Object;
 using UnityEngine;
 using Xunit;
@@ -69,6 +70,33 @@ namespace FactoryTests
 				Assert.True(lRun.Until(() => lRun.Tool.getConsignManager().getActiveStep() is WFHeadrigConsignStepRotate, null, 4000));
 				Assert.Equal(3, lRun.Billon.getCutQuantity());
 				Assert.Equal(0, lRun.Tool.getManipulationErrorsCount());
+			}
+		}
+
+		[Fact]
+		public void TheAnalyzersScoreTheRun()
+		{
+			using (var lRun = new HeadrigRun("MONO_CUT_COORDINATION", "+ACHIEVEMENT_RATE", "+BILLON_ORIENTATION", "+SAWING_OFF_DURATION", "BILLON_HUMPBACK_QUANTITY=0"))
+			{
+				// One manipulation error (the claws closed with no billon on the cart), then a cut at 60 cm/s, then the trainee leaves.
+				lRun.Run(3);
+				lRun.Input(HeadrigRun.Joy("RIGHT_JOY", 0f, 0f, 1));
+				lRun.ClampPastTheSawLine();
+				lRun.Input(HeadrigRun.Joy("RIGHT_JOY", 0f, 0.3f));
+				Assert.True(lRun.Until(() => lRun.Billon.getCutQuantity() == 1));
+				lRun.Exercise.receiveMessage(EX_MSG_LEAVE_BEFORE_END.ID, EX_MSG_LEAVE_BEFORE_END.BuildData());
+				lRun.Run();
+				Assert.True(NetworkLinkTests.WaitFor(() => { lRun.Collect(); return lRun.Final != null; }));
+				JSONNode lSensors = JSON.Parse(lRun.Final.toJsonString())["sensors"];
+				var lScores = new System.Collections.Generic.Dictionary<string, float>();
+				foreach (JSONNode lSensor in lSensors.AsArray) lScores[lSensor["tag"].Value.Substring(lSensor["tag"].Value.LastIndexOf('.') + 1)] = lSensor["result"].AsFloat;
+				// One error where none is the target and ten score nothing: (11 - 2) / 11.
+				Assert.Equal(81.8f, lScores["ERR_MANIP"], 1);
+				Assert.Equal(100f, lScores["CART_SPEED"]);
+				Assert.Equal(100f, lScores["BILLON_ORIENTATION"]);
+				Assert.Equal(100f, lScores["SAWING_OFF_DURATION"]);
+				// No billon went through its consign.
+				Assert.Equal(0f, lScores["ACHIEVEMENT_RATE"]);
 			}
 		}
 

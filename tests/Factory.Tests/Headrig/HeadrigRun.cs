@@ -85,6 +85,15 @@ namespace FactoryTests
 			foreach (JSONNode lExercise in lCursus["exercises"].AsArray)
 				if (lExercise["tag"].Value.EndsWith(pExerciseTag) && lExercise["domain"]["tag"].Value == "WOOD_ED_FACTORY.HEADRIG")
 				{
+					// "+NAME": the learning variable NAME is measured too, scored as ERR_MANIP is.
+					foreach (string lVariable in pVariables)
+						if (lVariable.StartsWith("+"))
+						{
+							JSONNode lSensor = JSON.Parse(lExercise["sensors"][0].ToString());
+							lSensor["tag"] = "WOOD_ED_FACTORY.HEADRIG._LEARNING_VARS_." + lVariable.Substring(1);
+							lExercise["sensors"].Add(lSensor);
+							lExercise["levels"][0]["sensors"].Add(JSON.Parse("{\"tag\":\"" + lSensor["tag"].Value + "\"}"));
+						}
 					foreach (string lVariable in pVariables)
 						foreach (JSONNode lVar in lExercise["variables"].AsArray)
 							if (lVar["tag"].Value.EndsWith("." + lVariable.Split('=')[0])) lVar["value"] = lVariable.Split('=')[1];
