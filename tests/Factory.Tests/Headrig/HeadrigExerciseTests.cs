@@ -70,6 +70,8 @@ namespace FactoryTests
 				Assert.True(lRun.Until(() => lRun.Tool.getConsignManager().getActiveStep() is WFHeadrigConsignStepRotate, null, 4000));
 				Assert.Equal(3, lRun.Billon.getCutQuantity());
 				Assert.Equal(0, lRun.Tool.getManipulationErrorsCount());
+				// The provision autopilot alone waits 7.5 s of the clock: the results went out at the start and 5 s later.
+				Assert.True(lRun.Streamed >= 2);
 			}
 		}
 
