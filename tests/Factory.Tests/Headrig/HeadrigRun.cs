@@ -85,6 +85,15 @@ namespace FactoryTests
 			foreach (JSONNode lExercise in lCursus["exercises"].AsArray)
 				if (lExercise["tag"].Value.EndsWith(pExerciseTag) && lExercise["domain"]["tag"].Value == "WOOD_ED_FACTORY.HEADRIG")
 				{
+					// "+NAME": the learning variable NAME is measured too, scored as ERR_MANIP is.
+					foreach (string lVariable in pVariables)
+						if (lVariable.StartsWith("+"))
+						{
+							JSONNode lSensor = JSON.Parse(lExercise["sensors"][0].ToString());
+							lSensor["tag"] = "WOOD_ED_FACTORY.HEADRIG._LEARNING_VARS_." + lVariable.Substring(1);
+							lExercise["sensors"].Add(lSensor);
+							lExercise["levels"][0]["sensors"].Add(JSON.Parse("{\"tag\":\"" + lSensor["tag"].Value + "\"}"));
+						}
 					foreach (string lVariable in pVariables)
 						foreach (JSONNode lVar in lExercise["variables"].AsArray)
 							if (lVar["tag"].Value.EndsWith("." + lVariable.Split('=')[0])) lVar["value"] = lVariable.Split('=')[1];
@@ -129,6 +138,24 @@ namespace FactoryTests
 		}
 
 		public WFHeadrigBillon Billon { get { return Tool.getProcessedBillon(); } }
+
+		/// <summary>
+		/// What the operator does first, at 20 frames a second: the pedal runs the provision conveyor until the billon
+		/// lies on the cart; the caissons come to it, the claws close on it, the caissons set it 2 to 5 cm past the saw line.
+		/// </summary>
+		public void ClampPastTheSawLine()
+		{
+			Engine.FrameTime = 0.05f;
+			Run(3);
+			Assert.True(Billon.isOnProvisionConveyor());
+			Input(Joy("PEDAL_JOY", 0f, 0f, 1));
+			Assert.True(Until(() => Billon.isOnCart() && !Billon.isOnProvisionConveyor()));
+			Input(Joy("PEDAL_JOY", 0f, 0f, 4));
+			Assert.True(Until(() => Billon.getState().CollideCartCaissons, Joy("RIGHT_JOY", 1f, 0f)));
+			Input(Joy("RIGHT_JOY", 0f, 0f, 1));
+			Assert.True(Until(() => Billon.isLocked()));
+			Assert.True(Until(() => Billon.getGameObject().GetComponent<Renderer>().bounds.max.z < 0.05f, Joy("RIGHT_JOY", -1f, 0f)));
+		}
 
 		/// <summary>An input cache of the GUI, as NET_MSG_SET_INPUT_CACHE brings it, for the next frame.</summary>
 		public void Input(string pCacheJson)
