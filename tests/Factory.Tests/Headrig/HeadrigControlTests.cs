@@ -72,9 +72,14 @@ namespace FactoryTests
 				Assert.True(lRun.Until(() => lRun.Billon.isCutting()));
 				// The blade guide lowered in the cut.
 				lRun.Input(HeadrigRun.Joy("RIGHT_JOY", 0f, 0.3f, Down(3)));
-				Assert.Equal(Quarevo.Exercise.MbExerciseUpdateResult.EXERCISE_ENDED, lRun.Run(3));
-				Assert.True(NetworkLinkTests.WaitFor(() => { lRun.Collect(); return lRun.Final != null; }));
+				Assert.True(NetworkLinkTests.WaitFor(() => { lRun.Run(); lRun.Collect(); return lRun.Received.Exists(m => m.Key == Quarevo.Exercise.EX_MSG_FATAL_ERROR.ID); }));
 				Assert.Equal("WF_RC_CANT_CUT_WHILE_BLADE_GUIDE_DOWN", lRun.Received.Find(m => m.Key == Quarevo.Exercise.EX_MSG_FATAL_ERROR.ID).Value["VALUE"].Value);
+				// The failed overlay stays until the GUI sends the error back, as its page does once acknowledged.
+				Assert.True(GameObject.Find("exerciseFailed").GetComponent<GUITexture>().enabled);
+				lRun.Exercise.receiveMessage(Quarevo.Exercise.EX_MSG_FATAL_ERROR.ID, null);
+				Assert.Equal(Quarevo.Exercise.MbExerciseUpdateResult.EXERCISE_ENDED, lRun.Run());
+				Assert.False(GameObject.Find("exerciseFailed").GetComponent<GUITexture>().enabled);
+				Assert.True(NetworkLinkTests.WaitFor(() => { lRun.Collect(); return lRun.Final != null; }));
 				Assert.Equal(Quarevo.Vulcan.Object.MbScoreStatus.FAILURE_FATAL, lRun.Final.Status);
 				Assert.Equal("WF_RC_CANT_CUT_WHILE_BLADE_GUIDE_DOWN", lRun.Final.FailureCode);
 			}

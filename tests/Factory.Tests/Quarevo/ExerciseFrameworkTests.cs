@@ -96,7 +96,7 @@ namespace FactoryTests
 		}
 
 		[Fact]
-		public void FatalErrorEndsTheRunAsFailedWithItsCause()
+		public void AFatalErrorStopsTheStepsAndItsAcknowledgementEndsTheRunAsFailedWithItsCause()
 		{
 			using (new TestHost(typeof(MbLogger)))
 			{
@@ -107,6 +107,10 @@ namespace FactoryTests
 
 				lExercise.update();
 				lExercise.receiveMessage(C_MSG_BREAK, lData);
+				Assert.Equal(MbExerciseUpdateResult.EXERCISE_RUNNING, lExercise.update());
+				lExercise.receiveMessage(C_MSG_DONE, null);
+				Assert.Equal(MbExerciseUpdateResult.EXERCISE_RUNNING, lExercise.update());
+				lExercise.receiveMessage(EX_MSG_FATAL_ERROR.ID, null);
 
 				Assert.Equal(MbExerciseUpdateResult.EXERCISE_ENDED, lExercise.update());
 				Assert.Equal(new[] { "initialize", "enter A 1/2", "sent 2", "leave A" }, lLog);

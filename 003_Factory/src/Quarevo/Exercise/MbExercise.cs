@@ -10,10 +10,11 @@ namespace Quarevo.Exercise
     /// The first update initializes the exercise and enters the first step. Each update runs the
     /// current step, then sends the messages it added, in order: each one goes through
     /// onMessageToSend, out through the context when that returns true, and then
-    /// EX_MSG_STEP_ENDED leaves the step for the next one (the run succeeds after the last one),
-    /// and EX_MSG_FATAL_ERROR ends the run as failed (FAILURE_FATAL, its cause as the failure
-    /// code). At its end the run destroys its context, scores its results and calls
-    /// onExerciseEnded; update then returns EXERCISE_ENDED.
+    /// EX_MSG_STEP_ENDED leaves the step for the next one (the run succeeds after the last one).
+    /// After EX_MSG_FATAL_ERROR the steps stop; the run ends as failed (FAILURE_FATAL, its cause
+    /// as the failure code) when the GUI sends the message back, once it is acknowledged. At its
+    /// end the run destroys its context, scores its results and calls onExerciseEnded; update
+    /// then returns EXERCISE_ENDED.
     /// </summary>
     public abstract class MbExercise<C, S, T> : MbIExercise
         where C : MbExerciseContext<T>
@@ -26,6 +27,7 @@ namespace Quarevo.Exercise
         protected bool mIsStarted;
         protected bool mIsInStep;
         protected bool mIsEnded;
+        protected string mFatalCause;
 
         protected abstract List<S> buildSteps(C pContext);
 
@@ -60,12 +62,12 @@ namespace Quarevo.Exercise
                     enterStep();
                 }
             }
-            if (!mIsEnded)
+            if (!mIsEnded && mFatalCause == null)
             {
                 S lStep = mSteps[mCurrentStepIndex];
                 lStep.onUpdate(mContext);
                 // Messages added after EX_MSG_STEP_ENDED in the same update still go out.
-                while (!mIsEnded && lStep.hasMessageToSend())
+                while (!mIsEnded && mFatalCause == null && lStep.hasMessageToSend())
                 {
                     KeyValuePair<int, JSONNode> lMessage = lStep.popMessageToSend();
                     sendMessage(lMessage.Key, lMessage.Value);
@@ -76,7 +78,8 @@ namespace Quarevo.Exercise
 
         /// <summary>
         /// A message for the exercise, kept in the current step's queue until the step reads it.
-        /// EX_MSG_LEAVE_BEFORE_END, the trainee leaving, ends the run as aborted.
+        /// EX_MSG_LEAVE_BEFORE_END, the trainee leaving, ends the run as aborted; EX_MSG_FATAL_ERROR
+        /// sent back after a fatal error ends it as failed.
         /// </summary>
         public void receiveMessage(int pMessageId, JSONNode pMessageData)
         {
@@ -87,6 +90,10 @@ namespace Quarevo.Exercise
             if (pMessageId == EX_MSG_LEAVE_BEFORE_END.ID)
             {
                 endExercise(MbScoreStatus.FAILURE_ABORTED, string.Empty);
+            }
+            else if (pMessageId == EX_MSG_FATAL_ERROR.ID && mFatalCause != null)
+            {
+                endExercise(MbScoreStatus.FAILURE_FATAL, mFatalCause);
             }
             else if (mCurrentStepIndex < mSteps.Count)
             {
@@ -162,7 +169,7 @@ namespace Quarevo.Exercise
             }
             else if (pMessageId == EX_MSG_FATAL_ERROR.ID)
             {
-                endExercise(MbScoreStatus.FAILURE_FATAL, pMessageData != null ? MbValidator.String(pMessageData["VALUE"]) : string.Empty);
+                mFatalCause = pMessageData != null ? MbValidator.String(pMessageData["VALUE"]) : string.Empty;
             }
         }
 
