@@ -62,12 +62,13 @@ namespace Quarevo.Rendering
 
 		/// <summary>
 		/// The turn about the X axis in [0, 360), over the whole turn (eulerAngles.x stays within
-		/// ±90): the angle from up to the rotated up, seen along X.
+		/// ±90): the angle from the rotated up back to up, seen along X (the rotate autopilots
+		/// turn the log by a positive angle to lower it).
 		/// </summary>
 		public static float Get360DegreesPitch(Quaternion pRotation)
 		{
 			Vector3 lUp = pRotation * Vector3.up;
-			return Clamp360Degrees(Mathf.Atan2(lUp.z, lUp.y) * Mathf.Rad2Deg);
+			return Clamp360Degrees(Mathf.Atan2(-lUp.z, lUp.y) * Mathf.Rad2Deg);
 		}
 
 		/// <summary>
