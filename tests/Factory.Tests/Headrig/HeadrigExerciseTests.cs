@@ -2,6 +2,7 @@ using System.Threading;
 using Factory.Exercise;
 using Factory.Exercise.Headrig;
 using Quarevo.Exercise;
+using Quarevo.Tools;
 using Quarevo.Vulcan.Object;
 using UnityEngine;
 using Xunit;
@@ -38,18 +39,7 @@ namespace FactoryTests
 		{
 			using (var lRun = new HeadrigRun("MONO_CUT_COORDINATION"))
 			{
-				Engine.FrameTime = 0.05f;
-				lRun.Run(3);
-				Assert.True(lRun.Billon.isOnProvisionConveyor());
-				// The pedal runs the provision conveyor until the billon lies on the cart.
-				lRun.Input(HeadrigRun.Joy("PEDAL_JOY", 0f, 0f, 1));
-				Assert.True(lRun.Until(() => lRun.Billon.isOnCart() && !lRun.Billon.isOnProvisionConveyor()));
-				lRun.Input(HeadrigRun.Joy("PEDAL_JOY", 0f, 0f, 4));
-				// The caissons come to the billon, the claws close on it, the caissons set it 2 to 5 cm past the saw line.
-				Assert.True(lRun.Until(() => lRun.Billon.getState().CollideCartCaissons, HeadrigRun.Joy("RIGHT_JOY", 1f, 0f)));
-				lRun.Input(HeadrigRun.Joy("RIGHT_JOY", 0f, 0f, 1));
-				Assert.True(lRun.Until(() => lRun.Billon.isLocked()));
-				Assert.True(lRun.Until(() => Bounds(lRun.Billon.getGameObject()).max.z < 0.05f, HeadrigRun.Joy("RIGHT_JOY", -1f, 0f)));
+				lRun.ClampPastTheSawLine();
 				GameObject lLog = lRun.Billon.getGameObject();
 				// The cart carries it through the blade: the cut leaves the billon and a scrap beside it; the next step of the consign is active.
 				Assert.IsType<WFHeadrigConsignStepNoRefCut>(lRun.Tool.getConsignManager().getActiveStep());
@@ -66,6 +56,49 @@ namespace FactoryTests
 				float lX = lScrap.position.x;
 				lRun.Run(20);
 				Assert.True(lScrap.position.x > lX + 1f);
+			}
+		}
+
+		[Fact]
+		public void TheAutopilotsRunTheMachineWithNoInput()
+		{
+			using (var lRun = new HeadrigRun("MONO_CUT_COORDINATION", "AUTOPILOT_PROVISION=true", "AUTOPILOT_CLAWS=true", "AUTOPILOT_DISCHARGE_AREA=true",
+				"AUTOPILOT_CART_MOVE=true", "AUTOPILOT_BLADE_GUIDE=true", "CONSIGN_FILTER=d300_02", "BILLON_HUMPBACK_QUANTITY=0"))
+			{
+				Engine.FrameTime = 0.05f;
+				// The first face of the consign: its slab and two boards, each pass set by the division; then the half turn is asked for.
+				Assert.True(lRun.Until(() => lRun.Tool.getConsignManager().getActiveStep() is WFHeadrigConsignStepRotate, null, 4000));
+				Assert.Equal(3, lRun.Billon.getCutQuantity());
+				Assert.Equal(0, lRun.Tool.getManipulationErrorsCount());
+				// The provision autopilot alone waits 7.5 s of the clock: the results went out at the start and 5 s later.
+				Assert.True(lRun.Streamed >= 2);
+			}
+		}
+
+		[Fact]
+		public void TheAnalyzersScoreTheRun()
+		{
+			using (var lRun = new HeadrigRun("MONO_CUT_COORDINATION", "+ACHIEVEMENT_RATE", "+BILLON_ORIENTATION", "+SAWING_OFF_DURATION", "BILLON_HUMPBACK_QUANTITY=0"))
+			{
+				// One manipulation error (the claws closed with no billon on the cart), then a cut at 60 cm/s, then the trainee leaves.
+				lRun.Run(3);
+				lRun.Input(HeadrigRun.Joy("RIGHT_JOY", 0f, 0f, 1));
+				lRun.ClampPastTheSawLine();
+				lRun.Input(HeadrigRun.Joy("RIGHT_JOY", 0f, 0.3f));
+				Assert.True(lRun.Until(() => lRun.Billon.getCutQuantity() == 1));
+				lRun.Exercise.receiveMessage(EX_MSG_LEAVE_BEFORE_END.ID, EX_MSG_LEAVE_BEFORE_END.BuildData());
+				lRun.Run();
+				Assert.True(NetworkLinkTests.WaitFor(() => { lRun.Collect(); return lRun.Final != null; }));
+				JSONNode lSensors = JSON.Parse(lRun.Final.toJsonString())["sensors"];
+				var lScores = new System.Collections.Generic.Dictionary<string, float>();
+				foreach (JSONNode lSensor in lSensors.AsArray) lScores[lSensor["tag"].Value.Substring(lSensor["tag"].Value.LastIndexOf('.') + 1)] = lSensor["result"].AsFloat;
+				// One error where none is the target and ten score nothing: (11 - 2) / 11.
+				Assert.Equal(81.8f, lScores["ERR_MANIP"], 1);
+				Assert.Equal(100f, lScores["CART_SPEED"]);
+				Assert.Equal(100f, lScores["BILLON_ORIENTATION"]);
+				Assert.Equal(100f, lScores["SAWING_OFF_DURATION"]);
+				// No billon went through its consign.
+				Assert.Equal(0f, lScores["ACHIEVEMENT_RATE"]);
 			}
 		}
 
