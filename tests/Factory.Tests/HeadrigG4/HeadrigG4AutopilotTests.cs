@@ -12,9 +12,10 @@ namespace FactoryTests
 		{
 			using (var lRun = new G4Run("MONO_CUT_COORDINATION", "AUTOPILOT_PROVISION=true", "AUTOPILOT_CLAWS=true", "AUTOPILOT_DISCHARGE_AREA=true", "AUTOPILOT_CART_MOVE=true", "AUTOPILOT_BLADE_GUIDE=true"))
 			{
-				lRun.Run(40);
+				lRun.Run(3);
 				WFHeadrigG4Tool lTool = lRun.Tool;
-				Assert.True(lTool.ProvisionConveyor.Animation.getSpeed() > 0f, "provision conveyor");
+				// The conveyor starts half a second (of the clock) after the log is seen on it.
+				Assert.True(lRun.Until(() => lTool.ProvisionConveyor.Animation.getSpeed() > 0f, 5000), "provision conveyor");
 				// The log rolls off the conveyor under gravity, which the physics stand-in has not: it is laid on the cart.
 				WFHeadrigG4Billon lBillon = lRun.OnCart();
 				Assert.True(lRun.Until(() => lBillon.isLocked(), 300), "claws");

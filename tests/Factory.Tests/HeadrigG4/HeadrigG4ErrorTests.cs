@@ -43,10 +43,14 @@ namespace FactoryTests
 				for (int i = 0; i < 600 && !lBillon.isCutting(); i++) { lRun.Input(HeadrigRun.Joy("RIGHT_JOY", 0f, 1f)); lRun.Run(); }
 				Assert.True(lBillon.isCutting(), "cutting");
 				lRun.Input(HeadrigRun.Joy("RIGHT_JOY", -1f, 0f));
-				Assert.Equal(MbExerciseUpdateResult.EXERCISE_ENDED, lRun.Run(3));
+				Assert.True(NetworkLinkTests.WaitFor(() => { lRun.Run(); return lRun.Got(EX_MSG_FATAL_ERROR.ID) != null; }));
+				Assert.Equal("WF_RC_CANT_USE_CAISSON_WHILE_CUTTING", lRun.Got(EX_MSG_FATAL_ERROR.ID)["VALUE"].Value);
+				// The GUI sends the error back once acknowledged: the run ends.
+				lRun.Exercise.receiveMessage(EX_MSG_FATAL_ERROR.ID, null);
+				Assert.Equal(MbExerciseUpdateResult.EXERCISE_ENDED, lRun.Run());
 				Assert.True(NetworkLinkTests.WaitFor(() => { lRun.Collect(); return lRun.Final != null; }));
 				Assert.Equal(MbScoreStatus.FAILURE_FATAL, lRun.Final.Status);
-				Assert.Contains("CANT_USE_CAISSON_WHILE_CUTTING", lRun.Final.toJsonString());
+				Assert.Equal("WF_RC_CANT_USE_CAISSON_WHILE_CUTTING", lRun.Final.FailureCode);
 			}
 		}
 	}
