@@ -42,8 +42,14 @@ namespace FactoryPlayer
             new GameObject("exerciseFailed", typeof(GUITexture)).GetComponent<GUITexture>().enabled = false;
             new GameObject("guideWarnManipulationError", typeof(GUITexture)).GetComponent<GUITexture>().enabled = false;
             // The in-cabin camera screen with its programming-order panel (a prefab instance in the scene).
-            var lCameraScreen = Resources.Load<GameObject>("Simu/cameraScreen");
-            if (lCameraScreen != null) UnityEngine.Object.Instantiate(lCameraScreen).name = lCameraScreen.name;
+            // Its order rows are prefab references set in the scene.
+            var lCameraScreen = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Simu/cameraScreen"));
+            lCameraScreen.name = "cameraScreen";
+            var lOrder = lCameraScreen.GetComponent<WFUICameraScreen>().m_HeadrigG4ProgrammingOrder;
+            lOrder.m_OrderDetailPrefab = Resources.Load<GameObject>("Simu/orderDetail");
+            lOrder.m_OrderDetailMT4Prefab = Resources.Load<GameObject>("Simu/orderDetailMT4");
+            // The HeadrigG4's retake circuit (a prefab instance in the scene).
+            UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Simu/retakeCircuit")).name = "retakeCircuit";
         }
     }
 }

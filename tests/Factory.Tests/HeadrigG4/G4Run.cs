@@ -51,11 +51,6 @@ namespace FactoryTests
 				Scenes.SimuObjects();
 				// The GUI scene's locale manager, its texts not loaded (a key stands for its text).
 				new GameObject("LocaleManager", typeof(WFLocaleManager)).GetComponent<WFLocaleManager>().SetLocaleManager(new Quarevo.Locale.MbLocale());
-				// The retake circuit, and the order rows of the camera screen's panel (prefab references set in the scene).
-				UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Simu/retakeCircuit")).name = "retakeCircuit";
-				WFUIHeadrigG4ProgrammingOrder lOrder = UnityEngine.Object.FindObjectOfType<WFUICameraScreen>().m_HeadrigG4ProgrammingOrder;
-				lOrder.m_OrderDetailPrefab = Resources.Load<GameObject>("Simu/orderDetail");
-				lOrder.m_OrderDetailMT4Prefab = Resources.Load<GameObject>("Simu/orderDetailMT4");
 			});
 			Engine.LoadFirstScene("Simu");
 			TestHost.PointStationFoldersAtDataPath();
