@@ -87,6 +87,15 @@ namespace UnityEngine
     }
     public enum MeshTopology { Triangles = 0, Quads = 2, Lines = 3, LineStrip = 4, Points = 5 }
 
+    public partial class MeshFilter
+    {
+        /// <summary>
+        /// For prefab files ("fields": { "primitiveSize": [2, 0.3, 0.3] }): the primitive stretched to that size in its
+        /// own vertices, so the object keeps scale 1 as modelled art does (a scaled object is cut and turned otherwise).
+        /// </summary>
+        public Vector3 primitiveSize { set { sharedMesh.vertices = sharedMesh.vertices.Select(v => Vector3.Scale(v, value)).ToArray(); } }
+    }
+
     public partial class Collider : Component
     {
         public bool enabled { get; set; } = true;

@@ -54,16 +54,16 @@ namespace FactoryTests
 				Assert.Equal(0, lRun.Tool.getManipulationErrorsCount());
 				// Thrown off the blade, the scrap reaches the evacuation conveyor, which carries it away.
 				float lX = lScrap.position.x;
-				lRun.Run(20);
+				lRun.Run(30);
 				Assert.True(lScrap.position.x > lX + 1f);
 			}
 		}
 
 		[Fact]
-		public void TheAutopilotsRunTheMachineWithNoInput()
+		public void TheAutopilotsRunTheMachineWithNoInputFromTheConveyorToTheLastCut()
 		{
 			using (var lRun = new HeadrigRun("MONO_CUT_COORDINATION", "AUTOPILOT_PROVISION=true", "AUTOPILOT_CLAWS=true", "AUTOPILOT_DISCHARGE_AREA=true",
-				"AUTOPILOT_CART_MOVE=true", "AUTOPILOT_BLADE_GUIDE=true", "CONSIGN_FILTER=d300_02", "BILLON_HUMPBACK_QUANTITY=0"))
+				"AUTOPILOT_CART_MOVE=true", "AUTOPILOT_BLADE_GUIDE=true", "CONSIGN_FILTER=d300_02", "BILLON_STD_QUANTITY=1", "BILLON_HUMPBACK_QUANTITY=0"))
 			{
 				Engine.FrameTime = 0.05f;
 				// The first face of the consign: its slab and two boards, each pass set by the division; then the half turn is asked for.
@@ -72,6 +72,10 @@ namespace FactoryTests
 				Assert.Equal(0, lRun.Tool.getManipulationErrorsCount());
 				// The provision autopilot alone waits 7.5 s of the clock: the results went out at the start and 5 s later.
 				Assert.True(lRun.Streamed >= 2);
+				// The half turn on the rotator, the second face to its last board, which the claws let go of: the consign is done, with no error.
+				Assert.True(lRun.Until(() => !lRun.Tool.getConsignManager().hasActiveStep(), null, 2000));
+				Assert.Equal(6, lRun.Billon.getCutQuantity());
+				Assert.Equal(0, lRun.Tool.getManipulationErrorsCount());
 			}
 		}
 
