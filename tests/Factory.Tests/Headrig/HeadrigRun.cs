@@ -23,83 +23,31 @@ using Xunit;
 namespace FactoryTests
 {
 	/// <summary>
-	/// A Headrig run begun behind the licence gate: the Simu's context made from the game's own INI
-	/// files (003_Factory/Assets), its link connected to a server on 127.0.0.1 as the GUI's, a scene
-	/// with the main camera and the failed overlay, and the exercise built as WFExerciseFactory
-	/// builds it once the rights are checked.
+	/// A Headrig run begun behind the licence gate (StationRun), in a scene with the main camera, the
+	/// overlays and the HUD roots only.
 	/// </summary>
-	public sealed class HeadrigRun : IDisposable
+	public sealed class HeadrigRun : StationRun<WFHeadrigExercise>
 	{
-		private readonly TestHost mHost = new TestHost(typeof(MbLogger));
-		public readonly MbTCPAsyncServer Gui;
-		public readonly WFSimulatorContext Simu;
-		public WFHeadrigExercise Exercise;
-		public readonly List<KeyValuePair<int, JSONNode>> Received = new List<KeyValuePair<int, JSONNode>>();
-
 		public WFHeadrigTool Tool { get { return (WFHeadrigTool)Exercise.getContext().getTool(); } }
 
 		public HeadrigRun(string pExerciseTag, params string[] pVariables)
 		{
-			// The game's own Assets, with the step and division pages of the GUI when they are not there.
-			string lAssets = Path.Combine(mHost.Root, "Assets");
-			TestHost.CopyDirectory(Program.FindAssets(), lAssets);
-			if (!File.Exists(Path.Combine(lAssets, "Graphics/GUI/Pages/headrigDivision.html"))) TestHost.CopyDirectory(Path.Combine(lAssets, "Headrig"), lAssets);
-			Application.SetPaths(lAssets, Path.Combine(mHost.Root, "Persistent"));
-			// The billons' wood grain, a 512x512x64 texture that takes half a minute to make here, is
-			// taken as made already: a blank one in the manager's cache (nothing is drawn).
-			typeof(WFTexture3DManager).GetMethod("AddAndManageInternalTextureCache", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic)
-				.Invoke(null, new object[] { WFBillonManager.GetTex3DGenerationContextForWoodType(WFBillonParameters.WFWoodType.PINUS_PINASTER), new Texture3D(1, 1, 1, TextureFormat.RGBA32, false) });
-			Engine.RegisterScene(0, "Simu", () =>
-			{
-				new GameObject("Main Camera", typeof(Camera)).tag = "MainCamera";
-				new GameObject("exerciseFailed", typeof(GUITexture)).GetComponent<GUITexture>().enabled = false;
-				new GameObject("guideWarnManipulationError", typeof(GUITexture)).GetComponent<GUITexture>().enabled = false;
-				foreach (string lRoot in new[] { "RootHUD", "RootHUDGuide", "RootHUDGuideFree" }) new GameObject(lRoot);
-			});
-			Engine.LoadFirstScene("Simu");
-			TestHost.PointStationFoldersAtDataPath();
-			Engine.Step();
-
-			new WFSimulator();
-			MbConfiguration lConfig = new MbConfiguration();
-			lConfig.load<MbConfigurationINI>(MbUtilities.GetAssetsDirectory() + WFConstants.C_SIMU_CONFIG_FILE);
-			lConfig.load<MbConfigurationINI>(MbUtilities.GetAssetsDirectory() + WFConstants.C_COMMON_CONFIG_FILE);
-			WFConstants.RegisterDefaultSIMUConfigurationValues(lConfig);
-			lConfig.setKeyValue("Network", "serverPort", TestHost.FreePort());
-			Gui = new MbTCPAsyncServer(lConfig);
-			Simu = new WFSimulatorContext(lConfig);
-			Gui.startConnection();
-			Simu.getNetworkLink().startConnection();
-			Assert.True(NetworkLinkTests.WaitFor(() => Gui.isConnected() && Simu.getNetworkLink().isConnected()));
-
 			Exercise = Build(Variation(pExerciseTag, pVariables), Simu);
-			// WFSimulatorStateSim.onEnterImpl, the application running.
-			Quarevo.Application.MbApplication<WFSimulatorContext, Factory.StateMachine.WFSimulatorStatesList>.IsRunning = true;
-			Exercise.launchResultsStreaming();
+			Start();
 		}
 
-		/// <summary>An exercise of the offline cursus as one variation, some simulation variables set ("NAME=value").</summary>
+		protected override void SceneObjects()
+		{
+			new GameObject("Main Camera", typeof(Camera)).tag = "MainCamera";
+			new GameObject("exerciseFailed", typeof(GUITexture)).GetComponent<GUITexture>().enabled = false;
+			new GameObject("guideWarnManipulationError", typeof(GUITexture)).GetComponent<GUITexture>().enabled = false;
+			foreach (string lRoot in new[] { "RootHUD", "RootHUDGuide", "RootHUDGuideFree" }) new GameObject(lRoot);
+		}
+
+		/// <summary>An exercise of the offline cursus's HEADRIG domain as one variation (StationRun.CursusVariation).</summary>
 		public static MbExerciseVariation Variation(string pExerciseTag, params string[] pVariables)
 		{
-			JSONNode lCursus = JSON.Parse(File.ReadAllText(MbUtilities.GetAssetsDirectory() + "Config/Offline/cursus.json"));
-			foreach (JSONNode lExercise in lCursus["exercises"].AsArray)
-				if (lExercise["tag"].Value.EndsWith(pExerciseTag) && lExercise["domain"]["tag"].Value == "WOOD_ED_FACTORY.HEADRIG")
-				{
-					// "+NAME": the learning variable NAME is measured too, scored as ERR_MANIP is.
-					foreach (string lVariable in pVariables)
-						if (lVariable.StartsWith("+"))
-						{
-							JSONNode lSensor = JSON.Parse(lExercise["sensors"][0].ToString());
-							lSensor["tag"] = "WOOD_ED_FACTORY.HEADRIG._LEARNING_VARS_." + lVariable.Substring(1);
-							lExercise["sensors"].Add(lSensor);
-							lExercise["levels"][0]["sensors"].Add(JSON.Parse("{\"tag\":\"" + lSensor["tag"].Value + "\"}"));
-						}
-					foreach (string lVariable in pVariables)
-						foreach (JSONNode lVar in lExercise["variables"].AsArray)
-							if (lVar["tag"].Value.EndsWith("." + lVariable.Split('=')[0])) lVar["value"] = lVariable.Split('=')[1];
-					return MbExerciseVariation.CreateAll(MbJsonable.ParseString<MbExercise>(lExercise.ToString())).Values[0];
-				}
-			throw new ArgumentException(pExerciseTag);
+			return CursusVariation("WOOD_ED_FACTORY.HEADRIG", pExerciseTag, pVariables);
 		}
 
 		/// <summary>WFExerciseFactory.BuildExerciseFromDatas for the Headrig domain, after hasRight.</summary>
@@ -111,30 +59,6 @@ namespace FactoryTests
 			WFExerciseContext lContext = new WFExerciseContext(pExercise, new WFHeadrigTool(pContext.getSoundManager(), lCutMode, lStation, pContext.getConfManager()),
 				pContext.getConfManager(), pContext.getNetworkLink(), pContext.getSoundManager());
 			return new WFHeadrigExercise(lContext);
-		}
-
-		/// <summary>Frames of the exercise as WFSimulatorStateSim runs them; the messages the GUI got are kept.</summary>
-		public MbExerciseUpdateResult Run(int pFrames = 1)
-		{
-			MbExerciseUpdateResult lResult = MbExerciseUpdateResult.EXERCISE_RUNNING;
-			for (int i = 0; i < pFrames; i++)
-			{
-				Engine.Step();
-				lResult = Exercise.update();
-				Collect();
-			}
-			return lResult;
-		}
-
-		/// <summary>Frames until the condition holds (at most pFrames), the GUI sending the input cache each frame when one is given.</summary>
-		public bool Until(Func<bool> pCondition, string pCacheJson = null, int pFrames = 300)
-		{
-			for (int i = 0; i < pFrames && !pCondition(); i++)
-			{
-				if (pCacheJson != null) Input(pCacheJson);
-				Run();
-			}
-			return pCondition();
 		}
 
 		public WFHeadrigBillon Billon { get { return Tool.getProcessedBillon(); } }
@@ -157,12 +81,6 @@ namespace FactoryTests
 			Assert.True(Until(() => Billon.getGameObject().GetComponent<Renderer>().bounds.max.z < 0.05f, Joy("RIGHT_JOY", -1f, 0f)));
 		}
 
-		/// <summary>An input cache of the GUI, as NET_MSG_SET_INPUT_CACHE brings it, for the next frame.</summary>
-		public void Input(string pCacheJson)
-		{
-			Exercise.receiveMessage(EX_MSG_INPUT_CACHE.ID, EX_MSG_INPUT_CACHE.BuildData(new Queue<string>(new[] { pCacheJson })));
-		}
-
 		/// <summary>One joystick (RIGHT_JOY, LEFT_JOY, PEDAL_JOY): its axes, and the states of its buttons (bit 3n down, 3n+1 hold, 3n+2 up).</summary>
 		public static string Joy(string pUId, float pH, float pV, int pButtons = 0)
 		{
@@ -176,31 +94,6 @@ namespace FactoryTests
 			return "{\"EVENTS\":[{\"UID\":\"" + pUId + "\",\"LAY\":" + pLayer + ",\"VAL\":\"" + pEvent + "\"}]}";
 		}
 
-		/// <summary>What reached the GUI so far: each exercise message under its own id (NET_MSG_SIMULATION_MESSAGE unwrapped), the results streamed and the final ones.</summary>
-		public void Collect()
-		{
-			MbNetworkMessage lMessage;
-			while ((lMessage = Gui.popMessage(NET_MSG_SIMULATION_MESSAGE.ID)) != null)
-			{
-				int lId = 0; JSONNode lData = null;
-				NET_MSG_SIMULATION_MESSAGE.ExtractData(lMessage, ref lId, ref lData);
-				Received.Add(new KeyValuePair<int, JSONNode>(lId, lData));
-			}
-			while ((lMessage = Gui.popMessage(NET_MSG_SEND_RESULTS_STREAM.ID)) != null) Streamed++;
-			while ((lMessage = Gui.popMessage(NET_MSG_LEAVE_SIMULATION.ID)) != null) NET_MSG_LEAVE_SIMULATION.ExtractData(lMessage, ref Final);
-		}
-
-		public int Streamed;
-		public MbScore Final;
-
 		public bool Got(int pId) { return Received.Exists(m => m.Key == pId); }
-
-		public void Dispose()
-		{
-			Quarevo.Application.MbApplication<WFSimulatorContext, Factory.StateMachine.WFSimulatorStatesList>.IsRunning = false;
-			Gui.stopConnection();
-			Simu.getNetworkLink().stopConnection();
-			mHost.Dispose();
-		}
 	}
 }

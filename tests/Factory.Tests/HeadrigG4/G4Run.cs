@@ -20,75 +20,28 @@ using Xunit;
 namespace FactoryTests
 {
 	/// <summary>
-	/// A HeadrigG4 run begun behind the licence gate, as HeadrigRun does for the Headrig: the Simu's
-	/// context from the game's INI files, its link to a server on 127.0.0.1 as the GUI's, the Simu
-	/// scene's objects (with the retake circuit and the camera screen), and the exercise built as
-	/// WFExerciseFactory builds it once the rights are checked.
+	/// A HeadrigG4 run begun behind the licence gate (StationRun), in the Player's Simu scene (with the
+	/// retake circuit and the camera screen).
 	/// </summary>
-	public sealed class G4Run : IDisposable
+	public sealed class G4Run : StationRun<WFHeadrigG4Exercise>
 	{
-		private readonly TestHost mHost = new TestHost(typeof(MbLogger), typeof(WFLocaleManager), typeof(WFUICameraScreen));
-		public readonly MbTCPAsyncServer Gui;
-		public readonly WFSimulatorContext Simu;
 		public readonly MbExerciseVariation Variation;
-		public WFHeadrigG4Exercise Exercise;
-		public readonly List<KeyValuePair<int, JSONNode>> Received = new List<KeyValuePair<int, JSONNode>>();
-		public MbScore Final;
 
 		public WFHeadrigG4Tool Tool { get { return (WFHeadrigG4Tool)Exercise.getContext().getTool(); } }
 
 		public G4Run(string pExerciseTag, params string[] pVariables)
 		{
-			string lAssets = Path.Combine(mHost.Root, "Assets");
-			TestHost.CopyDirectory(Program.FindAssets(), lAssets);
-			Application.SetPaths(lAssets, Path.Combine(mHost.Root, "Persistent"));
-			// The wood grain texture is taken as made already (see HeadrigRun).
-			foreach (var lWood in new[] { WFBillonParameters.WFWoodType.HARDWOOD, WFBillonParameters.WFWoodType.SOFTWOOD, WFBillonParameters.WFWoodType.AYOUS, WFBillonParameters.WFWoodType.SAPELE, WFBillonParameters.WFWoodType.AZOBE })
-				typeof(WFTexture3DManager).GetMethod("AddAndManageInternalTextureCache", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic)
-					.Invoke(null, new object[] { WFBillonManager.GetTex3DGenerationContextForWoodType(lWood), new Texture3D(1, 1, 1, TextureFormat.RGBA32, false) });
-			Engine.RegisterScene(0, "Simu", () =>
-			{
-				Scenes.SimuObjects();
-				// The GUI scene's locale manager, its texts not loaded (a key stands for its text).
-				new GameObject("LocaleManager", typeof(WFLocaleManager)).GetComponent<WFLocaleManager>().SetLocaleManager(new Quarevo.Locale.MbLocale());
-			});
-			Engine.LoadFirstScene("Simu");
-			TestHost.PointStationFoldersAtDataPath();
-			Engine.Step();
-
-			new WFSimulator();
-			MbConfiguration lConfig = new MbConfiguration();
-			lConfig.load<MbConfigurationINI>(MbUtilities.GetAssetsDirectory() + WFConstants.C_SIMU_CONFIG_FILE);
-			lConfig.load<MbConfigurationINI>(MbUtilities.GetAssetsDirectory() + WFConstants.C_COMMON_CONFIG_FILE);
-			WFConstants.RegisterDefaultSIMUConfigurationValues(lConfig);
-			lConfig.setKeyValue("Network", "serverPort", TestHost.FreePort());
-			Gui = new MbTCPAsyncServer(lConfig);
-			Simu = new WFSimulatorContext(lConfig);
-			Gui.startConnection();
-			Simu.getNetworkLink().startConnection();
-			Assert.True(NetworkLinkTests.WaitFor(() => Gui.isConnected() && Simu.getNetworkLink().isConnected()));
-
 			// The logs, their order and turn are drawn at random: the same draws on each run.
 			UnityEngine.Random.InitState(1);
 			Variation = HeadrigVariation(pExerciseTag, pVariables);
 			Exercise = Build(Variation, Simu);
-			Quarevo.Application.MbApplication<WFSimulatorContext, Factory.StateMachine.WFSimulatorStatesList>.IsRunning = true;
-			Exercise.launchResultsStreaming();
+			Start();
 		}
 
-		/// <summary>An exercise of the offline cursus's HEADRIG_G4 domain as one variation, some simulation variables set ("NAME=value").</summary>
+		/// <summary>An exercise of the offline cursus's HEADRIG_G4 domain as one variation (StationRun.CursusVariation).</summary>
 		public static MbExerciseVariation HeadrigVariation(string pExerciseTag, params string[] pVariables)
 		{
-			JSONNode lCursus = JSON.Parse(File.ReadAllText(MbUtilities.GetAssetsDirectory() + "Config/Offline/cursus.json"));
-			foreach (JSONNode lExercise in lCursus["exercises"].AsArray)
-				if (lExercise["tag"].Value.EndsWith("." + pExerciseTag) && lExercise["domain"]["tag"].Value == "WOOD_ED_FACTORY.HEADRIG_G4")
-				{
-					foreach (string lVariable in pVariables)
-						foreach (JSONNode lVar in lExercise["variables"].AsArray)
-							if (lVar["tag"].Value.EndsWith("." + lVariable.Split('=')[0])) lVar["value"] = lVariable.Split('=')[1];
-					return MbExerciseVariation.CreateAll(MbJsonable.ParseString<MbExercise>(lExercise.ToString())).Values[0];
-				}
-			throw new ArgumentException(pExerciseTag);
+			return CursusVariation("WOOD_ED_FACTORY.HEADRIG_G4", pExerciseTag, pVariables);
 		}
 
 		/// <summary>WFExerciseFactory.BuildExerciseFromDatas for the HEADRIG_G4 domain, after hasRight.</summary>
@@ -101,37 +54,6 @@ namespace FactoryTests
 			WFExerciseContext lContext = new WFExerciseContext(pExercise, new WFHeadrigG4Tool(pContext.getSoundManager(), lCutMode, lStation, pContext.getConfManager(), lOrderManagement, pExercise.Level),
 				pContext.getConfManager(), pContext.getNetworkLink(), pContext.getSoundManager());
 			return new WFHeadrigG4Exercise(lContext);
-		}
-
-		/// <summary>Frames of the exercise as WFSimulatorStateSim runs them; the messages the GUI got are kept.</summary>
-		public MbExerciseUpdateResult Run(int pFrames = 1)
-		{
-			MbExerciseUpdateResult lResult = MbExerciseUpdateResult.EXERCISE_RUNNING;
-			for (int i = 0; i < pFrames && lResult == MbExerciseUpdateResult.EXERCISE_RUNNING; i++)
-			{
-				Engine.Step();
-				lResult = Exercise.update();
-				Collect();
-			}
-			return lResult;
-		}
-
-		/// <summary>An input cache of the GUI for the next frame (HeadrigRun.Joy, HeadrigRun.Key).</summary>
-		public void Input(string pCacheJson)
-		{
-			Exercise.receiveMessage(EX_MSG_INPUT_CACHE.ID, EX_MSG_INPUT_CACHE.BuildData(new Queue<string>(new[] { pCacheJson })));
-		}
-
-		public void Collect()
-		{
-			MbNetworkMessage lMessage;
-			while ((lMessage = Gui.popMessage(NET_MSG_SIMULATION_MESSAGE.ID)) != null)
-			{
-				int lId = 0; JSONNode lData = null;
-				NET_MSG_SIMULATION_MESSAGE.ExtractData(lMessage, ref lId, ref lData);
-				Received.Add(new KeyValuePair<int, JSONNode>(lId, lData));
-			}
-			while ((lMessage = Gui.popMessage(NET_MSG_LEAVE_SIMULATION.ID)) != null) NET_MSG_LEAVE_SIMULATION.ExtractData(lMessage, ref Final);
 		}
 
 		/// <summary>The log laid on the cart: the provision conveyor's push is a contact that the physics stand-in does not make.</summary>
@@ -152,13 +74,6 @@ namespace FactoryTests
 			for (int i = 0; i < 4; i++)
 				if (lBornes[i].isEnabled() != lWanted[i]) { Input(HeadrigRun.Key("DIV_UI_L4_C" + (i + 1), 3)); Run(); }
 			for (int i = 0; i < 4; i++) Assert.Equal(lWanted[i], lBornes[i].isEnabled());
-		}
-
-		/// <summary>Frames until the condition holds (at most pFrames); whether it holds.</summary>
-		public bool Until(Func<bool> pCondition, int pFrames)
-		{
-			for (int i = 0; i < pFrames && !pCondition(); i++) Run();
-			return pCondition();
 		}
 
 		/// <summary>A log on the cart held by the claws, with the bornes that its length asks for.</summary>
@@ -188,13 +103,5 @@ namespace FactoryTests
 		}
 
 		public JSONNode Got(int pId) { return Received.FindLast(m => m.Key == pId).Value; }
-
-		public void Dispose()
-		{
-			Quarevo.Application.MbApplication<WFSimulatorContext, Factory.StateMachine.WFSimulatorStatesList>.IsRunning = false;
-			Gui.stopConnection();
-			Simu.getNetworkLink().stopConnection();
-			mHost.Dispose();
-		}
 	}
 }
