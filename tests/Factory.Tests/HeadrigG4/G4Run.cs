@@ -1,17 +1,9 @@
 using System;
-using System.Collections.Generic;
-using System.IO;
 using Factory;
 using Factory.Application;
 using Factory.Exercise;
 using Factory.Exercise.HeadrigG4;
-using Factory.Network;
-using FactoryPlayer;
-using Quarevo.Configuration;
 using Quarevo.Exercise;
-using Quarevo.Logger;
-using Quarevo.NetworkLink;
-using Quarevo.NetworkLink.TCP;
 using Quarevo.Tools;
 using Quarevo.Vulcan.Object;
 using UnityEngine;
