@@ -117,15 +117,7 @@ namespace UnityEngine
     {
         public Vector3 center { get; set; }
         public Vector3 size { get; set; } = Vector3.one;
-        public override Bounds bounds
-        {
-            get
-            {
-                var lResult = new Bounds(transform.TransformPoint(center), Vector3.zero);
-                for (int i = 0; i < 8; i++) lResult.Encapsulate(transform.TransformPoint(center + Vector3.Scale(size * 0.5f, new Vector3((i & 1) == 0 ? -1 : 1, (i & 2) == 0 ? -1 : 1, (i & 4) == 0 ? -1 : 1))));
-                return lResult;
-            }
-        }
+        public override Bounds bounds { get { return transform.TransformBounds(new Bounds(center, size)); } }
     }
     public partial class SphereCollider : Collider { public Vector3 center { get; set; } public float radius { get; set; } = 0.5f; }
     public partial class CapsuleCollider : Collider { public Vector3 center { get; set; } public float radius { get; set; } = 0.5f; public float height { get; set; } = 2f; public int direction { get; set; } = 1; }
@@ -134,17 +126,7 @@ namespace UnityEngine
         public Mesh sharedMesh { get; set; }
         public bool convex { get; set; }
         /// <summary>The bounds of its mesh when it has one, else those of the object's renderer.</summary>
-        public override Bounds bounds
-        {
-            get
-            {
-                if (sharedMesh == null) return base.bounds;
-                var lLocal = sharedMesh.bounds;
-                var lResult = new Bounds(transform.TransformPoint(lLocal.center), Vector3.zero);
-                for (int i = 0; i < 8; i++) lResult.Encapsulate(transform.TransformPoint(lLocal.center + Vector3.Scale(lLocal.extents, new Vector3((i & 1) == 0 ? -1 : 1, (i & 2) == 0 ? -1 : 1, (i & 4) == 0 ? -1 : 1))));
-                return lResult;
-            }
-        }
+        public override Bounds bounds { get { return sharedMesh == null ? base.bounds : transform.TransformBounds(sharedMesh.bounds); } }
     }
     public partial class PhysicMaterial : Object { public float dynamicFriction { get; set; } public float staticFriction { get; set; } public float bounciness { get; set; } }
 }

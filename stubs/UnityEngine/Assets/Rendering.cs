@@ -132,11 +132,7 @@ namespace UnityEngine
             {
                 var lMesh = GetComponent<MeshFilter>()?.sharedMesh;
                 if (lMesh == null) return new Bounds(transform.position, Vector3.zero);
-                var lLocal = lMesh.bounds;
-                var lResult = new Bounds(transform.TransformPoint(lLocal.center), Vector3.zero);
-                for (int i = 0; i < 8; i++)
-                    lResult.Encapsulate(transform.TransformPoint(lLocal.center + Vector3.Scale(lLocal.extents, new Vector3((i & 1) == 0 ? -1 : 1, (i & 2) == 0 ? -1 : 1, (i & 4) == 0 ? -1 : 1))));
-                return lResult;
+                return transform.TransformBounds(lMesh.bounds);
             }
         }
     }

@@ -85,6 +85,13 @@ namespace UnityEngine
 
         public Vector3 TransformPoint(Vector3 p) { return localToWorldMatrix.MultiplyPoint3x4(p); }
         public Vector3 TransformPoint(float x, float y, float z) { return TransformPoint(new Vector3(x, y, z)); }
+        /// <summary>The world box that holds a local box's eight corners once transformed.</summary>
+        internal Bounds TransformBounds(Bounds pLocal)
+        {
+            var lResult = new Bounds(TransformPoint(pLocal.center), Vector3.zero);
+            for (int i = 0; i < 8; i++) lResult.Encapsulate(TransformPoint(pLocal.center + Vector3.Scale(pLocal.extents, new Vector3((i & 1) == 0 ? -1 : 1, (i & 2) == 0 ? -1 : 1, (i & 4) == 0 ? -1 : 1))));
+            return lResult;
+        }
         public Vector3 InverseTransformPoint(Vector3 p) { return worldToLocalMatrix.MultiplyPoint3x4(p); }
         public Vector3 InverseTransformPoint(float x, float y, float z) { return InverseTransformPoint(new Vector3(x, y, z)); }
         public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
