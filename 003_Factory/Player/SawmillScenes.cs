@@ -104,6 +104,8 @@ namespace FactoryPlayer
             Fields(lSlabberTrigger.AddComponent<SlabberPartlclesController>(), "_slabberFX", lFX.transform, "_sawController", lSawmill);
             var lSaw = Box(Child(lLine, "Saw", 8f, 0.5f, 2f), 0.1f, 2f, 2f, true).gameObject.AddComponent<Saw>();
             var lRestart = Box(Child(lLine, "RestartTrigger", 4f, 0.5f, 1f), 0.5f, 2f, 4f, true).gameObject.AddComponent<RestartTrigger>();
+            // The floor that the logs and planks rest on, from the half-moon to the outfeed's exit.
+            Box(Child(lLine, "Floor", 8f, -0.5f, 2.5f), 24f, 1f, 17f, false);
 
             // The supply: the half-moon opens, carries the next log to the fork, and the fork's trigger hands it to the cart.
             var lHalfMoon = Child(lLine, "HalfMoon");

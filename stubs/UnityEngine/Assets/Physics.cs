@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine: rigidbodies hold their state (the physics step, Triggers.cs, moves them by their
-// velocity and reports contacts as Collision); Physics.Raycast tests the colliders' bounds.
+// velocity, lets those with useGravity fall by Physics.gravity and reports contacts as Collision); Physics.Raycast
+// tests the colliders' bounds.
 using System.Linq;
 
 namespace UnityEngine

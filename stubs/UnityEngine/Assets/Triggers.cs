@@ -7,7 +7,10 @@
 //   OnCollisionEnter, OnCollisionStay and OnCollisionExit with a Collision that tells of the other.
 // As in Unity, a collider disabled or deactivated inside a contact gets no exit.
 // Then each non-kinematic Rigidbody moves by its velocity along its free axes while it touches no
-// other collider; a contact stops it (no bounce, no slide). Bodies do not fall: no gravity.
+// other collider; a contact stops it (no bounce, no slide). One with useGravity falls: while no contact
+// holds it, Physics.gravity adds to its velocity, and its move is swept in steps of 5 mm, so that it
+// stops on the first solid (not trigger) collider of another body or of none that it meets, resting
+// against it (no bounce, friction or rolling).
 using System.Collections.Generic;
 using System.Linq;
 
@@ -39,16 +42,37 @@ namespace UnityEngine
             Report(ref sColliding, lCollisions, "OnCollision");
 
             var lStopped = new HashSet<Rigidbody>(lCollisions.Values.SelectMany(p => new[] { p.Key.attachedRigidbody, p.Value.attachedRigidbody }).Where(r => r != null));
+            var lSolid = lColliders.Where(c => !c.isTrigger).ToArray();
             foreach (var lBody in Object.FindObjectsOfType<Rigidbody>().Where(r => !r.isKinematic))
             {
                 if (lStopped.Contains(lBody)) { lBody.velocity = Vector3.zero; continue; }
-                Vector3 lMove = lBody.velocity * Time.deltaTime;
                 var lFrozen = lBody.constraints;
-                if ((lFrozen & RigidbodyConstraints.FreezePositionX) != 0) lMove.x = 0f;
-                if ((lFrozen & RigidbodyConstraints.FreezePositionY) != 0) lMove.y = 0f;
-                if ((lFrozen & RigidbodyConstraints.FreezePositionZ) != 0) lMove.z = 0f;
-                if (lMove != Vector3.zero) lBody.transform.position += lMove;
+                Vector3 lFree = new Vector3((lFrozen & RigidbodyConstraints.FreezePositionX) != 0 ? 0f : 1f,
+                    (lFrozen & RigidbodyConstraints.FreezePositionY) != 0 ? 0f : 1f, (lFrozen & RigidbodyConstraints.FreezePositionZ) != 0 ? 0f : 1f);
+                if (lBody.useGravity) lBody.velocity += Vector3.Scale(Physics.gravity * Time.deltaTime, lFree);
+                Vector3 lMove = Vector3.Scale(lBody.velocity * Time.deltaTime, lFree);
+                if (lMove != Vector3.zero) lBody.transform.position += lBody.useGravity ? Sweep(lBody, lMove, lSolid) : lMove;
             }
+        }
+
+        private const float C_SWEEP_STEP = 0.005f;
+
+        /// <summary>
+        /// The part of a falling body's move made before its colliders meet a solid collider of another body or of none: the move
+        /// in steps of C_SWEEP_STEP up to the first step where they meet (the body stops there, its velocity zeroed), else the whole move.
+        /// </summary>
+        private static Vector3 Sweep(Rigidbody pBody, Vector3 pMove, Collider[] pSolid)
+        {
+            Bounds[] lOwn = pSolid.Where(c => c.attachedRigidbody == pBody).Select(c => c.bounds).ToArray();
+            Bounds[] lOthers = pSolid.Where(c => c.attachedRigidbody != pBody).Select(c => c.bounds)
+                .Where(b => lOwn.Any(o => { var lSwept = o; lSwept.Encapsulate(new Bounds(o.center + pMove, o.size)); return lSwept.Intersects(b); })).ToArray();
+            int lSteps = lOthers.Length == 0 ? 1 : Mathf.CeilToInt(pMove.magnitude / C_SWEEP_STEP);
+            for (int i = 1; i <= lSteps; i++)
+            {
+                Vector3 lStep = pMove * i / lSteps;
+                if (lOwn.Any(o => lOthers.Any(b => new Bounds(o.center + lStep, o.size).Intersects(b)))) { pBody.velocity = Vector3.zero; return lStep; }
+            }
+            return pMove;
         }
 
         /// <summary>Enter for the pairs that meet now and did not, Stay for those that still meet, Exit for those that parted.</summary>
