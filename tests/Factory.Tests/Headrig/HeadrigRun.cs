@@ -21,6 +21,8 @@ namespace FactoryTests
 
 		public HeadrigRun(string pExerciseTag, params string[] pVariables)
 		{
+			// The log, its deformation and turn and the consign are drawn at random: the same draws on each run.
+			UnityEngine.Random.InitState(1);
 			Exercise = Build(Variation(pExerciseTag, pVariables), Simu);
 			Start();
 		}
