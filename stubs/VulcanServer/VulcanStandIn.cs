@@ -21,7 +21,6 @@ namespace VulcanServer
 	{
 		private static readonly Regex C_SIGN_IN = new Regex("^/auth/realms/[^/]+/protocol/openid-connect/(token|logout)$");
 		private static readonly Regex C_CLASS_USERS = new Regex("^/api/simu/iam/1\\.0/class/([^/]+)/users/\\d+/\\d+$");
-		private static readonly Regex C_SAMPLING = new Regex("^/api/simu/edu/1\\.0/trainee/result/([^/]+)/sampling/async$");
 		private const string C_IAM = "/api/simu/iam/1.0/";
 		private const string C_EDU = "/api/simu/edu/1.0/trainee/";
 
@@ -37,7 +36,6 @@ namespace VulcanServer
 		private readonly Dictionary<string, Dictionary<string, object>> mPaths = new Dictionary<string, Dictionary<string, object>>();
 		private readonly Dictionary<string, string> mNewResultIds = new Dictionary<string, string>();
 		private readonly List<Dictionary<string, object>> mResults = new List<Dictionary<string, object>>();
-		private readonly Dictionary<string, List<string>> mSamplingBlocks = new Dictionary<string, List<string>>();
 		private int mSignIns;
 		private int mLastResultId;
 
@@ -59,7 +57,6 @@ namespace VulcanServer
 		public int getSessionCount() { lock (this) return mSessions.Count; }
 		public bool isTraineeLoggedIn(string pUserId) { lock (this) return mTrainees.Contains(pUserId); }
 		public List<Dictionary<string, object>> getResults() { lock (this) return new List<Dictionary<string, object>>(mResults); }
-		public List<string> getSamplingBlocks(string pResultId) { lock (this) return mSamplingBlocks.ContainsKey(pResultId) ? new List<string>(mSamplingBlocks[pResultId]) : new List<string>(); }
 
 		public void Dispose()
 		{
@@ -182,16 +179,6 @@ namespace VulcanServer
 			if (pVerb == "POST" && pPath == C_EDU + "result")
 			{
 				return keepResult(lTrainee, (Dictionary<string, object>)mJson.DeserializeObject(pBody));
-			}
-			if (pVerb == "POST" && (lMatch = C_SAMPLING.Match(pPath)).Success)
-			{
-				string lId = lMatch.Groups[1].Value;
-				if (!mSamplingBlocks.ContainsKey(lId))
-				{
-					mSamplingBlocks[lId] = new List<string>();
-				}
-				mSamplingBlocks[lId].Add(pBody);
-				return new Dictionary<string, object>();
 			}
 			return error(ref pStatus, 404, "no such route");
 		}

@@ -232,16 +232,6 @@ public static class MbUtilities
         return lBytes;
     }
 
-    /// <summary>
-    /// pWidth rows of pHeight default values.
-    /// </summary>
-    public static T[][] InitializeTwoDimArray<T>(int pWidth, int pHeight)
-    {
-        T[][] lArray = new T[pWidth][];
-        for (int i = 0; i < pWidth; ++i) lArray[i] = new T[pHeight];
-        return lArray;
-    }
-
     public static string NewGuid()
     {
         return Guid.NewGuid().ToString();
@@ -302,16 +292,6 @@ public static class MbUtilities
         return lObject;
     }
 
-    /// <summary>
-    /// Instantiates the prefab at this path under Resources, names it and puts it under the parent.
-    /// </summary>
-    public static GameObject LoadPrefab(string pPath, string pName, GameObject pParent)
-    {
-        GameObject lObject = LoadAssetFromResourcesAndInstanciate<GameObject>(pPath, pName);
-        if (lObject != null && pParent != null) lObject.transform.SetParent(pParent.transform, false);
-        return lObject;
-    }
-
     public static Texture2D LoadTextureFromFile(string pFilePath)
     {
         if (!File.Exists(pFilePath))
@@ -326,7 +306,8 @@ public static class MbUtilities
     }
 
     /// <summary>
-    /// A clip read from a sound file; null when the file does not exist.
+    /// A clip read from a 16-bit PCM wave file (its format chunk gives the channels and the rate, its
+    /// data chunk the samples); null when the file does not exist.
     /// </summary>
     public static AudioClip LoadAudioClipFromFile(string pFilePath, bool p3D)
     {
@@ -335,10 +316,12 @@ public static class MbUtilities
             MbLogger.LogError("Sound not found: " + pFilePath);
             return null;
         }
-        AudioClip lClip = new AudioClip();
-        lClip.name = Path.GetFileNameWithoutExtension(pFilePath);
-        lClip.RawData = File.ReadAllBytes(pFilePath);
-        lClip.length = 1f;
+        byte[] lBytes = File.ReadAllBytes(pFilePath);
+        int lChannels = BitConverter.ToInt16(lBytes, 22);
+        float[] lData = new float[BitConverter.ToInt32(lBytes, 40) / 2];
+        for (int i = 0; i < lData.Length; ++i) lData[i] = BitConverter.ToInt16(lBytes, 44 + i * 2) / 32768f;
+        AudioClip lClip = AudioClip.Create(Path.GetFileNameWithoutExtension(pFilePath), lData.Length / lChannels, lChannels, BitConverter.ToInt32(lBytes, 24), false);
+        lClip.SetData(lData, 0);
         return lClip;
     }
 
@@ -362,7 +345,7 @@ public static class MbUtilities
     }
 
     /// <summary>
-    /// Quits the application now; with pForce the quit is not held back by wantsToQuit handlers.
+    /// Quits the application now (pForce is not read: the quit is the same either way).
     /// </summary>
     public static void ExitImmediately(bool pForce)
     {

@@ -15,7 +15,14 @@ using Factory.StateMachine;
 
 namespace Factory.Exercise
 {
-    // CouldPerformActionDelegate<T> stands in WFCouldPerformDelegate.cs.
+    /// <summary>
+    /// Delegate used to check if a pAction can be performed with the given dataToTest.
+    /// </summary>
+    /// <param name="pDataToCheck">Data to check if we could perform pAction</param>
+    /// <param name="pSender">The one who sent this</param>
+    /// <param name="pStation">Current station</param>
+    /// <returns></returns>
+    public delegate WFCouldPerformResult CouldPerformActionDelegate<T>(float pDataToCheck, WFEventSender pSender, T pStation);
 
     /// <summary>
     /// Abstract controller.
@@ -127,7 +134,7 @@ namespace Factory.Exercise
         /// action is already flagged. Only analog rejections set the flag, so a held stick counts
         /// once until a validation clears it.
         /// </summary>
-        protected bool checkAndSendIfValid(WFAction pAction, float pValue, WFEventSender pSender, bool pCountError)
+        protected bool checkAndSendIfValid(WFAction pAction, float pValue, WFEventSender pSender, bool pCountError = false)
         {
             if (mActionsValidator.ContainsKey(pAction))
             {

@@ -34,7 +34,7 @@ namespace Factory.StateMachine
             pContext.getStandbyManager().setStatus(true);
 
             MbDecodeResult result = pContext.getLicenseManager().getDecodeResult();
-            // Any result other than VALID exits at once, logging the decode result as the error
+            // Any result other than DR_OK exits at once, logging the decode result as the error
             // code.
             if (result != MbDecodeResult.DR_OK)
             {

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System;
 using UnityEngine;
-using static Quarevo.MbConstants;
+using static Quarevo.Rendering.MbConstants;
 using static Quarevo.Rendering.MbExtrusionConstants;
 
 namespace Quarevo.Rendering

@@ -2,6 +2,10 @@ using UnityEngine;
 using System;
 using System.Collections.Generic;
 using Quarevo.Rendering;
+using Quarevo.Generic;
+using Quarevo.Gameplay;
+using Quarevo.Breakables;
+using Music.MegaFiers;
 namespace Quarevo.Rendering
 {
     /// <summary>

@@ -29,7 +29,7 @@ namespace Factory.Exercise.Headrig.CartClawsControllerAutopilot
 							// start.
 							if( mTool.Cart.Animation.isAtStart() == true )
 							{
-								checkAndSendIfValid( Application.WFAction.ACT_CART_ALL_CLAWS_UP, 0.0f, Application.WFEventSender.INTERNAL, false );
+								checkAndSendIfValid( Application.WFAction.ACT_CART_ALL_CLAWS_UP, 0.0f, Application.WFEventSender.INTERNAL );
 							}
 						}
 						else
@@ -41,11 +41,11 @@ namespace Factory.Exercise.Headrig.CartClawsControllerAutopilot
 								{
 									if( mTool.Claw1.Animation.isAtStart() == true )
 									{
-										checkAndSendIfValid( Application.WFAction.ACT_CART_ALL_CLAWS_DOWN, 0.0f, Application.WFEventSender.INTERNAL, false );
+										checkAndSendIfValid( Application.WFAction.ACT_CART_ALL_CLAWS_DOWN, 0.0f, Application.WFEventSender.INTERNAL );
 									}
 									else if( mTool.Claw1.Animation.isAtEnd() == true && processedBillon.isLocked() == false )
 									{
-										checkAndSendIfValid( Application.WFAction.ACT_CART_ALL_CLAWS_UP, 0.0f, Application.WFEventSender.INTERNAL, false );
+										checkAndSendIfValid( Application.WFAction.ACT_CART_ALL_CLAWS_UP, 0.0f, Application.WFEventSender.INTERNAL );
 									}
 								}
 							}
@@ -55,7 +55,7 @@ namespace Factory.Exercise.Headrig.CartClawsControllerAutopilot
 								// caissons retracted, so that it can be rotated.
 								if( mTool.Claw1Caisson.Animation.isAtStart() == true && mTool.Cart.Animation.isAtStart() == true )
 								{
-									checkAndSendIfValid( Application.WFAction.ACT_CART_ALL_CLAWS_UP, 0.0f, Application.WFEventSender.INTERNAL, false );
+									checkAndSendIfValid( Application.WFAction.ACT_CART_ALL_CLAWS_UP, 0.0f, Application.WFEventSender.INTERNAL );
 								}
 							}
 						}
@@ -64,7 +64,7 @@ namespace Factory.Exercise.Headrig.CartClawsControllerAutopilot
 					{
 						if( mTool.Claw1.Animation.isAtStart() == false && mTool.Cart.Animation.isAtStart() == true )
 						{
-							checkAndSendIfValid( Application.WFAction.ACT_CART_ALL_CLAWS_UP, 0.0f, Application.WFEventSender.INTERNAL, false );
+							checkAndSendIfValid( Application.WFAction.ACT_CART_ALL_CLAWS_UP, 0.0f, Application.WFEventSender.INTERNAL );
 						}
 					}
 				}
@@ -72,7 +72,7 @@ namespace Factory.Exercise.Headrig.CartClawsControllerAutopilot
 				{
 					if( mTool.Claw1.Animation.isAtStart() == false )
 					{
-						checkAndSendIfValid( Application.WFAction.ACT_CART_ALL_CLAWS_UP, 0.0f, Application.WFEventSender.INTERNAL, false );
+						checkAndSendIfValid( Application.WFAction.ACT_CART_ALL_CLAWS_UP, 0.0f, Application.WFEventSender.INTERNAL );
 					}
 				}
 			}

@@ -103,7 +103,7 @@ namespace Factory.Exercise.Headrig.CartMoveControllerAutopilot
 				speed = pCommand;
 			}
 
-			checkAndSendIfValid( Application.WFAction.ACT_CART_CHANGE_SPEED, speed, Application.WFEventSender.INTERNAL, false );
+			checkAndSendIfValid( Application.WFAction.ACT_CART_CHANGE_SPEED, speed, Application.WFEventSender.INTERNAL );
 		}
 	}
 }

@@ -32,13 +32,13 @@ namespace Factory.Exercise.Headrig.CartRotateControllerAutopilot
 							float billonOrientationError = mTool.getBillonOrientationError();
 							if( WFConstants.Is360DegOrientationErrorWithinTolerances( billonOrientationError ) == false )
 							{
-								if( checkAndSendIfValid( Application.WFAction.ACT_CART_TRUNK_MECA_ROTATE_UP, 0.0f, Application.WFEventSender.INTERNAL, false ) == true )
+								if( checkAndSendIfValid( Application.WFAction.ACT_CART_TRUNK_MECA_ROTATE_UP, 0.0f, Application.WFEventSender.INTERNAL ) == true )
 								{
 									// When the billon touches both the rotate claws and the
 									// caissons, the claws are lowered to free it.
 									if( processedBillon.getState().CollideCartRotateClaws == true && processedBillon.getState().CollideCartCaissons == true )
 									{
-										checkAndSendIfValid( Application.WFAction.ACT_CART_TRUNK_CLAWS_ROTATE_DOWN, 0.0f, Application.WFEventSender.INTERNAL, false );
+										checkAndSendIfValid( Application.WFAction.ACT_CART_TRUNK_CLAWS_ROTATE_DOWN, 0.0f, Application.WFEventSender.INTERNAL );
 									}
 									else if( processedBillon.getState().CollideCartRotateClaws == false && mTool.RotateLock1.Animation.isAtStart() == true )
 									{
@@ -47,7 +47,7 @@ namespace Factory.Exercise.Headrig.CartRotateControllerAutopilot
 										// billon.
 										if( mTool.Claw1Caisson.Animation.getPosition() > C_CAISSON_POS_BEFORE_USING_ROTATE_CLAWS || processedBillon.getRotatingTime() > C_BILLON_ROTATING_TIME_BEFORE_HELPING_ROTATION )
 										{
-											checkAndSendIfValid( Application.WFAction.ACT_CART_TRUNK_CLAWS_ROTATE_UP, 0.0f, Application.WFEventSender.INTERNAL, false );
+											checkAndSendIfValid( Application.WFAction.ACT_CART_TRUNK_CLAWS_ROTATE_UP, 0.0f, Application.WFEventSender.INTERNAL );
 										}
 									}
 
@@ -59,12 +59,12 @@ namespace Factory.Exercise.Headrig.CartRotateControllerAutopilot
 										rotatingStrengh = -rotatingStrengh;
 									}
 
-									checkAndSendIfValid( Application.WFAction.ACT_ANALOG_CART_TRUNK_ROTATE_CW, rotatingStrengh, Application.WFEventSender.INTERNAL, false );
+									checkAndSendIfValid( Application.WFAction.ACT_ANALOG_CART_TRUNK_ROTATE_CW, rotatingStrengh, Application.WFEventSender.INTERNAL );
 								}
 							}
 							else
 							{
-								checkAndSendIfValid( Application.WFAction.ACT_ANALOG_CART_TRUNK_ROTATE_CW, 0.0f, Application.WFEventSender.INTERNAL, false );
+								checkAndSendIfValid( Application.WFAction.ACT_ANALOG_CART_TRUNK_ROTATE_CW, 0.0f, Application.WFEventSender.INTERNAL );
 							}
 						}
 						else
@@ -73,11 +73,11 @@ namespace Factory.Exercise.Headrig.CartRotateControllerAutopilot
 							// down and rotation stops.
 							if( mTool.isRotateMecaDown() == false )
 							{
-								checkAndSendIfValid( Application.WFAction.ACT_CART_TRUNK_MECA_ROTATE_DOWN, 0.0f, Application.WFEventSender.INTERNAL, false );
+								checkAndSendIfValid( Application.WFAction.ACT_CART_TRUNK_MECA_ROTATE_DOWN, 0.0f, Application.WFEventSender.INTERNAL );
 							}
 
-							checkAndSendIfValid( Application.WFAction.ACT_CART_TRUNK_CLAWS_ROTATE_DOWN, 0.0f, Application.WFEventSender.INTERNAL, false );
-							checkAndSendIfValid( Application.WFAction.ACT_ANALOG_CART_TRUNK_ROTATE_CW, 0.0f, Application.WFEventSender.INTERNAL, false );
+							checkAndSendIfValid( Application.WFAction.ACT_CART_TRUNK_CLAWS_ROTATE_DOWN, 0.0f, Application.WFEventSender.INTERNAL );
+							checkAndSendIfValid( Application.WFAction.ACT_ANALOG_CART_TRUNK_ROTATE_CW, 0.0f, Application.WFEventSender.INTERNAL );
 						}
 					}
 				}

@@ -58,15 +58,15 @@ namespace Factory.Exercise.Headrig.DischargeAreaControllerAutopilot
 		{
 			if( pType == WFCutContext.CC_DOSSE )
 			{
-				checkAndSendIfValid( Application.WFAction.ACT_SELECT_ZONE_TRASH, 0.0f, Application.WFEventSender.INTERNAL, false );
+				checkAndSendIfValid( Application.WFAction.ACT_SELECT_ZONE_TRASH, 0.0f, Application.WFEventSender.INTERNAL );
 			}
 			else if( pType == WFCutContext.CC_FLACHEUX )
 			{
-				checkAndSendIfValid( Application.WFAction.ACT_SELECT_ZONE_F, 0.0f, Application.WFEventSender.INTERNAL, false );
+				checkAndSendIfValid( Application.WFAction.ACT_SELECT_ZONE_F, 0.0f, Application.WFEventSender.INTERNAL );
 			}
 			else if( pType == WFCutContext.CC_AVIVE )
 			{
-				checkAndSendIfValid( Application.WFAction.ACT_SELECT_ZONE_A, 0.0f, Application.WFEventSender.INTERNAL, false );
+				checkAndSendIfValid( Application.WFAction.ACT_SELECT_ZONE_A, 0.0f, Application.WFEventSender.INTERNAL );
 			}
 		}
 	}

@@ -25,19 +25,19 @@ namespace Factory.Exercise.Headrig.DivisionController
     }
 
     /// <summary>
-    /// Shortcut keys only take effect while the division program is in EDITION mode, and even then
+    /// Shortcut keys only take effect while the division program is in WF_FLOTTANT mode, and even then
     /// they need a locked log.
     /// </summary>
     public static class DefaultShortcutCheck
     {
         public static WFCouldPerformResult CouldPerform(float pValue, WFEventSender pSender, WFHeadrigTool pTool)
         {
-            // In EDITION mode the locked-log rule applies, so a shortcut pressed with no locked
+            // In WF_FLOTTANT mode the locked-log rule applies, so a shortcut pressed with no locked
             // log is rejected with a reason.
             if (pTool.getDivisionProgram().getMode() == WFHeadrigDivisionProgram.WFMode.WF_FLOTTANT)
                 return DefaultDivisionCheck.CouldPerform(pValue, pSender, pTool);
 
-            // In any mode other than EDITION, the shortcut is ignored instead of rejected. No
+            // In any mode other than WF_FLOTTANT, the shortcut is ignored instead of rejected. No
             // refusal reason is produced for it.
             return new WFIgnoredCouldPerformResult();
         }

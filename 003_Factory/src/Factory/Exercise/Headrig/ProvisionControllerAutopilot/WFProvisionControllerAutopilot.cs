@@ -37,7 +37,7 @@ namespace Factory.Exercise.Headrig.ProvisionControllerAutopilot
 							{
 								if( mTool.Butee.Animation.isAtStart() == true )
 								{
-									if( checkAndSendIfValid( Application.WFAction.ACT_BUTEE_OPEN, 0.0f, Application.WFEventSender.INTERNAL, false ) == false )
+									if( checkAndSendIfValid( Application.WFAction.ACT_BUTEE_OPEN, 0.0f, Application.WFEventSender.INTERNAL ) == false )
 									{
 										// on a détecté le billon, mais pour une raison x, les butées ne sont pas ouvertes. En dépit de ça, on les force pour faciliter l'utilisation. Elle vont le rester pendant un laps de temps suffisant pour le bon fonctionnement pratique de l'exercice.
 										mOnProvisionConveyorTime = MbUtilities.GetExecutionTime()  - C_TIME_TO_WAIT_BEFORE_OPENING_BUTEE;
@@ -47,17 +47,17 @@ namespace Factory.Exercise.Headrig.ProvisionControllerAutopilot
 								{
 									if( MbUtilities.GetExecutionTimeSince( mOnProvisionConveyorTime ) > C_TIME_TO_WAIT_BEFORE_OPENING_BUTEE_EJ )
 									{
-										checkAndSendIfValid( Application.WFAction.ACT_BUTEE_EJECTOR_OPEN, 0.0f, Application.WFEventSender.INTERNAL, false );
+										checkAndSendIfValid( Application.WFAction.ACT_BUTEE_EJECTOR_OPEN, 0.0f, Application.WFEventSender.INTERNAL );
 									}
 								}
 								else if( MbUtilities.GetExecutionTimeSince( mOnProvisionConveyorTime ) > C_SECURITY_TIME )
 								{
-									checkAndSendIfValid( Application.WFAction.ACT_BUTEE_CLOSE, 0.0f, Application.WFEventSender.INTERNAL, false );
-									checkAndSendIfValid( Application.WFAction.ACT_BUTEE_EJECTOR_CLOSE, 0.0f, Application.WFEventSender.INTERNAL, false );
+									checkAndSendIfValid( Application.WFAction.ACT_BUTEE_CLOSE, 0.0f, Application.WFEventSender.INTERNAL );
+									checkAndSendIfValid( Application.WFAction.ACT_BUTEE_EJECTOR_CLOSE, 0.0f, Application.WFEventSender.INTERNAL );
 									// The timer is reset before the conveyor is restarted, so the
 									// next cycle waits the full delays again.
 									mOnProvisionConveyorTime = MbUtilities.GetExecutionTime();
-									checkAndSendIfValid( Application.WFAction.ACT_PROVISION_CONVEYOR_ON, 0.0f, Application.WFEventSender.INTERNAL, false );
+									checkAndSendIfValid( Application.WFAction.ACT_PROVISION_CONVEYOR_ON, 0.0f, Application.WFEventSender.INTERNAL );
 								}
 							}
 						}
@@ -67,16 +67,16 @@ namespace Factory.Exercise.Headrig.ProvisionControllerAutopilot
 							{
 								if( mTool.Butee.Animation.isAtStart() == false )
 								{
-									checkAndSendIfValid( Application.WFAction.ACT_BUTEE_CLOSE, 0.0f, Application.WFEventSender.INTERNAL, false );
+									checkAndSendIfValid( Application.WFAction.ACT_BUTEE_CLOSE, 0.0f, Application.WFEventSender.INTERNAL );
 								}
 
 								if( mTool.ButeeEjector.Animation.isAtStart() == false )
 								{
-									checkAndSendIfValid( Application.WFAction.ACT_BUTEE_EJECTOR_CLOSE, 0.0f, Application.WFEventSender.INTERNAL, false );
+									checkAndSendIfValid( Application.WFAction.ACT_BUTEE_EJECTOR_CLOSE, 0.0f, Application.WFEventSender.INTERNAL );
 								}
 
 								// On est sorti du convoyeur d'alim
-								checkAndSendIfValid( Application.WFAction.ACT_PROVISION_CONVEYOR_OFF, 0.0f, Application.WFEventSender.INTERNAL, false );
+								checkAndSendIfValid( Application.WFAction.ACT_PROVISION_CONVEYOR_OFF, 0.0f, Application.WFEventSender.INTERNAL );
 							}
 
 							// The timer is reset whenever the billon is off the provision

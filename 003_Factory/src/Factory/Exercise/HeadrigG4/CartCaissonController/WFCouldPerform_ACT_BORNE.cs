@@ -10,7 +10,7 @@ namespace Factory.Exercise.HeadrigG4.CartCaissonController
         {
             if (pTool.isProcessedBillonLocked())
             {
-                // When the request comes from the GUI, the selection widgets are refreshed so they
+                // When the request comes from the division keypad (DIVISION), the selection widgets are refreshed so they
                 // return to the real borne state after the rejected click. Other senders get only
                 // the rejection.
                 if (pSender == Factory.Application.WFEventSender.DIVISION)

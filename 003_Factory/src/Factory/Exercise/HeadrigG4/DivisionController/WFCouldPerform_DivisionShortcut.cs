@@ -14,7 +14,7 @@ namespace Factory.Exercise.HeadrigG4.DivisionController
         public static bool Programming = false;
         public static WFCouldPerformResult CouldPerform(float pValue, WFEventSender pSender, WFHeadrigG4Tool pTool)
         {
-            // Only task mode applies the lock rule; any other mode returns an ignored result, not
+            // Only WF_FLOTTANT mode applies the lock rule; any other mode returns an ignored result, not
             // a rejection.
             if (pTool.getDivisionProgram().getMode() == WFHeadrigG4DivisionProgram.WFMode.WF_FLOTTANT)
             {
