@@ -1,8 +1,8 @@
 // Stand-in for the Coherent UI renderer (an HTML renderer for Unity), not a renderer: nothing is
 // drawn. View is the page shown in a CoherentUIView: it keeps the calls and events that the
 // application binds for the page's script, prints each event that the application triggers on the
-// page ("[UI <view>] msgFromApp 49 {...}"), and takes what the page's script sends (typed lines or
-// SimulatePageCall / SimulatePageEvent) to the bound handlers.
+// page ("[UI <view>] msgFromApp 49 {...}"), and takes what the page's script sends (typed lines) to
+// the bound handlers.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -22,8 +22,6 @@ namespace Coherent.UI
 
         /// <summary>Each event that the application triggered on the page, as printed without the view's name ("msgFromApp 49 {...}").</summary>
         public readonly List<string> Triggered = new List<string>();
-        /// <summary>The last mouse event handed to the page.</summary>
-        public MouseEventData LastMouseEvent { get; private set; }
 
         internal View(CoherentUIView pOwner) { mOwner = pOwner; }
 
@@ -51,23 +49,7 @@ namespace Coherent.UI
             Console.WriteLine("[UI " + mOwner.name + "] " + lLine);
         }
 
-        public void MouseEvent(MouseEventData pEvent) { LastMouseEvent = pEvent; }
-
-        /// <summary>Test hook: the page's script calls a bound call with these values; false when nothing took it.</summary>
-        public bool SimulatePageCall(string pName, params object[] pArgs)
-        {
-            if (!canSend("call " + pName) || !isBound(pName, true)) return false;
-            invoke(mCalls[pName], fromValues(mCalls[pName], pArgs ?? new object[0]));
-            return true;
-        }
-
-        /// <summary>Test hook: the page's script triggers this event with these values; false when nothing took it.</summary>
-        public bool SimulatePageEvent(string pName, params object[] pArgs)
-        {
-            if (!canSend("event " + pName) || !isRegistered(pName, true)) return false;
-            foreach (var lHandler in mEvents[pName].ToList()) invoke(lHandler, fromValues(lHandler, pArgs ?? new object[0]));
-            return true;
-        }
+        public void MouseEvent(MouseEventData pEvent) { }
 
         /// <summary>What the page sends, as typed: "call Name values" or "event Name values". Problems go to the log.</summary>
         internal bool pageSends(string pKind, string pName, string pValues)
