@@ -5,7 +5,7 @@ namespace Quarevo.Localization
 {
 	/// <summary>
 	/// Shows Localization's value for its key on the TextMeshPro text beside it, and again each
-	/// time the language changes.
+	/// time the language is loaded or changes.
 	/// </summary>
 	[RequireComponent(typeof(TMP_Text))]
 	public class LocalizationTextMeshPro : MonoBehaviour
@@ -24,13 +24,21 @@ namespace Quarevo.Localization
 
 		private void OnEnable()
 		{
-			if (Localization.instance != null) Localization.instance.OnLanguageChange.AddListener(SetText);
+			if (Localization.instance != null)
+			{
+				Localization.instance.OnLanguageChange.AddListener(SetText);
+				Localization.AddOnLanguageLoadedEvent(SetText);
+			}
 			SetText();
 		}
 
 		private void OnDisable()
 		{
-			if (Localization.instance != null) Localization.instance.OnLanguageChange.RemoveListener(SetText);
+			if (Localization.instance != null)
+			{
+				Localization.instance.OnLanguageChange.RemoveListener(SetText);
+				Localization.RemoveOnLanguageLoadedEvent(SetText);
+			}
 		}
 
 		public void SetKey(string key)

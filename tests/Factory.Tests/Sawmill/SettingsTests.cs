@@ -26,6 +26,8 @@ namespace FactoryTests
 				lGame.Launch();
 				Assert.Equal((int)Language.fr, PlayerPrefs.GetInt("Language"));
 				Assert.Equal("Scierie", Text("SelectionScreen/Title"));
+				// Enabled before the saved language is read: it shows the value once the file is read.
+				Assert.Equal("Déligneuse", Text("SlabberButton/Text"));
 			}
 		}
 
