@@ -85,6 +85,11 @@ namespace MultiSimuLauncherXL
 
             DemoButton.Source = GetBitmapImageFromResource("Demo.png");
             DemoButton.SetValue(RenderOptions.BitmapScalingModeProperty, BitmapScalingMode.HighQuality);
+
+            exitButtonImage.Source = GetBitmapImageFromResource("Exit.png");
+            exitButtonImage.SetValue(RenderOptions.BitmapScalingModeProperty, BitmapScalingMode.HighQuality);
+            minimizeButtonImage.Source = GetBitmapImageFromResource("Minimize.png");
+            minimizeButtonImage.SetValue(RenderOptions.BitmapScalingModeProperty, BitmapScalingMode.HighQuality);
         }
         
         private void MinimizeButtonClicked(object sender, RoutedEventArgs e)
@@ -557,6 +562,8 @@ namespace MultiSimuLauncherXL
 
             newGrid.Children.Add(orangeOverlay);
             newGrid.Children.Add(iconImage);
+            newGrid.Children.Add(appName);
+            newGrid.Children.Add(appExperienceImage);
             newGrid.Children.Add(appButton);
             newGrid.Children.Add(startButtonBorder);
 
