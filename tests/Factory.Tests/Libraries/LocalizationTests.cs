@@ -7,7 +7,8 @@ namespace FactoryTests
 {
 	/// <summary>
 	/// 002: the Localization component reads the language XML files under StreamingAssets/Languages
-	/// that its LanguageDatabase lists, and keeps the player's choice in PlayerPrefs.
+	/// that its LanguageDatabase lists (the choice kept across starts is tested through the sawmill
+	/// game: SettingsTests).
 	/// </summary>
 	public class LocalizationTests
 	{
@@ -39,33 +40,6 @@ namespace FactoryTests
 				Assert.Equal("Hello", Localization.GetValue("HELLO"));
 				Assert.Equal("NO_SUCH_KEY", Localization.GetValue("NO_SUCH_KEY"));
 				Assert.False(Localization.ContainsKey("NO_SUCH_KEY"));
-			}
-		}
-
-		[Fact]
-		public void ALanguageChangeIsKeptForTheNextStart()
-		{
-			using (new TestHost(typeof(Localization), typeof(LanguageDatabase)))
-			{
-				var lLocalization = StartLocalization();
-				int lChanges = 0;
-				lLocalization.OnLanguageChange.AddListener(() => lChanges++);
-
-				lLocalization.SetLanguage(Language.fr);
-				Assert.Equal("Bonjour", Localization.GetValue("HELLO"));
-				Assert.Equal(1, lChanges);
-
-				// A language with no file is not kept: the saved choice stays French.
-				lLocalization.SetLanguage(Language.de);
-				Assert.Equal("HELLO", Localization.GetValue("HELLO"));
-
-				Engine.Reset();
-				TestHost.ClearStatics(typeof(Localization));
-				TestHost.ClearStatics(typeof(LanguageDatabase));
-				Application.SetPaths(Application.dataPath, Application.persistentDataPath);
-				StartLocalization();
-				Assert.Equal(Language.fr, Localization.GetLanguage());
-				Assert.Equal("Bonjour", Localization.GetValue("HELLO"));
 			}
 		}
 	}

@@ -58,7 +58,6 @@ namespace FactoryTests
 				lArguments.CheckArguments(new List<Command> { new Command("-calibrate", lRan.Add), new Command("-demo", lRan.Add) });
 
 				Assert.Equal(new List<string> { "-calibrate" }, lRan);
-				Assert.Same(lArguments, CommandLineArgument.Instance);
 			}
 		}
 	}

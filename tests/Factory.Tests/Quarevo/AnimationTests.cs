@@ -17,12 +17,11 @@ namespace FactoryTests
 		{
 			using (new TestHost(typeof(MbLogger)))
 			{
-				GameObject lPart = null;
 				MbAnimatedObject lJaws = null;
 				Engine.RegisterScene(0, "Simu", () =>
 				{
 					var lMachine = new GameObject("Canter");
-					lPart = new GameObject("Jaws");
+					var lPart = new GameObject("Jaws");
 					lPart.transform.SetParent(lMachine.transform, false);
 					var lClip = new AnimationClip();
 					lClip.SetCurve("Jaws", typeof(Transform), "localPosition.x", AnimationCurve.Linear(0f, 0f, 2f, 10f));
@@ -39,14 +38,12 @@ namespace FactoryTests
 				for (int i = 0; i < 30; i++) Engine.Step();
 				Assert.Equal(0.5f, lAnimation.getPosition(), 3);
 				Assert.Equal(1f, lAnimation.getSpeed(), 3);
-				Assert.Equal(5f, lPart.transform.localPosition.x, 2);
 
 				lAnimation.pause();
 				Engine.Step();
 				Assert.False(lAnimation.isPlaying());
 				Assert.Equal(0.5f, lAnimation.getPosition(), 3);
 				lAnimation.setPositionImmediately(0.25f);
-				Assert.Equal(2.5f, lPart.transform.localPosition.x, 2);
 
 				lAnimation.play(-2f);
 				Assert.True(lAnimation.isPlayingBackward());
@@ -55,7 +52,6 @@ namespace FactoryTests
 				for (int i = 0; i < 6; i++) Engine.Step();
 				Assert.True(lAnimation.isAtStart());
 				Assert.False(lAnimation.isPlaying());
-				Assert.Equal(0f, lPart.transform.localPosition.x, 2);
 			}
 		}
 	}

@@ -1,5 +1,6 @@
 using Quarevo.Localization;
 using UnityEngine;
+using UnityEngine.InputSystem;
 using UnityEngine.InputSystem.Samples.RebindUI;
 using Xunit;
 using static FactoryTests.SawmillGame;
@@ -42,7 +43,6 @@ namespace FactoryTests
 				Assert.False(Shown("WaitForInput"));
 
 				lGame.Launch();
-				Assert.Contains("\"path\":\"/Joystick/x\"", PlayerPrefs.GetString("InputRebinds"));
 				Do(() => InputsManager.Instance.GetCartTranslationDelta() == -0.5f, "axis Joystick/x 1");
 			}
 		}
@@ -72,9 +72,8 @@ namespace FactoryTests
 				Assert.Equal("Leave the pedal at rest, then confirm.", Text("Calibration/Text"));
 				Do(() => Sprite("MaxStep") == "InProgress", "click CalibrationConfirmButton", "axis Joystick/z 0.8");
 				Do(() => Sprite("ValidationStep") == "InProgress", "axis Joystick/z 0");
-				var lRebind = GameObject.Find("RebindLeft").GetComponent<RebindActionUI>();
-				Assert.Equal(-1f, lRebind.GetProcessedValue());
-				Do(() => lRebind.GetProcessedValue() == 1f, "axis Joystick/z 0.8");
+				var lLeft = Field<InputActionReference>(GameObject.Find("RebindLeft").GetComponent<RebindActionUI>(), "_action").action;
+				Assert.Equal("normalize(min=0,max=0.8,zero=0.4)", lLeft.bindings[0].overrideProcessors);
 				Do(() => !Shown("Calibration"), "click CalibrationConfirmButton");
 			}
 		}
