@@ -31,7 +31,6 @@ namespace UnityEngine
         }
         // Grows the size by amount along each axis (the extents by half of it).
         public void Expand(float amount) { m_Extents += new Vector3(amount, amount, amount) * 0.5f; }
-        public void Expand(Vector3 amount) { m_Extents += amount * 0.5f; }
 
         public bool Contains(Vector3 point)
         {
@@ -45,7 +44,6 @@ namespace UnityEngine
         }
         // The point itself when inside, else the nearest point on the box.
         public Vector3 ClosestPoint(Vector3 point) { return Vector3.Min(Vector3.Max(point, min), max); }
-        public float SqrDistance(Vector3 point) { return (ClosestPoint(point) - point).sqrMagnitude; }
 
         public bool IntersectRay(Ray ray) { float d; return IntersectRay(ray, out d); }
         // Slab test; distance is to the entry point along the ray (negative when the origin is inside).
