@@ -4,17 +4,11 @@ using System;
 namespace UnityEngine
 {
     [AttributeUsage(AttributeTargets.Field)] public sealed partial class SerializeField : Attribute { }
-    [AttributeUsage(AttributeTargets.Field)] public sealed partial class SerializeReference : Attribute { }
     [AttributeUsage(AttributeTargets.Field)] public sealed partial class HideInInspector : Attribute { }
     [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)] public abstract partial class PropertyAttribute : Attribute { public int order { get; set; } }
     public partial class HeaderAttribute : PropertyAttribute { public readonly string header; public HeaderAttribute(string pHeader) { header = pHeader; } }
     public partial class TooltipAttribute : PropertyAttribute { public readonly string tooltip; public TooltipAttribute(string pTooltip) { tooltip = pTooltip; } }
-    public partial class SpaceAttribute : PropertyAttribute { public SpaceAttribute() { } public SpaceAttribute(float pHeight) { } }
     public partial class RangeAttribute : PropertyAttribute { public readonly float min, max; public RangeAttribute(float pMin, float pMax) { min = pMin; max = pMax; } }
-    public partial class MinAttribute : PropertyAttribute { public MinAttribute(float pMin) { } }
-    public partial class TextAreaAttribute : PropertyAttribute { public TextAreaAttribute() { } public TextAreaAttribute(int pMin, int pMax) { } }
-    public partial class MultilineAttribute : PropertyAttribute { public MultilineAttribute() { } public MultilineAttribute(int pLines) { } }
-    public partial class ColorUsageAttribute : PropertyAttribute { public ColorUsageAttribute(bool pAlpha) { } public ColorUsageAttribute(bool pAlpha, bool pHdr) { } }
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
     public sealed partial class RequireComponent : Attribute
     {
@@ -23,20 +17,7 @@ namespace UnityEngine
         public RequireComponent(Type pType0, Type pType1) { m_Type0 = pType0; m_Type1 = pType1; }
         public RequireComponent(Type pType0, Type pType1, Type pType2) { m_Type0 = pType0; m_Type1 = pType1; m_Type2 = pType2; }
     }
-    [AttributeUsage(AttributeTargets.Class)] public sealed partial class DisallowMultipleComponent : Attribute { }
-    [AttributeUsage(AttributeTargets.Class)] public sealed partial class ExecuteInEditMode : Attribute { }
-    [AttributeUsage(AttributeTargets.Class)] public sealed partial class ExecuteAlways : Attribute { }
     [AttributeUsage(AttributeTargets.Class)] public sealed partial class DefaultExecutionOrder : Attribute { public int order { get; } public DefaultExecutionOrder(int pOrder) { order = pOrder; } }
-    [AttributeUsage(AttributeTargets.Class)] public sealed partial class AddComponentMenu : Attribute { public AddComponentMenu(string pMenu) { } public AddComponentMenu(string pMenu, int pOrder) { } }
     [AttributeUsage(AttributeTargets.Class)] public sealed partial class CreateAssetMenuAttribute : Attribute { public string fileName { get; set; } public string menuName { get; set; } public int order { get; set; } }
     [AttributeUsage(AttributeTargets.Method, AllowMultiple = true)] public sealed partial class ContextMenu : Attribute { public ContextMenu(string pName) { } public ContextMenu(string pName, bool pValidate) { } }
-    [AttributeUsage(AttributeTargets.Field)] public sealed partial class ContextMenuItemAttribute : PropertyAttribute { public ContextMenuItemAttribute(string pName, string pFunction) { } }
-    [AttributeUsage(AttributeTargets.Class)] public sealed partial class SelectionBaseAttribute : Attribute { }
-    [AttributeUsage(AttributeTargets.Method)] public sealed partial class RuntimeInitializeOnLoadMethodAttribute : Attribute { public RuntimeInitializeOnLoadMethodAttribute() { } public RuntimeInitializeOnLoadMethodAttribute(RuntimeInitializeLoadType pType) { } }
-    public enum RuntimeInitializeLoadType { AfterSceneLoad, BeforeSceneLoad, AfterAssembliesLoaded, BeforeSplashScreen, SubsystemRegistration }
-}
-
-namespace UnityEngine.Serialization
-{
-    [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)] public partial class FormerlySerializedAsAttribute : Attribute { public FormerlySerializedAsAttribute(string pOldName) { } }
 }

@@ -9,10 +9,9 @@ namespace UnityEngine
     public sealed partial class Coroutine : YieldInstruction
     {
         internal MonoBehaviour mOwner;
-        internal IEnumerator mRoutine;
         internal bool mDone;
         internal object mWaitingOn;
-        internal float mResumeTime, mResumeRealTime;
+        internal float mResumeTime;
         internal System.Collections.Generic.Stack<IEnumerator> mStack = new System.Collections.Generic.Stack<IEnumerator>();
     }
 
@@ -22,7 +21,6 @@ namespace UnityEngine
         public WaitForSeconds(float pSeconds) { mSeconds = pSeconds; }
     }
     public sealed partial class WaitForEndOfFrame : YieldInstruction { }
-    public sealed partial class WaitForFixedUpdate : YieldInstruction { }
 
     public abstract partial class CustomYieldInstruction : IEnumerator
     {
@@ -31,24 +29,11 @@ namespace UnityEngine
         public bool MoveNext() { return keepWaiting; }
         public virtual void Reset() { }
     }
-    public sealed partial class WaitForSecondsRealtime : CustomYieldInstruction
-    {
-        private readonly float mEnd;
-        public float waitTime { get; set; }
-        public WaitForSecondsRealtime(float pSeconds) { waitTime = pSeconds; mEnd = Time.realtimeSinceStartup + pSeconds; }
-        public override bool keepWaiting { get { return Time.realtimeSinceStartup < mEnd; } }
-    }
     public sealed partial class WaitUntil : CustomYieldInstruction
     {
         private readonly Func<bool> mPredicate;
         public WaitUntil(Func<bool> pPredicate) { mPredicate = pPredicate; }
         public override bool keepWaiting { get { return !mPredicate(); } }
-    }
-    public sealed partial class WaitWhile : CustomYieldInstruction
-    {
-        private readonly Func<bool> mPredicate;
-        public WaitWhile(Func<bool> pPredicate) { mPredicate = pPredicate; }
-        public override bool keepWaiting { get { return mPredicate(); } }
     }
 
     /// <summary>A scene load or another engine task that ends on a later frame.</summary>
@@ -56,9 +41,6 @@ namespace UnityEngine
     {
         private bool mDone;
         public bool isDone { get { return mDone; } }
-        public float progress { get { return mDone ? 1f : 0f; } }
-        public bool allowSceneActivation { get; set; } = true;
-        public int priority { get; set; }
         public event Action<AsyncOperation> completed;
         internal void Complete() { mDone = true; completed?.Invoke(this); }
     }

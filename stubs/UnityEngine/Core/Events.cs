@@ -29,8 +29,6 @@ namespace UnityEngine.Events
     {
         private readonly List<UnityAction<T0>> mListeners = new List<UnityAction<T0>>();
         public void AddListener(UnityAction<T0> pCall) { mListeners.Add(pCall); }
-        public void RemoveListener(UnityAction<T0> pCall) { mListeners.Remove(pCall); }
-        public void RemoveAllListeners() { mListeners.Clear(); }
         public void Invoke(T0 arg0) { foreach (var l in mListeners.ToArray()) l(arg0); }
     }
 
@@ -38,9 +36,5 @@ namespace UnityEngine.Events
     public partial class UnityEvent<T0, T1> : UnityEventBase
     {
         private readonly List<UnityAction<T0, T1>> mListeners = new List<UnityAction<T0, T1>>();
-        public void AddListener(UnityAction<T0, T1> pCall) { mListeners.Add(pCall); }
-        public void RemoveListener(UnityAction<T0, T1> pCall) { mListeners.Remove(pCall); }
-        public void RemoveAllListeners() { mListeners.Clear(); }
-        public void Invoke(T0 arg0, T1 arg1) { foreach (var l in mListeners.ToArray()) l(arg0, arg1); }
     }
 }

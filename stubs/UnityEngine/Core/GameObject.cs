@@ -8,7 +8,6 @@ using UnityEngine.SceneManagement;
 namespace UnityEngine
 {
     public enum PrimitiveType { Sphere, Capsule, Cylinder, Cube, Plane, Quad }
-    public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
 
     public sealed partial class GameObject : Object
     {
@@ -38,7 +37,6 @@ namespace UnityEngine
         public GameObject gameObject { get { return this; } }
         public bool activeSelf { get { return mActiveSelf; } }
         public bool activeInHierarchy { get { return !mDestroyed && mActiveSelf && (mTransform.parent == null || mTransform.parent.gameObject.activeInHierarchy); } }
-        public bool isStatic { get; set; }
         public string tag { get; set; } = "Untagged";
         public int layer { get; set; }
         public Scene scene { get { return mScene; } }
@@ -80,14 +78,7 @@ namespace UnityEngine
             return lResult.ToArray();
         }
 
-        public void SendMessage(string pMethod, object pValue = null, SendMessageOptions pOptions = SendMessageOptions.RequireReceiver) { Engine.SendMessage(this, pMethod, pValue, false); }
-        public void SendMessage(string pMethod, SendMessageOptions pOptions) { Engine.SendMessage(this, pMethod, null, false); }
-        public void BroadcastMessage(string pMethod, object pValue = null, SendMessageOptions pOptions = SendMessageOptions.RequireReceiver) { Engine.SendMessage(this, pMethod, pValue, true); }
-
         public static GameObject Find(string pName) { return Engine.Find(pName); }
-        public static GameObject FindWithTag(string pTag) { return FindGameObjectsWithTag(pTag).FirstOrDefault(); }
-        public static GameObject FindGameObjectWithTag(string pTag) { return FindWithTag(pTag); }
-        public static GameObject[] FindGameObjectsWithTag(string pTag) { return Engine.AllGameObjects(false).Where(g => g.tag == pTag).ToArray(); }
 
         /// <summary>A primitive holds its mesh (a unit shape), a renderer and a collider.</summary>
         public static GameObject CreatePrimitive(PrimitiveType pType)
@@ -113,7 +104,6 @@ namespace UnityEngine
 
         public GameObject gameObject { get { return mGameObject; } }
         public Transform transform { get { return mGameObject?.transform; } }
-        public string tag { get { return mGameObject.tag; } set { mGameObject.tag = value; } }
         public override string name { get { return mGameObject != null ? mGameObject.name : base.name; } set { if (mGameObject != null) mGameObject.name = value; else base.name = value; } }
         public bool CompareTag(string pTag) { return mGameObject.CompareTag(pTag); }
 
@@ -133,8 +123,6 @@ namespace UnityEngine
         public T GetComponentInParent<T>() { return mGameObject.GetComponentInParent<T>(); }
         public T GetComponentInParent<T>(bool pIncludeInactive) { return mGameObject.GetComponentInParent<T>(pIncludeInactive); }
         public T[] GetComponentsInParent<T>(bool pIncludeInactive = false) { return mGameObject.GetComponentsInParent<T>(pIncludeInactive); }
-        public void SendMessage(string pMethod, object pValue = null, SendMessageOptions pOptions = SendMessageOptions.RequireReceiver) { mGameObject.SendMessage(pMethod, pValue); }
-        public void BroadcastMessage(string pMethod, object pValue = null, SendMessageOptions pOptions = SendMessageOptions.RequireReceiver) { mGameObject.BroadcastMessage(pMethod, pValue); }
     }
 
     public partial class Behaviour : Component
@@ -146,19 +134,8 @@ namespace UnityEngine
 
     public partial class MonoBehaviour : Behaviour
     {
-        public bool useGUILayout { get; set; } = true;
-
         public Coroutine StartCoroutine(IEnumerator pRoutine) { return Engine.StartCoroutine(this, pRoutine); }
-        public Coroutine StartCoroutine(string pMethod) { return StartCoroutine((IEnumerator)Engine.CallMethod(this, pMethod, null)); }
         public void StopCoroutine(Coroutine pRoutine) { Engine.StopCoroutine(this, pRoutine); }
-        public void StopCoroutine(IEnumerator pRoutine) { Engine.StopCoroutine(this, pRoutine); }
-        public void StopCoroutine(string pMethod) { }
-        public void StopAllCoroutines() { Engine.StopAllCoroutines(this); }
-        public void Invoke(string pMethod, float pDelay) { Engine.Invoke(this, pMethod, pDelay, -1f); }
-        public void InvokeRepeating(string pMethod, float pDelay, float pRepeat) { Engine.Invoke(this, pMethod, pDelay, pRepeat); }
-        public void CancelInvoke() { Engine.CancelInvoke(this, null); }
-        public void CancelInvoke(string pMethod) { Engine.CancelInvoke(this, pMethod); }
-        public bool IsInvoking(string pMethod) { return Engine.IsInvoking(this, pMethod); }
         public static void print(object pMessage) { Debug.Log(pMessage); }
     }
 

@@ -34,10 +34,7 @@ namespace UnityEngine
         private static void Put(string pKey, string pValue) { Values[pKey] = pValue; Save(); }
 
         public static bool HasKey(string pKey) { return Values.ContainsKey(pKey); }
-        public static void DeleteKey(string pKey) { if (Values.Remove(pKey)) Save(); }
-        public static void DeleteAll() { Values.Clear(); Save(); }
         public static void SetInt(string pKey, int pValue) { Put(pKey, pValue.ToString(CultureInfo.InvariantCulture)); }
-        public static void SetFloat(string pKey, float pValue) { Put(pKey, pValue.ToString("R", CultureInfo.InvariantCulture)); }
         public static void SetString(string pKey, string pValue) { Put(pKey, pValue); }
         public static int GetInt(string pKey, int pDefault = 0) { return Values.TryGetValue(pKey, out var s) && int.TryParse(s, NumberStyles.Integer, CultureInfo.InvariantCulture, out var v) ? v : pDefault; }
         public static float GetFloat(string pKey, float pDefault = 0f) { return Values.TryGetValue(pKey, out var s) && float.TryParse(s, NumberStyles.Float, CultureInfo.InvariantCulture, out var v) ? v : pDefault; }

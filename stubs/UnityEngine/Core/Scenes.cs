@@ -6,7 +6,6 @@ using System.Linq;
 namespace UnityEngine.SceneManagement
 {
     public enum LoadSceneMode { Single, Additive }
-    public enum UnloadSceneOptions { None, UnloadAllEmbeddedSceneObjects }
 
     public partial struct Scene
     {
@@ -21,8 +20,6 @@ namespace UnityEngine.SceneManagement
         public bool isLoaded { get { return Data?.loaded ?? false; } }
         public int rootCount { get { return mHandle == 0 ? 0 : Engine.Roots(mHandle).Count; } }
         public bool IsValid() { return mHandle != 0; }
-        public GameObject[] GetRootGameObjects() { return Engine.Roots(mHandle).ToArray(); }
-        public void GetRootGameObjects(List<GameObject> pResult) { pResult.Clear(); pResult.AddRange(Engine.Roots(mHandle)); }
         public override int GetHashCode() { return mHandle; }
         public override bool Equals(object pOther) { return pOther is Scene s && s.mHandle == mHandle; }
         public static bool operator ==(Scene a, Scene b) { return a.mHandle == b.mHandle; }
@@ -41,7 +38,6 @@ namespace UnityEngine.SceneManagement
 
         private static List<Engine.SceneData> Loaded { get { return Engine.sScenes.Where(s => s.loaded && s != Engine.sDontDestroyScene).ToList(); } }
         public static int sceneCount { get { return Loaded.Count; } }
-        public static int sceneCountInBuildSettings { get { int i = 0; while (Engine.SceneNameOf(i) != null) i++; return i; } }
         public static Scene GetSceneAt(int pIndex) { return new Scene(Loaded[pIndex].handle); }
         public static Scene GetActiveScene() { return Engine.sActiveScene == null ? default(Scene) : new Scene(Engine.sActiveScene.handle); }
         public static bool SetActiveScene(Scene pScene)
@@ -56,21 +52,9 @@ namespace UnityEngine.SceneManagement
         public static Scene GetSceneByName(string pName) { var d = Loaded.FirstOrDefault(s => s.name == pName); return d == null ? default(Scene) : new Scene(d.handle); }
         public static Scene GetSceneByBuildIndex(int pIndex) { var d = Loaded.FirstOrDefault(s => s.buildIndex == pIndex); return d == null ? default(Scene) : new Scene(d.handle); }
 
-        public static void LoadScene(string pName) { LoadScene(pName, LoadSceneMode.Single); }
-        public static void LoadScene(string pName, LoadSceneMode pMode) { Engine.QueueLoad(pName, pMode); }
-        public static void LoadScene(int pIndex) { LoadScene(pIndex, LoadSceneMode.Single); }
         public static void LoadScene(int pIndex, LoadSceneMode pMode) { Engine.QueueLoad(Engine.SceneNameOf(pIndex), pMode); }
-        public static AsyncOperation LoadSceneAsync(string pName) { return LoadSceneAsync(pName, LoadSceneMode.Single); }
         public static AsyncOperation LoadSceneAsync(string pName, LoadSceneMode pMode) { return Engine.QueueLoad(pName, pMode); }
         public static AsyncOperation LoadSceneAsync(int pIndex, LoadSceneMode pMode = LoadSceneMode.Single) { return Engine.QueueLoad(Engine.SceneNameOf(pIndex), pMode); }
-        public static AsyncOperation UnloadSceneAsync(string pName) { return Engine.QueueUnload(Loaded.FirstOrDefault(s => s.name == pName)); }
         public static AsyncOperation UnloadSceneAsync(int pIndex) { return Engine.QueueUnload(Loaded.FirstOrDefault(s => s.buildIndex == pIndex)); }
-        public static AsyncOperation UnloadSceneAsync(Scene pScene) { return Engine.QueueUnload(Loaded.FirstOrDefault(s => s.handle == pScene.handle)); }
-    }
-
-    public static partial class SceneUtility
-    {
-        public static int GetBuildIndexByScenePath(string pPath) { return Engine.BuildIndexOf(System.IO.Path.GetFileNameWithoutExtension(pPath)); }
-        public static string GetScenePathByBuildIndex(int pIndex) { var n = Engine.SceneNameOf(pIndex); return n == null ? "" : "Assets/Scenes/" + n + ".unity"; }
     }
 }

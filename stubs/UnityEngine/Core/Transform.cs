@@ -22,10 +22,6 @@ namespace UnityEngine
         public IEnumerator GetEnumerator() { return new List<Transform>(mChildren).GetEnumerator(); }
         public int GetSiblingIndex() { return mParent != null ? mParent.mChildren.IndexOf(this) : 0; }
         public void SetSiblingIndex(int pIndex) { if (mParent == null) return; mParent.mChildren.Remove(this); mParent.mChildren.Insert(Mathf.Clamp(pIndex, 0, mParent.mChildren.Count), this); }
-        public void SetAsFirstSibling() { SetSiblingIndex(0); }
-        public void SetAsLastSibling() { SetSiblingIndex(int.MaxValue); }
-        public void DetachChildren() { foreach (var c in new List<Transform>(mChildren)) c.SetParent(null); }
-        public bool IsChildOf(Transform pParent) { for (var t = this; t != null; t = t.mParent) if (t == pParent) return true; return false; }
 
         public void SetParent(Transform pParent) { SetParent(pParent, true); }
         public void SetParent(Transform pParent, bool pWorldPositionStays)
@@ -56,7 +52,6 @@ namespace UnityEngine
             }
             return lCurrent;
         }
-        public Transform FindChild(string pPath) { return Find(pPath); }
 
         public Vector3 localPosition { get { return mLocalPosition; } set { mLocalPosition = value; hasChanged = true; } }
         public Quaternion localRotation { get { return mLocalRotation; } set { mLocalRotation = value; hasChanged = true; } }
@@ -73,10 +68,8 @@ namespace UnityEngine
             get { return mParent == null ? mLocalRotation : mParent.rotation * mLocalRotation; }
             set { localRotation = mParent == null ? value : Quaternion.Inverse(mParent.rotation) * value; }
         }
-        public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
         public Vector3 lossyScale { get { return mParent == null ? mLocalScale : Vector3.Scale(mParent.lossyScale, mLocalScale); } }
 
-        public Vector3 forward { get { return rotation * Vector3.forward; } set { rotation = Quaternion.LookRotation(value); } }
         public Vector3 up { get { return rotation * Vector3.up; } set { rotation = Quaternion.FromToRotation(Vector3.up, value); } }
         public Vector3 right { get { return rotation * Vector3.right; } set { rotation = Quaternion.FromToRotation(Vector3.right, value); } }
 
@@ -93,15 +86,9 @@ namespace UnityEngine
             return lResult;
         }
         public Vector3 InverseTransformPoint(Vector3 p) { return worldToLocalMatrix.MultiplyPoint3x4(p); }
-        public Vector3 InverseTransformPoint(float x, float y, float z) { return InverseTransformPoint(new Vector3(x, y, z)); }
         public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
-        public Vector3 TransformDirection(float x, float y, float z) { return TransformDirection(new Vector3(x, y, z)); }
         public Vector3 InverseTransformDirection(Vector3 d) { return Quaternion.Inverse(rotation) * d; }
-        public Vector3 TransformVector(Vector3 v) { return localToWorldMatrix.MultiplyVector(v); }
-        public Vector3 InverseTransformVector(Vector3 v) { return worldToLocalMatrix.MultiplyVector(v); }
 
-        public void SetPositionAndRotation(Vector3 pPosition, Quaternion pRotation) { position = pPosition; rotation = pRotation; }
-        public void SetLocalPositionAndRotation(Vector3 pPosition, Quaternion pRotation) { localPosition = pPosition; localRotation = pRotation; }
         public void Translate(Vector3 t) { Translate(t, Space.Self); }
         public void Translate(Vector3 t, Space pSpace) { position += pSpace == Space.World ? t : TransformDirection(t); }
         public void Translate(float x, float y, float z) { Translate(new Vector3(x, y, z)); }
@@ -130,30 +117,14 @@ namespace UnityEngine
         }
         public void LookAt(Transform pTarget) { LookAt(pTarget.position, Vector3.up); }
         public void LookAt(Vector3 pTarget) { LookAt(pTarget, Vector3.up); }
-        public void LookAt(Transform pTarget, Vector3 pUp) { LookAt(pTarget.position, pUp); }
         public void LookAt(Vector3 pTarget, Vector3 pUp) { var d = pTarget - position; if (d != Vector3.zero) rotation = Quaternion.LookRotation(d, pUp); }
     }
 
     /// <summary>The UI rectangle: a Transform with anchors and a size.</summary>
     public partial class RectTransform : Transform
     {
-        public Vector2 anchoredPosition { get; set; }
-        public Vector3 anchoredPosition3D { get; set; }
         public Vector2 sizeDelta { get; set; } = new Vector2(100f, 100f);
-        public Vector2 anchorMin { get; set; } = new Vector2(0.5f, 0.5f);
-        public Vector2 anchorMax { get; set; } = new Vector2(0.5f, 0.5f);
         public Vector2 pivot { get; set; } = new Vector2(0.5f, 0.5f);
-        public Vector2 offsetMin { get; set; }
-        public Vector2 offsetMax { get; set; }
         public Rect rect { get { return new Rect(-sizeDelta.x * pivot.x, -sizeDelta.y * pivot.y, sizeDelta.x, sizeDelta.y); } }
-        public enum Axis { Horizontal, Vertical }
-        public enum Edge { Left, Right, Top, Bottom }
-        public void SetSizeWithCurrentAnchors(Axis pAxis, float pSize) { sizeDelta = pAxis == Axis.Horizontal ? new Vector2(pSize, sizeDelta.y) : new Vector2(sizeDelta.x, pSize); }
-        public void GetWorldCorners(Vector3[] pCorners)
-        {
-            var r = rect;
-            pCorners[0] = TransformPoint(new Vector3(r.xMin, r.yMin)); pCorners[1] = TransformPoint(new Vector3(r.xMin, r.yMax));
-            pCorners[2] = TransformPoint(new Vector3(r.xMax, r.yMax)); pCorners[3] = TransformPoint(new Vector3(r.xMax, r.yMin));
-        }
     }
 }
