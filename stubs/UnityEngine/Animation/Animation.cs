@@ -14,10 +14,7 @@ namespace UnityEngine
         private float mLength = 1f;
         public float length { get { return mCurves.Count == 0 ? mLength : mCurves.Max(c => c.Value.Value.length > 0 ? c.Value.Value[c.Value.Value.length - 1].time : 0f); } set { mLength = value; } }
         public WrapMode wrapMode { get; set; }
-        public bool legacy { get; set; } = true;
-        public float frameRate { get; set; } = 60f;
         public void SetCurve(string pRelativePath, System.Type pType, string pProperty, AnimationCurve pCurve) { mCurves.Add(new KeyValuePair<string, KeyValuePair<string, AnimationCurve>>(pRelativePath, new KeyValuePair<string, AnimationCurve>(pProperty, pCurve))); }
-        public void ClearCurves() { mCurves.Clear(); }
 
         /// <summary>Applies the curves at this time to the object's transforms.</summary>
         internal void Apply(GameObject pRoot, float pTime)
@@ -52,26 +49,18 @@ namespace UnityEngine
         public float normalizedSpeed { get { return length > 0f ? speed / length : 0f; } set { speed = value * length; } }
         public WrapMode wrapMode { get; set; }
         public int layer { get; set; }
-        public AnimationBlendMode blendMode { get; set; }
     }
-    public enum AnimationBlendMode { Blend, Additive }
     public enum PlayMode { StopSameLayer = 0, StopAll = 4 }
     public enum QueueMode { CompleteOthers = 0, PlayNow = 2 }
-    public enum AnimationCullingType { AlwaysAnimate, BasedOnRenderers }
 
     public partial class Animation : Behaviour, IEnumerable
     {
         private readonly List<AnimationState> mStates = new List<AnimationState>();
         public AnimationClip clip { get; set; }
-        public bool playAutomatically { get; set; } = true;
         public WrapMode wrapMode { get; set; }
-        public bool animatePhysics { get; set; }
-        public AnimationCullingType cullingType { get; set; }
         public bool isPlaying { get { return mStates.Any(s => s.mPlaying); } }
         public AnimationState this[string pName] { get { return mStates.FirstOrDefault(s => s.name == pName); } }
         public IEnumerator GetEnumerator() { return mStates.ToList().GetEnumerator(); }
-        public int GetClipCount() { return mStates.Count; }
-        public AnimationClip GetClip(string pName) { return this[pName]?.clip; }
 
         public void AddClip(AnimationClip pClip, string pName)
         {
@@ -96,12 +85,8 @@ namespace UnityEngine
         public void Blend(string pName, float pWeight = 1f, float pFade = 0.3f) { var s = this[pName]; if (s != null) { s.mPlaying = true; s.weight = pWeight; } }
         public void CrossFade(string pName, float pFade = 0.3f, PlayMode pMode = PlayMode.StopSameLayer) { Play(pName, pMode); }
         public AnimationState CrossFadeQueued(string pName, float pFade = 0.3f, QueueMode pQueue = QueueMode.CompleteOthers, PlayMode pMode = PlayMode.StopSameLayer) { Play(pName, pMode); return this[pName]; }
-        public AnimationState PlayQueued(string pName, QueueMode pQueue = QueueMode.CompleteOthers, PlayMode pMode = PlayMode.StopSameLayer) { Play(pName, pMode); return this[pName]; }
-        public void Stop() { foreach (var s in mStates) { s.mPlaying = false; s.time = 0f; } }
         public void Stop(string pName) { var s = this[pName]; if (s != null) { s.mPlaying = false; s.time = 0f; } }
         public bool IsPlaying(string pName) { return this[pName]?.mPlaying ?? false; }
-        public void Rewind() { foreach (var s in mStates) s.time = 0f; }
-        public void Rewind(string pName) { var s = this[pName]; if (s != null) s.time = 0f; }
         /// <summary>Applies the current time of every enabled state to the object.</summary>
         public void Sample() { foreach (var s in mStates) if (s.mPlaying || s.weight > 0f) s.clip?.Apply(gameObject, s.time); }
 

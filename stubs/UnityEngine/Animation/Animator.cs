@@ -31,11 +31,9 @@ namespace UnityEngine
         public static int StringToHash(string pName) { int h = 17; foreach (char c in pName ?? "") h = h * 31 + c; return h; }
 
         public void SetFloat(int pId, float pValue) { mFloats[pId] = pValue; }
-        public void SetFloat(string pName, float pValue) { SetFloat(StringToHash(pName), pValue); }
         public float GetFloat(int pId) { return mFloats.TryGetValue(pId, out var v) ? v : 0f; }
         public float GetFloat(string pName) { return GetFloat(StringToHash(pName)); }
         public void SetBool(int pId, bool pValue) { mBools[pId] = pValue; }
-        public void SetBool(string pName, bool pValue) { SetBool(StringToHash(pName), pValue); }
         public bool GetBool(int pId) { return mBools.TryGetValue(pId, out var v) && v; }
         public bool GetBool(string pName) { return GetBool(StringToHash(pName)); }
 

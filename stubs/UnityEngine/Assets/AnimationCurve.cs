@@ -22,18 +22,10 @@ namespace UnityEngine
     {
         private List<Keyframe> mKeys = new List<Keyframe>();
         public AnimationCurve(params Keyframe[] pKeys) { mKeys.AddRange(pKeys.OrderBy(k => k.time)); }
-        public Keyframe[] keys { get { return mKeys.ToArray(); } set { mKeys = value.OrderBy(k => k.time).ToList(); } }
         public int length { get { return mKeys.Count; } }
         public Keyframe this[int i] { get { return mKeys[i]; } }
-        public WrapMode preWrapMode { get; set; }
-        public WrapMode postWrapMode { get; set; }
         public int AddKey(Keyframe pKey) { mKeys.Add(pKey); mKeys = mKeys.OrderBy(k => k.time).ToList(); return mKeys.IndexOf(pKey); }
-        public int AddKey(float pTime, float pValue) { return AddKey(new Keyframe(pTime, pValue)); }
-        public void RemoveKey(int i) { mKeys.RemoveAt(i); }
-        public int MoveKey(int i, Keyframe pKey) { mKeys.RemoveAt(i); return AddKey(pKey); }
         public static AnimationCurve Linear(float t0, float v0, float t1, float v1) { float s = (v1 - v0) / (t1 - t0); return new AnimationCurve(new Keyframe(t0, v0, 0f, s), new Keyframe(t1, v1, s, 0f)); }
-        public static AnimationCurve EaseInOut(float t0, float v0, float t1, float v1) { return new AnimationCurve(new Keyframe(t0, v0), new Keyframe(t1, v1)); }
-        public static AnimationCurve Constant(float t0, float t1, float v) { return new AnimationCurve(new Keyframe(t0, v), new Keyframe(t1, v)); }
 
         public float Evaluate(float t)
         {

@@ -5,7 +5,6 @@ namespace UnityEngine
     public partial class Display
     {
         public static Display[] displays { get; } = { new Display { active = true } };
-        public static Display main { get { return displays[0]; } }
         public bool active { get; private set; }
         public int renderingWidth { get; private set; } = Screen.width;
         public int renderingHeight { get; private set; } = Screen.height;

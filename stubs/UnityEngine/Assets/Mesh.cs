@@ -12,28 +12,12 @@ namespace UnityEngine
         public int vertexCount { get { return mVertices.Length; } }
         public int[] triangles { get { return mSubMeshes.SelectMany(t => t).ToArray(); } set { mSubMeshes = new List<int[]> { (int[])value.Clone() }; } }
         public Vector3[] normals { get; set; } = new Vector3[0];
-        public Vector4[] tangents { get; set; } = new Vector4[0];
         public Vector2[] uv { get; set; } = new Vector2[0];
-        public Vector2[] uv2 { get; set; } = new Vector2[0];
         public Color[] colors { get; set; } = new Color[0];
         public Color32[] colors32 { get; set; } = new Color32[0];
         public Bounds bounds { get; set; }
-        public int subMeshCount { get { return mSubMeshes.Count; } set { while (mSubMeshes.Count < value) mSubMeshes.Add(new int[0]); if (mSubMeshes.Count > value) mSubMeshes.RemoveRange(value, mSubMeshes.Count - value); } }
-        public Rendering.IndexFormat indexFormat { get; set; }
-        public bool isReadable { get { return true; } }
 
         public void Clear() { mVertices = new Vector3[0]; mSubMeshes = new List<int[]> { new int[0] }; normals = new Vector3[0]; uv = new Vector2[0]; colors = new Color[0]; bounds = default(Bounds); }
-        public void Clear(bool pKeepVertexLayout) { Clear(); }
-        public void SetVertices(List<Vector3> pVertices) { vertices = pVertices.ToArray(); }
-        public void SetNormals(List<Vector3> pNormals) { normals = pNormals.ToArray(); }
-        public void SetUVs(int pChannel, List<Vector2> pUVs) { if (pChannel == 0) uv = pUVs.ToArray(); else uv2 = pUVs.ToArray(); }
-        public void SetColors(List<Color> pColors) { colors = pColors.ToArray(); }
-        public void SetTriangles(int[] pTriangles, int pSubMesh) { subMeshCount = Mathf.Max(subMeshCount, pSubMesh + 1); mSubMeshes[pSubMesh] = (int[])pTriangles.Clone(); }
-        public void SetTriangles(List<int> pTriangles, int pSubMesh) { SetTriangles(pTriangles.ToArray(), pSubMesh); }
-        public int[] GetTriangles(int pSubMesh) { return (int[])mSubMeshes[pSubMesh].Clone(); }
-        public int[] GetIndices(int pSubMesh) { return GetTriangles(pSubMesh); }
-        public void SetIndices(int[] pIndices, MeshTopology pTopology, int pSubMesh) { SetTriangles(pIndices, pSubMesh); }
-        public void GetVertices(List<Vector3> pResult) { pResult.Clear(); pResult.AddRange(mVertices); }
         public void RecalculateBounds()
         {
             if (mVertices.Length == 0) { bounds = default(Bounds); return; }
@@ -54,8 +38,6 @@ namespace UnityEngine
         }
         public void RecalculateTangents() { }
         public void Optimize() { }
-        public void MarkDynamic() { }
-        public void UploadMeshData(bool pMarkNoLongerReadable) { }
 
         /// <summary>
         /// The unit shape that GameObject.CreatePrimitive gives its object (a box for the round ones): as Unity's cube,
@@ -85,7 +67,6 @@ namespace UnityEngine
             return lMesh;
         }
     }
-    public enum MeshTopology { Triangles = 0, Quads = 2, Lines = 3, LineStrip = 4, Points = 5 }
 
     public partial class MeshFilter
     {
@@ -100,10 +81,8 @@ namespace UnityEngine
     {
         public bool enabled { get; set; } = true;
         public bool isTrigger { get; set; }
-        public PhysicMaterial material { get; set; }
         public Rigidbody attachedRigidbody { get { return GetComponentInParent<Rigidbody>(); } }
         public virtual Bounds bounds { get { var r = GetComponent<Renderer>(); return r != null ? r.bounds : new Bounds(transform.position, transform.lossyScale); } }
-        public Vector3 ClosestPoint(Vector3 pPoint) { return bounds.ClosestPoint(pPoint); }
         /// <summary>A ray against the collider's bounds.</summary>
         public bool Raycast(Ray pRay, out RaycastHit pHit, float pMaxDistance)
         {
@@ -119,8 +98,8 @@ namespace UnityEngine
         public Vector3 size { get; set; } = Vector3.one;
         public override Bounds bounds { get { return transform.TransformBounds(new Bounds(center, size)); } }
     }
-    public partial class SphereCollider : Collider { public Vector3 center { get; set; } public float radius { get; set; } = 0.5f; }
-    public partial class CapsuleCollider : Collider { public Vector3 center { get; set; } public float radius { get; set; } = 0.5f; public float height { get; set; } = 2f; public int direction { get; set; } = 1; }
+    public partial class SphereCollider : Collider { public Vector3 center { get; set; } }
+    public partial class CapsuleCollider : Collider { public Vector3 center { get; set; } public int direction { get; set; } = 1; }
     public partial class MeshCollider : Collider
     {
         public Mesh sharedMesh { get; set; }
@@ -128,10 +107,4 @@ namespace UnityEngine
         /// <summary>The bounds of its mesh when it has one, else those of the object's renderer.</summary>
         public override Bounds bounds { get { return sharedMesh == null ? base.bounds : transform.TransformBounds(sharedMesh.bounds); } }
     }
-    public partial class PhysicMaterial : Object { public float dynamicFriction { get; set; } public float staticFriction { get; set; } public float bounciness { get; set; } }
-}
-
-namespace UnityEngine.Rendering
-{
-    public enum IndexFormat { UInt16, UInt32 }
 }

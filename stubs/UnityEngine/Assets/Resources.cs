@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine: Resources, read from Application.dataPath + "/Resources".
 // Text files load as TextAsset, PNG and JPG files as Texture2D (and Sprite), WAV/OGG as AudioClip,
-// a .prefab file as a prefab (Prefabs.cs), and a prefab that the host registered (RegisterPrefab).
+// and a .prefab file as a prefab (Prefabs.cs).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -8,17 +8,12 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    public partial class ResourceRequest : AsyncOperation { public Object asset { get; internal set; } }
-
     public static partial class Resources
     {
-        private static readonly Dictionary<string, Func<GameObject>> sPrefabBuilders = new Dictionary<string, Func<GameObject>>();
         private static readonly Dictionary<string, GameObject> sPrefabs = new Dictionary<string, GameObject>();
 
-        /// <summary>Host hook: the prefab at this path under Resources (built once, on first load, as an object outside the scenes).</summary>
-        public static void RegisterPrefab(string pPath, Func<GameObject> pBuilder) { sPrefabBuilders[pPath] = pBuilder; sPrefabs.Remove(pPath); }
         /// <summary>Host hook: forgets the prefabs built so far (a new player, or a test).</summary>
-        public static void ClearPrefabs() { sPrefabs.Clear(); sPrefabBuilders.Clear(); }
+        public static void ClearPrefabs() { sPrefabs.Clear(); }
 
         private static string Root { get { return Path.Combine(Application.dataPath, "Resources"); } }
 
@@ -26,11 +21,6 @@ namespace UnityEngine
         public static T Load<T>(string pPath) where T : Object { return Load(pPath, typeof(T)) as T; }
         public static Object Load(string pPath, Type pType)
         {
-            if (sPrefabBuilders.TryGetValue(pPath, out var lBuilder) && (pType == typeof(Object) || pType == typeof(GameObject) || typeof(Component).IsAssignableFrom(pType)))
-            {
-                if (!sPrefabs.TryGetValue(pPath, out var lPrefab) || lPrefab == null) sPrefabs[pPath] = lPrefab = Engine.MakePrefab(lBuilder);
-                return typeof(Component).IsAssignableFrom(pType) ? (Object)lPrefab.GetComponent(pType) : lPrefab;
-            }
             var lFile = FindFile(pPath);
             if (lFile == null) return null;
             string lExtension = Path.GetExtension(lFile).ToLowerInvariant();
@@ -52,21 +42,7 @@ namespace UnityEngine
             if (pType.IsAssignableFrom(typeof(TextAsset))) return new TextAsset(File.ReadAllBytes(lFile)) { name = lName };
             return null;
         }
-        public static T[] LoadAll<T>(string pPath) where T : Object
-        {
-            var lDirectory = Path.Combine(Root, pPath);
-            var lResult = new List<T>();
-            if (Directory.Exists(lDirectory))
-                foreach (var lFile in Directory.GetFiles(lDirectory).Where(f => !f.EndsWith(".meta")).OrderBy(f => f))
-                {
-                    var lAsset = Load<T>(Path.Combine(pPath, Path.GetFileNameWithoutExtension(lFile)).Replace('\\', '/'));
-                    if (lAsset != null) lResult.Add(lAsset);
-                }
-            return lResult.ToArray();
-        }
-        public static ResourceRequest LoadAsync<T>(string pPath) where T : Object { var r = new ResourceRequest { asset = Load<T>(pPath) }; r.Complete(); return r; }
         public static T GetBuiltinResource<T>(string pPath) where T : Object { return (T)Activator.CreateInstance(typeof(T), true); }
-        public static Object[] FindObjectsOfTypeAll(Type pType) { return Engine.AllObjects(pType).ToArray(); }
         public static T[] FindObjectsOfTypeAll<T>() where T : Object { return Engine.AllObjects(typeof(T)).Cast<T>().ToArray(); }
         public static AsyncOperation UnloadUnusedAssets() { var r = new AsyncOperation(); r.Complete(); return r; }
         public static void UnloadAsset(Object pAsset) { }
