@@ -42,7 +42,6 @@ namespace UnityEngine.InputSystem
         public InputActionType type { get; private set; }
         public InputActionMap actionMap { get; internal set; }
         public IReadOnlyList<InputBinding> bindings { get { return mBindings; } }
-        public IReadOnlyList<InputControl> controls { get { return mBindings.Select(b => InputSystem.FindControl(b.effectivePath)).Where(c => c != null).ToList(); } }
         public override string ToString() { return (actionMap != null ? actionMap.name + "/" : "") + name; }
 
         public event Action<CallbackContext> performed
@@ -111,8 +110,6 @@ namespace UnityEngine.InputSystem
         public partial struct CallbackContext
         {
             public InputAction action { get; internal set; }
-            public bool performed { get { return true; } }
-            public TValue ReadValue<TValue>() where TValue : struct { return action.ReadValue<TValue>(); }
         }
     }
 
@@ -143,7 +140,6 @@ namespace UnityEngine.InputSystem
     public partial class InputActionAsset : ScriptableObject
     {
         private readonly List<InputActionMap> mMaps = new List<InputActionMap>();
-        public IReadOnlyList<InputActionMap> actionMaps { get { return mMaps; } }
         public InputActionMap AddActionMap(string pName) { var m = new InputActionMap(pName) { asset = this }; mMaps.Add(m); return m; }
         /// <summary>An action by "Map/Action" or by its name alone.</summary>
         public InputAction FindAction(string pName)

@@ -21,7 +21,6 @@ namespace UnityEngine.InputSystem
     public abstract partial class InputControl<TValue> : InputControl where TValue : struct
     {
         public abstract TValue ReadUnprocessedValue();
-        public TValue ReadValue() { return ReadUnprocessedValue(); }
     }
 
     namespace Controls
@@ -34,7 +33,6 @@ namespace UnityEngine.InputSystem
         }
         public partial class ButtonControl : AxisControl
         {
-            public bool isPressed { get { return ReadFloat() >= 0.5f; } }
         }
     }
 
@@ -99,6 +97,5 @@ namespace UnityEngine.InputSystem.EnhancedTouch
     {
         public static bool enabled { get; private set; }
         public static void Enable() { enabled = true; }
-        public static void Disable() { enabled = false; }
     }
 }

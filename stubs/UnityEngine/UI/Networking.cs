@@ -3,25 +3,17 @@
 using System;
 using System.IO;
 using System.Net;
-using System.Text;
 
 namespace UnityEngine.Networking
 {
     public partial class DownloadHandler : IDisposable
     {
         public byte[] data { get; internal set; }
-        public string text { get { return data == null ? null : Encoding.UTF8.GetString(data); } }
         public bool isDone { get; internal set; }
         public void Dispose() { }
     }
     public partial class DownloadHandlerBuffer : DownloadHandler { }
-    public partial class DownloadHandlerTexture : DownloadHandler
-    {
-        public Texture2D texture { get { var t = new Texture2D(2, 2); if (data != null) t.LoadImage(data); return t; } }
-        public static Texture2D GetContent(UnityWebRequest pRequest) { return ((DownloadHandlerTexture)pRequest.downloadHandler).texture; }
-    }
     public partial class UploadHandler : IDisposable { public byte[] data { get; internal set; } public string contentType { get; set; } public void Dispose() { } }
-    public partial class UploadHandlerRaw : UploadHandler { public UploadHandlerRaw(byte[] pData) { data = pData; } }
     public partial class UnityWebRequestAsyncOperation : AsyncOperation { public UnityWebRequest webRequest { get; internal set; } }
 
     public partial class UnityWebRequest : IDisposable
@@ -38,18 +30,11 @@ namespace UnityEngine.Networking
         public bool isDone { get; private set; }
         public string error { get; private set; }
         public long responseCode { get; private set; }
-        public int timeout { get; set; }
-        public bool isNetworkError { get { return result == Result.ConnectionError; } }
-        public bool isHttpError { get { return result == Result.ProtocolError; } }
 
         public UnityWebRequest() { }
         public UnityWebRequest(string pUrl, string pMethod) { url = pUrl; method = pMethod; }
         public UnityWebRequest(string pUrl, string pMethod, DownloadHandler pDownload, UploadHandler pUpload) { url = pUrl; method = pMethod; downloadHandler = pDownload; uploadHandler = pUpload; }
         public static UnityWebRequest Get(string pUrl) { return new UnityWebRequest(pUrl, kHttpVerbGET); }
-        public static UnityWebRequest Post(string pUrl, string pData) { return new UnityWebRequest(pUrl, kHttpVerbPOST) { uploadHandler = new UploadHandlerRaw(Encoding.UTF8.GetBytes(pData ?? "")) { contentType = "application/x-www-form-urlencoded" } }; }
-        public static UnityWebRequest Put(string pUrl, string pData) { return new UnityWebRequest(pUrl, kHttpVerbPUT) { uploadHandler = new UploadHandlerRaw(Encoding.UTF8.GetBytes(pData ?? "")) }; }
-        public static UnityWebRequest Delete(string pUrl) { return new UnityWebRequest(pUrl, kHttpVerbDELETE); }
-        public void SetRequestHeader(string pName, string pValue) { mHeaders[pName] = pValue; }
 
         public UnityWebRequestAsyncOperation SendWebRequest()
         {
@@ -85,7 +70,6 @@ namespace UnityEngine.Networking
             lOperation.Complete();
             return lOperation;
         }
-        public void Abort() { }
         public void Dispose() { }
     }
 }
