@@ -53,7 +53,7 @@ namespace FactoryTests
 			{
 				var lRan = new List<string>();
 				var lArguments = new GameObject("Arguments").AddComponent<CommandLineArgument>();
-				Engine.Set(lArguments, "m_Args", new[] { "Player.exe", "-calibrate", "-Calibrate" });
+				TestHost.SetField(lArguments, "m_Args", new[] { "Player.exe", "-calibrate", "-Calibrate" });
 
 				lArguments.CheckArguments(new List<Command> { new Command("-calibrate", lRan.Add), new Command("-demo", lRan.Add) });
 

@@ -41,7 +41,7 @@ namespace FactoryTests
 				var lServer = new MbTCPAsyncServer(lConfig);
 				var lClient = new MbTCPAsyncClient(lConfig);
 				// The Simu pings after 300 ms of silence instead of 10 s, so that the test is short.
-				Engine.Set(lClient, "C_ALIVE_SEND_TIME", 300.0);
+				TestHost.SetField(lClient, "C_ALIVE_SEND_TIME", 300.0);
 				try
 				{
 					lServer.startConnection();

@@ -34,8 +34,8 @@ namespace FactoryTests
 				lConfig.load<MbConfigurationINI>(MbUtilities.GetAssetsDirectory() + "Offline/offline.ini");
 				// What a passed licence check leaves in the licence: the serial and the Vulcan part.
 				var lImpl = new MbSimpleLicenseImpl();
-				Engine.Set(lImpl, "mSerial", "SN-1");
-				Engine.Set(lImpl, "mVulcanLicense", new MbVulcanLicense("AK-1", "o1", "http://127.0.0.1:" + lPort, false, int.MaxValue, DateTime.Now.AddDays(1)));
+				TestHost.SetField(lImpl, "mSerial", "SN-1");
+				TestHost.SetField(lImpl, "mVulcanLicense", new MbVulcanLicense("AK-1", "o1", "http://127.0.0.1:" + lPort, false, int.MaxValue, DateTime.Now.AddDays(1)));
 				var lManager = new WFAsyncDatabaseManager(new MbLicenseManager(lImpl), lConfig);
 
 				Assert.False(lManager.startConnection());

@@ -77,12 +77,12 @@ namespace FactoryTests
 		private static void Passed(Quarevo.License.MbLicenseManager pManager, bool pExercises = true)
 		{
 			var lImpl = Engine.Get(pManager, "mImpl");
-			Engine.Set(pManager, "mDecodeResult", Quarevo.License.MbDecodeResult.DR_OK);
-			Engine.Set(lImpl, "mDecodeResult", Quarevo.License.MbDecodeResult.DR_OK);
-			Engine.Set(lImpl, "mExpirationDate", DateTime.Now.AddDays(365));
-			Engine.Set(lImpl, "mSerial", "SN-TEST");
-			Engine.Set(lImpl, "mLicenseeName", "Test site");
-			Engine.Set(lImpl, "mRights", typeof(Factory.WFComConstants).GetFields().Where(f => f.Name.StartsWith("C_DOMAIN_") || pExercises && f.Name.StartsWith("C_EXERCISE_")).Select(f => f.GetValue(null) as string).Where(r => r != null).ToArray());
+			TestHost.SetField(pManager, "mDecodeResult", Quarevo.License.MbDecodeResult.DR_OK);
+			TestHost.SetField(lImpl, "mDecodeResult", Quarevo.License.MbDecodeResult.DR_OK);
+			TestHost.SetField(lImpl, "mExpirationDate", DateTime.Now.AddDays(365));
+			TestHost.SetField(lImpl, "mSerial", "SN-TEST");
+			TestHost.SetField(lImpl, "mLicenseeName", "Test site");
+			TestHost.SetField(lImpl, "mRights", typeof(Factory.WFComConstants).GetFields().Where(f => f.Name.StartsWith("C_DOMAIN_") || pExercises && f.Name.StartsWith("C_EXERCISE_")).Select(f => f.GetValue(null) as string).Where(r => r != null).ToArray());
 		}
 
 		/// <summary>The Simu's licence as passed with the rights on the domains only (pExercises false), or on their exercises too.</summary>
@@ -92,7 +92,7 @@ namespace FactoryTests
 		private static void StartIn(object pApplication, object pState)
 		{
 			var lMachine = Engine.Get(pApplication, "mStateMachine");
-			Engine.Set(lMachine, "mActiveState", ((IDictionary)Engine.Get(lMachine, "mStates"))[pState]);
+			TestHost.SetField(lMachine, "mActiveState", ((IDictionary)Engine.Get(lMachine, "mStates"))[pState]);
 		}
 
 		public object GuiState { get { return ((dynamic)Engine.Get(Engine.Get(Gui, "mStateMachine"), "mActiveState")).getId(); } }

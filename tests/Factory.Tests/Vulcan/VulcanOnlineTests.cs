@@ -34,8 +34,8 @@ namespace FactoryTests
 				var lConfig = new MbConfiguration();
 				lConfig.load<MbConfigurationINI>(MbUtilities.GetAssetsDirectory() + "Offline/offline.ini");
 				var lImpl = new MbSimpleLicenseImpl();
-				Engine.Set(lImpl, "mSerial", "SN-1");
-				Engine.Set(lImpl, "mVulcanLicense", new MbVulcanLicense("AK-1", "site-1", Server.Url, false, int.MaxValue, DateTime.Now.AddDays(1)));
+				TestHost.SetField(lImpl, "mSerial", "SN-1");
+				TestHost.SetField(lImpl, "mVulcanLicense", new MbVulcanLicense("AK-1", "site-1", Server.Url, false, int.MaxValue, DateTime.Now.AddDays(1)));
 				Manager = new WFAsyncDatabaseManager(new MbLicenseManager(lImpl), lConfig);
 			}
 
