@@ -9,8 +9,9 @@ namespace UnityEngine
         public int samples { get; set; }
         public int channels { get; set; } = 1;
         public int frequency { get; set; } = 44100;
-        public byte[] RawData { get; set; }
         public static AudioClip Create(string pName, int pSamples, int pChannels, int pFrequency, bool pStream) { return new AudioClip { name = pName, samples = pSamples, channels = pChannels, frequency = pFrequency, length = (float)pSamples / pFrequency }; }
+        /// <summary>Nothing is heard: the samples are not kept.</summary>
+        public bool SetData(float[] pData, int pOffset) { return true; }
     }
 
     public partial class AudioSource : Behaviour

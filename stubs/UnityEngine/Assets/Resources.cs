@@ -38,7 +38,7 @@ namespace UnityEngine
                 return pType.IsAssignableFrom(typeof(Texture2D)) ? lTexture : null;
             }
             if (lExtension == ".wav" || lExtension == ".ogg" || lExtension == ".mp3")
-                return pType.IsAssignableFrom(typeof(AudioClip)) ? new AudioClip { name = lName, RawData = File.ReadAllBytes(lFile), length = 1f } : null;
+                return pType.IsAssignableFrom(typeof(AudioClip)) ? new AudioClip { name = lName, length = 1f } : null;
             if (pType.IsAssignableFrom(typeof(TextAsset))) return new TextAsset(File.ReadAllBytes(lFile)) { name = lName };
             return null;
         }
