@@ -106,6 +106,28 @@ namespace FactoryTests
 		}
 
 		[Fact]
+		public void ATrainerWhoLeavesARunEarlySeesTheFailedResultsWithTheAbortedStatus()
+		{
+			using (var lTrainer = new Trainer())
+			{
+				lTrainer.SignIn("2", "2222");
+				lTrainer.OnPage("selectStation.html");
+				lTrainer.Send(WFUIMessages.UI_MSG_SET_STATION, "{\"UID\":\"" + Factory.WFComConstants.C_DOMAIN_HEADRIG + "\"}");
+				lTrainer.OnPage("selectExercise.html");
+				lTrainer.Send(WFUIMessages.UI_MSG_SELECT_EX_VALIDATE, "{\"VALUE\":\"exercise-1\"}");
+				lTrainer.ValidatePath();
+				lTrainer.InSimulation();
+				// Nothing is posted for a non-trainee: the screen is chosen from, and shows, the score the Simu sends on leaving.
+				lTrainer.Send(WFUIMessages.UI_MSG_SEND_COMMAND, "{\"ID\":" + Quarevo.Exercise.EX_MSG_LEAVE_BEFORE_END.ID + ",\"DATA\":{}}");
+				lTrainer.OnPage("sendResults.html");
+				lTrainer.OnPage("failResults.html");
+				lTrainer.Await(WFUIMessages.UI_MSG_GET_RESULTS_FAIL);
+				var lShown = (Quarevo.Vulcan.Object.MbScore)Engine.Get(Engine.Get(Engine.Get(lTrainer.Gui, "mStateMachine"), "mActiveState"), "mResults");
+				Assert.Equal(Quarevo.Vulcan.Object.MbScoreStatus.FAILURE_ABORTED, lShown.Status);
+			}
+		}
+
+		[Fact]
 		public void AnImposedCursusLeadsToItsExerciseAndAnExerciseTheSimuCannotBuildBackToTheTrainingPath()
 		{
 			using (var lTrainer = new Trainer("Config/Offline/cursus.json", t => t.Replace("\"FREE\"", "\"IMPOSED\"")))

@@ -152,7 +152,8 @@ namespace Factory.StateMachine
                 else
                 {
                     // Non-trainees upload nothing and go straight to a result screen based on the
-                    // local results.
+                    // final results.
+                    this.mResults = this.mFinalResults;
                     if (this.mResults.hasFailure())
                     {
                         return WFInterfaceStatesList.SL_RESULTS_FAILED;
