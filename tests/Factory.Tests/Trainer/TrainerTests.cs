@@ -130,14 +130,15 @@ namespace FactoryTests
 		[Fact]
 		public void AnImposedCursusLeadsToItsExerciseAndAnExerciseTheSimuCannotBuildBackToTheTrainingPath()
 		{
-			using (var lTrainer = new Trainer("Config/Offline/cursus.json", t => t.Replace("\"FREE\"", "\"IMPOSED\"")))
+			// Imposed, its first exercise in a module that the licence lacks.
+			using (var lTrainer = new Trainer("Config/Offline/cursus.json", t => new System.Text.RegularExpressions.Regex("\"moduleName\": {[^}]*}").Replace(t.Replace("\"FREE\"", "\"IMPOSED\""), "\"moduleName\": {\"tag\": \"WOOD_ED_FACTORY.UNLICENSED\"}", 1)))
 			{
 				lTrainer.SignIn();
 				lTrainer.OnPage("cursus.html");
 				Assert.Equal("exercise-1", JSON.Parse(lTrainer.Await(WFUIMessages.UI_MSG_GET_CURSUS))["ID"].Value);
 				lTrainer.Send(WFUIMessages.UI_MSG_CURSUS_VALIDATE);
 
-				// ENTER_SIMULATION_FAILED: the Simu's licence lacks the exercise; the page shows the error, its OK goes back.
+				// ENTER_SIMULATION_FAILED: the Simu's licence lacks the exercise and its module; the page shows the error, its OK goes back.
 				lTrainer.SimuRights(false);
 				lTrainer.ValidatePath();
 				lTrainer.Await(WFUIMessages.UI_MSG_SIMULATOR_ERROR);
