@@ -111,12 +111,7 @@ namespace FactoryTests
 			using (var lTrainer = new Trainer())
 			{
 				lTrainer.SignIn("2", "2222");
-				lTrainer.OnPage("selectStation.html");
-				lTrainer.Send(WFUIMessages.UI_MSG_SET_STATION, "{\"UID\":\"" + Factory.WFComConstants.C_DOMAIN_HEADRIG + "\"}");
-				lTrainer.OnPage("selectExercise.html");
-				lTrainer.Send(WFUIMessages.UI_MSG_SELECT_EX_VALIDATE, "{\"VALUE\":\"exercise-1\"}");
-				lTrainer.ValidatePath();
-				lTrainer.InSimulation();
+				EnterExercise(lTrainer, Factory.WFComConstants.C_DOMAIN_HEADRIG, "exercise-1");
 				// Nothing is posted for a non-trainee: the screen is chosen from, and shows, the score the Simu sends on leaving.
 				lTrainer.Send(WFUIMessages.UI_MSG_SEND_COMMAND, "{\"ID\":" + Quarevo.Exercise.EX_MSG_LEAVE_BEFORE_END.ID + ",\"DATA\":{}}");
 				lTrainer.OnPage("sendResults.html");
@@ -221,12 +216,7 @@ namespace FactoryTests
 			using (var lTrainer = new Trainer("Config/Offline/cursus.json", OneBillonCanter))
 			{
 				lTrainer.SignIn();
-				lTrainer.OnPage("selectStation.html");
-				lTrainer.Send(WFUIMessages.UI_MSG_SET_STATION, "{\"UID\":\"" + Factory.WFComConstants.C_DOMAIN_CANTER + "\"}");
-				lTrainer.OnPage("selectExercise.html");
-				lTrainer.Send(WFUIMessages.UI_MSG_SELECT_EX_VALIDATE, "{\"VALUE\":\"exercise-15\"}");
-				lTrainer.ValidatePath();
-				lTrainer.InSimulation();
+				EnterExercise(lTrainer, Factory.WFComConstants.C_DOMAIN_CANTER, "exercise-15");
 				// The line makes its one product by itself and the run ends as succeeded.
 				Assert.True(lTrainer.RunUntil(() => lTrainer.SimuState.ToString() == "SL_WAIT_SIM", 3000), "the run did not end");
 				lTrainer.OnPage("sendResults.html");
@@ -236,6 +226,17 @@ namespace FactoryTests
 				lTrainer.OnPage("enterSimulation.html");
 				lTrainer.InSimulation();
 			}
+		}
+
+		/// <summary>From the station page: the station and its exercise chosen, the path validated, the Simu running the exercise.</summary>
+		private static void EnterExercise(Trainer pTrainer, string pStation, string pExercise)
+		{
+			pTrainer.OnPage("selectStation.html");
+			pTrainer.Send(WFUIMessages.UI_MSG_SET_STATION, "{\"UID\":\"" + pStation + "\"}");
+			pTrainer.OnPage("selectExercise.html");
+			pTrainer.Send(WFUIMessages.UI_MSG_SELECT_EX_VALIDATE, "{\"VALUE\":\"" + pExercise + "\"}");
+			pTrainer.ValidatePath();
+			pTrainer.InSimulation();
 		}
 
 		/// <summary>The Canter concentration exercise with one P1 to make and no incident.</summary>
