@@ -10,7 +10,14 @@
 // other collider; a contact stops it (no bounce, no slide). One with useGravity falls: while no contact
 // holds it, Physics.gravity adds to its velocity, and its move is swept in steps of 5 mm, so that it
 // stops on the first solid (not trigger) collider of another body or of none that it meets, resting
-// against it (no bounce, friction or rolling).
+// against it (no bounce, friction or rolling). A collider that a body only touches on a side face (no depth
+// along x or z) neither holds it nor stops its fall.
+// Moving colliders push: before the contacts, each solid collider not on a non-kinematic body that moved since
+// the last step (animation, transform) pushes each non-kinematic body ahead of it. On each horizontal axis it moved
+// along (a push up or down would drive the body into what it lies on: none), less the body's own move (a body carried by the same parent is not pushed), a body whose center lay ahead of
+// the collider's and that it covers more than a sweep step deep on the two other axes (a body resting on it is
+// not dragged: no friction) moves on that axis, unless frozen, until it just touches the collider; unless that
+// move would take it into another solid collider: then it stays and the collider passes into it.
 using System.Collections.Generic;
 using System.Linq;
 
@@ -27,6 +34,9 @@ namespace UnityEngine
             foreach (var lAnimator in Object.FindObjectsOfType<Animator>()) lAnimator.Animate(Time.deltaTime);
 
             var lColliders = Object.FindObjectsOfType<Collider>().Where(c => c.enabled).ToArray();
+            var lBodies = Object.FindObjectsOfType<Rigidbody>().Where(r => !r.isKinematic).ToArray();
+            var lSolid = lColliders.Where(c => !c.isTrigger).ToArray();
+            Push(lSolid, lBodies);
             var lTriggers = new Dictionary<long, KeyValuePair<Collider, Collider>>();
             var lCollisions = new Dictionary<long, KeyValuePair<Collider, Collider>>();
             for (int i = 0; i < lColliders.Length; i++)
@@ -41,9 +51,9 @@ namespace UnityEngine
             Report(ref sTouching, lTriggers, "OnTrigger");
             Report(ref sColliding, lCollisions, "OnCollision");
 
-            var lStopped = new HashSet<Rigidbody>(lCollisions.Values.SelectMany(p => new[] { p.Key.attachedRigidbody, p.Value.attachedRigidbody }).Where(r => r != null));
-            var lSolid = lColliders.Where(c => !c.isTrigger).ToArray();
-            foreach (var lBody in Object.FindObjectsOfType<Rigidbody>().Where(r => !r.isKinematic))
+            var lStopped = new HashSet<Rigidbody>(lCollisions.Values.Where(p => Holds(p.Key.bounds, p.Value.bounds))
+                .SelectMany(p => new[] { p.Key.attachedRigidbody, p.Value.attachedRigidbody }).Where(r => r != null));
+            foreach (var lBody in lBodies)
             {
                 if (lStopped.Contains(lBody)) { lBody.velocity = Vector3.zero; continue; }
                 var lFrozen = lBody.constraints;
@@ -53,7 +63,55 @@ namespace UnityEngine
                 Vector3 lMove = Vector3.Scale(lBody.velocity * Time.deltaTime, lFree);
                 if (lMove != Vector3.zero) lBody.transform.position += lBody.useGravity ? Sweep(lBody, lMove, lSolid) : lMove;
             }
+            sLastBounds = lSolid.ToDictionary(c => c, c => c.bounds);
+            sLastPositions = lBodies.ToDictionary(r => r, r => r.transform.position);
         }
+
+        private static Dictionary<Collider, Bounds> sLastBounds = new Dictionary<Collider, Bounds>();
+        private static Dictionary<Rigidbody, Vector3> sLastPositions = new Dictionary<Rigidbody, Vector3>();
+        private const float C_TOUCH = 0.0001f;
+
+        /// <summary>Moving colliders push the bodies ahead of them until they just touch (see the top of this file).</summary>
+        private static void Push(Collider[] pSolid, Rigidbody[] pBodies)
+        {
+            foreach (var lBody in pBodies)
+            {
+                Collider[] lOwn = pSolid.Where(c => c.attachedRigidbody == lBody).ToArray();
+                Vector3 lLast;
+                if (lOwn.Length == 0 || !sLastPositions.TryGetValue(lBody, out lLast)) continue;
+                Vector3 lBodyMove = lBody.transform.position - lLast;
+                foreach (var lCollider in pSolid)
+                {
+                    Bounds lWas;
+                    Rigidbody lOther = lCollider.attachedRigidbody;
+                    if (lOther != null && !lOther.isKinematic || !sLastBounds.TryGetValue(lCollider, out lWas)) continue;
+                    Bounds lNow = lCollider.bounds;
+                    Vector3 lMoved = lNow.center - lWas.center, lMove = lMoved - lBodyMove;
+                    for (int a = 0; a < 3; a += 2)
+                    {
+                        if (Mathf.Abs(lMoved[a]) < C_TOUCH || lMove[a] * lMoved[a] <= 0 || ((int)lBody.constraints & (int)RigidbodyConstraints.FreezePositionX << a) != 0) continue;
+                        Bounds lBox = lOwn[0].bounds;
+                        foreach (var lPart in lOwn) lBox.Encapsulate(lPart.bounds);
+                        float lSide = Mathf.Sign(lMoved[a]);
+                        if (lSide * (lBox.center[a] - lBodyMove[a] - lWas.center[a]) <= 0 || Depth(lBox, lNow, (a + 1) % 3) <= C_SWEEP_STEP
+                            || Depth(lBox, lNow, (a + 2) % 3) <= C_SWEEP_STEP) continue;
+                        float lPush = lSide > 0 ? lNow.max[a] - lBox.min[a] : lBox.max[a] - lNow.min[a];
+                        Vector3 lOffset = Vector3.zero;
+                        lOffset[a] = lSide * lPush;
+                        Bounds lTo = new Bounds(lBox.center + lOffset, lBox.size);
+                        if (lPush <= 0 || pSolid.Any(c => c != lCollider && c.attachedRigidbody != lBody && !Holds(lBox, c.bounds) && Holds(lTo, c.bounds))) continue;
+                        Vector3 lPosition = lBody.transform.position + lOffset;
+                        lBody.transform.position = lPosition;
+                    }
+                }
+            }
+        }
+
+        /// <summary>How deep two bounds overlap along an axis (negative: apart).</summary>
+        private static float Depth(Bounds a, Bounds b, int pAxis) { return Mathf.Min(a.max[pAxis], b.max[pAxis]) - Mathf.Max(a.min[pAxis], b.min[pAxis]); }
+
+        /// <summary>Two bounds that meet with some depth along x and z: not a touch on a side face alone.</summary>
+        private static bool Holds(Bounds a, Bounds b) { return a.Intersects(b) && Depth(a, b, 0) > C_TOUCH && Depth(a, b, 2) > C_TOUCH; }
 
         private const float C_SWEEP_STEP = 0.005f;
 
@@ -70,7 +128,7 @@ namespace UnityEngine
             for (int i = 1; i <= lSteps; i++)
             {
                 Vector3 lStep = pMove * i / lSteps;
-                if (lOwn.Any(o => lOthers.Any(b => new Bounds(o.center + lStep, o.size).Intersects(b)))) { pBody.velocity = Vector3.zero; return lStep; }
+                if (lOwn.Any(o => lOthers.Any(b => Holds(new Bounds(o.center + lStep, o.size), b)))) { pBody.velocity = Vector3.zero; return lStep; }
             }
             return pMove;
         }
