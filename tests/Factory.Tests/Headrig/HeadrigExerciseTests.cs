@@ -60,22 +60,29 @@ namespace FactoryTests
 		}
 
 		[Fact]
-		public void TheAutopilotsRunTheMachineWithNoInputFromTheConveyorToTheLastCut()
+		public void TheAutopilotsRunTheExerciseWithNoInputToItsEnd()
 		{
 			using (var lRun = new HeadrigRun("MONO_CUT_COORDINATION", "AUTOPILOT_PROVISION=true", "AUTOPILOT_CLAWS=true", "AUTOPILOT_DISCHARGE_AREA=true",
-				"AUTOPILOT_CART_MOVE=true", "AUTOPILOT_BLADE_GUIDE=true", "CONSIGN_FILTER=d300_02", "BILLON_STD_QUANTITY=1", "BILLON_HUMPBACK_QUANTITY=0"))
+				"AUTOPILOT_CART_MOVE=true", "AUTOPILOT_BLADE_GUIDE=true", "CONSIGN_FILTER=d300_02", "BILLON_STD_QUANTITY=1", "BILLON_HUMPBACK_QUANTITY=0", "+ACHIEVEMENT_RATE"))
 			{
 				Engine.FrameTime = 0.05f;
 				// The first face of the consign: its slab and two boards, each pass set by the division; then the half turn is asked for.
 				Assert.True(lRun.Until(() => lRun.Tool.getConsignManager().getActiveStep() is WFHeadrigConsignStepRotate, null, 4000));
 				Assert.Equal(3, lRun.Billon.getCutQuantity());
-				Assert.Equal(0, lRun.Tool.getManipulationErrorsCount());
 				// The provision autopilot alone waits 7.5 s of the clock: the results went out at the start and 5 s later.
 				Assert.True(lRun.Streamed >= 2);
-				// The half turn on the rotator, the second face to its last board, which the claws let go of: the consign is done, with no error.
+				// The half turn on the rotator, the second face to its last board, which the claws let go of: the consign is done.
 				Assert.True(lRun.Until(() => !lRun.Tool.getConsignManager().hasActiveStep(), null, 2000));
 				Assert.Equal(6, lRun.Billon.getCutQuantity());
+				// The caissons push the last board off the cart onto the evacuation conveyor, which carries it away: the exercise ends, with no error.
+				MbExerciseUpdateResult lResult = MbExerciseUpdateResult.EXERCISE_RUNNING;
+				for (int i = 0; i < 2000 && lResult == MbExerciseUpdateResult.EXERCISE_RUNNING; i++) lResult = lRun.Run();
+				Assert.Equal(MbExerciseUpdateResult.EXERCISE_ENDED, lResult);
+				Assert.True(NetworkLinkTests.WaitFor(() => { lRun.Collect(); return lRun.Final != null; }));
+				Assert.Equal(MbScoreStatus.SUCCEED, lRun.Final.Status);
 				Assert.Equal(0, lRun.Tool.getManipulationErrorsCount());
+				JSONNode lScore = JSON.Parse(lRun.Final.toJsonString());
+				Assert.Equal(95.8f, lScore["score"].AsFloat, 1);
 			}
 		}
 
