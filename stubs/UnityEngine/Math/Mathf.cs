@@ -25,6 +25,7 @@ namespace UnityEngine
         public static float Floor(float f) { return (float)Math.Floor(f); }
         // Math.Round rounds halves to even, as Unity documents for Round and RoundToInt.
         public static float Round(float f) { return (float)Math.Round(f); }
+        public static int CeilToInt(float f) { return (int)Math.Ceiling(f); }
         public static int FloorToInt(float f) { return (int)Math.Floor(f); }
         public static int RoundToInt(float f) { return (int)Math.Round(f); }
         public static float Sign(float f) { return f >= 0f ? 1f : -1f; }
