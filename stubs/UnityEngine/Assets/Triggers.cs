@@ -8,9 +8,11 @@
 // As in Unity, a collider disabled or deactivated inside a contact gets no exit.
 // Then each non-kinematic Rigidbody moves by its velocity along its free axes while it touches no
 // other collider; a contact stops it (no bounce, no slide). One with useGravity falls: while no contact
-// holds it, Physics.gravity adds to its velocity, and its move is swept in steps of 5 mm, so that it
-// stops on the first solid (not trigger) collider of another body or of none that it meets, resting
-// against it (no bounce, friction or rolling).
+// holds it from beneath (a solid collider whose top is under its middle), Physics.gravity adds to its
+// velocity, and its move is swept in steps of 5 mm, so that it stops on the first solid (not trigger)
+// collider of another body or of none that it meets and did not touch, resting against it (no bounce,
+// friction or rolling). It goes along with the horizontal move of a solid collider of none or of a
+// kinematic body that it touches: one beneath it carries it, one beside it pushes it when moving toward it.
 using System.Collections.Generic;
 using System.Linq;
 
@@ -20,6 +22,7 @@ namespace UnityEngine
     {
         private static Dictionary<long, KeyValuePair<Collider, Collider>> sTouching = new Dictionary<long, KeyValuePair<Collider, Collider>>();
         private static Dictionary<long, KeyValuePair<Collider, Collider>> sColliding = new Dictionary<long, KeyValuePair<Collider, Collider>>();
+        private static Dictionary<Collider, Vector3> sCentres = new Dictionary<Collider, Vector3>();
 
         static partial void RunPhysics()
         {
@@ -41,14 +44,28 @@ namespace UnityEngine
             Report(ref sTouching, lTriggers, "OnTrigger");
             Report(ref sColliding, lCollisions, "OnCollision");
 
-            var lStopped = new HashSet<Rigidbody>(lCollisions.Values.SelectMany(p => new[] { p.Key.attachedRigidbody, p.Value.attachedRigidbody }).Where(r => r != null));
             var lSolid = lColliders.Where(c => !c.isTrigger).ToArray();
+            var lMoved = lSolid.ToDictionary(c => c, c => sCentres.TryGetValue(c, out var lWas) ? c.bounds.center - lWas : Vector3.zero);
+            sCentres = lSolid.ToDictionary(c => c, c => c.bounds.center);
             foreach (var lBody in Object.FindObjectsOfType<Rigidbody>().Where(r => !r.isKinematic))
             {
-                if (lStopped.Contains(lBody)) { lBody.velocity = Vector3.zero; continue; }
                 var lFrozen = lBody.constraints;
                 Vector3 lFree = new Vector3((lFrozen & RigidbodyConstraints.FreezePositionX) != 0 ? 0f : 1f,
                     (lFrozen & RigidbodyConstraints.FreezePositionY) != 0 ? 0f : 1f, (lFrozen & RigidbodyConstraints.FreezePositionZ) != 0 ? 0f : 1f);
+                var lTouched = lCollisions.Values.SelectMany(p => new[] { p, new KeyValuePair<Collider, Collider>(p.Value, p.Key) }).Where(p => p.Key.attachedRigidbody == lBody).ToArray();
+                bool lHeld = lTouched.Any(p => !lBody.useGravity || p.Value.bounds.max.y < p.Key.bounds.center.y);
+                if (lBody.useGravity)
+                {
+                    Vector3 lCarry = Vector3.zero;
+                    foreach (var lPair in lTouched.Where(p => p.Value.attachedRigidbody == null || p.Value.attachedRigidbody.isKinematic))
+                    {
+                        Vector3 lPush = Vector3.Scale(lMoved[lPair.Value], new Vector3(1f, 0f, 1f));
+                        bool lBeneath = lPair.Value.bounds.max.y < lPair.Key.bounds.center.y;
+                        if ((lBeneath || Vector3.Dot(lPush, lPair.Key.bounds.center - lPair.Value.bounds.center) > 0f) && lPush.sqrMagnitude > lCarry.sqrMagnitude) lCarry = lPush;
+                    }
+                    if (lCarry != Vector3.zero) lBody.transform.position += Vector3.Scale(lCarry, lFree);
+                }
+                if (lHeld) { lBody.velocity = Vector3.zero; continue; }
                 if (lBody.useGravity) lBody.velocity += Vector3.Scale(Physics.gravity * Time.deltaTime, lFree);
                 Vector3 lMove = Vector3.Scale(lBody.velocity * Time.deltaTime, lFree);
                 if (lMove != Vector3.zero) lBody.transform.position += lBody.useGravity ? Sweep(lBody, lMove, lSolid) : lMove;
@@ -58,13 +75,14 @@ namespace UnityEngine
         private const float C_SWEEP_STEP = 0.005f;
 
         /// <summary>
-        /// The part of a falling body's move made before its colliders meet a solid collider of another body or of none: the move
+        /// The part of a falling body's move made before its colliders meet a solid collider of another body or of none that they
+        /// do not touch yet: the move
         /// in steps of C_SWEEP_STEP up to the first step where they meet (the body stops there, its velocity zeroed), else the whole move.
         /// </summary>
         private static Vector3 Sweep(Rigidbody pBody, Vector3 pMove, Collider[] pSolid)
         {
             Bounds[] lOwn = pSolid.Where(c => c.attachedRigidbody == pBody).Select(c => c.bounds).ToArray();
-            Bounds[] lOthers = pSolid.Where(c => c.attachedRigidbody != pBody).Select(c => c.bounds)
+            Bounds[] lOthers = pSolid.Where(c => c.attachedRigidbody != pBody).Select(c => c.bounds).Where(b => !lOwn.Any(o => o.Intersects(b)))
                 .Where(b => lOwn.Any(o => { var lSwept = o; lSwept.Encapsulate(new Bounds(o.center + pMove, o.size)); return lSwept.Intersects(b); })).ToArray();
             int lSteps = lOthers.Length == 0 ? 1 : Mathf.CeilToInt(pMove.magnitude / C_SWEEP_STEP);
             for (int i = 1; i <= lSteps; i++)

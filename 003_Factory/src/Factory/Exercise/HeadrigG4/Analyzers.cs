@@ -490,8 +490,8 @@ namespace Factory.Exercise.HeadrigG4
                 {
                     // At or under the target, the score runs from 100 down to 90. For example,
                     // with a target of 4 and 2 errors the score is 90 + 2/4·10 = 95. A target of 0
-                    // with 0 errors divides 0 by 0.
-                    num = 90 + (((mValue - manipulationErrorsCount) / mValue) * 10);
+                    // scores 100.
+                    num = mValue > 0 ? 90 + (((mValue - manipulationErrorsCount) / mValue) * 10) : 100;
                 }
                 else
                 {
