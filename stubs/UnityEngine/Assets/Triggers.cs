@@ -11,8 +11,8 @@
 // holds it from beneath (a solid collider whose top is under its middle), Physics.gravity adds to its
 // velocity, and its move is swept in steps of 5 mm, so that it stops on the first solid (not trigger)
 // collider of another body or of none that it meets and did not touch, resting against it (no bounce,
-// friction or rolling). It goes along with the horizontal move of a solid collider of none or of a
-// kinematic body that it touches: one beneath it carries it, one beside it pushes it when moving toward it.
+// friction or rolling). The colliders that hold it carry it: it goes along with the largest horizontal
+// move (since the last frame) of one of them that is of no body or of a kinematic body, on its free axes.
 using System.Collections.Generic;
 using System.Linq;
 
@@ -45,27 +45,20 @@ namespace UnityEngine
             Report(ref sColliding, lCollisions, "OnCollision");
 
             var lSolid = lColliders.Where(c => !c.isTrigger).ToArray();
-            var lMoved = lSolid.ToDictionary(c => c, c => sCentres.TryGetValue(c, out var lWas) ? c.bounds.center - lWas : Vector3.zero);
+            var lMoved = lSolid.ToDictionary(c => c, c => sCentres.TryGetValue(c, out var lWas) ? Vector3.Scale(c.bounds.center - lWas, new Vector3(1f, 0f, 1f)) : Vector3.zero);
             sCentres = lSolid.ToDictionary(c => c, c => c.bounds.center);
             foreach (var lBody in Object.FindObjectsOfType<Rigidbody>().Where(r => !r.isKinematic))
             {
                 var lFrozen = lBody.constraints;
                 Vector3 lFree = new Vector3((lFrozen & RigidbodyConstraints.FreezePositionX) != 0 ? 0f : 1f,
                     (lFrozen & RigidbodyConstraints.FreezePositionY) != 0 ? 0f : 1f, (lFrozen & RigidbodyConstraints.FreezePositionZ) != 0 ? 0f : 1f);
-                var lTouched = lCollisions.Values.SelectMany(p => new[] { p, new KeyValuePair<Collider, Collider>(p.Value, p.Key) }).Where(p => p.Key.attachedRigidbody == lBody).ToArray();
-                bool lHeld = lTouched.Any(p => !lBody.useGravity || p.Value.bounds.max.y < p.Key.bounds.center.y);
-                if (lBody.useGravity)
-                {
-                    Vector3 lCarry = Vector3.zero;
-                    foreach (var lPair in lTouched.Where(p => p.Value.attachedRigidbody == null || p.Value.attachedRigidbody.isKinematic))
-                    {
-                        Vector3 lPush = Vector3.Scale(lMoved[lPair.Value], new Vector3(1f, 0f, 1f));
-                        bool lBeneath = lPair.Value.bounds.max.y < lPair.Key.bounds.center.y;
-                        if ((lBeneath || Vector3.Dot(lPush, lPair.Key.bounds.center - lPair.Value.bounds.center) > 0f) && lPush.sqrMagnitude > lCarry.sqrMagnitude) lCarry = lPush;
-                    }
-                    if (lCarry != Vector3.zero) lBody.transform.position += Vector3.Scale(lCarry, lFree);
-                }
-                if (lHeld) { lBody.velocity = Vector3.zero; continue; }
+                var lHolders = lCollisions.Values.SelectMany(p => new[] { p, new KeyValuePair<Collider, Collider>(p.Value, p.Key) })
+                    .Where(p => p.Key.attachedRigidbody == lBody && (!lBody.useGravity || p.Value.bounds.max.y < p.Key.bounds.center.y)).Select(p => p.Value).ToArray();
+                Vector3 lCarry = Vector3.zero;
+                foreach (var lHolder in lHolders.Where(c => lBody.useGravity && (c.attachedRigidbody == null || c.attachedRigidbody.isKinematic)))
+                    if (lMoved[lHolder].sqrMagnitude > lCarry.sqrMagnitude) lCarry = lMoved[lHolder];
+                lBody.transform.position += Vector3.Scale(lCarry, lFree);
+                if (lHolders.Length > 0) { lBody.velocity = Vector3.zero; continue; }
                 if (lBody.useGravity) lBody.velocity += Vector3.Scale(Physics.gravity * Time.deltaTime, lFree);
                 Vector3 lMove = Vector3.Scale(lBody.velocity * Time.deltaTime, lFree);
                 if (lMove != Vector3.zero) lBody.transform.position += lBody.useGravity ? Sweep(lBody, lMove, lSolid) : lMove;
