@@ -7,11 +7,13 @@
 //   OnCollisionEnter, OnCollisionStay and OnCollisionExit with a Collision that tells of the other.
 // As in Unity, a collider disabled or deactivated inside a contact gets no exit.
 // Then each non-kinematic Rigidbody moves by its velocity along its free axes while it touches no
-// other collider; a contact stops it (no bounce, no slide). One with useGravity falls: while no contact
-// holds it, Physics.gravity adds to its velocity, and its move is swept in steps of 5 mm, so that it
-// stops on the first solid (not trigger) collider of another body or of none that it meets, resting
-// against it (no bounce, friction or rolling). A collider that a body only touches on a side face (no depth
-// along x or z) neither holds it nor stops its fall.
+// other collider; a contact stops it (no bounce, no slide). One with useGravity falls: while no solid
+// collider holds it from beneath (its top under the body's middle, met with some depth along x and z: not a
+// touch on a side face alone), Physics.gravity adds to its velocity, and its move is swept in steps of 5 mm,
+// so that it stops on the first solid (not trigger) collider of another body or of none that it meets and did
+// not touch, resting against it (no bounce, friction or rolling). The colliders that hold it carry it: it goes
+// along with the largest horizontal move (since the last step) of one of them that is of no body or of a
+// kinematic body, on its free axes.
 // Moving colliders push: before the contacts, each solid collider not on a non-kinematic body that moved since
 // the last step (animation, transform) pushes each non-kinematic body ahead of it. On each horizontal axis it moved
 // along (a push up or down would drive the body into what it lies on: none), less the body's own move (a body carried by the same parent is not pushed), a body whose center lay ahead of
@@ -51,14 +53,20 @@ namespace UnityEngine
             Report(ref sTouching, lTriggers, "OnTrigger");
             Report(ref sColliding, lCollisions, "OnCollision");
 
-            var lStopped = new HashSet<Rigidbody>(lCollisions.Values.Where(p => Holds(p.Key.bounds, p.Value.bounds))
-                .SelectMany(p => new[] { p.Key.attachedRigidbody, p.Value.attachedRigidbody }).Where(r => r != null));
+            var lMoved = lSolid.ToDictionary(c => c, c => sLastBounds.TryGetValue(c, out var lWas) ? Vector3.Scale(c.bounds.center - lWas.center, new Vector3(1f, 0f, 1f)) : Vector3.zero);
             foreach (var lBody in lBodies)
             {
-                if (lStopped.Contains(lBody)) { lBody.velocity = Vector3.zero; continue; }
                 var lFrozen = lBody.constraints;
                 Vector3 lFree = new Vector3((lFrozen & RigidbodyConstraints.FreezePositionX) != 0 ? 0f : 1f,
                     (lFrozen & RigidbodyConstraints.FreezePositionY) != 0 ? 0f : 1f, (lFrozen & RigidbodyConstraints.FreezePositionZ) != 0 ? 0f : 1f);
+                var lHolders = lCollisions.Values.SelectMany(p => new[] { p, new KeyValuePair<Collider, Collider>(p.Value, p.Key) })
+                    .Where(p => p.Key.attachedRigidbody == lBody && Holds(p.Key.bounds, p.Value.bounds) && (!lBody.useGravity || p.Value.bounds.max.y < p.Key.bounds.center.y))
+                    .Select(p => p.Value).ToArray();
+                Vector3 lCarry = Vector3.zero;
+                foreach (var lHolder in lHolders.Where(h => lBody.useGravity && (h.attachedRigidbody == null || h.attachedRigidbody.isKinematic)))
+                    if (lMoved[lHolder].sqrMagnitude > lCarry.sqrMagnitude) lCarry = lMoved[lHolder];
+                lBody.transform.position += Vector3.Scale(lCarry, lFree);
+                if (lHolders.Length > 0) { lBody.velocity = Vector3.zero; continue; }
                 if (lBody.useGravity) lBody.velocity += Vector3.Scale(Physics.gravity * Time.deltaTime, lFree);
                 Vector3 lMove = Vector3.Scale(lBody.velocity * Time.deltaTime, lFree);
                 if (lMove != Vector3.zero) lBody.transform.position += lBody.useGravity ? Sweep(lBody, lMove, lSolid) : lMove;
@@ -116,13 +124,14 @@ namespace UnityEngine
         private const float C_SWEEP_STEP = 0.005f;
 
         /// <summary>
-        /// The part of a falling body's move made before its colliders meet a solid collider of another body or of none: the move
+        /// The part of a falling body's move made before its colliders meet a solid collider of another body or of none that they
+        /// do not touch yet: the move
         /// in steps of C_SWEEP_STEP up to the first step where they meet (the body stops there, its velocity zeroed), else the whole move.
         /// </summary>
         private static Vector3 Sweep(Rigidbody pBody, Vector3 pMove, Collider[] pSolid)
         {
             Bounds[] lOwn = pSolid.Where(c => c.attachedRigidbody == pBody).Select(c => c.bounds).ToArray();
-            Bounds[] lOthers = pSolid.Where(c => c.attachedRigidbody != pBody).Select(c => c.bounds)
+            Bounds[] lOthers = pSolid.Where(c => c.attachedRigidbody != pBody).Select(c => c.bounds).Where(b => !lOwn.Any(o => o.Intersects(b)))
                 .Where(b => lOwn.Any(o => { var lSwept = o; lSwept.Encapsulate(new Bounds(o.center + pMove, o.size)); return lSwept.Intersects(b); })).ToArray();
             int lSteps = lOthers.Length == 0 ? 1 : Mathf.CeilToInt(pMove.magnitude / C_SWEEP_STEP);
             for (int i = 1; i <= lSteps; i++)
