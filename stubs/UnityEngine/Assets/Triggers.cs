@@ -7,13 +7,14 @@
 //   OnCollisionEnter, OnCollisionStay and OnCollisionExit with a Collision that tells of the other.
 // As in Unity, a collider disabled or deactivated inside a contact gets no exit.
 // Then each non-kinematic Rigidbody moves by its velocity along its free axes while it touches no
-// other collider; a contact stops it (no bounce, no slide). One with useGravity falls: while no solid
-// collider holds it from beneath (its top under the body's middle, met with some depth along x and z: not a
-// touch on a side face alone), Physics.gravity adds to its velocity, and its move is swept in steps of 5 mm,
-// so that it stops on the first solid (not trigger) collider of another body or of none that it meets and did
-// not touch, resting against it (no bounce, friction or rolling). The colliders that hold it carry it: it goes
-// along with the largest horizontal move (since the last step) of one of them that is of no body or of a
-// kinematic body, on its free axes.
+// other collider; a contact stops it (no bounce, no slide). A collider that a body only touches on a side
+// face (no depth along x or z) neither holds it nor stops its fall. One with useGravity falls: while no solid
+// collider holds it, Physics.gravity adds to its velocity, and its move is swept in steps of 5 mm, so that it
+// stops on the first solid (not trigger) collider of another body or of none that it meets and did not touch,
+// resting against it (no bounce, friction or rolling). Those that hold it from beneath (their top under its
+// middle) carry it: it goes along with the largest horizontal move (since the last step) of one of them that
+// is of no body or of a kinematic body, less its own move (a body carried by the same parent is not carried
+// twice), on its free axes.
 // Moving colliders push: before the contacts, each solid collider not on a non-kinematic body that moved since
 // the last step (animation, transform) pushes each non-kinematic body ahead of it. On each horizontal axis it moved
 // along (a push up or down would drive the body into what it lies on: none), less the body's own move (a body carried by the same parent is not pushed), a body whose center lay ahead of
@@ -38,6 +39,7 @@ namespace UnityEngine
             var lColliders = Object.FindObjectsOfType<Collider>().Where(c => c.enabled).ToArray();
             var lBodies = Object.FindObjectsOfType<Rigidbody>().Where(r => !r.isKinematic).ToArray();
             var lSolid = lColliders.Where(c => !c.isTrigger).ToArray();
+            var lOwnMoves = lBodies.ToDictionary(r => r, r => sLastPositions.TryGetValue(r, out var lLast) ? Vector3.Scale(r.transform.position - lLast, new Vector3(1f, 0f, 1f)) : Vector3.zero);
             Push(lSolid, lBodies);
             var lTriggers = new Dictionary<long, KeyValuePair<Collider, Collider>>();
             var lCollisions = new Dictionary<long, KeyValuePair<Collider, Collider>>();
@@ -60,12 +62,11 @@ namespace UnityEngine
                 Vector3 lFree = new Vector3((lFrozen & RigidbodyConstraints.FreezePositionX) != 0 ? 0f : 1f,
                     (lFrozen & RigidbodyConstraints.FreezePositionY) != 0 ? 0f : 1f, (lFrozen & RigidbodyConstraints.FreezePositionZ) != 0 ? 0f : 1f);
                 var lHolders = lCollisions.Values.SelectMany(p => new[] { p, new KeyValuePair<Collider, Collider>(p.Value, p.Key) })
-                    .Where(p => p.Key.attachedRigidbody == lBody && Holds(p.Key.bounds, p.Value.bounds) && (!lBody.useGravity || p.Value.bounds.max.y < p.Key.bounds.center.y))
-                    .Select(p => p.Value).ToArray();
+                    .Where(p => p.Key.attachedRigidbody == lBody && Holds(p.Key.bounds, p.Value.bounds)).ToArray();
                 Vector3 lCarry = Vector3.zero;
-                foreach (var lHolder in lHolders.Where(h => lBody.useGravity && (h.attachedRigidbody == null || h.attachedRigidbody.isKinematic)))
+                foreach (var lHolder in lHolders.Where(p => lBody.useGravity && p.Value.bounds.max.y < p.Key.bounds.center.y && (p.Value.attachedRigidbody == null || p.Value.attachedRigidbody.isKinematic)).Select(p => p.Value))
                     if (lMoved[lHolder].sqrMagnitude > lCarry.sqrMagnitude) lCarry = lMoved[lHolder];
-                lBody.transform.position += Vector3.Scale(lCarry, lFree);
+                if (lCarry != Vector3.zero) lBody.transform.position += Vector3.Scale(lCarry - lOwnMoves[lBody], lFree);
                 if (lHolders.Length > 0) { lBody.velocity = Vector3.zero; continue; }
                 if (lBody.useGravity) lBody.velocity += Vector3.Scale(Physics.gravity * Time.deltaTime, lFree);
                 Vector3 lMove = Vector3.Scale(lBody.velocity * Time.deltaTime, lFree);
