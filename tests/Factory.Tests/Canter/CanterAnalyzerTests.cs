@@ -63,7 +63,7 @@ namespace FactoryTests
 				lSimu.Enter(CanterSimu.Variation("FLOW_CONTROL"));
 				var lMain = lSimu.Element(WFAction.ACT_SELECT_MAIN_ELEMENT);
 				// No autopilot: nothing comes until the trainee picks the standard supply.
-				for (int i = 0; i < 20; i++) lSimu.Frame();
+				lSimu.Run(20);
 				Assert.NotNull(GameObject.Find("flow"));
 				Assert.Equal(0, lMain.getBillonsCount());
 				lSimu.Press("DIV_UI_L1_C1", 2);
@@ -83,7 +83,7 @@ namespace FactoryTests
 			{
 				lSimu.Enter(CanterSimu.Variation("RELEVANCE"));
 				var lMain = lSimu.Element(WFAction.ACT_SELECT_MAIN_ELEMENT);
-				lSimu.Frame();
+				lSimu.Run();
 				Assert.NotNull(GameObject.Find("angle"));
 				// The 3D guide shows while the billon is under the rotation jaws: the trainee stops the
 				// canter there and turns the billon with the right joystick until it stands right.

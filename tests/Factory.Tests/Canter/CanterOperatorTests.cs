@@ -100,7 +100,7 @@ namespace FactoryTests
 				lSimu.Press("DIV_UI_L2_C4", 0);
 				lSimu.Joystick(0, -1);
 				float lPosition = lE1.getProcessingBillons()[0].getAnimation().getPosition();
-				for (int i = 0; i < 40; i++) lSimu.Frame();
+				lSimu.Run(40);
 				Assert.Equal(lPosition, lE1.getProcessingBillons()[0].getAnimation().getPosition());
 				Assert.True(lE1.isInError());
 
@@ -109,6 +109,7 @@ namespace FactoryTests
 				JSONClass lData = new JSONClass();
 				lData.Add("VALUE", new JSONData(WFAction.ACT_SELECT_ELEMENT_1 + "_" + lId));
 				lSimu.Send(EX_MSG_DELETE_PROCESSED_BILLON.ID, lData);
+				lSimu.Run();
 				Assert.DoesNotContain(lE1.getProcessingBillons(), b => b.getId() == lId);
 				Assert.True(lSimu.Until(() => lSimu.Errors().Count > 0));
 				Assert.Equal(new[] { WFCouldPerformResultCode.CPRC_LOSE_PRODUCT.ToString() }, lSimu.Errors());

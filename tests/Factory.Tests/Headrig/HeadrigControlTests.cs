@@ -76,7 +76,7 @@ namespace FactoryTests
 				Assert.Equal("WF_RC_CANT_CUT_WHILE_BLADE_GUIDE_DOWN", lRun.Received.Find(m => m.Key == Quarevo.Exercise.EX_MSG_FATAL_ERROR.ID).Value["VALUE"].Value);
 				// The failed overlay stays until the GUI sends the error back, as its page does once acknowledged.
 				Assert.True(GameObject.Find("exerciseFailed").GetComponent<GUITexture>().enabled);
-				lRun.Exercise.receiveMessage(Quarevo.Exercise.EX_MSG_FATAL_ERROR.ID, null);
+				lRun.Send(Quarevo.Exercise.EX_MSG_FATAL_ERROR.ID, null);
 				Assert.Equal(Quarevo.Exercise.MbExerciseUpdateResult.EXERCISE_ENDED, lRun.Run());
 				Assert.False(GameObject.Find("exerciseFailed").GetComponent<GUITexture>().enabled);
 				Assert.True(NetworkLinkTests.WaitFor(() => { lRun.Collect(); return lRun.Final != null; }));

@@ -12,8 +12,7 @@ using Xunit;
 namespace FactoryTests
 {
 	/// <summary>
-	/// A Headrig run begun behind the licence gate (StationRun), in a scene with the main camera, the
-	/// overlays and the HUD roots only.
+	/// A Headrig run begun behind the licence gate (StationRun).
 	/// </summary>
 	public sealed class HeadrigRun : StationRun<WFHeadrigExercise>
 	{
@@ -21,33 +20,13 @@ namespace FactoryTests
 
 		public HeadrigRun(string pExerciseTag, params string[] pVariables)
 		{
-			Exercise = Build(Variation(pExerciseTag, pVariables), Simu);
-			Start();
-		}
-
-		protected override void SceneObjects()
-		{
-			new GameObject("Main Camera", typeof(Camera)).tag = "MainCamera";
-			new GameObject("exerciseFailed", typeof(GUITexture)).GetComponent<GUITexture>().enabled = false;
-			new GameObject("guideWarnManipulationError", typeof(GUITexture)).GetComponent<GUITexture>().enabled = false;
-			foreach (string lRoot in new[] { "RootHUD", "RootHUDGuide", "RootHUDGuideFree" }) new GameObject(lRoot);
+			Enter(Variation(pExerciseTag, pVariables));
 		}
 
 		/// <summary>An exercise of the offline cursus's HEADRIG domain as one variation (StationRun.CursusVariation).</summary>
 		public static MbExerciseVariation Variation(string pExerciseTag, params string[] pVariables)
 		{
 			return CursusVariation("WOOD_ED_FACTORY.HEADRIG", pExerciseTag, pVariables);
-		}
-
-		/// <summary>WFExerciseFactory.BuildExerciseFromDatas for the Headrig domain, after hasRight.</summary>
-		public static WFHeadrigExercise Build(MbExerciseVariation pExercise, WFSimulatorContext pContext)
-		{
-			WFSimulatorStationHeadrig lStation = WFHeadrigStationConfig.Load(pContext.getConfFileNameHeadrig()).Station;
-			WFCutterType lCutMode = WFComConstants.Headrig.GetCutMode(pExercise.SimulationVars);
-			pContext.getSoundManager().loadSoundsFromConfigurationKeys(pContext.getConfManager().getSectionValues(WFHeadrigTool.C_EXO_TOOL_NAME + "_Sound"));
-			WFExerciseContext lContext = new WFExerciseContext(pExercise, new WFHeadrigTool(pContext.getSoundManager(), lCutMode, lStation, pContext.getConfManager()),
-				pContext.getConfManager(), pContext.getNetworkLink(), pContext.getSoundManager());
-			return new WFHeadrigExercise(lContext);
 		}
 
 		public WFHeadrigBillon Billon { get { return Tool.getProcessedBillon(); } }

@@ -26,26 +26,13 @@ namespace FactoryTests
 			// The logs, their order and turn are drawn at random: the same draws on each run.
 			UnityEngine.Random.InitState(1);
 			Variation = HeadrigVariation(pExerciseTag, pVariables);
-			Exercise = Build(Variation, Simu);
-			Start();
+			Enter(Variation);
 		}
 
 		/// <summary>An exercise of the offline cursus's HEADRIG_G4 domain as one variation (StationRun.CursusVariation).</summary>
 		public static MbExerciseVariation HeadrigVariation(string pExerciseTag, params string[] pVariables)
 		{
 			return CursusVariation("WOOD_ED_FACTORY.HEADRIG_G4", pExerciseTag, pVariables);
-		}
-
-		/// <summary>WFExerciseFactory.BuildExerciseFromDatas for the HEADRIG_G4 domain, after hasRight.</summary>
-		public static WFHeadrigG4Exercise Build(MbExerciseVariation pExercise, WFSimulatorContext pContext)
-		{
-			WFSimulatorStationHeadrigG4 lStation = Factory.StationConfig.WFHeadrigG4StationConfig.Load(pContext.getConfFileNameHeadrigG4()).Station;
-			WFCutterType lCutMode = WFComConstants.HeadrigG4.GetCutMode(pExercise.SimulationVars);
-			bool lOrderManagement = pExercise.UId == WFComConstants.C_EXERCISE_HEADRIG_G4_BC_ORDER_MANAGEMENT || pExercise.UId == WFComConstants.C_EXERCISE_HEADRIG_G4_MC_ORDER_MANAGEMENT;
-			pContext.getSoundManager().loadSoundsFromConfigurationKeys(pContext.getConfManager().getSectionValues(WFHeadrigG4Tool.C_EXO_TOOL_NAME + "_Sound"));
-			WFExerciseContext lContext = new WFExerciseContext(pExercise, new WFHeadrigG4Tool(pContext.getSoundManager(), lCutMode, lStation, pContext.getConfManager(), lOrderManagement, pExercise.Level),
-				pContext.getConfManager(), pContext.getNetworkLink(), pContext.getSoundManager());
-			return new WFHeadrigG4Exercise(lContext);
 		}
 
 		/// <summary>The log laid on the cart: the provision conveyor's push is a contact that the physics stand-in does not make.</summary>

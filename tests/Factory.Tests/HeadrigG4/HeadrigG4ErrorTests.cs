@@ -46,7 +46,7 @@ namespace FactoryTests
 				Assert.True(NetworkLinkTests.WaitFor(() => { lRun.Run(); return lRun.Got(EX_MSG_FATAL_ERROR.ID) != null; }));
 				Assert.Equal("WF_RC_CANT_USE_CAISSON_WHILE_CUTTING", lRun.Got(EX_MSG_FATAL_ERROR.ID)["VALUE"].Value);
 				// The GUI sends the error back once acknowledged: the run ends.
-				lRun.Exercise.receiveMessage(EX_MSG_FATAL_ERROR.ID, null);
+				lRun.Send(EX_MSG_FATAL_ERROR.ID, null);
 				Assert.Equal(MbExerciseUpdateResult.EXERCISE_ENDED, lRun.Run());
 				Assert.True(NetworkLinkTests.WaitFor(() => { lRun.Collect(); return lRun.Final != null; }));
 				Assert.Equal(MbScoreStatus.FAILURE_FATAL, lRun.Final.Status);

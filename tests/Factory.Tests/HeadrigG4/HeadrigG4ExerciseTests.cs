@@ -27,7 +27,7 @@ namespace FactoryTests
 				Assert.Matches("^[0-9]+ X [0-9x]+mm ", lRows.GetChild(0).Find("OrderDetailText").GetComponent<Text>().text);
 				Assert.NotNull(lRun.Tool.getProcessedBillon());
 
-				lRun.Exercise.receiveMessage(EX_MSG_LEAVE_BEFORE_END.ID, EX_MSG_LEAVE_BEFORE_END.BuildData());
+				lRun.Send(EX_MSG_LEAVE_BEFORE_END.ID, EX_MSG_LEAVE_BEFORE_END.BuildData());
 				Assert.Equal(MbExerciseUpdateResult.EXERCISE_ENDED, lRun.Run());
 				Assert.True(NetworkLinkTests.WaitFor(() => { lRun.Collect(); return lRun.Final != null; }));
 				Assert.Equal(MbScoreStatus.FAILURE_ABORTED, lRun.Final.Status);

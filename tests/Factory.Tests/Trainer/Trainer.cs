@@ -74,7 +74,7 @@ namespace FactoryTests
 		/// What a passed licence check leaves in the licence manager: decoded, valid for a year, with the
 		/// rights on the three stations' domains and exercises. No licence file, key or signature is made.
 		/// </summary>
-		private static void Passed(Quarevo.License.MbLicenseManager pManager, bool pExercises = true)
+		internal static void Passed(Quarevo.License.MbLicenseManager pManager, bool pExercises = true)
 		{
 			var lImpl = Engine.Get(pManager, "mImpl");
 			TestHost.SetField(pManager, "mDecodeResult", Quarevo.License.MbDecodeResult.DR_OK);
@@ -89,14 +89,17 @@ namespace FactoryTests
 		public void SimuRights(bool pExercises) { Passed(Simu.getContext().getLicenseManager(), pExercises); }
 
 		/// <summary>The state machine's active state, set without its onEnter (where the gate is).</summary>
-		private static void StartIn(object pApplication, object pState)
+		internal static void StartIn(object pApplication, object pState)
 		{
 			var lMachine = Engine.Get(pApplication, "mStateMachine");
 			TestHost.SetField(lMachine, "mActiveState", ((IDictionary)Engine.Get(lMachine, "mStates"))[pState]);
 		}
 
-		public object GuiState { get { return ((dynamic)Engine.Get(Engine.Get(Gui, "mStateMachine"), "mActiveState")).getId(); } }
-		public object SimuState { get { return ((dynamic)Engine.Get(Engine.Get(Simu, "mStateMachine"), "mActiveState")).getId(); } }
+		/// <summary>The state machine's active state.</summary>
+		internal static dynamic ActiveState(object pApplication) { return Engine.Get(Engine.Get(pApplication, "mStateMachine"), "mActiveState"); }
+
+		public object GuiState { get { return ActiveState(Gui).getId(); } }
+		public object SimuState { get { return ActiveState(Simu).getId(); } }
 
 		/// <summary>One frame of the player (WF_SIMU and WF_GUI update the applications).</summary>
 		public void Step()
