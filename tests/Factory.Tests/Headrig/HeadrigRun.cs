@@ -1,9 +1,5 @@
 using System;
-using Factory;
-using Factory.Application;
-using Factory.Exercise;
 using Factory.Exercise.Headrig;
-using Factory.StationConfig;
 using Quarevo.Exercise;
 using Quarevo.Vulcan.Object;
 using UnityEngine;

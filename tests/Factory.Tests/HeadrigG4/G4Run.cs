@@ -1,7 +1,4 @@
 using System;
-using Factory;
-using Factory.Application;
-using Factory.Exercise;
 using Factory.Exercise.HeadrigG4;
 using Quarevo.Exercise;
 using Quarevo.Tools;
