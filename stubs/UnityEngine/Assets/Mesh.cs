@@ -88,7 +88,7 @@ namespace UnityEngine
         {
             pHit = default(RaycastHit);
             if (!bounds.IntersectRay(pRay, out float lDistance) || lDistance > pMaxDistance) return false;
-            pHit = new RaycastHit { collider = this, distance = lDistance, point = pRay.GetPoint(lDistance), normal = -pRay.direction };
+            pHit = new RaycastHit { collider = this };
             return true;
         }
     }
