@@ -87,6 +87,80 @@ namespace FactoryTests
 		}
 
 		[Fact]
+		public void TheOperatorRunsAConsignByTheBindingsToItsEnd()
+		{
+			using (var lRun = new HeadrigRun("MONO_CUT_COORDINATION", "AUTOPILOT_DISCHARGE_AREA=true", "CONSIGN_FILTER=d300_02", "BILLON_STD_QUANTITY=1", "BILLON_HUMPBACK_QUANTITY=0"))
+			{
+				// The operator brings the log, clamps it and sets its slab past the saw line; then each frame does what the autopilots would do, by the
+				// right joystick (cart, caissons, claws, shift), the left one (rotation) and the keypad: a button pressed once, then time for it to act.
+				lRun.ClampPastTheSawLine();
+				WFHeadrigTool lTool = lRun.Tool;
+				bool lBack = false;
+				int lTyped = 0, lWait = 0;
+				string lLast = null;
+				MbExerciseUpdateResult lResult = MbExerciseUpdateResult.EXERCISE_RUNNING;
+				for (int i = 0; i < 6000 && lResult == MbExerciseUpdateResult.EXERCISE_RUNNING; i++)
+				{
+					WFHeadrigBillon lBillon = lRun.Billon;
+					WFHeadrigConsignStep lStep = lTool.getConsignManager().hasActiveStep() ? lTool.getConsignManager().getActiveStep() : null;
+					bool lAtStart = lTool.Cart.Animation.isAtStart(), lOriented = Factory.WFConstants.Is360DegOrientationErrorWithinTolerances(lTool.getBillonOrientationError());
+					float lRH = 0f, lRV = lAtStart ? 0f : -0.6f, lLH = 0f;
+					int lRB = 0, lLB = 0;
+					if (lBillon.isLocked() && lStep != null && lOriented && !lStep.isEvacuation() && !lStep.isRotationOnly())
+					{
+						if (lTyped < 2 && lBillon.getCutQuantity() == 1 + 2 * lTyped && lAtStart)
+						{
+							// The first face floats from its slab: 15, then 59; the second is fixed from the caissons: 59, 59, 32.
+							foreach (string lKey in lTyped == 0 ? new[] { "L1_C1", "L1_C5", "L2_C3", "L1_C5", "L1_C9", "L2_C5" } : new[] { "L1_C5", "L1_C9", "L2_C2", "L1_C5", "L1_C9", "L2_C5", "L1_C3", "L1_C2", "L2_C5" }) { lRun.Input(HeadrigRun.Key("DIV_UI_" + lKey, lKey[1] - '1')); lRun.Run(); }
+							lTyped++;
+						}
+						// A pass: through the blade, the caissons shifted, back to the start, the division sets the next one.
+						if (lBillon.isAfterBlade() && !lBillon.isOverOrFrontOfBlade()) { if (lTool.isCaissonShifted()) lBack = true; else lRB = 1 << 12; }
+						if (lBack && lAtStart) lBack = false;
+						if (!lBack && (lBillon.getCutQuantity() == 0 || lTool.getDivisionProgram().isApplyed())) lRV = 0.3f;
+					}
+					else if (lBillon.isLocked())
+					{
+						// The last cut of a face or of the consign: shifted, back, the caissons to their start for a turn, the claws open.
+						if (lBillon.isAfterBlade() && !lBillon.isOverOrFrontOfBlade()) lRB = lTool.isCaissonShifted() ? 0 : 1 << 12;
+						else if (!lOriented && !lTool.Claw1Caisson.Animation.isAtStart()) lRH = -1f;
+						else if (lAtStart && lTool.Cart.Animation.getSpeed() == 0f) lRB = 1;
+					}
+					// The caissons push the last board off the cart; the log turned on the rotator; turned, it is clamped again.
+					else if (lStep == null || lStep.isEvacuation()) lRH = lAtStart ? 1f : 0f;
+					else if (!lOriented)
+					{
+						if (lTool.isRotateMecaDown()) lLB = 1;
+						else
+						{
+							if (lBillon.getState().CollideCartRotateClaws && lBillon.getState().CollideCartCaissons) lLB = 1 << 6;
+							else if (!lBillon.getState().CollideCartRotateClaws && lTool.RotateLock1.Animation.isAtStart() && (lTool.Claw1Caisson.Animation.getPosition() > 0.15f || lBillon.getRotatingTime() > 2000)) lLB = 1 << 3;
+							lLH = lTool.getBillonOrientationError() <= 180f ? -1f : 1f;
+						}
+					}
+					else if (!lTool.isRotateMecaDown()) lLB = 1;
+					else if (!lTool.RotateLock1.Animation.isAtStart()) lLB = 1 << 6;
+					else if (lStep.isLastClaw() == lTool.mCartCaissonController.isClawsHorizontalPosStrong()) lRB = 1 << 3;
+					else if (!lBillon.getState().CollideCartCaissons) lRH = 1f;
+					else lRB = 1;
+					if (lWait-- > 0) lRB = lLB = 0;
+					else if (lRB + lLB > 0) lWait = 10;
+					// The caissons and the rotation move by a step each cache: the cache goes each frame while they are pushed, else when it changes.
+					string lCache = HeadrigRun.Joy("RIGHT_JOY", lRH, lRV, lRB).Replace("]}", ",") + HeadrigRun.Joy("LEFT_JOY", lLH, 0f, lLB).Substring(9);
+					if (lCache != lLast || lRH != 0f || lLH != 0f) lRun.Input(lCache);
+					lLast = lCache;
+					lResult = lRun.Run();
+				}
+				Assert.Equal(6, lRun.Billon.getCutQuantity());
+				Assert.Equal(MbExerciseUpdateResult.EXERCISE_ENDED, lResult);
+				Assert.True(NetworkLinkTests.WaitFor(() => { lRun.Collect(); return lRun.Final != null; }));
+				Assert.Equal(MbScoreStatus.SUCCEED, lRun.Final.Status);
+				Assert.Equal(0, lRun.Tool.getManipulationErrorsCount());
+				Assert.Equal(100f, JSON.Parse(lRun.Final.toJsonString())["score"].AsFloat, 1);
+			}
+		}
+
+		[Fact]
 		public void TheAnalyzersScoreTheRun()
 		{
 			using (var lRun = new HeadrigRun("MONO_CUT_COORDINATION", "+ACHIEVEMENT_RATE", "+BILLON_ORIENTATION", "+SAWING_OFF_DURATION", "BILLON_HUMPBACK_QUANTITY=0"))
