@@ -32,18 +32,10 @@ namespace FactoryTests
 		/// <param name="pFile">A file of the data (under Assets) changed in the copy by pChange before the start.</param>
 		public Trainer(string pFile = null, Func<string, string> pChange = null)
 		{
-			string lAssets = Path.Combine(mHost.Root, "Assets");
-			TestHost.CopyDirectory(Program.FindAssets(), lAssets);
+			string lAssets = mHost.UseGameAssets();
 			if (pFile != null) File.WriteAllText(Path.Combine(lAssets, pFile), pChange(File.ReadAllText(Path.Combine(lAssets, pFile))));
-			Application.SetPaths(lAssets, Path.Combine(mHost.Root, "Persistent"));
 			// The user's application data (the usage statistics) in the test's folder.
 			Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Path.Combine(mHost.Root, "AppData"));
-			TestHost.PointStationFoldersAtDataPath();
-			string lCommon = Path.Combine(lAssets, "Config/configCommon.ini");
-			File.WriteAllText(lCommon, File.ReadAllText(lCommon).Replace("serverPort=40100", "serverPort=" + TestHost.FreePort()));
-			// The billons' wood grain (half a minute to make here) taken as made: a blank one in the cache.
-			typeof(WFTexture3DManager).GetMethod("AddAndManageInternalTextureCache", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic)
-				.Invoke(null, new object[] { WFBillonManager.GetTex3DGenerationContextForWoodType(WFBillonParameters.WFWoodType.PINUS_PINASTER), new Texture3D(1, 1, 1, TextureFormat.RGBA32, false) });
 			// The Simu and GUI scenes in one, as the Player builds them: WF_SIMU and WF_GUI build and initialize the applications.
 			Engine.RegisterScene(0, "Trainer", () =>
 			{
