@@ -32,7 +32,7 @@ namespace UnityEngine
     /// <summary>A contact as the physics step reports it to one side: the other collider, and its Rigidbody's object when it has one.</summary>
     public partial class Collision
     {
-        internal Collision(Collider pSelf, Collider pOther) { collider = pOther; }
+        internal Collision(Collider pOther) { collider = pOther; }
         public Collider collider { get; internal set; }
         public GameObject gameObject { get { return collider?.attachedRigidbody != null ? collider.attachedRigidbody.gameObject : collider?.gameObject; } }
     }

@@ -40,7 +40,7 @@ namespace UnityEngine
             var lBodies = Object.FindObjectsOfType<Rigidbody>().Where(r => !r.isKinematic).ToArray();
             var lSolid = lColliders.Where(c => !c.isTrigger).ToArray();
             var lOwnMoves = lBodies.ToDictionary(r => r, r => sLastPositions.TryGetValue(r, out var lLast) ? Vector3.Scale(r.transform.position - lLast, new Vector3(1f, 0f, 1f)) : Vector3.zero);
-            Push(lSolid, lBodies);
+            Push(lSolid, lBodies, lOwnMoves);
             var lTriggers = new Dictionary<long, KeyValuePair<Collider, Collider>>();
             var lCollisions = new Dictionary<long, KeyValuePair<Collider, Collider>>();
             for (int i = 0; i < lColliders.Length; i++)
@@ -81,14 +81,15 @@ namespace UnityEngine
         private const float C_TOUCH = 0.0001f;
 
         /// <summary>Moving colliders push the bodies ahead of them until they just touch (see the top of this file).</summary>
-        private static void Push(Collider[] pSolid, Rigidbody[] pBodies)
+        private static void Push(Collider[] pSolid, Rigidbody[] pBodies, Dictionary<Rigidbody, Vector3> pOwnMoves)
         {
             foreach (var lBody in pBodies)
             {
                 Collider[] lOwn = pSolid.Where(c => c.attachedRigidbody == lBody).ToArray();
-                Vector3 lLast;
-                if (lOwn.Length == 0 || !sLastPositions.TryGetValue(lBody, out lLast)) continue;
-                Vector3 lBodyMove = lBody.transform.position - lLast;
+                if (lOwn.Length == 0 || !sLastPositions.ContainsKey(lBody)) continue;
+                Vector3 lBodyMove = pOwnMoves[lBody];
+                Bounds lBox = lOwn[0].bounds;
+                foreach (var lPart in lOwn) lBox.Encapsulate(lPart.bounds);
                 foreach (var lCollider in pSolid)
                 {
                     Bounds lWas;
@@ -99,8 +100,6 @@ namespace UnityEngine
                     for (int a = 0; a < 3; a += 2)
                     {
                         if (Mathf.Abs(lMoved[a]) < C_TOUCH || lMove[a] * lMoved[a] <= 0 || ((int)lBody.constraints & (int)RigidbodyConstraints.FreezePositionX << a) != 0) continue;
-                        Bounds lBox = lOwn[0].bounds;
-                        foreach (var lPart in lOwn) lBox.Encapsulate(lPart.bounds);
                         float lSide = Mathf.Sign(lMoved[a]);
                         if (lSide * (lBox.center[a] - lBodyMove[a] - lWas.center[a]) <= 0 || Depth(lBox, lNow, (a + 1) % 3) <= C_SWEEP_STEP
                             || Depth(lBox, lNow, (a + 2) % 3) <= C_SWEEP_STEP) continue;
@@ -109,8 +108,8 @@ namespace UnityEngine
                         lOffset[a] = lSide * lPush;
                         Bounds lTo = new Bounds(lBox.center + lOffset, lBox.size);
                         if (lPush <= 0 || pSolid.Any(c => c != lCollider && c.attachedRigidbody != lBody && !Holds(lBox, c.bounds) && Holds(lTo, c.bounds))) continue;
-                        Vector3 lPosition = lBody.transform.position + lOffset;
-                        lBody.transform.position = lPosition;
+                        lBody.transform.position += lOffset;
+                        lBox = lTo;
                     }
                 }
             }
@@ -175,7 +174,7 @@ namespace UnityEngine
                 var lBody = lSelf.attachedRigidbody;
                 if (lBody != null && lBody.gameObject != lSelf.gameObject) lObjects.Add(lBody.gameObject);
                 object lArgument = lSide.Value;
-                if (pMessage.StartsWith("OnCollision")) lArgument = new Collision(lSelf, lSide.Value);
+                if (pMessage.StartsWith("OnCollision")) lArgument = new Collision(lSide.Value);
                 foreach (var lObject in lObjects)
                     foreach (var lBehaviour in lObject.GetComponents<MonoBehaviour>()) CallMethod(lBehaviour, pMessage, lArgument);
             }
