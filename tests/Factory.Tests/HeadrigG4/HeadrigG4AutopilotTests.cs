@@ -1,5 +1,7 @@
 using Factory;
 using Factory.Exercise.HeadrigG4;
+using Quarevo.Exercise;
+using Quarevo.Vulcan.Object;
 using Xunit;
 
 namespace FactoryTests
@@ -8,9 +10,10 @@ namespace FactoryTests
 	public class HeadrigG4AutopilotTests
 	{
 		[Fact]
-		public void TheAutopilotsBringTurnHoldAndSawTheLog()
+		public void TheAutopilotsBringTurnHoldSawAndDischargeTheLogToTheEnd()
 		{
-			using (var lRun = new G4Run("MONO_CUT_RELEVANCE", "AUTOPILOT_PROVISION=true", "AUTOPILOT_CLAWS=true", "AUTOPILOT_DISCHARGE_AREA=true", "AUTOPILOT_CART_MOVE=true", "AUTOPILOT_BLADE_GUIDE=true"))
+			using (var lRun = new G4Run("MONO_CUT_RELEVANCE", "AUTOPILOT_PROVISION=true", "AUTOPILOT_CLAWS=true", "AUTOPILOT_DISCHARGE_AREA=true", "AUTOPILOT_CART_MOVE=true", "AUTOPILOT_BLADE_GUIDE=true",
+				"BILLON_STD_QUANTITY=0", "BILLON_TRAP_QUANTITY=0", "BILLON_CONIC_QUANTITY=0", "BILLON_HUMPBACK_QUANTITY=1"))
 			{
 				lRun.Run(3);
 				WFHeadrigG4Tool lTool = lRun.Tool;
@@ -22,10 +25,13 @@ namespace FactoryTests
 				Assert.True(lRun.Until(() => lBillon.isOnCart(), 600), "on the cart");
 				Assert.True(lRun.Until(() => lBillon.isLocked(), 300), "claws");
 				Assert.True(WFConstants.Is360DegOrientationErrorWithinTolerances(lTool.getBillonOrientationError()), "turned to the consign");
-				Assert.True(lRun.Until(() => lBillon.getCutQuantity() == 1, 900), "slab cut");
-				Assert.True(lRun.Until(() => lTool.getConsignManager().getActiveStep() is WFHeadrigG4ConsignStepRotate, 3000), "rotate step");
-				// The rotate step: claws up, caissons back, the log turned and held again.
-				Assert.True(lRun.Until(() => lBillon.isLocked() && WFConstants.Is360DegOrientationErrorWithinTolerances(lTool.getBillonOrientationError()), 1500), "turned at the rotate step");
+				// Its consign: the cuts of each face, its turns, then the last board pushed off onto the evacuation conveyor.
+				MbExerciseUpdateResult lResult = MbExerciseUpdateResult.EXERCISE_RUNNING;
+				for (int i = 0; i < 16000 && lResult == MbExerciseUpdateResult.EXERCISE_RUNNING; i++) lResult = lRun.Run();
+				Assert.Equal(MbExerciseUpdateResult.EXERCISE_ENDED, lResult);
+				Assert.Equal(19, lBillon.getCutQuantity());
+				Assert.True(NetworkLinkTests.WaitFor(() => { lRun.Collect(); return lRun.Final != null; }));
+				Assert.Equal(MbScoreStatus.SUCCEED, lRun.Final.Status);
 				Assert.Equal(0, lTool.getManipulationErrorsCount());
 			}
 		}
