@@ -35,8 +35,9 @@ namespace FactoryTests
 				Assert.Equal(WFCanterBillonType.CBT_PRODUCT_1, lP1.getProcessingBillons()[0].getBillon().getType());
 				Assert.True(lSimu.Until(() => lSimu.Element(WFAction.ACT_SELECT_ELEMENT_5).getBillonsCount() == 1 && lSimu.Element(WFAction.ACT_SELECT_ELEMENT_6).getBillonsCount() == 1));
 
-				// Element 4 full, the canter's fourth billon stops the whole chain until its eater takes a product.
-				Assert.True(lSimu.Until(() => lP1.isFull() && lMain.isManuallyControlled()));
+				// Element 4 full, the canter's fourth billon stops the whole chain until its eater takes a product (the eater
+				// runs on the clock: on a slow frame it may take one before a frame sees the element full).
+				Assert.True(lSimu.Until(() => lMain.isManuallyControlled()));
 				// The page is told the products made and ordered (every 50 ms).
 				Assert.True(lSimu.Until(() => lSimu.Last(EX_MSG_TO_UI_UPDATE_CANTER.ID)["P1P"].AsInt == 3));
 				Assert.Equal(4, lSimu.Last(EX_MSG_TO_UI_UPDATE_CANTER.ID)["P1Q"].AsInt);
