@@ -40,7 +40,10 @@ namespace UnityEngine
             var lBodies = Object.FindObjectsOfType<Rigidbody>().Where(r => !r.isKinematic).ToArray();
             var lSolid = lColliders.Where(c => !c.isTrigger).ToArray();
             var lOwnMoves = lBodies.ToDictionary(r => r, r => sLastPositions.TryGetValue(r, out var lLast) ? Vector3.Scale(r.transform.position - lLast, new Vector3(1f, 0f, 1f)) : Vector3.zero);
-            Push(lSolid, lBodies, lOwnMoves);
+            // The colliders that push or carry (of no body or of a kinematic one) do not move in this step: their box and horizontal move once.
+            var lBounds = lSolid.ToDictionary(c => c, c => c.bounds);
+            var lMoved = lSolid.ToDictionary(c => c, c => sLastBounds.TryGetValue(c, out var lWas) ? Vector3.Scale(lBounds[c].center - lWas.center, new Vector3(1f, 0f, 1f)) : Vector3.zero);
+            Push(lSolid, lBodies, lOwnMoves, lBounds, lMoved);
             var lTriggers = new Dictionary<long, KeyValuePair<Collider, Collider>>();
             var lCollisions = new Dictionary<long, KeyValuePair<Collider, Collider>>();
             for (int i = 0; i < lColliders.Length; i++)
@@ -55,7 +58,6 @@ namespace UnityEngine
             Report(ref sTouching, lTriggers, "OnTrigger");
             Report(ref sColliding, lCollisions, "OnCollision");
 
-            var lMoved = lSolid.ToDictionary(c => c, c => sLastBounds.TryGetValue(c, out var lWas) ? Vector3.Scale(c.bounds.center - lWas.center, new Vector3(1f, 0f, 1f)) : Vector3.zero);
             foreach (var lBody in lBodies)
             {
                 var lFrozen = lBody.constraints;
@@ -81,7 +83,7 @@ namespace UnityEngine
         private const float C_TOUCH = 0.0001f;
 
         /// <summary>Moving colliders push the bodies ahead of them until they just touch (see the top of this file).</summary>
-        private static void Push(Collider[] pSolid, Rigidbody[] pBodies, Dictionary<Rigidbody, Vector3> pOwnMoves)
+        private static void Push(Collider[] pSolid, Rigidbody[] pBodies, Dictionary<Rigidbody, Vector3> pOwnMoves, Dictionary<Collider, Bounds> pBounds, Dictionary<Collider, Vector3> pMoved)
         {
             foreach (var lBody in pBodies)
             {
@@ -95,8 +97,8 @@ namespace UnityEngine
                     Bounds lWas;
                     Rigidbody lOther = lCollider.attachedRigidbody;
                     if (lOther != null && !lOther.isKinematic || !sLastBounds.TryGetValue(lCollider, out lWas)) continue;
-                    Bounds lNow = lCollider.bounds;
-                    Vector3 lMoved = lNow.center - lWas.center, lMove = lMoved - lBodyMove;
+                    Bounds lNow = pBounds[lCollider];
+                    Vector3 lMoved = pMoved[lCollider], lMove = lMoved - lBodyMove;
                     for (int a = 0; a < 3; a += 2)
                     {
                         if (Mathf.Abs(lMoved[a]) < C_TOUCH || lMove[a] * lMoved[a] <= 0 || ((int)lBody.constraints & (int)RigidbodyConstraints.FreezePositionX << a) != 0) continue;
