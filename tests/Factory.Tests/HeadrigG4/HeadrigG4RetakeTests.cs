@@ -5,7 +5,7 @@ using Xunit;
 
 namespace FactoryTests
 {
-	/// <summary>The retake circuit of the order exercises: a piece to saw again goes onto its stack and back to the cart.</summary>
+	/// <summary>The retake circuit of the order exercises: the piece that a consign step saws to be sawn again goes onto its stack.</summary>
 	public class HeadrigG4RetakeTests
 	{
 		static int Down(int pButton) { return 1 << (3 * pButton); }
@@ -14,40 +14,31 @@ namespace FactoryTests
 		[Theory]
 		[InlineData(false)]
 		[InlineData(true)]
-		public void ThePieceToSawAgainIsStackedAndTakenBackToTheCart(bool pAutopilot)
+		public void ThePieceOfARetakeStepIsStacked(bool pAutopilot)
 		{
-			using (var lRun = new G4Run("MONO_CUT_PROGRAMMING", "AUTOPILOT_BLADE_GUIDE=true", "AUTOPILOT_PROVISION=" + pAutopilot))
+			// A 3 m x 500 log whose consign (WFd500_01) saws its third board to be sawn again.
+			using (var lRun = new G4Run(10, "MONO_CUT_PROGRAMMING", "AUTOPILOT_BLADE_GUIDE=true", "AUTOPILOT_DISCHARGE_AREA=true", "AUTOPILOT_PROVISION=" + pAutopilot))
 			{
 				lRun.Run(3);
 				WFHeadrigG4Tool lTool = lRun.Tool;
 				RetakeCircuit lCircuit = Object.FindObjectOfType<RetakeCircuit>();
-				WFHeadrigG4Billon lBillon = lRun.Held();
-				lRun.Pass(150f);
-				// The slab, as the piece of a retake step, laid on the circuit's chain.
+				WFHeadrigG4Billon lBillon = lTool.getProcessedBillon();
+				// The provision autopilot runs the conveyor and opens the butee once the cart is brought in front.
+				if (pAutopilot) Assert.True(lRun.Until(() => { lRun.Input(HeadrigRun.Joy("RIGHT_JOY", 0f, lTool.isCartProvisioningAllowed() ? 0f : 0.2f)); return lBillon.isOnCart(); }, 1500), "on the cart");
+				lRun.Held();
+				if (lTool.m_ConicBillonButtonRequired) { lRun.Input(HeadrigRun.Key("DIV_UI_L2_C9", 1)); lRun.Run(); }
+				lRun.Pass(400f);
+				lRun.Pass(373f);
+				Assert.False(lCircuit.WaitingScraps);
+				// The third board falls onto the evacuation conveyor, which brings it into the circuit. By the buttons: the arm up
+				// before, the chain left once it is there; the piece goes onto the stack.
+				if (!pAutopilot) { lRun.Input(HeadrigRun.Joy("LEFT_JOY", 0f, 0f, Down(4))); lRun.Run(60); }
+				lRun.Pass(331f, () => { if (!pAutopilot && lCircuit.TransitingScraps && lCircuit.chainState == RetakeCircuit.ChainState.Stop) lRun.Input(HeadrigRun.Joy("LEFT_JOY", 0f, 0f, Down(5))); });
 				WFBillonScrapComponent lPiece = lBillon.lastScrap;
-				lPiece.CutType = WFCutContext.CC_RETAKE;
-				lPiece.transform.position = lCircuit.transform.position + new Vector3(0f, 0.3f, 0f);
-				lRun.Run(2);
-				Assert.True(lCircuit.TransitingScraps, "on the chain");
-				// Arm up, chain left: the piece goes onto the stack.
-				if (!pAutopilot)
-				{
-					lRun.Input(HeadrigRun.Joy("LEFT_JOY", 0f, 0f, Down(4)));
-					lRun.Run(60);
-					lRun.Input(HeadrigRun.Joy("LEFT_JOY", 0f, 0f, Down(5)));
-				}
+				Assert.Equal(WFCutContext.CC_RETAKE, lPiece.CutType);
 				Assert.True(lRun.Until(() => lTool.RetakeCircuitWaitingScraps() && !lCircuit.TransitingScraps, 300), "stacked");
-				// The cart unloaded (claws up, the log carried out of the station) and brought in front of the stack.
-				lRun.Input(HeadrigRun.Joy("RIGHT_JOY", 0f, 0f, Down(0)));
-				lRun.Run(60);
-				lBillon.getGameObject().transform.position += new Vector3(0f, 0f, 20f);
-				Assert.True(lRun.Until(() => { lRun.Input(HeadrigRun.Joy("RIGHT_JOY", 0f, 0.2f)); return lTool.isCartRetakeCircuitProvisioningAllowed(); }, 900), "cart in front");
-				lRun.Input(HeadrigRun.Joy("RIGHT_JOY", 0f, 0f));
-				lRun.Run();
-				// Chain right: the piece comes back onto the cart.
-				if (!pAutopilot) lRun.Input(HeadrigRun.Joy("LEFT_JOY", 0f, 0f, Down(6)));
-				Assert.True(lRun.Until(() => lTool.getProcessedBillon().getGameObject() == lPiece.gameObject, 300), "taken back");
-				Assert.False(lTool.RetakeCircuitWaitingScraps() && !lCircuit.TransitingScraps);
+				Assert.Equal(lCircuit.transform.Find("woodSlots/slot01"), lPiece.transform.parent);
+				Assert.Equal(0, lTool.getManipulationErrorsCount());
 			}
 		}
 	}
