@@ -57,9 +57,10 @@ namespace FactoryTests
 						lRun.Run();
 						Assert.False(lTool.m_ConicBillonButtonRequired);
 					}
-					// The log carried out of the station, as the evacuation conveyor's end does: the next one comes.
-					lBillon.getGameObject().transform.position += new Vector3(0f, 0f, 20f);
-					lResult = lRun.Run(3);
+					// The log brought onto the cart and pushed off onto the evacuation conveyor, which carries it out: the next one comes.
+					lRun.OnCart();
+					lRun.Discharge(lBillon);
+					for (int i = 0; i < 600 && lResult == MbExerciseUpdateResult.EXERCISE_RUNNING && lBillon == lTool.getProcessedBillon(); i++) lResult = lRun.Run();
 					Assert.True(lResult != MbExerciseUpdateResult.EXERCISE_RUNNING || lBillon != lTool.getProcessedBillon());
 				}
 				Assert.Equal(MbExerciseUpdateResult.EXERCISE_ENDED, lResult);
