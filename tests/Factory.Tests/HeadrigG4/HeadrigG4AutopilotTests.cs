@@ -9,11 +9,14 @@ namespace FactoryTests
 	/// <summary>The HeadrigG4's autopilots, as the exercise's simulation variables turn them on.</summary>
 	public class HeadrigG4AutopilotTests
 	{
-		[Fact]
-		public void TheAutopilotsBringTurnHoldSawAndDischargeTheLogToTheEnd()
+		/// <summary>A humpback 5 m x 600 log (its consign drawn: 19 cuts, quarter and half turns), a standard 5 m x 300 one (consign d300_02: 6 cuts, a half turn).</summary>
+		[Theory]
+		[InlineData("BILLON_STD_QUANTITY=0", "BILLON_HUMPBACK_QUANTITY=1", "CONSIGN_FILTER=", 19)]
+		[InlineData("BILLON_STD_QUANTITY=1", "BILLON_HUMPBACK_QUANTITY=0", "CONSIGN_FILTER=d300_02", 6)]
+		public void TheAutopilotsBringTurnHoldSawAndDischargeTheLogToTheEnd(string pStd, string pHumpback, string pConsign, int pCuts)
 		{
 			using (var lRun = new G4Run("MONO_CUT_RELEVANCE", "AUTOPILOT_PROVISION=true", "AUTOPILOT_CLAWS=true", "AUTOPILOT_DISCHARGE_AREA=true", "AUTOPILOT_CART_MOVE=true", "AUTOPILOT_BLADE_GUIDE=true",
-				"BILLON_STD_QUANTITY=0", "BILLON_TRAP_QUANTITY=0", "BILLON_CONIC_QUANTITY=0", "BILLON_HUMPBACK_QUANTITY=1"))
+				pStd, "BILLON_TRAP_QUANTITY=0", "BILLON_CONIC_QUANTITY=0", pHumpback, pConsign))
 			{
 				lRun.Run(3);
 				WFHeadrigG4Tool lTool = lRun.Tool;
@@ -21,7 +24,7 @@ namespace FactoryTests
 				// The log falls onto the provision conveyor, which starts half a second (of the clock) later and brings it to the butee.
 				Assert.True(lRun.Until(() => lTool.ProvisionConveyor.Animation.getSpeed() > 0f, 600), "provision conveyor");
 				Assert.True(lRun.Until(() => lBillon.isOnProvisionConveyorButee(), 900), "butee");
-				// The butee opens once the cart is in front: the log falls onto the cart, against the caissons, and is held.
+				// The butee opens once the cart is in front: the log falls onto the cart in front of the caissons, which come to it, and is held.
 				Assert.True(lRun.Until(() => lBillon.isOnCart(), 600), "on the cart");
 				Assert.True(lRun.Until(() => lBillon.isLocked(), 300), "claws");
 				Assert.True(WFConstants.Is360DegOrientationErrorWithinTolerances(lTool.getBillonOrientationError()), "turned to the consign");
@@ -29,7 +32,7 @@ namespace FactoryTests
 				MbExerciseUpdateResult lResult = MbExerciseUpdateResult.EXERCISE_RUNNING;
 				for (int i = 0; i < 16000 && lResult == MbExerciseUpdateResult.EXERCISE_RUNNING; i++) lResult = lRun.Run();
 				Assert.Equal(MbExerciseUpdateResult.EXERCISE_ENDED, lResult);
-				Assert.Equal(19, lBillon.getCutQuantity());
+				Assert.Equal(pCuts, lBillon.getCutQuantity());
 				Assert.True(NetworkLinkTests.WaitFor(() => { lRun.Collect(); return lRun.Final != null; }));
 				Assert.Equal(MbScoreStatus.SUCCEED, lRun.Final.Status);
 				Assert.Equal(0, lTool.getManipulationErrorsCount());
