@@ -99,7 +99,7 @@ namespace FactoryTests
 		/// <summary>One pass of the held log: the caissons forward until the blade is pRefMM from the bornes, the cart through the blade (pOnTheWay after each frame), shifted, and back.</summary>
 		public void Pass(float pRefMM, Action pOnTheWay = null)
 		{
-			for (int i = 0; i < 900 && Tool.getRefDistanceMM() > pRefMM; i++) { Input(HeadrigRun.Joy("RIGHT_JOY", 0.2f, 0f)); Run(); }
+			for (int i = 0; i < 300 && Tool.getRefDistanceMM() > pRefMM; i++) { Input(HeadrigRun.Joy("RIGHT_JOY", 0.2f, 0f)); Run(); }
 			Input(HeadrigRun.Joy("RIGHT_JOY", 0f, 0f));
 			Run();
 			for (int i = 0; i < 900 && !Tool.CartElement.isAtEndPosition(); i++) { Input(HeadrigRun.Joy("RIGHT_JOY", 0f, 1f)); Run(); pOnTheWay?.Invoke(); }
@@ -111,10 +111,9 @@ namespace FactoryTests
 			Run();
 		}
 
-		/// <summary>The log let go by the claws and pushed off the cart by the caissons onto the evacuation conveyor, which carries it out; the caissons back.</summary>
+		/// <summary>The log on the cart pushed off by the caissons onto the evacuation conveyor, which carries it out; the caissons back.</summary>
 		public void Discharge(WFHeadrigG4Billon pBillon)
 		{
-			if (pBillon.isLocked()) { Input(HeadrigRun.Joy("RIGHT_JOY", 0f, 0f, 1)); Run(60); }
 			Assert.True(Until(() => !pBillon.isOnCart(), HeadrigRun.Joy("RIGHT_JOY", 1f, 0f), 600), "pushed off");
 			Assert.True(Until(() => Tool.CartElement.BorneElementSet.BorneElement1.Caisson.Animation.isAtStartPosition(), HeadrigRun.Joy("RIGHT_JOY", -1f, 0f), 600), "caissons back");
 			Input(HeadrigRun.Joy("RIGHT_JOY", 0f, 0f));
