@@ -69,5 +69,98 @@ namespace FactoryTests
 				Assert.Equal(0, lTool.getManipulationErrorsCount());
 			}
 		}
+
+		// Bit of a button's "down" state in an input cache (3 bits a button: down, hold, up).
+		static int Down(int pButton) { return 1 << (3 * pButton); }
+
+		[Fact]
+		public void TheOperatorTakesALogOfThreeMetresByTheBindingsThroughItsConsignToTheEnd()
+		{
+			// Seed 4 draws a standard 3 m x 300 log; its consign d300_02: 3 cuts, a half turn, 3 cuts, its discharge.
+			using (var lRun = new G4Run(4, "MONO_CUT_RELEVANCE", "BILLON_STD_QUANTITY=1", "BILLON_TRAP_QUANTITY=0", "BILLON_CONIC_QUANTITY=0", "BILLON_HUMPBACK_QUANTITY=0", "CONSIGN_FILTER=d300_02"))
+			{
+				lRun.Run(3);
+				WFHeadrigG4Tool lTool = lRun.Tool;
+				WFHeadrigG4ConsignsManager lConsign = lTool.getConsignManager();
+				// The blade guide up to its top (right joystick, third button), the log brought onto the cart and held.
+				Assert.True(lRun.Until(() => lTool.BladeGuideElement.getCurrentWorldPosition().y >= 1.19f, HeadrigRun.Joy("RIGHT_JOY", 0f, 0f, Down(2)), 600), "blade guide");
+				lRun.Input(HeadrigRun.Joy("RIGHT_JOY", 0f, 0f));
+				WFHeadrigG4Billon lBillon = lRun.Held();
+				Assert.Equal(3000f, lBillon.getLengthMM());
+				for (int lSteps = 0; lSteps < 12 && !lConsign.getActiveStep().isEvacuation(); lSteps++)
+				{
+					WFHeadrigG4ConsignStep lStep = lConsign.getActiveStep();
+					if (lStep.isRotationOnly() && !Factory.WFConstants.Is360DegOrientationErrorWithinTolerances(lTool.getBillonOrientationError()))
+					{
+						Turn(lRun, lBillon);
+						continue;
+					}
+					// A turn is done once the next cut begins: that cut's size.
+					if (lStep.isRotationOnly()) lStep = lConsign.getActiveRemainingSteps().ToArray()[1];
+					Place(lRun, lBillon, lStep.getCutSize() > 0f ? lStep.getCutSize() : lBillon.getAutopilotDosseCutSize().CutSizeMM);
+					Zone(lRun, lStep);
+					lRun.Pass(float.MaxValue);
+				}
+				Assert.Equal(6, lBillon.getCutQuantity());
+				Zone(lRun, lConsign.getActiveStep());
+				// The claws open and the caissons push the last board off onto the evacuation conveyor, which carries it out.
+				Open(lRun, lBillon);
+				lRun.Discharge(lBillon);
+				MbExerciseUpdateResult lResult = MbExerciseUpdateResult.EXERCISE_RUNNING;
+				for (int i = 0; i < 1200 && lResult == MbExerciseUpdateResult.EXERCISE_RUNNING; i++) lResult = lRun.Run();
+				Assert.Equal(MbExerciseUpdateResult.EXERCISE_ENDED, lResult);
+				Assert.True(NetworkLinkTests.WaitFor(() => { lRun.Collect(); return lRun.Final != null; }));
+				Assert.Equal(MbScoreStatus.SUCCEED, lRun.Final.Status);
+				Assert.Equal(0, lTool.getManipulationErrorsCount());
+			}
+		}
+
+		/// <summary>The held log placed for a board of pSizeMM: the caissons, which carry it, forward or back (right joystick), slower near the mark.</summary>
+		static void Place(G4Run pRun, WFHeadrigG4Billon pBillon, float pSizeMM)
+		{
+			float lTravel = pRun.Tool.CartElement.BorneElementSet.getFirstActiveBorne().Caisson.AnimationDistance * Factory.WFConstants.C_MM_TO_UNITY;
+			Assert.True(pRun.Until(() => System.Math.Abs(pBillon.getCutPositionError(pSizeMM, pRun.Tool.getRefDistanceMM())) <= Factory.WFConstants.C_GLOBAL_POSITION_TOLERANCE, 600, () =>
+			{
+				float lError = pBillon.getCutPositionError(pSizeMM, pRun.Tool.getRefDistanceMM());
+				return HeadrigRun.Joy("RIGHT_JOY", System.Math.Sign(lError) * System.Math.Min(0.4f, System.Math.Abs(lError) / lTravel), 0f);
+			}), "placed for " + pSizeMM);
+			pRun.Input(HeadrigRun.Joy("RIGHT_JOY", 0f, 0f));
+			pRun.Run();
+		}
+
+		/// <summary>The discharge zone of the step's piece chosen on the keypad's fourth layer: dosse 4, secondary 3, main 2, finished 1.</summary>
+		static void Zone(G4Run pRun, WFHeadrigG4ConsignStep pStep)
+		{
+			int lZone = System.Array.IndexOf(new[] { WFCutContext.CC_FINISHED, WFCutContext.CC_MAIN, WFCutContext.CC_SECONDARY, WFCutContext.CC_DOSSE }, pStep.getCutType());
+			pRun.Input(HeadrigRun.Key("DIV_UI_L4_C" + (5 + lZone), 3));
+			pRun.Run();
+		}
+
+		/// <summary>The claws opened (right joystick, first button) once the cart stands still.</summary>
+		static void Open(G4Run pRun, WFHeadrigG4Billon pBillon)
+		{
+			Assert.True(pRun.Until(() => pRun.Tool.CartElement.getAnimationSpeed() == 0f, HeadrigRun.Joy("RIGHT_JOY", 0f, 0f), 300), "cart still");
+			pRun.Input(HeadrigRun.Joy("RIGHT_JOY", 0f, 0f, Down(0)));
+			pRun.Run(60);
+			Assert.False(pBillon.isLocked(), "claws open");
+		}
+
+		/// <summary>A turn: the caissons back with the log, the claws open, the turning gear up (left joystick, first button), the log turned by the left stick, the gear down, the log held again.</summary>
+		static void Turn(G4Run pRun, WFHeadrigG4Billon pBillon)
+		{
+			WFHeadrigG4Tool lTool = pRun.Tool;
+			// Their first move ends the shift, whose bounds their start stood for.
+			pRun.Input(HeadrigRun.Joy("RIGHT_JOY", -0.4f, 0f));
+			pRun.Run();
+			Assert.True(pRun.Until(() => lTool.CartElement.BorneElementSet.getFirstActiveBorne().Caisson.Animation.isAtStartPosition(), HeadrigRun.Joy("RIGHT_JOY", -0.4f, 0f), 600), "caissons back");
+			Open(pRun, pBillon);
+			pRun.Input(HeadrigRun.Joy("LEFT_JOY", 0f, 0f, Down(0)));
+			Assert.True(pRun.Until(() => !lTool.isRotateMecaDown() && lTool.RotateMeca.Animation.isAtEndPosition(), 300), "gear up");
+			Assert.True(pRun.Until(() => Factory.WFConstants.Is360DegOrientationErrorWithinTolerances(lTool.getBillonOrientationError()), 1200,
+				() => HeadrigRun.Joy("LEFT_JOY", lTool.getBillonOrientationError() <= 180f ? -1f : 1f, 0f)), "turned");
+			pRun.Input(HeadrigRun.Joy("LEFT_JOY", 0f, 0f, Down(0)));
+			Assert.True(pRun.Until(() => lTool.areAllRotateMecaDown(), 300), "gear down");
+			pRun.Held();
+		}
 	}
 }
