@@ -7,6 +7,7 @@
 //                        "curves": [ { "path": "door", "property": "localPosition.x", "keys": [[0,0],[1,2]] } ] } ] },
 //                     { "type": "Some.Project.Component", "fields": { "m_Speed": 2, "m_Target": "@door" } } ],
 //     "children": [ { "name": "door" } ] }
+// A curve's key is [time, value] (flat tangents, as Unity's Keyframe(time, value)) or [time, value, in, out].
 // A component type is found by its full or short name in the loaded assemblies; a field value
 // "@path" names an object of the prefab by its path from the root (its component of the field's type).
 using System;
@@ -62,7 +63,8 @@ namespace UnityEngine
                     if (lClipDescription.TryGetValue("length", out var len)) lClip.length = Convert.ToSingle(len, CultureInfo.InvariantCulture);
                     foreach (Dictionary<string, object> lCurve in List(lClipDescription, "curves"))
                         lClip.SetCurve(Text(lCurve, "path", ""), typeof(Transform), Text(lCurve, "property", ""),
-                            new AnimationCurve(List(lCurve, "keys").Cast<object[]>().Select(k => new Keyframe(Convert.ToSingle(k[0], CultureInfo.InvariantCulture), Convert.ToSingle(k[1], CultureInfo.InvariantCulture))).ToArray()));
+                            new AnimationCurve(List(lCurve, "keys").Cast<object[]>().Select(k => k.Select(x => Convert.ToSingle(x, CultureInfo.InvariantCulture)).ToArray())
+                                .Select(k => k.Length > 3 ? new Keyframe(k[0], k[1], k[2], k[3]) : new Keyframe(k[0], k[1])).ToArray()));
                     lAnimation.AddClip(lClip, lClip.name);
                 }
             if (pDescription.TryGetValue("fields", out var lFieldValues))

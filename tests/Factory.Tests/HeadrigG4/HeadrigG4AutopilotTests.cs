@@ -27,6 +27,8 @@ namespace FactoryTests
 				// The butee opens once the cart is in front: the log falls onto the cart in front of the caissons, which come to it, and is held.
 				Assert.True(lRun.Until(() => lBillon.isOnCart(), 600), "on the cart");
 				Assert.True(lRun.Until(() => lBillon.isLocked(), 300), "claws");
+				// The blade guide comes down to its height over the log (at least 1 cm above it).
+				Assert.True(lRun.Until(() => lTool.isBladeGuideAtRightPosition(), 300), "blade guide");
 				Assert.True(WFConstants.Is360DegOrientationErrorWithinTolerances(lTool.getBillonOrientationError()), "turned to the consign");
 				// Its consign: the cuts of each face, its turns, then the last board pushed off onto the evacuation conveyor.
 				MbExerciseUpdateResult lResult = MbExerciseUpdateResult.EXERCISE_RUNNING;
