@@ -20,6 +20,9 @@ namespace FactoryTests
 
 		public G4Run(string pExerciseTag, params string[] pVariables) : this(1, pExerciseTag, pVariables) { }
 
+		/// <summary>Bit of a button's "down" state in an input cache (3 bits a button: down, hold, up).</summary>
+		public static int Down(int pButton) { return 1 << (3 * pButton); }
+
 		/// <summary>The logs, their order and turn are drawn at random: the same draws for the same seed.</summary>
 		public G4Run(int pSeed, string pExerciseTag, params string[] pVariables)
 		{
@@ -70,7 +73,7 @@ namespace FactoryTests
 		/// <summary>The butee opened or closed: the left joystick's fourth button, pressed and let go.</summary>
 		void Butee()
 		{
-			Input(HeadrigRun.Joy("LEFT_JOY", 0f, 0f, 1 << 9));
+			Input(HeadrigRun.Joy("LEFT_JOY", 0f, 0f, Down(3)));
 			Run();
 			Input(HeadrigRun.Joy("LEFT_JOY", 0f, 0f));
 		}
@@ -90,7 +93,7 @@ namespace FactoryTests
 		public WFHeadrigG4Billon Held()
 		{
 			WFHeadrigG4Billon lBillon = Tool.getProcessedBillon().isOnCart() ? AgainstCaissons(Tool.getProcessedBillon()) : OnCart();
-			Input(HeadrigRun.Joy("RIGHT_JOY", 0f, 0f, 1));
+			Input(HeadrigRun.Joy("RIGHT_JOY", 0f, 0f, Down(0)));
 			Run(60);
 			Assert.True(lBillon.isLocked(), "claws");
 			return lBillon;

@@ -7,8 +7,7 @@ namespace FactoryTests
 	/// <summary>What the operator does at the HeadrigG4 desk, as the GUI's input caches bring it, through the station's bindings.</summary>
 	public class HeadrigG4ControlTests
 	{
-		// Bit of a button's "down" and "up" states in an input cache (3 bits a button: down, hold, up).
-		static int Down(int pButton) { return 1 << (3 * pButton); }
+		// Bit of a button's "up" state in an input cache (3 bits a button: down, hold, up; G4Run.Down).
 		static int Up(int pButton) { return 4 << (3 * pButton); }
 
 		[Fact]
@@ -22,7 +21,7 @@ namespace FactoryTests
 				Assert.True(lBillon.isOnCart());
 				lRun.SetBornes(lBillon);
 
-				lRun.Input(HeadrigRun.Joy("RIGHT_JOY", 0f, 0f, Down(0)));
+				lRun.Input(HeadrigRun.Joy("RIGHT_JOY", 0f, 0f, G4Run.Down(0)));
 				lRun.Run(60);
 				Assert.True(lBillon.isLocked(), "claws");
 
@@ -38,7 +37,7 @@ namespace FactoryTests
 
 				// Turning left fans the caissons out from the first; the button let go stops them.
 				WFBorneElementSet lSet = lTool.CartElement.BorneElementSet;
-				lRun.Input(HeadrigRun.Joy("LEFT_JOY", 0f, 0f, Down(1)));
+				lRun.Input(HeadrigRun.Joy("LEFT_JOY", 0f, 0f, G4Run.Down(1)));
 				lRun.Run(20);
 				lRun.Input(HeadrigRun.Joy("LEFT_JOY", 0f, 0f, Up(1)));
 				lRun.Run();
@@ -46,12 +45,12 @@ namespace FactoryTests
 				Assert.True(lFirst > lSet.BorneElement2.Caisson.Animation.getPosition() && lFirst > 0f, "left");
 				lRun.Run(5);
 				Assert.Equal(lFirst, lSet.BorneElement1.Caisson.Animation.getPosition());
-				lRun.Input(HeadrigRun.Joy("LEFT_JOY", 0f, 0f, Down(2)));
+				lRun.Input(HeadrigRun.Joy("LEFT_JOY", 0f, 0f, G4Run.Down(2)));
 				lRun.Run(40);
 				Assert.True(lSet.BorneElement4.Caisson.Animation.getPosition() > lSet.BorneElement1.Caisson.Animation.getPosition(), "right");
 
 				float lGuide = lTool.BladeGuideElement.getCurrentWorldPosition().y;
-				lRun.Input(HeadrigRun.Joy("RIGHT_JOY", 0f, 0f, Down(2)));
+				lRun.Input(HeadrigRun.Joy("RIGHT_JOY", 0f, 0f, G4Run.Down(2)));
 				lRun.Run(20);
 				Assert.True(lTool.BladeGuideElement.getCurrentWorldPosition().y > lGuide, "blade guide");
 				Assert.Equal(0, lTool.getManipulationErrorsCount());

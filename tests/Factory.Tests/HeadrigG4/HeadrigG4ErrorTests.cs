@@ -9,7 +9,6 @@ namespace FactoryTests
 	/// <summary>Actions that the HeadrigG4 refuses: counted and sent, or ending the run when they block.</summary>
 	public class HeadrigG4ErrorTests
 	{
-		static int Down(int pButton) { return 1 << (3 * pButton); }
 
 		[Fact]
 		public void ClawsClosingOnNothingAreRefusedCountedAndSent()
@@ -17,7 +16,7 @@ namespace FactoryTests
 			using (var lRun = new G4Run("MONO_CUT_COORDINATION"))
 			{
 				lRun.Run(3);
-				lRun.Input(HeadrigRun.Joy("RIGHT_JOY", 0f, 0f, Down(0)));
+				lRun.Input(HeadrigRun.Joy("RIGHT_JOY", 0f, 0f, G4Run.Down(0)));
 				lRun.Run(2);
 				Assert.Equal(0f, lRun.Tool.CartElement.BorneElementSet.ClawElement1.Claw.Animation.getPosition());
 				Assert.Equal(1, lRun.Tool.getManipulationErrorsCount());
@@ -34,7 +33,7 @@ namespace FactoryTests
 				lRun.Run(3);
 				WFHeadrigG4Billon lBillon = lRun.OnCart();
 				lRun.SetBornes(lBillon);
-				lRun.Input(HeadrigRun.Joy("RIGHT_JOY", 0f, 0f, Down(0)));
+				lRun.Input(HeadrigRun.Joy("RIGHT_JOY", 0f, 0f, G4Run.Down(0)));
 				lRun.Run(60);
 				Assert.True(lBillon.isLocked());
 				// The caissons bring the log across the blade's line, the cart takes it into the blade.

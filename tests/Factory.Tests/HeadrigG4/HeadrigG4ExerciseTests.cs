@@ -70,9 +70,6 @@ namespace FactoryTests
 			}
 		}
 
-		// Bit of a button's "down" state in an input cache (3 bits a button: down, hold, up).
-		static int Down(int pButton) { return 1 << (3 * pButton); }
-
 		[Fact]
 		public void TheOperatorTakesALogOfThreeMetresByTheBindingsThroughItsConsignToTheEnd()
 		{
@@ -83,7 +80,7 @@ namespace FactoryTests
 				WFHeadrigG4Tool lTool = lRun.Tool;
 				WFHeadrigG4ConsignsManager lConsign = lTool.getConsignManager();
 				// The blade guide up to its top (right joystick, third button), the log brought onto the cart and held.
-				Assert.True(lRun.Until(() => lTool.BladeGuideElement.getCurrentWorldPosition().y >= 1.19f, HeadrigRun.Joy("RIGHT_JOY", 0f, 0f, Down(2)), 600), "blade guide");
+				Assert.True(lRun.Until(() => lTool.BladeGuideElement.getCurrentWorldPosition().y >= 1.19f, HeadrigRun.Joy("RIGHT_JOY", 0f, 0f, G4Run.Down(2)), 600), "blade guide");
 				lRun.Input(HeadrigRun.Joy("RIGHT_JOY", 0f, 0f));
 				WFHeadrigG4Billon lBillon = lRun.Held();
 				Assert.Equal(3000f, lBillon.getLengthMM());
@@ -140,7 +137,7 @@ namespace FactoryTests
 		static void Open(G4Run pRun, WFHeadrigG4Billon pBillon)
 		{
 			Assert.True(pRun.Until(() => pRun.Tool.CartElement.getAnimationSpeed() == 0f, HeadrigRun.Joy("RIGHT_JOY", 0f, 0f), 300), "cart still");
-			pRun.Input(HeadrigRun.Joy("RIGHT_JOY", 0f, 0f, Down(0)));
+			pRun.Input(HeadrigRun.Joy("RIGHT_JOY", 0f, 0f, G4Run.Down(0)));
 			pRun.Run(60);
 			Assert.False(pBillon.isLocked(), "claws open");
 		}
@@ -154,11 +151,11 @@ namespace FactoryTests
 			pRun.Run();
 			Assert.True(pRun.Until(() => lTool.CartElement.BorneElementSet.getFirstActiveBorne().Caisson.Animation.isAtStartPosition(), HeadrigRun.Joy("RIGHT_JOY", -0.4f, 0f), 600), "caissons back");
 			Open(pRun, pBillon);
-			pRun.Input(HeadrigRun.Joy("LEFT_JOY", 0f, 0f, Down(0)));
+			pRun.Input(HeadrigRun.Joy("LEFT_JOY", 0f, 0f, G4Run.Down(0)));
 			Assert.True(pRun.Until(() => !lTool.isRotateMecaDown() && lTool.RotateMeca.Animation.isAtEndPosition(), 300), "gear up");
 			Assert.True(pRun.Until(() => Factory.WFConstants.Is360DegOrientationErrorWithinTolerances(lTool.getBillonOrientationError()), 1200,
 				() => HeadrigRun.Joy("LEFT_JOY", lTool.getBillonOrientationError() <= 180f ? -1f : 1f, 0f)), "turned");
-			pRun.Input(HeadrigRun.Joy("LEFT_JOY", 0f, 0f, Down(0)));
+			pRun.Input(HeadrigRun.Joy("LEFT_JOY", 0f, 0f, G4Run.Down(0)));
 			Assert.True(pRun.Until(() => lTool.areAllRotateMecaDown(), 300), "gear down");
 			pRun.Held();
 		}
