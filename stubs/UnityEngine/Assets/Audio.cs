@@ -33,9 +33,7 @@ namespace UnityEngine
         public void PlayDelayed(float pDelay) { Play(); }
         public void Stop() { mStartTime = -1f; }
         public void Pause() { mStartTime = -1f; }
-        public void PlayOneShot(AudioClip pClip) { LastOneShot = pClip; }
-        /// <summary>What PlayOneShot played last (for the host and the tests).</summary>
-        public AudioClip LastOneShot { get; private set; }
+        public void PlayOneShot(AudioClip pClip) { }
     }
 
     public partial class AudioListener : Behaviour

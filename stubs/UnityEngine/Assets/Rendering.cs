@@ -156,7 +156,6 @@ namespace UnityEngine
     {
         public RenderTexture(int pWidth, int pHeight, int pDepth) { width = pWidth; height = pHeight; }
         public static RenderTexture active { get; set; }
-        public bool Create() { return true; }
     }
 
     public enum LightType { Spot, Directional, Point, Area }

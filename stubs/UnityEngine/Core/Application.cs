@@ -11,8 +11,6 @@ namespace UnityEngine
         public delegate void LogCallback(string condition, string stackTrace, LogType type);
         public static event LogCallback logMessageReceived;
         public static event LogCallback logMessageReceivedThreaded;
-        public static event Action quitting;
-        public static event Func<bool> wantsToQuit;
 
         private static string sDataPath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Assets");
         private static string sPersistentDataPath = Path.Combine(Path.GetTempPath(), "FactoryPersistent");
@@ -34,11 +32,9 @@ namespace UnityEngine
         public static void Quit() { Quit(0); }
         public static void Quit(int pExitCode)
         {
-            if (wantsToQuit != null) foreach (Func<bool> f in wantsToQuit.GetInvocationList()) if (!f()) return;
             Engine.QuitRequested = true;
         }
 
-        internal static void RaiseQuitting() { quitting?.Invoke(); }
         internal static void RaiseLog(string pText, string pStack, LogType pType)
         {
             logMessageReceivedThreaded?.Invoke(pText, pStack, pType);

@@ -11,7 +11,6 @@ namespace UnityEngine.Events
 
     public abstract partial class UnityEventBase
     {
-        public virtual int GetPersistentEventCount() { return 0; }
     }
 
     [System.Serializable]

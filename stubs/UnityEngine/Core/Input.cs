@@ -19,7 +19,6 @@ namespace UnityEngine
         private static readonly Dictionary<string, float> sAxes = new Dictionary<string, float>();
         public static Vector3 mousePosition { get; set; }
         public static Touch[] touches { get; set; } = new Touch[0];
-        public static string inputString { get; private set; } = "";
 
         /// <summary>Host hook: a key goes down (held until released) or up.</summary>
         public static void SetKey(KeyCode pKey, bool pDown)
@@ -34,7 +33,7 @@ namespace UnityEngine
 
         internal static void NewFrame()
         {
-            sDown.Clear(); sUp.Clear(); inputString = "";
+            sDown.Clear(); sUp.Clear();
             foreach (var k in sReleaseNext) if (sHeld.Remove(k)) sUp.Add(k);
             sReleaseNext.Clear();
         }
@@ -53,7 +52,6 @@ namespace UnityEngine
                 case "axis": if (p.Length < 3) return false; SetAxis(p[1], float.Parse(p[2], CultureInfo.InvariantCulture)); return true;
                 case "mouse": if (p.Length < 3) return false; mousePosition = new Vector3(float.Parse(p[1], CultureInfo.InvariantCulture), float.Parse(p[2], CultureInfo.InvariantCulture)); return true;
                 case "mousebutton": if (p.Length < 3) return false; SetKey(KeyCode.Mouse0 + int.Parse(p[1]), p[2] == "down"); return true;
-                case "text": inputString = pLine.Trim().Substring(5); return true;
                 default: return false;
             }
         }

@@ -28,14 +28,6 @@ namespace UnityEngine.SceneManagement
 
     public static partial class SceneManager
     {
-        public static event Action<Scene, LoadSceneMode> sceneLoaded;
-        public static event Action<Scene> sceneUnloaded;
-        public static event Action<Scene, Scene> activeSceneChanged;
-
-        internal static void RaiseLoaded(Scene pScene, LoadSceneMode pMode) { sceneLoaded?.Invoke(pScene, pMode); }
-        internal static void RaiseUnloaded(Scene pScene) { sceneUnloaded?.Invoke(pScene); }
-        internal static void ResetEvents() { sceneLoaded = null; sceneUnloaded = null; activeSceneChanged = null; }
-
         private static List<Engine.SceneData> Loaded { get { return Engine.sScenes.Where(s => s.loaded && s != Engine.sDontDestroyScene).ToList(); } }
         public static int sceneCount { get { return Loaded.Count; } }
         public static Scene GetSceneAt(int pIndex) { return new Scene(Loaded[pIndex].handle); }
@@ -44,9 +36,7 @@ namespace UnityEngine.SceneManagement
         {
             var lData = Engine.sScenes.FirstOrDefault(s => s.handle == pScene.handle && s.loaded);
             if (lData == null) return false;
-            var lOld = GetActiveScene();
             Engine.sActiveScene = lData;
-            activeSceneChanged?.Invoke(lOld, pScene);
             return true;
         }
         public static Scene GetSceneByName(string pName) { var d = Loaded.FirstOrDefault(s => s.name == pName); return d == null ? default(Scene) : new Scene(d.handle); }

@@ -4,20 +4,16 @@ namespace UnityEngine
     public static partial class Time
     {
         public static float time { get; private set; }
-        public static float unscaledTime { get; private set; }
         public static float deltaTime { get; private set; }
-        public static float unscaledDeltaTime { get; private set; }
         public static float timeScale { get; set; } = 1f;
         public static int frameCount { get; private set; }
 
         internal static void NewFrame(float pDelta)
         {
             frameCount++;
-            unscaledDeltaTime = pDelta;
             deltaTime = pDelta * timeScale;
             time += deltaTime;
-            unscaledTime += pDelta;
         }
-        internal static void Reset() { time = unscaledTime = deltaTime = unscaledDeltaTime = 0f; frameCount = 0; timeScale = 1f; }
+        internal static void Reset() { time = deltaTime = 0f; frameCount = 0; timeScale = 1f; }
     }
 }

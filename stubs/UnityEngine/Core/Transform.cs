@@ -14,7 +14,6 @@ namespace UnityEngine
         private Quaternion mLocalRotation = Quaternion.identity;
         private Vector3 mLocalScale = Vector3.one;
 
-        public bool hasChanged { get; set; }
         public Transform parent { get { return mParent; } set { SetParent(value, true); } }
         public Transform root { get { var t = this; while (t.mParent != null) t = t.mParent; return t; } }
         public int childCount { get { return mChildren.Count; } }
@@ -53,9 +52,9 @@ namespace UnityEngine
             return lCurrent;
         }
 
-        public Vector3 localPosition { get { return mLocalPosition; } set { mLocalPosition = value; hasChanged = true; } }
-        public Quaternion localRotation { get { return mLocalRotation; } set { mLocalRotation = value; hasChanged = true; } }
-        public Vector3 localScale { get { return mLocalScale; } set { mLocalScale = value; hasChanged = true; } }
+        public Vector3 localPosition { get { return mLocalPosition; } set { mLocalPosition = value; } }
+        public Quaternion localRotation { get { return mLocalRotation; } set { mLocalRotation = value; } }
+        public Vector3 localScale { get { return mLocalScale; } set { mLocalScale = value; } }
         public Vector3 localEulerAngles { get { return mLocalRotation.eulerAngles; } set { localRotation = Quaternion.Euler(value); } }
 
         public Vector3 position
@@ -87,7 +86,6 @@ namespace UnityEngine
         }
         public Vector3 InverseTransformPoint(Vector3 p) { return worldToLocalMatrix.MultiplyPoint3x4(p); }
         public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
-        public Vector3 InverseTransformDirection(Vector3 d) { return Quaternion.Inverse(rotation) * d; }
 
         public void Translate(Vector3 t) { Translate(t, Space.Self); }
         public void Translate(Vector3 t, Space pSpace) { position += pSpace == Space.World ? t : TransformDirection(t); }

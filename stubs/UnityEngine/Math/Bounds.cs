@@ -43,7 +43,6 @@ namespace UnityEngine
             return lo.x <= ohi.x && hi.x >= olo.x && lo.y <= ohi.y && hi.y >= olo.y && lo.z <= ohi.z && hi.z >= olo.z;
         }
         // The point itself when inside, else the nearest point on the box.
-        public Vector3 ClosestPoint(Vector3 point) { return Vector3.Min(Vector3.Max(point, min), max); }
 
         public bool IntersectRay(Ray ray) { float d; return IntersectRay(ray, out d); }
         // Slab test; distance is to the entry point along the ray (negative when the origin is inside).

@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine: the immediate-mode GUI, GUITexture and TextMesh. Nothing is drawn:
-// GUI calls keep what was last drawn, the components hold their state.
+// the components hold their state.
 namespace UnityEngine
 {
     public partial class GUIStyleState { public Color textColor { get; set; } = Color.black; }
@@ -12,9 +12,7 @@ namespace UnityEngine
     {
         public static Color color { get; set; } = Color.white;
         public static int depth { get; set; }
-        /// <summary>The text of the last label drawn (what a person would read on screen).</summary>
-        public static string LastLabel { get; private set; }
-        public static void Label(Rect pPosition, string pText, GUIStyle pStyle) { LastLabel = pText; }
+        public static void Label(Rect pPosition, string pText, GUIStyle pStyle) { }
         public static void DrawTexture(Rect pPosition, Texture pImage) { }
     }
 

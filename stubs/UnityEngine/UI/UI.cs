@@ -22,8 +22,6 @@ namespace UnityEngine.UI
     {
         public virtual Color color { get; set; } = Color.white;
         public virtual Material material { get; set; }
-        public virtual void SetAllDirty() { }
-        public virtual void SetVerticesDirty() { }
     }
     public partial class MaskableGraphic : Graphic { }
 

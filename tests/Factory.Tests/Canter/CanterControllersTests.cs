@@ -61,7 +61,7 @@ namespace FactoryTests
 				Assert.True(lSimu.Until(() => lSimu.Errors().Contains(WFCouldPerformResultCode.CPRC_TOO_MANY_PASS.ToString()), 60));
 
 				// The trainee leaves before the end.
-				lSimu.Send(EX_MSG_LEAVE_BEFORE_END.ID, EX_MSG_LEAVE_BEFORE_END.BuildData());
+				lSimu.Send(EX_MSG_LEAVE_BEFORE_END.ID, null);
 				Assert.True(lSimu.Until(() => lSimu.Score != null));
 				Assert.Equal(MbScoreStatus.FAILURE_ABORTED, lSimu.Score.Status);
 			}

@@ -24,7 +24,7 @@ namespace FactoryTests
 				Assert.True(lRun.Got(EX_MSG_UPDATE_DEVICE_BINDINGS.ID));
 				Assert.True(NetworkLinkTests.WaitFor(() => { lRun.Collect(); return lRun.Streamed > 0; }));
 
-				lRun.Send(EX_MSG_LEAVE_BEFORE_END.ID, EX_MSG_LEAVE_BEFORE_END.BuildData());
+				lRun.Send(EX_MSG_LEAVE_BEFORE_END.ID, null);
 				Assert.Equal(MbExerciseUpdateResult.EXERCISE_ENDED, lRun.Run());
 				Assert.True(NetworkLinkTests.WaitFor(() => { lRun.Collect(); return lRun.Final != null; }));
 				Assert.Equal(MbScoreStatus.FAILURE_ABORTED, lRun.Final.Status);
@@ -171,7 +171,7 @@ namespace FactoryTests
 				lRun.ClampPastTheSawLine();
 				lRun.Input(HeadrigRun.Joy("RIGHT_JOY", 0f, 0.3f));
 				Assert.True(lRun.Until(() => lRun.Billon.getCutQuantity() == 1));
-				lRun.Send(EX_MSG_LEAVE_BEFORE_END.ID, EX_MSG_LEAVE_BEFORE_END.BuildData());
+				lRun.Send(EX_MSG_LEAVE_BEFORE_END.ID, null);
 				lRun.Run();
 				Assert.True(NetworkLinkTests.WaitFor(() => { lRun.Collect(); return lRun.Final != null; }));
 				JSONNode lSensors = JSON.Parse(lRun.Final.toJsonString())["sensors"];

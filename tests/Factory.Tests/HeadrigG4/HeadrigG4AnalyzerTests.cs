@@ -19,7 +19,7 @@ namespace FactoryTests
 
 		static void Leave(G4Run pRun)
 		{
-			pRun.Send(EX_MSG_LEAVE_BEFORE_END.ID, EX_MSG_LEAVE_BEFORE_END.BuildData());
+			pRun.Send(EX_MSG_LEAVE_BEFORE_END.ID, null);
 			pRun.Run();
 			Assert.True(NetworkLinkTests.WaitFor(() => { pRun.Collect(); return pRun.Final != null; }));
 		}

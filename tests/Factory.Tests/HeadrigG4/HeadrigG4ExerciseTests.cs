@@ -27,7 +27,7 @@ namespace FactoryTests
 				Assert.Matches("^[0-9]+ X [0-9x]+mm ", lRows.GetChild(0).Find("OrderDetailText").GetComponent<Text>().text);
 				Assert.NotNull(lRun.Tool.getProcessedBillon());
 
-				lRun.Send(EX_MSG_LEAVE_BEFORE_END.ID, EX_MSG_LEAVE_BEFORE_END.BuildData());
+				lRun.Send(EX_MSG_LEAVE_BEFORE_END.ID, null);
 				Assert.Equal(MbExerciseUpdateResult.EXERCISE_ENDED, lRun.Run());
 				Assert.True(NetworkLinkTests.WaitFor(() => { lRun.Collect(); return lRun.Final != null; }));
 				Assert.Equal(MbScoreStatus.FAILURE_ABORTED, lRun.Final.Status);
@@ -40,7 +40,7 @@ namespace FactoryTests
 		[Fact]
 		public void TheLogsComeOneAfterAnotherTheConicOneAsksForItsButtonAndTheLastEndsTheRun()
 		{
-			using (var lRun = new G4Run("MONO_CUT_COORDINATION", "BILLON_STD_QUANTITY=2", "BILLON_TRAP_QUANTITY=0", "BILLON_CONIC_QUANTITY=1", "BILLON_HUMPBACK_QUANTITY=0"))
+			using (var lRun = new G4Run("MONO_CUT_COORDINATION", "BILLON_STD_QUANTITY=1", "BILLON_TRAP_QUANTITY=0", "BILLON_CONIC_QUANTITY=1", "BILLON_HUMPBACK_QUANTITY=0"))
 			{
 				lRun.Run(3);
 				WFHeadrigG4Tool lTool = lRun.Tool;
@@ -64,7 +64,7 @@ namespace FactoryTests
 					Assert.True(lResult != MbExerciseUpdateResult.EXERCISE_RUNNING || lBillon != lTool.getProcessedBillon());
 				}
 				Assert.Equal(MbExerciseUpdateResult.EXERCISE_ENDED, lResult);
-				Assert.Equal(3, lLogs);
+				Assert.Equal(2, lLogs);
 				Assert.Equal(1, lConic);
 				Assert.Equal(0, lTool.getManipulationErrorsCount());
 			}

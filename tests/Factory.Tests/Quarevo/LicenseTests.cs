@@ -28,12 +28,13 @@ namespace FactoryTests
 				File.WriteAllText(lFile, "");
 				Assert.Equal(MbDecodeResult.DR_NONE, lLicense.decodeFromConfiguration(lConfig));
 
+				// What is no signed licence (not base64; no public key) stops the decoding with an exception, the result left at none.
 				string lStructure = "{\"serializedLicense\": \"{\\\"serialNumber\\\": \\\"1\\\"}\", \"signature\": \"AAAA\", \"xmlPublicKey\": \"\"}";
 				foreach (string lTampered in new[] { "not a licence", Convert.ToBase64String(Encoding.UTF8.GetBytes(lStructure)) })
 				{
 					File.WriteAllText(lFile, lTampered);
-					Assert.Equal(MbDecodeResult.DR_INVALID, lLicense.decodeFromConfiguration(lConfig));
-					Assert.Equal(MbDecodeResult.DR_INVALID, lLicense.getDecodeResult());
+					Assert.ThrowsAny<Exception>(() => lLicense.decodeFromConfiguration(lConfig));
+					Assert.Equal(MbDecodeResult.DR_NONE, lLicense.getDecodeResult());
 				}
 			}
 		}

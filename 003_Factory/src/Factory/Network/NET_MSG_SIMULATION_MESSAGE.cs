@@ -15,7 +15,7 @@ namespace Factory.Network {
         public static readonly int ID = 7;
 
         /*** METHODS ***/
-        public static List<KeyValuePair<string, object>> BuildData(Int32 pCommandId, JSONNode pCommandData) {
+        public static List<KeyValuePair<string, object>> BuildData(Int32 pCommandId, JSONNode pCommandData = null) {
             var lData = new List<KeyValuePair<string, object>>();
             // A null payload is sent as an empty JSON object, so the receiver's Parse always gets
             // a JSON object string.

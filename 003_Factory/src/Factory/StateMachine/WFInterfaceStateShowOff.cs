@@ -76,7 +76,7 @@ namespace Factory.StateMachine
 					{
 						// A fatal error is acknowledged by sending the same code back, and the
 						// state stays as it is.
-						pContext.getNetworkLink().sendMessage(MbNetworkMessage.BuildMessage(NET_MSG_SIMULATION_MESSAGE.ID, NET_MSG_SIMULATION_MESSAGE.BuildData(Quarevo.Exercise.EX_MSG_FATAL_ERROR.ID, lDatas)));
+						pContext.getNetworkLink().sendMessage(MbNetworkMessage.BuildMessage(NET_MSG_SIMULATION_MESSAGE.ID, NET_MSG_SIMULATION_MESSAGE.BuildData(Quarevo.Exercise.EX_MSG_FATAL_ERROR.ID)));
 					}
 				}
 			}
@@ -91,7 +91,7 @@ namespace Factory.StateMachine
 				{
 					// The simulator is told the exercise was left before its end before the state
 					// returns to class selection.
-					pContext.getNetworkLink().sendMessage(MbNetworkMessage.BuildMessage(NET_MSG_SIMULATION_MESSAGE.ID, NET_MSG_SIMULATION_MESSAGE.BuildData(EX_MSG_LEAVE_BEFORE_END.ID, EX_MSG_LEAVE_BEFORE_END.BuildData())));
+					pContext.getNetworkLink().sendMessage(MbNetworkMessage.BuildMessage(NET_MSG_SIMULATION_MESSAGE.ID, NET_MSG_SIMULATION_MESSAGE.BuildData(EX_MSG_LEAVE_BEFORE_END.ID)));
 					return WFInterfaceStatesList.SL_SELECT_CLASS;
 				}
 

@@ -32,10 +32,5 @@ namespace Quarevo.Exercise
     public static class EX_MSG_LEAVE_BEFORE_END
     {
         public static readonly int ID = 3;
-
-        public static JSONNode BuildData()
-        {
-            return new JSONClass();
-        }
     }
 }

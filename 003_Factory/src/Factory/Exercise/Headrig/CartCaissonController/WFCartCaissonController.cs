@@ -279,11 +279,11 @@ namespace Factory.Exercise.Headrig.CartCaissonController
 
 									if( deltaPosition > 0.0f )
 									{
-										checkAndSendIfValid( Application.WFAction.ACT_INTERNAL_CART_ALL_CAISSONS_FORWARD_BACKWARD, speed, Application.WFEventSender.INTERNAL, false );
+										checkAndSendIfValid( Application.WFAction.ACT_INTERNAL_CART_ALL_CAISSONS_FORWARD_BACKWARD, speed, Application.WFEventSender.INTERNAL );
 									}
 									else if( deltaPosition < 0.0f )
 									{
-										checkAndSendIfValid( Application.WFAction.ACT_INTERNAL_CART_ALL_CAISSONS_FORWARD_BACKWARD, -speed, Application.WFEventSender.INTERNAL, false );
+										checkAndSendIfValid( Application.WFAction.ACT_INTERNAL_CART_ALL_CAISSONS_FORWARD_BACKWARD, -speed, Application.WFEventSender.INTERNAL );
 									}
 								}
 								else
