@@ -48,8 +48,11 @@ namespace FactoryPlayer
             var lOrder = lCameraScreen.GetComponent<WFUICameraScreen>().m_HeadrigG4ProgrammingOrder;
             lOrder.m_OrderDetailPrefab = Resources.Load<GameObject>("Simu/orderDetail");
             lOrder.m_OrderDetailMT4Prefab = Resources.Load<GameObject>("Simu/orderDetailMT4");
-            // The HeadrigG4's retake circuit (a prefab instance in the scene).
-            UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Simu/retakeCircuit")).name = "retakeCircuit";
+            // The HeadrigG4's retake circuit (a prefab instance in the scene), saved inactive: the G4 tool turns it on
+            // for the exercises that use it.
+            var lRetakeCircuit = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Simu/retakeCircuit"));
+            lRetakeCircuit.name = "retakeCircuit";
+            lRetakeCircuit.SetActive(false);
         }
     }
 }

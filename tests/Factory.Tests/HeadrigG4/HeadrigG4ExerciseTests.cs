@@ -34,6 +34,16 @@ namespace FactoryTests
 				// What the send-results screen shows: one line for the log on the cart.
 				var lResults = UI_MSG_GET_HEADRIG_PROGRAMMING_RESULTS.BuildData(WFHeadrigG4Tool.billonCutResults, lRun.Variation);
 				Assert.Equal(1, lResults.Count);
+
+				// The next exercise in the session, without the retake circuit, builds and turns it off; the one after with it
+				// finds it turned off and turns it on again.
+				lRun.Enter(G4Run.HeadrigVariation("MONO_CUT_COORDINATION"));
+				Assert.False(Object.FindObjectOfType<RetakeCircuit>(true).gameObject.activeSelf);
+				lRun.Run(5);
+				lRun.Send(EX_MSG_LEAVE_BEFORE_END.ID, null);
+				Assert.Equal(MbExerciseUpdateResult.EXERCISE_ENDED, lRun.Run());
+				lRun.Enter(lRun.Variation);
+				Assert.NotNull(Object.FindObjectOfType<RetakeCircuit>());
 			}
 		}
 

@@ -26,12 +26,12 @@ namespace Quarevo.Exercise
         }
 
         /// <summary>
-        /// The engine's look-up of the first active object of a type, offered to tools as a
-        /// MonoBehaviour has it, since a tool is no component.
+        /// The engine's look-up of the first object of a type (active only, unless told), offered to
+        /// tools as a MonoBehaviour has it, since a tool is no component.
         /// </summary>
-        protected static T FindObjectOfType<T>() where T : UnityEngine.Object
+        protected static T FindObjectOfType<T>(bool pIncludeInactive = false) where T : UnityEngine.Object
         {
-            return UnityEngine.Object.FindObjectOfType<T>();
+            return UnityEngine.Object.FindObjectOfType<T>(pIncludeInactive);
         }
     }
 }

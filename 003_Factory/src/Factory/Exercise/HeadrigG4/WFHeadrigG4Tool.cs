@@ -280,7 +280,7 @@ namespace Factory.Exercise.HeadrigG4
 
 			// The retake circuit is looked up even when disabled, because the cart maps and the
 			// controller use its position below.
-			m_RetakeCircuit = FindObjectOfType<RetakeCircuit>();
+			m_RetakeCircuit = FindObjectOfType<RetakeCircuit>(true);
 			
 			if(enableRetakeCircuit)
 			{
