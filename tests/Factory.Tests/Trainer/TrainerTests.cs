@@ -105,20 +105,35 @@ namespace FactoryTests
 			}
 		}
 
-		[Fact]
-		public void ATrainerWhoLeavesARunEarlySeesTheFailedResultsWithTheAbortedStatus()
+		/// <summary>
+		/// A trainer (handed a score id) and a manager (handed none: the path goes on once the reply has come) leave their
+		/// run early; the trainer replays and leaves again.
+		/// </summary>
+		[Theory]
+		[InlineData("2", "2222", 2)]
+		[InlineData("3", "3333", 1)]
+		public void ANonTraineeWhoLeavesARunEarlySeesTheFailedResultsWithTheAbortedStatus(string pUser, string pPin, int pRuns)
 		{
 			using (var lTrainer = new Trainer())
 			{
-				lTrainer.SignIn("2", "2222");
+				lTrainer.SignIn(pUser, pPin);
 				EnterExercise(lTrainer, Factory.WFComConstants.C_DOMAIN_HEADRIG, "exercise-1");
-				// Nothing is posted for a non-trainee: the screen is chosen from, and shows, the score the Simu sends on leaving.
-				lTrainer.Send(WFUIMessages.UI_MSG_SEND_COMMAND, "{\"ID\":" + Quarevo.Exercise.EX_MSG_LEAVE_BEFORE_END.ID + ",\"DATA\":{}}");
-				lTrainer.OnPage("sendResults.html");
-				lTrainer.OnPage("failResults.html");
-				lTrainer.Await(WFUIMessages.UI_MSG_GET_RESULTS_FAIL);
-				var lShown = (Quarevo.Vulcan.Object.MbScore)Engine.Get(Engine.Get(Engine.Get(lTrainer.Gui, "mStateMachine"), "mActiveState"), "mResults");
-				Assert.Equal(Quarevo.Vulcan.Object.MbScoreStatus.FAILURE_ABORTED, lShown.Status);
+				for (int lRun = 1; lRun <= pRuns; lRun++)
+				{
+					if (lRun > 1)
+					{
+						lTrainer.Send(WFUIMessages.UI_MSG_RESULTS_FAIL_REPLAY);
+						lTrainer.OnPage("enterSimulation.html");
+						lTrainer.InSimulation();
+					}
+					// Nothing is posted for a non-trainee: the screen is chosen from, and shows, the score the Simu sends on leaving.
+					lTrainer.Send(WFUIMessages.UI_MSG_SEND_COMMAND, "{\"ID\":" + Quarevo.Exercise.EX_MSG_LEAVE_BEFORE_END.ID + ",\"DATA\":{}}");
+					lTrainer.OnPage("sendResults.html");
+					lTrainer.OnPage("failResults.html");
+					lTrainer.Await(WFUIMessages.UI_MSG_GET_RESULTS_FAIL);
+					var lShown = (Quarevo.Vulcan.Object.MbScore)Engine.Get(Engine.Get(Engine.Get(lTrainer.Gui, "mStateMachine"), "mActiveState"), "mResults");
+					Assert.Equal(Quarevo.Vulcan.Object.MbScoreStatus.FAILURE_ABORTED, lShown.Status);
+				}
 			}
 		}
 

@@ -25,6 +25,8 @@ namespace Factory.StateMachine
 
         protected string mResultsId;
 
+        protected bool mScoreIdReplied;
+
         public WFInterfaceStateTrainingPath()
             : base(WFInterfaceStatesList.SL_TRAINING_PATH)
         {
@@ -42,6 +44,7 @@ namespace Factory.StateMachine
                     // The score Id is requested as soon as the path is validated; its reply may
                     // arrive in a later update.
                     pContext.getDBManager().beginGetScoreId();
+                    this.mScoreIdReplied = false;
 
                     string lPathId = string.Empty;
                     UI_MSG_TRAINING_PATH_VALIDATE.ExtractData(lMessage.getContent(), ref lPathId);
@@ -77,12 +80,13 @@ namespace Factory.StateMachine
                 if (pContext.getDBManager().hasMessage(MbAsyncVulcanOperation.VULCAN_USER_GET_SCORE_ID_ID))
                 {
                     this.mResultsId = pContext.getDBManager().popMessage<string>(MbAsyncVulcanOperation.VULCAN_USER_GET_SCORE_ID_ID);
+                    this.mScoreIdReplied = true;
                 }
             }
 
             // Both values are needed: mResultsId later tags the final score and the streamed
-            // samples.
-            if (mResultsId != null
+            // samples; a skipped id (null, for a non-trainee) lets the path go on once its reply has come.
+            if ((mResultsId != null || mScoreIdReplied)
             && mSelectedExerciseVariation != null)
             {
                 return WFInterfaceStatesList.SL_ENTER_SIMULATION;
