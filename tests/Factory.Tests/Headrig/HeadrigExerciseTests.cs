@@ -20,7 +20,7 @@ namespace FactoryTests
 				Assert.True(lRun.Tool.isValid());
 				Assert.Equal(MbExerciseUpdateResult.EXERCISE_RUNNING, lRun.Run(10));
 				// The first billon waits at the spawn point on the provision conveyor, which stopped it; the page and the bindings went out.
-				Assert.Equal(new Vector3(-3f, 0.3f, 0.6f), lRun.Tool.getProcessedBillon().getGameObject().transform.position);
+				Assert.Equal(new Vector3(-3f, 1f, 0.45f), lRun.Tool.getProcessedBillon().getGameObject().transform.position);
 				Assert.True(lRun.Got(EX_MSG_UPDATE_DEVICE_BINDINGS.ID));
 				Assert.True(NetworkLinkTests.WaitFor(() => { lRun.Collect(); return lRun.Streamed > 0; }));
 
@@ -63,17 +63,19 @@ namespace FactoryTests
 		public void TheAutopilotsRunTheExerciseWithNoInputToItsEnd()
 		{
 			using (var lRun = new HeadrigRun("MONO_CUT_COORDINATION", "AUTOPILOT_PROVISION=true", "AUTOPILOT_CLAWS=true", "AUTOPILOT_DISCHARGE_AREA=true",
-				"AUTOPILOT_CART_MOVE=true", "AUTOPILOT_BLADE_GUIDE=true", "CONSIGN_FILTER=d300_02", "BILLON_STD_QUANTITY=1", "BILLON_HUMPBACK_QUANTITY=0", "+ACHIEVEMENT_RATE"))
+				"AUTOPILOT_CART_MOVE=true", "AUTOPILOT_BLADE_GUIDE=true", "CONSIGN_FILTER=d400_01", "BILLON_STD_QUANTITY=0", "BILLON_HUMPBACK_QUANTITY=1", "+ACHIEVEMENT_RATE"))
 			{
 				Engine.FrameTime = 0.05f;
-				// The first face of the consign: its slab and two boards, each pass set by the division; then the half turn is asked for.
+				// A humpback log, dropped onto the cart and turned there a quarter to its hump; the first face of the consign: its slab and two
+				// boards, each pass set by the division; then the half turn is asked for.
 				Assert.True(lRun.Until(() => lRun.Tool.getConsignManager().getActiveStep() is WFHeadrigConsignStepRotate, null, 4000));
 				Assert.Equal(3, lRun.Billon.getCutQuantity());
 				// The provision autopilot alone waits 7.5 s of the clock: the results went out at the start and 5 s later.
 				Assert.True(lRun.Streamed >= 2);
-				// The half turn on the rotator, the second face to its last board, which the claws let go of: the consign is done.
-				Assert.True(lRun.Until(() => !lRun.Tool.getConsignManager().hasActiveStep(), null, 2000));
-				Assert.Equal(6, lRun.Billon.getCutQuantity());
+				// The half turn on the rotator, the second face, the quarter turn to the 220 mm rest, the third face, the half turn, the last face
+				// to its last board, which the claws let go of: the consign is done.
+				Assert.True(lRun.Until(() => !lRun.Tool.getConsignManager().hasActiveStep(), null, 4000));
+				Assert.Equal(15, lRun.Billon.getCutQuantity());
 				// The caissons push the last board off the cart onto the evacuation conveyor, which carries it away: the exercise ends, with no error.
 				MbExerciseUpdateResult lResult = MbExerciseUpdateResult.EXERCISE_RUNNING;
 				for (int i = 0; i < 2000 && lResult == MbExerciseUpdateResult.EXERCISE_RUNNING; i++) lResult = lRun.Run();
@@ -82,7 +84,7 @@ namespace FactoryTests
 				Assert.Equal(MbScoreStatus.SUCCEED, lRun.Final.Status);
 				Assert.Equal(0, lRun.Tool.getManipulationErrorsCount());
 				JSONNode lScore = JSON.Parse(lRun.Final.toJsonString());
-				Assert.Equal(95.8f, lScore["score"].AsFloat, 1);
+				Assert.Equal(98.5f, lScore["score"].AsFloat, 1);
 			}
 		}
 
