@@ -91,30 +91,38 @@ namespace FactoryTests
 		[Fact]
 		public void TheOperatorRunsAConsignByTheBindingsToItsEnd()
 		{
-			using (var lRun = new HeadrigRun("MONO_CUT_COORDINATION", "AUTOPILOT_DISCHARGE_AREA=true", "CONSIGN_FILTER=d300_02", "BILLON_STD_QUANTITY=1", "BILLON_HUMPBACK_QUANTITY=0"))
+			using (var lRun = new HeadrigRun("MONO_CUT_COORDINATION", "CONSIGN_FILTER=d300_01", "BILLON_STD_QUANTITY=1", "BILLON_HUMPBACK_QUANTITY=0"))
 			{
 				// The operator brings the log, clamps it and sets its slab past the saw line; then each frame does what the autopilots would do, by the
-				// right joystick (cart, caissons, claws, shift), the left one (rotation) and the keypad: a button pressed once, then time for it to act.
+				// right joystick (cart, caissons, claws, shift), the left one (rotation) and the keypad (programs, discharge zones): a button pressed
+				// once, then time for it to act.
 				lRun.ClampPastTheSawLine();
 				WFHeadrigTool lTool = lRun.Tool;
 				bool lBack = false;
 				int lTyped = 0, lWait = 0;
-				string lLast = null;
+				string lLast = null, lZone = "L2_C9";
+				// By the cuts done: the first face floats 15 from its slab; the second is fixed from the caissons to 200 (the quarter turn's rest) and 15;
+				// the third, turned, to 250 and 15, the last to 200 and 15, its 200 board the avive pushed off.
+				string[] lPrograms = { null, "L1_C1 L1_C5 L2_C3", "L1_C2 L2_C1 L2_C1 L2_C2 L1_C1 L1_C5 L2_C5", null, "L1_C2 L1_C5 L2_C1 L2_C2 L1_C1 L1_C5 L2_C5", null, "L1_C2 L2_C1 L2_C1 L2_C2 L1_C1 L1_C5 L2_C5" };
 				MbExerciseUpdateResult lResult = MbExerciseUpdateResult.EXERCISE_RUNNING;
-				for (int i = 0; i < 6000 && lResult == MbExerciseUpdateResult.EXERCISE_RUNNING; i++)
+				for (int i = 0; i < 8000 && lResult == MbExerciseUpdateResult.EXERCISE_RUNNING; i++)
 				{
 					WFHeadrigBillon lBillon = lRun.Billon;
 					WFHeadrigConsignStep lStep = lTool.getConsignManager().hasActiveStep() ? lTool.getConsignManager().getActiveStep() : null;
 					bool lAtStart = lTool.Cart.Animation.isAtStart(), lOriented = Factory.WFConstants.Is360DegOrientationErrorWithinTolerances(lTool.getBillonOrientationError());
 					float lRH = 0f, lRV = lAtStart ? 0f : -0.6f, lLH = 0f;
 					int lRB = 0, lLB = 0;
+					// The zone of the piece that the step cuts or pushes off (slab: trash, flacheux: F, avive: A), chosen with the cart at its start,
+					// before the pass or before the claws let the last board go.
+					string lPiece = lStep == null ? lZone : lStep.getCutType() == WFCutContext.CC_DOSSE ? "L2_C9" : lStep.getCutType() == WFCutContext.CC_FLACHEUX ? "L2_C7" : "L2_C8";
+					if (lStep != null && !lStep.isRotationOnly() && lPiece != lZone && lAtStart) { lRun.Input(HeadrigRun.Key("DIV_UI_" + lPiece, 1)); lRun.Run(); lZone = lPiece; }
 					if (lBillon.isLocked() && lStep != null && lOriented && !lStep.isEvacuation() && !lStep.isRotationOnly())
 					{
-						if (lTyped < 2 && lBillon.getCutQuantity() == 1 + 2 * lTyped && lAtStart)
+						if (lTyped <= lBillon.getCutQuantity() && lBillon.getCutQuantity() < lPrograms.Length && lAtStart)
 						{
-							// The first face floats from its slab: 15, then 59; the second is fixed from the caissons: 59, 59, 32.
-							foreach (string lKey in lTyped == 0 ? new[] { "L1_C1", "L1_C5", "L2_C3", "L1_C5", "L1_C9", "L2_C5" } : new[] { "L1_C5", "L1_C9", "L2_C2", "L1_C5", "L1_C9", "L2_C5", "L1_C3", "L1_C2", "L2_C5" }) { lRun.Input(HeadrigRun.Key("DIV_UI_" + lKey, lKey[1] - '1')); lRun.Run(); }
-							lTyped++;
+							if (lPrograms[lBillon.getCutQuantity()] != null)
+								foreach (string lKey in lPrograms[lBillon.getCutQuantity()].Split(' ')) { lRun.Input(HeadrigRun.Key("DIV_UI_" + lKey, lKey[1] - '1')); lRun.Run(); }
+							lTyped = lBillon.getCutQuantity() + 1;
 						}
 						// A pass: through the blade, the caissons shifted, back to the start, the division sets the next one.
 						if (lBillon.isAfterBlade() && !lBillon.isOverOrFrontOfBlade()) { if (lTool.isCaissonShifted()) lBack = true; else lRB = 1 << 12; }
@@ -128,7 +136,8 @@ namespace FactoryTests
 						else if (!lOriented && !lTool.Claw1Caisson.Animation.isAtStart()) lRH = -1f;
 						else if (lAtStart && lTool.Cart.Animation.getSpeed() == 0f) lRB = 1;
 					}
-					// The caissons push the last board off the cart; the log turned on the rotator; turned, it is clamped again.
+					// The caissons push the last board off the cart; the log turned on the rotator; turned, the caissons come off their start to it (a log
+					// turned a quarter into them is pushed back against them) and it is clamped again.
 					else if (lStep == null || lStep.isEvacuation()) lRH = lAtStart ? 1f : 0f;
 					else if (!lOriented)
 					{
@@ -143,7 +152,7 @@ namespace FactoryTests
 					else if (!lTool.isRotateMecaDown()) lLB = 1;
 					else if (!lTool.RotateLock1.Animation.isAtStart()) lLB = 1 << 6;
 					else if (lStep.isLastClaw() == lTool.mCartCaissonController.isClawsHorizontalPosStrong()) lRB = 1 << 3;
-					else if (!lBillon.getState().CollideCartCaissons) lRH = 1f;
+					else if (!lBillon.getState().CollideCartCaissons || lTool.Claw1Caisson.Animation.isAtStart()) lRH = 1f;
 					else lRB = 1;
 					if (lWait-- > 0) lRB = lLB = 0;
 					else if (lRB + lLB > 0) lWait = 10;
@@ -153,7 +162,7 @@ namespace FactoryTests
 					lLast = lCache;
 					lResult = lRun.Run();
 				}
-				Assert.Equal(6, lRun.Billon.getCutQuantity());
+				Assert.Equal(8, lRun.Billon.getCutQuantity());
 				Assert.Equal(MbExerciseUpdateResult.EXERCISE_ENDED, lResult);
 				Assert.True(NetworkLinkTests.WaitFor(() => { lRun.Collect(); return lRun.Final != null; }));
 				Assert.Equal(MbScoreStatus.SUCCEED, lRun.Final.Status);
