@@ -8,7 +8,8 @@
 // As in Unity, a collider disabled or deactivated inside a contact gets no exit.
 // Then each non-kinematic Rigidbody moves by its velocity along its free axes while it touches no
 // other collider; a contact stops it (no bounce, no slide). A collider that a body only touches on a side
-// face (no depth along x or z) neither holds it nor stops its fall. One with useGravity falls: while no solid
+// face (no depth along x or z) neither holds it nor stops its fall. One with useGravity is held only from beneath
+// (by a collider whose top lies under its middle, not by one beside it) and falls: while no solid
 // collider holds it, Physics.gravity adds to its velocity, and its move is swept in steps of 5 mm, so that it
 // stops on the first solid (not trigger) collider of another body or of none that it meets and did not touch,
 // resting against it (no bounce, friction or rolling). Those that hold it from beneath (their top under its
@@ -64,7 +65,7 @@ namespace UnityEngine
                 Vector3 lFree = new Vector3((lFrozen & RigidbodyConstraints.FreezePositionX) != 0 ? 0f : 1f,
                     (lFrozen & RigidbodyConstraints.FreezePositionY) != 0 ? 0f : 1f, (lFrozen & RigidbodyConstraints.FreezePositionZ) != 0 ? 0f : 1f);
                 var lHolders = lCollisions.Values.SelectMany(p => new[] { p, new KeyValuePair<Collider, Collider>(p.Value, p.Key) })
-                    .Where(p => p.Key.attachedRigidbody == lBody && Holds(p.Key.bounds, p.Value.bounds)).ToArray();
+                    .Where(p => p.Key.attachedRigidbody == lBody && Holds(p.Key.bounds, p.Value.bounds) && (!lBody.useGravity || p.Value.bounds.max.y < p.Key.bounds.center.y)).ToArray();
                 Vector3 lCarry = Vector3.zero;
                 foreach (var lHolder in lHolders.Where(p => lBody.useGravity && p.Value.bounds.max.y < p.Key.bounds.center.y && (p.Value.attachedRigidbody == null || p.Value.attachedRigidbody.isKinematic)).Select(p => p.Value))
                     if (lMoved[lHolder].sqrMagnitude > lCarry.sqrMagnitude) lCarry = lMoved[lHolder];
