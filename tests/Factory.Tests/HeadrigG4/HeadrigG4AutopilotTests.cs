@@ -9,13 +9,13 @@ namespace FactoryTests
 	/// <summary>The HeadrigG4's autopilots, as the exercise's simulation variables turn them on.</summary>
 	public class HeadrigG4AutopilotTests
 	{
-		/// <summary>A humpback 5 m x 600 log (its consign drawn: 19 cuts, quarter and half turns), a standard 5 m x 300 one (consign d300_02: 6 cuts, a half turn).</summary>
+		/// <summary>A humpback 5 m x 600 log (its consign drawn: 19 cuts, quarter and half turns), a humpback 2 m x 300 one (seed 2, consign d300_01: 8 cuts, three turns, its last 200 mm block pushed off the cart past the caissons onto the evacuation conveyor).</summary>
 		[Theory]
-		[InlineData("BILLON_STD_QUANTITY=0", "BILLON_HUMPBACK_QUANTITY=1", "CONSIGN_FILTER=", 19)]
-		[InlineData("BILLON_STD_QUANTITY=1", "BILLON_HUMPBACK_QUANTITY=0", "CONSIGN_FILTER=d300_02", 6)]
-		public void TheAutopilotsBringTurnHoldSawAndDischargeTheLogToTheEnd(string pStd, string pHumpback, string pConsign, int pCuts)
+		[InlineData(1, "BILLON_STD_QUANTITY=0", "BILLON_HUMPBACK_QUANTITY=1", "CONSIGN_FILTER=", 19)]
+		[InlineData(2, "BILLON_STD_QUANTITY=0", "BILLON_HUMPBACK_QUANTITY=1", "CONSIGN_FILTER=d300_01", 8)]
+		public void TheAutopilotsBringTurnHoldSawAndDischargeTheLogToTheEnd(int pSeed, string pStd, string pHumpback, string pConsign, int pCuts)
 		{
-			using (var lRun = new G4Run("MONO_CUT_RELEVANCE", "AUTOPILOT_PROVISION=true", "AUTOPILOT_CLAWS=true", "AUTOPILOT_DISCHARGE_AREA=true", "AUTOPILOT_CART_MOVE=true", "AUTOPILOT_BLADE_GUIDE=true",
+			using (var lRun = new G4Run(pSeed, "MONO_CUT_RELEVANCE", "AUTOPILOT_PROVISION=true", "AUTOPILOT_CLAWS=true", "AUTOPILOT_DISCHARGE_AREA=true", "AUTOPILOT_CART_MOVE=true", "AUTOPILOT_BLADE_GUIDE=true",
 				pStd, "BILLON_TRAP_QUANTITY=0", "BILLON_CONIC_QUANTITY=0", pHumpback, pConsign))
 			{
 				lRun.Run(3);
