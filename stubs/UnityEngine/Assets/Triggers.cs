@@ -67,7 +67,7 @@ namespace UnityEngine
                 var lHolders = lCollisions.Values.SelectMany(p => new[] { p, new KeyValuePair<Collider, Collider>(p.Value, p.Key) })
                     .Where(p => p.Key.attachedRigidbody == lBody && Holds(p.Key.bounds, p.Value.bounds) && (!lBody.useGravity || p.Value.bounds.max.y < p.Key.bounds.center.y)).ToArray();
                 Vector3 lCarry = Vector3.zero;
-                foreach (var lHolder in lHolders.Where(p => lBody.useGravity && p.Value.bounds.max.y < p.Key.bounds.center.y && (p.Value.attachedRigidbody == null || p.Value.attachedRigidbody.isKinematic)).Select(p => p.Value))
+                foreach (var lHolder in lHolders.Where(p => lBody.useGravity && (p.Value.attachedRigidbody == null || p.Value.attachedRigidbody.isKinematic)).Select(p => p.Value))
                     if (lMoved[lHolder].sqrMagnitude > lCarry.sqrMagnitude) lCarry = lMoved[lHolder];
                 if (lCarry != Vector3.zero) lBody.transform.position += Vector3.Scale(lCarry - lOwnMoves[lBody], lFree);
                 if (lHolders.Length > 0) { lBody.velocity = Vector3.zero; continue; }
