@@ -20,7 +20,7 @@ namespace FactoryTests
 				Assert.True(lRun.Tool.isValid());
 				Assert.Equal(MbExerciseUpdateResult.EXERCISE_RUNNING, lRun.Run(10));
 				// The first billon waits at the spawn point on the provision conveyor, which stopped it; the page and the bindings went out.
-				Assert.Equal(new Vector3(-3f, 1f, 0.45f), lRun.Tool.getProcessedBillon().getGameObject().transform.position);
+				Assert.Equal(new Vector3(-3f, 1.05f, 0.45f), lRun.Tool.getProcessedBillon().getGameObject().transform.position);
 				Assert.True(lRun.Got(EX_MSG_UPDATE_DEVICE_BINDINGS.ID));
 				Assert.True(NetworkLinkTests.WaitFor(() => { lRun.Collect(); return lRun.Streamed > 0; }));
 
