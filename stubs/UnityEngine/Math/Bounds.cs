@@ -42,7 +42,6 @@ namespace UnityEngine
             Vector3 lo = min, hi = max, olo = bounds.min, ohi = bounds.max;
             return lo.x <= ohi.x && hi.x >= olo.x && lo.y <= ohi.y && hi.y >= olo.y && lo.z <= ohi.z && hi.z >= olo.z;
         }
-        // The point itself when inside, else the nearest point on the box.
 
         public bool IntersectRay(Ray ray) { float d; return IntersectRay(ray, out d); }
         // Slab test; distance is to the entry point along the ray (negative when the origin is inside).
