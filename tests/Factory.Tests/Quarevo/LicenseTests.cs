@@ -28,13 +28,12 @@ namespace FactoryTests
 				File.WriteAllText(lFile, "");
 				Assert.Equal(MbDecodeResult.DR_NONE, lLicense.decodeFromConfiguration(lConfig));
 
-				// What is no signed licence (not base64; no public key) stops the decoding with an exception, the result left at none.
+				// What is no signed licence (not base64; no public key) is refused as invalid, no exception.
 				string lStructure = "{\"serializedLicense\": \"{\\\"serialNumber\\\": \\\"1\\\"}\", \"signature\": \"AAAA\", \"xmlPublicKey\": \"\"}";
 				foreach (string lTampered in new[] { "not a licence", Convert.ToBase64String(Encoding.UTF8.GetBytes(lStructure)) })
 				{
 					File.WriteAllText(lFile, lTampered);
-					Assert.ThrowsAny<Exception>(() => lLicense.decodeFromConfiguration(lConfig));
-					Assert.Equal(MbDecodeResult.DR_NONE, lLicense.getDecodeResult());
+					Assert.Equal(MbDecodeResult.DR_INVALID, lLicense.decodeFromConfiguration(lConfig));
 				}
 			}
 		}

@@ -67,32 +67,32 @@ namespace Quarevo.License
         /// <returns></returns>
         protected MbDecodeResult internalDecode(string pLicense)
         {
-            // Parse it
-            JSONNode lJSONLicense = JSON.Parse(decodeBase64(pLicense));
-
-            // Validate that node was parsed 
-            if (lJSONLicense == null)
-            {
-                MbLogger.LogError("Could not parse the license file");
-                return MbDecodeResult.DR_INVALID;
-            }
-            string lSignedData = lJSONLicense[C_LICENSE_KEY].Value;
-
-            if (!checkLicenseSignature(lJSONLicense))
-            {
-                MbLogger.LogError("Invalid license - Current license content does not match is signature");
-                return MbDecodeResult.DR_INVALID;
-            }
-            MbLogger.LogInfo("Current license signature was verified");
-
-            JSONNode lJSONLicenseData = JSON.Parse(lSignedData);
-            if (lJSONLicenseData == null)
-            {
-                MbLogger.LogError("Could not parse the license file");
-                return MbDecodeResult.DR_INVALID;
-            }
             try
             {
+                // Parse it
+                JSONNode lJSONLicense = JSON.Parse(decodeBase64(pLicense));
+
+                // Validate that node was parsed 
+                if (lJSONLicense == null)
+                {
+                    MbLogger.LogError("Could not parse the license file");
+                    return MbDecodeResult.DR_INVALID;
+                }
+                string lSignedData = lJSONLicense[C_LICENSE_KEY].Value;
+
+                if (!checkLicenseSignature(lJSONLicense))
+                {
+                    MbLogger.LogError("Invalid license - Current license content does not match is signature");
+                    return MbDecodeResult.DR_INVALID;
+                }
+                MbLogger.LogInfo("Current license signature was verified");
+
+                JSONNode lJSONLicenseData = JSON.Parse(lSignedData);
+                if (lJSONLicenseData == null)
+                {
+                    MbLogger.LogError("Could not parse the license file");
+                    return MbDecodeResult.DR_INVALID;
+                }
 
                 // Validate hardware key
                 mHK = lJSONLicenseData["hwKey"].Value;
