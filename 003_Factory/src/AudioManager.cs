@@ -77,6 +77,10 @@ public class AudioManager : MonoBehaviour
 
         if (MachineCoroutine != null)
             StopCoroutine(MachineCoroutine);
+
+        isCartActive = false;
+        isRotateActive = false;
+        isMachineActive = false;
     }
 
     /// <summary>
