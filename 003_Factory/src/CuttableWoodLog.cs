@@ -89,10 +89,11 @@ public class CuttableWoodLog : MonoBehaviour
         _cut++;
 
         // The last part is released with the one before it, so a log of N parts completes once
-        // _cut reaches N-1; returns true on that cut.
-        if (_cut == (_parts.Count -1))
+        // _cut reaches at least N-1; returns true on that cut.
+        if (_cut >= (_parts.Count -1))
         {
-            Release(_cut);
+            if (_cut < _parts.Count)
+                Release(_cut);
             _onCutComplete?.Invoke();
             return true;
         }
