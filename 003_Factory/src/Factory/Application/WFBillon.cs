@@ -278,6 +278,7 @@ namespace Factory.Application
             {
                 mCuttableObject = mCuttableObject.clone(false);
                 mCuttableObject.setName(name);
+                MbGameObjectTools.Destroy(ref mGameObject);
                 mGameObject = mCuttableObject.Build(l, false);
             }
 
