@@ -787,7 +787,7 @@ namespace Factory.Application {
       }
 
       //if all vertices are on the cut surface then nothing to display
-      if (lNewVertices.Count == pCObject.mVertices.Count) {
+      if (lRealIndexList.Distinct().Count() == lNewVertices.Count) {
         MbLogger.LogWarning("All vertices are on the cut plane - removing object [" + pCObject.mName + "]");
         return false;
       }
