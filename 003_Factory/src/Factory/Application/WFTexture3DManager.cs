@@ -335,7 +335,7 @@ protected static float[] GenerateDisplacementMap2D(int pNbPasses, float[] pSeeds
                     rowU = targetSideLength - 1;
                 if(columnR >= targetSideLength)
                     columnR = 0;
-                float valueC = targetDisplacement[centerColumn * targetSideLength + centerColumn];
+                float valueC = targetDisplacement[(row + 1) * targetSideLength + centerColumn];
                 float valueU = targetDisplacement[rowU * targetSideLength + centerColumn];
                 float valueL = targetDisplacement[row * targetSideLength + columnL];
                 float valueR = targetDisplacement[row * targetSideLength + columnR];
@@ -344,25 +344,27 @@ protected static float[] GenerateDisplacementMap2D(int pNbPasses, float[] pSeeds
             }
         }
 
-        //second estimation of the same points
+        //points between two vertical corners
         for(int ri=0; ri<rootSideLength; ri++)
         {
             for(int rj=0; rj<rootSideLength; rj++)
             {
                 int cornerIndex = ri * 2 * targetSideLength + rj * 2;
-                int diagonal = rj * 2;
+                int centerRow = ri * 2 + 1;
                 int row = ri * 2;
                 int column = rj * 2;
-                int columnL = (rj - 1) * 2;
-                int columnR = (rj + 1) * 2;
+                int columnL = rj * 2 - 1;
+                int rowD = (ri + 1) * 2;
                 if(columnL < 0)
                     columnL = targetSideLength - 1;
-                float valueD = targetDisplacement[diagonal * targetSideLength + diagonal];
+                if(rowD >= targetSideLength)
+                    rowD = 0;
+                float valueD = targetDisplacement[rowD * targetSideLength + column];
                 float valueC = targetDisplacement[row * targetSideLength + column];
-                float valueL = targetDisplacement[row * targetSideLength + columnL];
-                float valueR = targetDisplacement[row * targetSideLength + columnR];
+                float valueL = targetDisplacement[centerRow * targetSideLength + columnL];
+                float valueR = targetDisplacement[centerRow * targetSideLength + column + 1];
                 float randomComponent = ((-pDisplacementAmplitude / 2.0f) + UnityEngine.Random.value * pDisplacementAmplitude);
-                targetDisplacement[cornerIndex + 1] = (valueD + valueC + valueL + valueR) / 4.0f + randomComponent * 1.0f / (i + 1);
+                targetDisplacement[cornerIndex + targetSideLength] = (valueD + valueC + valueL + valueR) / 4.0f + randomComponent * 1.0f / (i + 1);
             }
         }
         rootDisplacement = new float[targetSideLength * targetSideLength];
