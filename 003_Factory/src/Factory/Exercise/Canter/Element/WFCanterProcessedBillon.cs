@@ -104,7 +104,7 @@ namespace Factory.Exercise.Canter.Element
         public bool isStillProcessed()
         {
             // This needs an animation. mAnimation stays null when no matching clip was ever found.
-            return !mAnimation.isAtEnd();
+            return mAnimation != null && !mAnimation.isAtEnd();
         }
 
         /// <summary>
@@ -241,6 +241,11 @@ namespace Factory.Exercise.Canter.Element
         /// </summary>
         protected void unparentBillon()
         {
+            if (mBillon.getGameObject().transform.parent == null)
+            {
+                return;
+            }
+
             // The billon sits under the clip node, and the clip node sits under the instantiated
             // container. Going up two levels reaches the container that is destroyed here.
             GameObject lAnim = mBillon.getGameObject().transform.parent.transform.parent.gameObject;
