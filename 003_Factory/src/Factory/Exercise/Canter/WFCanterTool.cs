@@ -198,11 +198,11 @@ namespace Factory.Exercise.Canter
                     {
                         if (lProcessedBillon.getBillon().getType() == WFCanterBillonType.CBT_PRODUCT_1)
                         {
-                            // Set from the element's total billon count, all types included, each
-                            // time a product of this type is met, then lowered by one if it is
-                            // eaten. With 4 billons and this one eaten the count is 3, until the
-                            // next matching billon resets it.
-                            mCurrentP1 = pElement.getBillonsCount();
+                            // Set from the element's total billon count, all types included, less
+                            // those already eaten in this update, each time a product of this type
+                            // is met, then lowered by one if it is eaten. With 4 billons and this
+                            // one eaten the count is 3, until the next matching billon resets it.
+                            mCurrentP1 = pElement.getBillonsCount() - lProcessedBillonsToBeRemoved.Count;
 
                             if(mP1Eater.shouldEat())
                             {
@@ -214,7 +214,7 @@ namespace Factory.Exercise.Canter
                         else if (lProcessedBillon.getBillon().getType() == WFCanterBillonType.CBT_PRODUCT_2)
                         {
                             // Same reset-then-decrement rule as for product 1.
-                            mCurrentP2 = pElement.getBillonsCount();
+                            mCurrentP2 = pElement.getBillonsCount() - lProcessedBillonsToBeRemoved.Count;
 
                             if(mP2Eater.shouldEat())
                             {
@@ -226,7 +226,7 @@ namespace Factory.Exercise.Canter
                         else if (lProcessedBillon.getBillon().getType() == WFCanterBillonType.CBT_PRODUCT_3)
                         {
                             // Same reset-then-decrement rule as for product 1.
-                            mCurrentP3 = pElement.getBillonsCount();
+                            mCurrentP3 = pElement.getBillonsCount() - lProcessedBillonsToBeRemoved.Count;
 
                             if(mP3Eater.shouldEat())
                             {
