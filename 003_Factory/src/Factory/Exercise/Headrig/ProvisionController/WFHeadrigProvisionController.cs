@@ -36,13 +36,13 @@ namespace Factory.Exercise.Headrig.ProvisionController
         public static WFAction C_ACTION = WFAction.ACT_BUTEE_EJECTOR_TOGGLE;
 
         /// <summary>
-        /// The direction is taken from the ejector's position. Only a fully retracted ejector
-        /// (animation at start) counts as opening and gets the open rules. An ejector that is
-        /// mid-travel or extended is treated as closing, which is always accepted.
+        /// The direction is taken from the ejector's last move, as the controller inverts it. A fully
+        /// retracted ejector, or one last moving backward, counts as opening and gets the open rules.
+        /// Any other ejector is treated as closing, which is always accepted.
         /// </summary>
         public static WFCouldPerformResult CouldPerform(float pValue, WFEventSender pSender, WFHeadrigTool pTool)
         {
-            if (pTool.ButeeEjector.Animation.isAtStart())
+            if (pTool.ButeeEjector.Animation.isAtStart() || pTool.ButeeEjector.Animation.getLastDirection() != MbAnimation.MbDirection.FORWARD)
                 return WFCouldPerform_ACT_BUTEE_EJECTOR_OPEN.CouldPerform(pValue, pSender, pTool);
             else
                 return WFCouldPerform_ACT_BUTEE_EJECTOR_CLOSE.CouldPerform(pValue, pSender, pTool);
@@ -81,12 +81,12 @@ namespace Factory.Exercise.Headrig.ProvisionController
         public static WFAction C_ACTION = WFAction.ACT_BUTEE_TOGGLE;
 
         /// <summary>
-        /// This mirrors the ejector toggle. Only a stop resting fully closed goes through the open
-        /// checks, and any other position is checked as a close.
+        /// This mirrors the ejector toggle. A stop resting fully closed, or one last moving backward,
+        /// goes through the open checks, and any other stop is checked as a close.
         /// </summary>
         public static WFCouldPerformResult CouldPerform(float pValue, WFEventSender pSender, WFHeadrigTool pTool)
         {
-            if (pTool.Butee.Animation.isAtStart())
+            if (pTool.Butee.Animation.isAtStart() || pTool.Butee.Animation.getLastDirection() != MbAnimation.MbDirection.FORWARD)
                 return WFCouldPerform_ACT_BUTEE_OPEN.CouldPerform(pValue, pSender, pTool);
             else
                 return WFCouldPerform_ACT_BUTEE_CLOSE.CouldPerform(pValue, pSender, pTool);
