@@ -312,7 +312,7 @@ namespace Factory.Exercise.HeadrigG4.CartCaissonController
                 // Normalizes by the largest absolute distance, so the farthest caisson moves at
                 // full rate and all caissons arrive together. For example, distances 0.5, 0.2,
                 // 0.1, 0.0 give factors 1, 0.4, 0.2, 0. If every caisson is already at its target
-                // the maximum is 0, and the division yields NaN.
+                // the maximum is 0, and the factors are left at 0.
                 for(int i = 0; i < m_RotationSpeedMultiplier.Length; ++i)
                 {
                     float lTmp = System.Math.Abs(m_RotationSpeedMultiplier[i]);
@@ -321,7 +321,7 @@ namespace Factory.Exercise.HeadrigG4.CartCaissonController
                         lValueMult = lTmp;
                     }
                 }
-                for(int lIdx = 0; lIdx < m_RotationSpeedMultiplier.Length; ++lIdx)
+                for(int lIdx = 0; lValueMult > 0f && lIdx < m_RotationSpeedMultiplier.Length; ++lIdx)
                 {
                     m_RotationSpeedMultiplier[lIdx] /= lValueMult;
                 }
@@ -349,7 +349,7 @@ namespace Factory.Exercise.HeadrigG4.CartCaissonController
                         lValueMult = lTmp;
                     }
                 }
-                for (int lIdx = 0; lIdx < m_RotationSpeedMultiplier.Length; ++lIdx)
+                for (int lIdx = 0; lValueMult > 0f && lIdx < m_RotationSpeedMultiplier.Length; ++lIdx)
                 {
                     m_RotationSpeedMultiplier[lIdx] /= lValueMult;
                 }
