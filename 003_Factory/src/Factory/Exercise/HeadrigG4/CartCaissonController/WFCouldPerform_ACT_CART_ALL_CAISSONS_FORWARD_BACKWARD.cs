@@ -40,7 +40,7 @@ namespace Factory.Exercise.HeadrigG4.CartCaissonController
                 }
 
                 //retourner erreur si coupe en cours.
-                if (pTool.getProcessedBillon().isLocked() && pTool.getProcessedBillon().isCutting())
+                if (pTool.getProcessedBillon().isCutting())
                 {
                     return new WFBlockingCouldPerformResult(WFCouldPerformResultCode.CPRC_CANT_MOVE_CAISSON_WHILE_CUTTING);
                 }
