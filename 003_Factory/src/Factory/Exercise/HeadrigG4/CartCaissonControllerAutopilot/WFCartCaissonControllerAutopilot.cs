@@ -146,11 +146,10 @@ namespace Factory.Exercise.HeadrigG4.CartCaissonControllerAutopilot
 										&& WFConstants.Is360DegOrientationErrorWithinTolerances(mTool.getBillonOrientationError()))
 									{
 										Queue<WFHeadrigG4ConsignStep>.Enumerator remainingStepsEnumerator = mTool.getConsignManager().getActiveRemainingSteps().GetEnumerator();
-										if (remainingStepsEnumerator.MoveNext())
+										if (remainingStepsEnumerator.MoveNext() && remainingStepsEnumerator.MoveNext())
 										{
-											remainingStepsEnumerator.MoveNext();
+											step = remainingStepsEnumerator.Current;
 										}
-										step = remainingStepsEnumerator.Current;
 									}
 
 									// Evacuation: the caissons shift once, and a shift already in
@@ -300,11 +299,10 @@ namespace Factory.Exercise.HeadrigG4.CartCaissonControllerAutopilot
 								// Same skip as above: the second remaining step replaces a
 								// rotation-only active step. Here step may be null and is checked.
 								Queue<WFHeadrigG4ConsignStep>.Enumerator remainingStepsEnumerator = mTool.getConsignManager().getActiveRemainingSteps().GetEnumerator();
-								if (remainingStepsEnumerator.MoveNext())
+								if (remainingStepsEnumerator.MoveNext() && remainingStepsEnumerator.MoveNext())
 								{
-									remainingStepsEnumerator.MoveNext();
+									step = remainingStepsEnumerator.Current;
 								}
-								step = remainingStepsEnumerator.Current;
 							}
 
 							// Allow claws to be HORIZONTAL_POS_WEAK if consign is not evacuation or claws are not in VERTICAL_POS.
@@ -417,11 +415,10 @@ namespace Factory.Exercise.HeadrigG4.CartCaissonControllerAutopilot
 				if (step.isRotationOnly())
 				{
 					Queue<WFHeadrigG4ConsignStep>.Enumerator remainingStepsEnumerator = mTool.getConsignManager().getActiveRemainingSteps().GetEnumerator();
-					if (remainingStepsEnumerator.MoveNext())
+					if (remainingStepsEnumerator.MoveNext() && remainingStepsEnumerator.MoveNext())
 					{
-						remainingStepsEnumerator.MoveNext();
+						step = remainingStepsEnumerator.Current;
 					}
-					step = remainingStepsEnumerator.Current;
 				}
 				// Only a dosse step gives its own length. Any other cut type, or a size of zero or
 				// less, uses the default for this log.
