@@ -47,14 +47,14 @@ namespace Factory.Exercise.HeadrigG4.CartMoveControllerAutopilot
 						{
 							// The enumerator skips one element when one exists. So with two or
 							// more remaining steps, the second remaining step is used in place of
-							// the active rotation-only step. With no remaining steps, Current is
-							// the default value, null, and step then takes the else branch.
+							// the active rotation-only step. With fewer remaining steps, step is
+							// null and then takes the else branch.
 							Queue<WFHeadrigG4ConsignStep>.Enumerator remainingStepsEnumerator = mTool.getConsignManager().getActiveRemainingSteps().GetEnumerator();
-							if (remainingStepsEnumerator.MoveNext())
+							step = null;
+							if (remainingStepsEnumerator.MoveNext() && remainingStepsEnumerator.MoveNext())
 							{
-								remainingStepsEnumerator.MoveNext();
+								step = remainingStepsEnumerator.Current;
 							}
-							step = remainingStepsEnumerator.Current;
 						}
 
 						if (step != null && !step.isRotationOnly() && !step.isEvacuation())
