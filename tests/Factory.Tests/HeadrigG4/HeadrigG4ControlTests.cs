@@ -53,6 +53,16 @@ namespace FactoryTests
 				lRun.Input(HeadrigRun.Joy("RIGHT_JOY", 0f, 0f, G4Run.Down(2)));
 				lRun.Run(20);
 				Assert.True(lTool.BladeGuideElement.getCurrentWorldPosition().y > lGuide, "blade guide");
+
+				// A program recorded under 1 (PROG 27 1 PROG) is kept when the next recording starts
+				// (PROG PROG), and 1 PROG replays it.
+				foreach (string lKey in new[] { "DIV_UI_L2_C8", "DIV_UI_L3_C2", "DIV_UI_L1_C1", "DIV_UI_L2_C8", "DIV_UI_L2_C8", "DIV_UI_L2_C8", "DIV_UI_L1_C1", "DIV_UI_L2_C8" })
+				{
+					lRun.Input(HeadrigRun.Key(lKey, lKey[8] - '1'));
+					lRun.Run();
+				}
+				Assert.Equal(1, lTool.getDivisionProgram().getCommandsQuantity());
+				Assert.Equal(27f, lTool.getDivisionProgram().getLastCommand());
 				Assert.Equal(0, lTool.getManipulationErrorsCount());
 			}
 		}

@@ -255,13 +255,13 @@ namespace Factory.Exercise.HeadrigG4.DivisionController
                 if (mProgramming)
                 {
                     // The last entry must be a slot number from 1 to 9; it is taken off and the
-                    // remaining commands are stored under it. Storing the list itself means the
-                    // stored program shares the list with mProgBuffer.
+                    // remaining commands are stored under it. A copy of the list is stored, so the
+                    // stored program does not share the list with mProgBuffer.
                     int lastValue = mProgBuffer.Count > 1 ? mProgBuffer[mProgBuffer.Count - 1] : -1;
                     if (lastValue != -1 && lastValue > 0 && lastValue < 10)
                     {
                         mProgBuffer.RemoveAt(mProgBuffer.Count - 1);
-                        mStoredPrograms[lastValue] = mProgBuffer;
+                        mStoredPrograms[lastValue] = new List<int>(mProgBuffer);
                         MbLogger.LogInfo("Stored program {" + lastValue + "} : [" + string.Join(", ", mStoredPrograms[lastValue].ToArray()) + "]");
                     }
                     // Programming mode always ends here, whether or not anything was stored;
