@@ -697,6 +697,7 @@ namespace Factory.Exercise.HeadrigG4
             {
                 bool lScrapCreated = false;
                 WFCutState lLastCutState = mCutState;
+                WFBillonScrapComponent lPreviousScrap = m_LastScrap;
 
                 if (mState.IsCutting)
                 {
@@ -770,9 +771,14 @@ namespace Factory.Exercise.HeadrigG4
                     float expectedCutSize = mCutHistory.getLast()?.RefDistance ?? 0.0f;
                     float conventionalCutSize = expectedCutSize > 0.0f ? expectedCutSize - pRefDistance : 0.0f;
 
-                    lastScrap.thickness = Mathf.Round(conventionalCutSize);
-                    lastScrap.length = mBillon.getLengthMM();
-                    lastScrap.CutType = m_Tool.getConsignManager().getActiveStep().getCutType();
+                    // Only an offcut produced by this cut is described; a cut that only replaced
+                    // the log's object leaves any earlier offcut untouched.
+                    if ((lastScrap != null) && (lastScrap != lPreviousScrap))
+                    {
+                        lastScrap.thickness = Mathf.Round(conventionalCutSize);
+                        lastScrap.length = mBillon.getLengthMM();
+                        lastScrap.CutType = m_Tool.getConsignManager().getActiveStep().getCutType();
+                    }
                     // Clears the cut type on the remaining log, so it only ever describes the last
                     // offcut.
                     getGameObject().GetComponent<WFBillonScrapComponent>().CutType = WFCutContext.CC_NONE;
