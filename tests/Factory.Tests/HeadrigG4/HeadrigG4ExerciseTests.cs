@@ -81,6 +81,17 @@ namespace FactoryTests
 		}
 
 		[Fact]
+		public void ARunOfOneConicLogAloneBringsIt()
+		{
+			using (var lRun = new G4Run("MONO_CUT_COORDINATION", "BILLON_STD_QUANTITY=0", "BILLON_TRAP_QUANTITY=0", "BILLON_CONIC_QUANTITY=1", "BILLON_HUMPBACK_QUANTITY=0"))
+			{
+				lRun.Run(3);
+				Assert.NotNull(lRun.Tool.getProcessedBillon());
+				Assert.True(lRun.Tool.m_ConicBillonButtonRequired);
+			}
+		}
+
+		[Fact]
 		public void TheOperatorTakesALogOfThreeMetresByTheBindingsThroughItsConsignToTheEnd()
 		{
 			// Seed 4 draws a standard 3 m x 300 log; its consign d300_02: 3 cuts, a half turn, 3 cuts, its discharge.

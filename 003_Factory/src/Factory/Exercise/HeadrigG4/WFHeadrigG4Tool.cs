@@ -1052,10 +1052,9 @@ namespace Factory.Exercise.HeadrigG4
 		// stete
 		public Boolean hasBillonsToPerform()
 		{
-			// Conic and trap counts are not part of this test, so a run stops generating once
-			// standard and humpback counts reach zero, even if conic billons remain. GetBillonLeft
-			// does count conic billons.
-			return mHbBillonsLeft != 0 || mStdBillonsLeft != 0;
+			// Standard, humpback, conic and pending trap billons all count as work left.
+			// GetBillonLeft does not count trap billons.
+			return mHbBillonsLeft != 0 || mStdBillonsLeft != 0 || mConBillonsLeft != 0 || m_TrapBillonLeft > 0;
 		}
 
 		public int GetBillonLeft()
