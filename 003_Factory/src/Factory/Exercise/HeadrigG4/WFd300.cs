@@ -301,7 +301,7 @@ namespace Factory.Exercise.HeadrigG4
                 var jsonDico = new Dictionary<string, int>
                 {
                     {"15", 1},
-                    {"59", 3},
+                    {"59", 2},
                     {"32", 1}
                 };
 
