@@ -595,7 +595,7 @@ namespace Factory.Exercise.HeadrigG4
                     {
                         { "15", 4 },
                         { "27", 2 },
-                        { "220x42", 7 }
+                        { "220x42", 8 }
                     };
                 return BuildJSONCutList(ref cuts);
             }
@@ -866,7 +866,7 @@ namespace Factory.Exercise.HeadrigG4
                     {
                         { "15", 2 },
                         { "27", 2 },
-                        { "90x55", 17 }
+                        { "90x55", 16 }
                     };
                 return BuildJSONCutList(ref cuts);
             }
@@ -933,9 +933,9 @@ namespace Factory.Exercise.HeadrigG4
             {
                 var cuts = new Dictionary<string, int>
                     {
-                        { "27", 4 },
+                        { "27", 2 },
                         { "32", 2 },
-                        { "42", 4 },
+                        { "42", 2 },
                         { "200x100", 3 }
                     };
                 return BuildJSONCutList(ref cuts);
