@@ -234,7 +234,6 @@ namespace Factory.Exercise.HeadrigG4
           steps.Enqueue(new WFHeadrigG4ConsignStepCut(75, WFCutContext.CC_FINISHED));
           steps.Enqueue(new WFHeadrigG4ConsignStepCut(75, WFCutContext.CC_FINISHED));
           steps.Enqueue(new WFHeadrigG4ConsignStepCut(75, WFCutContext.CC_FINISHED));
-          steps.Enqueue(new WFHeadrigG4ConsignStepCut(75, WFCutContext.CC_FINISHED));
           // Cut list for this instruction: "27" x6, "75" x8 (with the evacuation) and "15" x4.
           steps.Enqueue(new WFHeadrigG4ConsignStepEvacuate(WFCutContext.CC_FINISHED, 75));
         }
