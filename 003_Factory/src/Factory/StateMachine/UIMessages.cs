@@ -68,14 +68,17 @@ namespace Factory.StateMachine
 				}
 			}
 
-			// These header fields are written even when pEx is null, so pEx.Domain and the other
-			// members are read outside the null check above.
+			// The sequence flag and step list are always written; the exercise header fields
+			// are written only when pEx is not null.
 			lData.Add(C_IS_SEQUENCE_S_KEY, (JSONData)pCV.Ordered);
-			lData.Add(C_DOMAIN_UID_S_KEY, (JSONData) pEx.Domain.UId);
-			lData.Add(C_EXERCISE_ID_S_KEY, (JSONData)pEx.Id);
-			lData.Add(C_EXERCISE_UID_S_KEY, (JSONData)pEx.UId);
-			lData.Add(C_EXERCISE_NAME_S_KEY, (JSONData)pEx.Name);
-			lData.Add(C_EXERCISE_LEVEL_S_KEY, (JSONData)pEx.Level.ToString());
+			if (pEx != null)
+			{
+				lData.Add(C_DOMAIN_UID_S_KEY, (JSONData) pEx.Domain.UId);
+				lData.Add(C_EXERCISE_ID_S_KEY, (JSONData)pEx.Id);
+				lData.Add(C_EXERCISE_UID_S_KEY, (JSONData)pEx.UId);
+				lData.Add(C_EXERCISE_NAME_S_KEY, (JSONData)pEx.Name);
+				lData.Add(C_EXERCISE_LEVEL_S_KEY, (JSONData)pEx.Level.ToString());
+			}
 			lData.Add(C_STEPS_S_KEY, lListSteps);
 
 			return lData;
