@@ -129,7 +129,8 @@ namespace Factory.StateMachine
 					}
 					else
 					{
-						// On a null cursus the error is shown but the busy overlay is left on.
+						// On a null cursus the error is shown and the busy overlay is cleared.
+						setAppNotBusyOverlay(pContext);
 						Quarevo.Logger.MbLogger.LogError("The logged user don't have a valid CV");
 						pContext.getUIManager().sendMessage(new MbUIMessage(WFUIMessages.UI_MSG_LOGIN_ERROR.Val()));
 					}
