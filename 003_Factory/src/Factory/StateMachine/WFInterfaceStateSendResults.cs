@@ -135,9 +135,10 @@ namespace Factory.StateMachine
                     if (this.mFinalResults.Status == MbScoreStatus.FAILURE_ABORTED ||
                             this.mFinalResults.Status == MbScoreStatus.FAILURE_FATAL)
                     {
-                        if (!this.mResults.Sampling.TimeArray.isDefined())
+                        if (this.mResults == null || !this.mResults.Sampling.TimeArray.isDefined())
                         {
                             pContext.getDBManager().beginSendLoggedUserScore(mFinalResults);
+                            mProceedToResults = false;
                             // Kept false so the stop-streaming branch cannot post the score a
                             // second time.
                             mSendResults = false;
