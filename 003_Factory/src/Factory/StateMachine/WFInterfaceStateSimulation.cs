@@ -101,9 +101,10 @@ namespace Factory.StateMachine
                 // The simulation is over, exit the state
                 if ((lMessage = pContext.getNetworkLink().popMessage(NET_MSG_LEAVE_SIMULATION.ID)) != null)
                 {
-                    // mResults must already be set by a results stream message before the
-                    // simulator leaves the simulation.
-                    this.mResults.Sampling.IsEnabled = false;
+                    // mResults is set only if a results stream message arrived before the
+                    // simulator left the simulation.
+                    if (this.mResults != null)
+                        this.mResults.Sampling.IsEnabled = false;
                     NET_MSG_LEAVE_SIMULATION.ExtractData(lMessage, ref this.mFinalResults);
 
                     // The final score takes the Id obtained on the training path screen so it
