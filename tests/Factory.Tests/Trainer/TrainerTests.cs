@@ -153,6 +153,9 @@ namespace FactoryTests
 				lTrainer.ValidatePath();
 				lTrainer.Await(WFUIMessages.UI_MSG_SIMULATOR_ERROR);
 				lTrainer.Send(WFUIMessages.UI_MSG_SIMULATOR_ERROR);
+				// Back on the training path, the first visit's score Id is gone: the next one is waited for.
+				Assert.True(lTrainer.RunUntil(() => lTrainer.GuiState.ToString() == "SL_TRAINING_PATH"));
+				Assert.Null(Engine.Get(Trainer.ActiveState(lTrainer.Gui), "mResultsId"));
 				lTrainer.SimuRights(true);
 				lTrainer.ValidatePath();
 				lTrainer.InSimulation();

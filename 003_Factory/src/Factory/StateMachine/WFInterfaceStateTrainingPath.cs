@@ -98,9 +98,9 @@ namespace Factory.StateMachine
         protected override void onEnterImpl(Factory.Application.WFInterfaceContext pContext, WFInterfaceStateAdapter pOldState)
         {
             pContext.loadNavigationResource("trainingPathPage");
-            // Only the variation is reset here, so a score Id left from an earlier visit lets the
-            // move go ahead as soon as a path is chosen.
+            // The variation and the score Id are reset here, so each visit waits for its own score Id.
             this.mSelectedExerciseVariation = null;
+            this.mResultsId = null;
         }
     }
 }
