@@ -46,8 +46,8 @@ public class PopupMultipleInputs : MonoBehaviour
     public void AddCandidate(InputControl control, UnityEngine.InputSystem.Samples.RebindUI.RebindActionUI rebindActionUI)
     {
         GameObject newCandidate = Instantiate(_candidatePrefab);
-        // Assigning the parent keeps the world position, not the layout position.
-        newCandidate.transform.parent = _candidatesRootTransform;
+        // Assigning the parent keeps the prefab's local position and scale, so the layout places it.
+        newCandidate.transform.SetParent(_candidatesRootTransform, false);
         newCandidate.GetComponent<MultipleInputsCandidate>().Init(control, this, rebindActionUI);
     }
 }
