@@ -39,8 +39,12 @@ public class MbAnimatedObject {
 	public MbAnimatedObject initialize (MbAnimations pAnimations, float pScale) {return initialize(pAnimations, pScale, 0);}
 
 	public MbAnimatedObject initialize (MbAnimations pAnimations, float pScale, float pEpsilon) {
-		// getAnimation returns null for an unknown name, and the next line would then throw.
+		// getAnimation returns null for an unknown name.
 		Animation = pAnimations.getAnimation(AnimationName);
+		if (Animation == null) {
+			MbLogger.LogError("MbAnimatedObject.initialize: unable to find animation '" + AnimationName + "'");
+			return this;
+		}
 		Animation.setEpsilon(pEpsilon);
 		// Without an object name only the clip is bound and AnimationDistance stays 0.
 		if (ObjectName != null) {
