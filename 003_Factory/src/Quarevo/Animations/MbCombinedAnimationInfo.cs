@@ -14,8 +14,8 @@ public class MbCombinedAnimationInfo {
 
 	public MbCombinedAnimationInfo (GameObject pObjectTarget, GameObject pObjectOrigin) {
 		mMaxTranslation = pObjectTarget.transform.position - pObjectOrigin.transform.position;
-		// The rotation that takes the origin orientation to the target one, in world space.
-		mMaxRotation    = pObjectTarget.transform.rotation * Quaternion.Inverse(pObjectOrigin.transform.rotation);
+		// The rotation that takes the origin orientation to the target one, in the origin's local space.
+		mMaxRotation    = Quaternion.Inverse(pObjectOrigin.transform.rotation) * pObjectTarget.transform.rotation;
 		setAnimationPosition(0f);
 	}
 
