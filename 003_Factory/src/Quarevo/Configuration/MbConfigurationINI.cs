@@ -67,7 +67,11 @@ namespace Quarevo.Configuration
                         else if (keyRegex.Match(line).Success && section != null)
                         {
                             match = keyRegex.Match(line);
-                            section.addKey(match.Groups[1].Value).setValue(match.Groups[2].Value);
+                            MbIniSection.MbIniKey key = section.addKey(match.Groups[1].Value);
+                            if (key != null)
+                            {
+                                key.setValue(match.Groups[2].Value);
+                            }
                         }
                         else if (section != null)
                         {
