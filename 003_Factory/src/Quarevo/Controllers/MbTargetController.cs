@@ -90,7 +90,7 @@ namespace Quarevo.Controllers
 			// camera sitting exactly on the target normalizes to zero and lands on it.
 			transform.position = (transform.position - getCurrentTargetPosition()).normalized * mDistance + getCurrentTargetPosition();
 
-			transform.LookAt(transform.position);
+			transform.LookAt(getCurrentTargetPosition());
 
             // Both turns pivot on the camera's own position, so they change orientation only. Yaw
             // must come first because the pitch axis is the right vector after yaw.
@@ -105,9 +105,9 @@ namespace Quarevo.Controllers
 				return new Bounds();
 			}
 
-			// The box starts as a zero-size point at the camera, so the result always contains the
-			// camera position.
-			Bounds bound = new Bounds(transform.position, Vector3.zero);
+			// The box starts as a zero-size point at the target, so the result always contains the
+			// target position.
+			Bounds bound = new Bounds(mTarget.transform.position, Vector3.zero);
 			
 			Renderer r = mTarget.GetComponent<Renderer>();
 			if(r != null)
@@ -200,6 +200,7 @@ namespace Quarevo.Controllers
 			{
 				mViewEuler = new Vector3(0,0,0);
 				mCameraLocalRotation = new Vector2(0,0);
+				mCameraAnchorRotation = new Vector2(0,0);
 				updateCamera();
 			}
 
