@@ -169,6 +169,7 @@ namespace Quarevo.Controllers
 			if(Input.GetKeyDown(mResetRotateButton))
 			{
 				mTempRelativeRotation = new Vector2(0,0);
+				mCameraAnchorRotation = new Vector2(0,0);
 				updateCamera();
 				// zoom means "interaction this frame". While it is set, the temporary rotation and
 				// pan are not committed.
