@@ -268,7 +268,7 @@ namespace Quarevo.Device {
         }
 
         public void syncJoystick(MbAJoystick pJoystick) {
-            syncJoystick(pJoystick.UId, pJoystick);
+            syncJoystick(pJoystick?.UId, pJoystick);
         }
 
         /// <summary>
