@@ -174,9 +174,10 @@ namespace Quarevo.NetworkLink.TCP
 
                             if (mTimer.getTime() > C_ALIVE_SEND_TIME)
                             {
-                                // The timer is not reset here, so pings repeat on every pass until
-                                // some traffic arrives.
+                                // The timer is reset here, so pings repeat every interval while
+                                // no traffic arrives.
                                 MbTCPMethods.SendMethod(ns, (long)Command.CC_PING, "ACK");
+                                mTimer.reset();
                             }
                         }
                         catch (Exception ex)
@@ -184,6 +185,22 @@ namespace Quarevo.NetworkLink.TCP
                             MbLogger.LogError("Connection error " + ex);
                             break;
                         }
+                    }
+
+                    try
+                    {
+                        pClient.Close();
+                    }
+                    catch (Exception)
+                    {
+                        // Ignore
+                    }
+                    pClient = new TcpClient();
+                    pClient.ReceiveBufferSize = C_BUFFERS_SIZE;
+                    pClient.SendBufferSize = C_BUFFERS_SIZE;
+                    if (mRunning)
+                    {
+                        mClient = pClient;
                     }
                 }
                 else
