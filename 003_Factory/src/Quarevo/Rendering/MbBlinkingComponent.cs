@@ -61,8 +61,8 @@ namespace Quarevo.Rendering
 			if(isBlinking())
 			{
 				mBlinking	= false;
-				// Always re-enables renderers directly, even when a custom show callback is set.
-				onShow();
+				// Restores visibility through the custom show callback when set, else the renderers.
+				if(mOnBlinkShow != null) mOnBlinkShow(); else onShow();
 			}
 		}
 		
