@@ -164,7 +164,7 @@ namespace Quarevo.Rendering
 			// passes the polygon is given up on.
 			var lErrorGuard = 2 * lNumPoints;
 
-			// The order is reversed when areaValid finds no positive cross product, so snip's
+			// The order is reversed when areaValid finds a clockwise outline, so snip's
 			// convexity test sees one consistent winding.
 			if (areaValid())
 			{
@@ -188,7 +188,7 @@ namespace Quarevo.Rendering
 			{
 				// If we loop, it is probably a non-simple polygon
 				if (lErrorGuard-- <= 0)
-					return mIndices;
+					return new int[0];
 
 				var lU = lV;
 
@@ -257,11 +257,12 @@ namespace Quarevo.Rendering
 		}
 
 		/// <summary>
-		/// True when any edge has a positive z cross product with the origin as reference. This is
-		/// a per-edge check, not the sign of the total area.
+		/// True when the sum of the edges' z cross products, with the origin as reference, is
+		/// positive. This is the sign of the total area.
 		/// </summary>
 		private bool areaValid()
 		{
+			var lArea = 0.0f;
 			var lPreviousPoint = mPointsSize - 1;
 			for (var lPointIndex = 0; lPointIndex < mPointsSize; lPointIndex++)
 			{
@@ -270,13 +271,12 @@ namespace Quarevo.Rendering
 
 				var lProduct = (lA.x * lB.y) - (lB.x * lA.y);
 
-				if (lProduct > 0)
-					return true;
+				lArea += lProduct;
 
 				lPreviousPoint = lPointIndex;
 			}
 
-			return false;
+			return lArea > 0;
 		}
 
 		private bool snip(int u, int v, int w, int n, int[] V)
