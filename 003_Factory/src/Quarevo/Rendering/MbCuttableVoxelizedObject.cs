@@ -31,6 +31,7 @@ namespace Quarevo.Rendering
 
         protected int mUpdatePeriod;
         protected int mNbFramesSinceLastUpdate;
+        private bool mMeshUpdatePending;
 
         protected MbSubVoxelDiggingAxis mSubVoxelDiggingAxis;
 
@@ -222,6 +223,7 @@ namespace Quarevo.Rendering
                         mVoxelsConverter.removeDeprecatedVertices();
                     }
                     mNbFramesSinceLastUpdate = 0;
+                    mMeshUpdatePending = false;
                 }
                 else //refresh start cut position
                 {
@@ -251,12 +253,13 @@ namespace Quarevo.Rendering
 
                 bool lShouldUpdateMesh = dig(pCutCylinderPosition, pCutCylinderHeight,
                   pCutCylinderRadius, pCutCylinderRotation);
+                mMeshUpdatePending |= lShouldUpdateMesh;
 
-                if (lShouldUpdateMesh && mNbFramesSinceLastUpdate == 0)
+                if (mMeshUpdatePending && mNbFramesSinceLastUpdate == 0)
                 {
-                    if (mUpdateMode == MbCuttableVoxelizedObjectUpdateMode.CVOUM_AT_CUT_START
-                      || mUpdateMode == MbCuttableVoxelizedObjectUpdateMode.CVOUM_DURING_CUT)
+                    if (mUpdateMode == MbCuttableVoxelizedObjectUpdateMode.CVOUM_DURING_CUT)
                     {
+                        mMeshUpdatePending = false;
 
                         mVoxelsConverter.updateInternalStatesFromVoxels();
                         mVoxelsConverter.updateMeshFromInternalStates(mVoxelsConverter.mVoxels.mObject.GetComponent<MeshFilter>().mesh);
@@ -277,8 +280,10 @@ namespace Quarevo.Rendering
                     }
                     mCutStatus = ECutState.ECT_FINISHED;
 
-                    if (mUpdateMode == MbCuttableVoxelizedObjectUpdateMode.CVOUM_AT_CUT_END)
+                    if (mUpdateMode == MbCuttableVoxelizedObjectUpdateMode.CVOUM_AT_CUT_END
+                      || (mUpdateMode == MbCuttableVoxelizedObjectUpdateMode.CVOUM_DURING_CUT && mMeshUpdatePending))
                     {
+                        mMeshUpdatePending = false;
 
                         mVoxelsConverter.updateInternalStatesFromVoxels();
                         mVoxelsConverter.updateMeshFromInternalStates(mVoxelsConverter.mVoxels.mObject.GetComponent<MeshFilter>().mesh);
