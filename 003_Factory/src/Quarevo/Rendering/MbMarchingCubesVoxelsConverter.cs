@@ -386,10 +386,10 @@ namespace Quarevo.Rendering
                     mTrianglesArrayLength += 6;
                 }
 
-                // This adds one -1 owner for each triangle currently in the array, not only for
-                // this region's triangles. With more than one region, earlier triangles are
-                // counted again. Keep this in step with how mTrianglesCube is indexed.
-                for (int j = 0; j < mTrianglesArrayLength / 3; j++)
+                // This adds one -1 owner for each triangle that has no owner entry yet, which
+                // covers only this region's triangles. Keep this in step with how mTrianglesCube
+                // is indexed.
+                for (int j = mTrianglesCube.Count; j < mTrianglesArrayLength / 3; j++)
                 {
                     mTrianglesCube.Add(-1);
                 }
