@@ -41,6 +41,7 @@ namespace Quarevo.Rendering
         public void setPulsatingColor(Color pColor)
         {
             mPulsatingColor = pColor;
+            mPulsatingColorSet = true;
         }
 
         // Protected members
@@ -49,6 +50,7 @@ namespace Quarevo.Rendering
 
         protected Color mDefaultColor;
         protected Color mPulsatingColor;
+        private bool mPulsatingColorSet;
 
         protected long mDelay;
         protected long mStartTime;
@@ -58,12 +60,18 @@ namespace Quarevo.Rendering
 
         private void Start()
         {
-            mGO = this.gameObject;
+            if (mGO == null)
+            {
+                mGO = this.gameObject;
 
-            mPulsatingColor = Color.cyan;
+                mGO.GetComponent<Renderer>().material.EnableKeyword("_EMISSION");
+                mDefaultColor = mGO.GetComponent<Renderer>().material.GetColor("_EmissionColor");
+            }
 
-            mGO.GetComponent<Renderer>().material.EnableKeyword("_EMISSION");
-            mDefaultColor = mGO.GetComponent<Renderer>().material.GetColor("_EmissionColor");
+            if (!mPulsatingColorSet)
+            {
+                mPulsatingColor = Color.cyan;
+            }
 
             // Must follow any setDelay call made before Start.
             IsPulsating = (mDelay == 0);
