@@ -32,7 +32,7 @@ namespace Quarevo.Rendering
         // Public API
 
         public MbRenderToTexture(int pWidth, int pHeight)
-            : this(pWidth, pHeight, Camera.current)
+            : this(pWidth, pHeight, Camera.current != null ? Camera.current : Camera.main)
         {
         }
 
