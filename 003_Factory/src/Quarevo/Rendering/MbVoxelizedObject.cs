@@ -521,8 +521,8 @@ namespace Quarevo.Rendering
 				// digBottomShape does.
 				oCoord.x						= (oVoxel.mVoxelX + 0.5f) / mWidth  * mSize.x - mSize.x / 2;
 				oCoord.y						= (oVoxel.mVoxelY + 0.5f) / mHeight * mSize.y - mSize.y / 2;
-				// The depth is divided by the Y voxel size even though it is compared against Z.
-				oVDepth							= pCalcShapeFunc(oCoord, pMaxDigDepth, new Vector2( mSize.x, mSize.y ) ) / mVoxelSize.y;
+				// The depth is divided by the Z voxel size, as it is compared against Z.
+				oVDepth							= pCalcShapeFunc(oCoord, pMaxDigDepth, new Vector2( mSize.x, mSize.y ) ) / mVoxelSize.z;
 				oVDepth							= Mathf.Max(0, oVDepth);
 				
 				if( oVoxel.mState )
