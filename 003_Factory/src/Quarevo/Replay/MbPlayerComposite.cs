@@ -119,6 +119,7 @@ namespace Quarevo.Replay
         public void clear()
         {
             mPlayers.Clear();
+            mLength = 0;
         }
 
         /**
