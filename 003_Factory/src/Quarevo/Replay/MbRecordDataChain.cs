@@ -3,6 +3,7 @@ namespace Quarevo.Replay
     using System;
     using System.IO;
     using System.Text;
+    using System.Security;
     using System.Collections.Generic;
     using System.Xml;
     using System.Xml.Serialization;
@@ -68,11 +69,11 @@ namespace Quarevo.Replay
             mPreviousData = null;
             mSerialized = false;
             // The XML form is prepared eagerly because Serialize writes this string as is; mData
-            // is inserted unescaped into the attribute.
+            // is escaped before it is inserted into the attribute.
             mSerializedData = "<D T=\"" + mTime +
                               "\" P=\"" + MbUtilities.VectorToString(mPosition) +
                               "\" R=\"" + MbUtilities.QuaternionToString(mRotation) +
-                              "\" S=\"" + mData +
+                              "\" S=\"" + SecurityElement.Escape(mData) +
                               "\"/>";
         }
 
