@@ -82,9 +82,8 @@ namespace Quarevo.Replay
             }
             else
             {
-                // The check compares absolute pTime to a stored relative time, so it is only
-                // consistent when the start time is zero.
-                if(mCurrentRecordData.mTime < pTime)
+                // The check compares the relative pTime to the stored relative time.
+                if(mCurrentRecordData.mTime < pTime - mRecordStartTime)
                 {
                     MbRecordDataChain lNewRecordData = new MbRecordDataChain(pTime - mRecordStartTime, pPosition, pRotation, pData);
                     // A sample equal in pose and data to the last one is not stored, so playback
@@ -126,9 +125,9 @@ namespace Quarevo.Replay
          */
         public long getLength()
         {
-            // The stored time is already relative, and the start time is subtracted again here.
+            // The stored time is already relative.
             if(mCurrentRecordData != null)
-                return(mCurrentRecordData.mTime - mRecordStartTime);
+                return(mCurrentRecordData.mTime);
             else
                 return(0);
         }
