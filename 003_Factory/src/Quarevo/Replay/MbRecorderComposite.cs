@@ -17,6 +17,11 @@ namespace Quarevo.Replay
         protected Dictionary<int, MbRecorder>          mRecorders;
 
         /**
+         * Start time applied to the recorders.
+         */
+        protected long                                 mStartTime;
+
+        /**
          * Default constructor.
          */
         public MbRecorderComposite()
@@ -113,12 +118,11 @@ namespace Quarevo.Replay
          */
         public void addData(int pId, long pTime, Vector3 pPosition, Quaternion pRotation, string pData)
         {
-            // Unknown ids create a recorder on the fly, starting with start time 0 even if one was
-            // set earlier on the others.
+            // Unknown ids create a recorder on the fly, using the start time set on the composite.
             if(!existsRecorder(pId))
             {
                 MbLogger.LogInfo("Creating automatically recorder " + pId);
-                addRecorder(new MbRecorder(pId));
+                addRecorder(new MbRecorder(pId)).setStartTime(mStartTime);
             }
 
             mRecorders[pId].addData(pTime, pPosition, pRotation, pData);
@@ -130,7 +134,8 @@ namespace Quarevo.Replay
          */
         public void setStartTime(long pStartTime)
         {
-            // Only recorders that already exist receive the start time.
+            // Existing recorders receive the start time now; recorders created later by addData receive it on creation.
+            mStartTime = pStartTime;
             foreach(KeyValuePair<int, MbRecorder> lSubRecorder in mRecorders)
             {
                 lSubRecorder.Value.setStartTime(pStartTime);
@@ -142,6 +147,7 @@ namespace Quarevo.Replay
          */
         public void clearRecorders()
         {
+            mStartTime = 0;
             foreach(KeyValuePair<int, MbRecorder> lSubRecorder in mRecorders)
             {
                 // Keeps the recorders and their ids but empties their data.
@@ -155,6 +161,7 @@ namespace Quarevo.Replay
         public void clear()
         {
             mRecorders.Clear();
+            mStartTime = 0;
         }
 
         /**
