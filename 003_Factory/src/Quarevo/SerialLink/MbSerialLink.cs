@@ -191,7 +191,10 @@ namespace Quarevo.SerialLink
 
             if ((DateTime.UtcNow - mReconnectionTimer).TotalMilliseconds >= mReconnectionDelayTimeMs)
             {
-                connect();
+                if (!connect())
+                {
+                    mReconnectionTimer = DateTime.UtcNow;
+                }
                 return false;
             }
 
