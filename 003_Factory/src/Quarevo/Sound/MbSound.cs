@@ -69,7 +69,7 @@ namespace Quarevo.Sound
 
         public void stop()
         {
-            if (isPlaying())
+            if (isPlaying() || mAudioSource.time > 0f)
             {
                 mAudioSource.Stop();
             }
