@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 
 
 
@@ -39,11 +40,11 @@ public class JSONBigDoubleArray : JSONNode
     	mCount ++;
     	if (mCount > 1)
     	{
-    		mData += ", " + pData;
+    		mData += ", " + pData.ToString(CultureInfo.InvariantCulture);
     	}
     	else
     	{
-    		mData += pData;
+    		mData += pData.ToString(CultureInfo.InvariantCulture);
     	}
     }
 	
