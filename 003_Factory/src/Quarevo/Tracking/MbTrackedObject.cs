@@ -23,8 +23,9 @@ namespace Quarevo.Tracking
         {
             mObject = pObject;
             mTrackedData = pTrackedData;
-            // pObject must not be null here. The offset is written once as the local position.
-            // Later calls to setPositionAndOrientation set the world position and replace it.
+            mPosOffset = pPosOffset;
+            // pObject must not be null here. The offset is stored and written once as the local position.
+            // Later calls to setPositionAndOrientation set the world position with the offset applied.
             mObject.transform.localPosition = pPosOffset;
         }
 
@@ -34,7 +35,7 @@ namespace Quarevo.Tracking
             // Does nothing after clear has removed the object.
             if (mObject != null)
             {
-                mObject.transform.position = pPosition;
+                mObject.transform.position = pPosition + pRotation * mPosOffset;
                 mObject.transform.rotation = pRotation;
             }
         }
