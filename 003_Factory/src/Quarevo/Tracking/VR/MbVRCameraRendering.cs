@@ -56,8 +56,10 @@ namespace Quarevo.Tracking.VR
 
         private void Update()
         {
-            // No initialization check: if initialize got a null node, mScreenObject stays null and
-            // this call throws.
+            // Skipped until initialize has set the screen object; if initialize got a null node,
+            // mScreenObject stays null.
+            if (mScreenObject == null)
+                return;
             MbVRToolbox.UpdateCameraProjection(mCamera, mScreenObject.transform, mEstimateFrustum);
         }
     }
