@@ -55,7 +55,11 @@ namespace Quarevo.Tracking.VR
             for (int i = 0; i < C_COUNT; ++i)
             {
                 GameObject lLBoard = buildAndConfigureBoard(i, "Left", LayerMask.NameToLayer(MbVRConstants.C_STEREO_LEFT_MASK), mBoardParent);
+                if (mBoardParent == null)
+                    return;
                 GameObject lRBoard = buildAndConfigureBoard(i, "Right", LayerMask.NameToLayer(MbVRConstants.C_STEREO_RIGHT_MASK), mBoardParent);
+                if (mBoardParent == null)
+                    return;
 
                 mMeshLeft[i] = lLBoard.GetComponent<MeshFilter>();
                 mMeshRight[i] = lRBoard.GetComponent<MeshFilter>();
@@ -227,6 +231,8 @@ namespace Quarevo.Tracking.VR
         {
             // For each corner, the projector is aimed at the marker and the point is scaled along
             // the projector ray until it meets the screen height.
+            if (mBoardParent == null || mVerticesParent == null)
+                return;
             for (int i = 0; i < mMeshLeft.Length; ++i)
             {
                 for (int j = 0; j < mVertices[i].Length; ++j)
@@ -265,7 +271,8 @@ namespace Quarevo.Tracking.VR
         public void setRenderingStatus(bool pStatus)
         {
             // Hides or shows all boards together; the vertex markers are not affected.
-            mBoardParent.SetActive(pStatus);
+            if (mBoardParent != null)
+                mBoardParent.SetActive(pStatus);
         }
 
 
