@@ -36,7 +36,10 @@ namespace Quarevo.Tracking.VR
 
         void Update()
         {
-            // Runs whether or not init was called; mTrackedNodes is null until then.
+            // Does nothing before init is called or after stop; mTrackedNodes is null until init.
+            if (!mInitialized)
+                return;
+
             foreach (MbVR3DNode iT in mTrackedNodes)
             {
                 // The current local pose is the starting value, so a failed read leaves the node
