@@ -190,6 +190,10 @@ namespace Quarevo.UI
             if (isValid())
             {
                 MbLogger.LogInfo("Trying to load ressource " + pPath + " (view " + mViewId + ")");
+                lock (mLock) {
+                    mCreated = false;
+                    mReady = false;
+                }
                 mView.Page = pPath;
             }
         }
@@ -199,6 +203,10 @@ namespace Quarevo.UI
             if (isValid())
             {
                 MbLogger.LogInfo("Trying to reload ressource (view " + mViewId + ")");
+                lock (mLock) {
+                    mCreated = false;
+                    mReady = false;
+                }
                 mView.Reload(true);
             }
         }
