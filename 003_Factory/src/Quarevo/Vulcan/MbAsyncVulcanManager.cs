@@ -65,9 +65,9 @@ namespace Quarevo.Vulcan
 		public void beginSimulatorKeepAlive()
 		{
 			MbLogger.LogInfo("Trying to call beginSimulatorKeepAlive");
-			// Each begin method stores its result under a fixed key, so mMessages.Add throws
-			// inside the worker thread if the previous result for that key was not popped first.
-			this.launchAsynchMethod(delegate { mMessages.Add(MbAsyncVulcanOperation.VULCAN_KEEP_ALIVE_ID, keepAlive()); });
+			// Other begin methods store their result under a fixed key, so adding throws inside the
+			// worker thread if the previous result for that key was not popped first. This one replaces it.
+			this.launchAsynchMethod(delegate { object lResult = keepAlive(); lock (mMessages) { mMessages[MbAsyncVulcanOperation.VULCAN_KEEP_ALIVE_ID] = lResult; } });
 		}
 
 		/// <summary>
@@ -76,7 +76,7 @@ namespace Quarevo.Vulcan
 		public void beginSimulatorGetSite()
 		{
 			MbLogger.LogInfo("Trying to call beginSimulatorGetSite");
-			this.launchAsynchMethod(delegate { mMessages.Add(MbAsyncVulcanOperation.VULCAN_GET_SITE_ID, getSite()); });
+			this.launchAsynchMethod(delegate { addMessage(MbAsyncVulcanOperation.VULCAN_GET_SITE_ID, getSite()); });
 		}
 
 		/// <summary>
@@ -88,7 +88,7 @@ namespace Quarevo.Vulcan
 		public virtual void beginSimulatorGetUsersByClassId(string pClassId, bool pUpdate = true, MbUserSet pLocalUsers = null)
 		{
 			MbLogger.LogInfo("Trying to call beginSimulatorGetUsersByClassId(" + pClassId + ", " + pUpdate + ")");
-			this.launchAsynchMethod(delegate { mMessages.Add(MbAsyncVulcanOperation.VULCAN_GET_USERS_BY_CLASS_ID_ID, getUsersByClassId(pClassId, pUpdate, pLocalUsers)); });
+			this.launchAsynchMethod(delegate { addMessage(MbAsyncVulcanOperation.VULCAN_GET_USERS_BY_CLASS_ID_ID, getUsersByClassId(pClassId, pUpdate, pLocalUsers)); });
 		}
 
 		/// <summary>
@@ -100,7 +100,7 @@ namespace Quarevo.Vulcan
 		public virtual void beginSimulatorGetUsersByGroupId(string pGroupId, bool pUpdate = true, MbUserSet pLocalUsers = null)
 		{
 			MbLogger.LogInfo("Trying to call beginSimulatorGetUsersByGroupId(" + pGroupId + ", " + pUpdate + ")");
-			this.launchAsynchMethod(delegate { mMessages.Add(MbAsyncVulcanOperation.VULCAN_GET_USERS_BY_GROUP_ID_ID, getUsersByGroupId(pGroupId, pUpdate, pLocalUsers)); });
+			this.launchAsynchMethod(delegate { addMessage(MbAsyncVulcanOperation.VULCAN_GET_USERS_BY_GROUP_ID_ID, getUsersByGroupId(pGroupId, pUpdate, pLocalUsers)); });
 		}
 
 		/// <summary>
@@ -111,7 +111,7 @@ namespace Quarevo.Vulcan
 		public virtual void beginSimulatorGetUsers(bool pUpdate = true, MbUserSet pLocalUsers = null)
 		{
 			MbLogger.LogInfo("Trying to call beginSimulatorGetUsers(" + pUpdate + ")");
-			this.launchAsynchMethod(delegate { mMessages.Add(MbAsyncVulcanOperation.VULCAN_GET_USERS_ID, getUsers(pUpdate, pLocalUsers)); });
+			this.launchAsynchMethod(delegate { addMessage(MbAsyncVulcanOperation.VULCAN_GET_USERS_ID, getUsers(pUpdate, pLocalUsers)); });
 		}
 
 		/// <summary>
@@ -121,7 +121,7 @@ namespace Quarevo.Vulcan
 		public virtual void beginSimulatorGetFullUsers(MbUserSet pLocalUsers = null)
 		{
 			MbLogger.LogInfo("Trying to call beginSimulatorGetFullUsers");
-			this.launchAsynchMethod(delegate { mMessages.Add(MbAsyncVulcanOperation.VULCAN_GET_FULL_USERS_ID, getFullUsers(pLocalUsers)); });
+			this.launchAsynchMethod(delegate { addMessage(MbAsyncVulcanOperation.VULCAN_GET_FULL_USERS_ID, getFullUsers(pLocalUsers)); });
 		}
 
 		/// <summary>
@@ -133,7 +133,7 @@ namespace Quarevo.Vulcan
 		{
 			// Only the identifier is logged; the password is left out of the log line.
 			MbLogger.LogInfo("Trying to call beginUserLogin(" + pId + ", Encoded PWD)");
-			this.launchAsynchMethod(delegate { mMessages.Add(MbAsyncVulcanOperation.VULCAN_USER_LOGIN_ID, loginUser(pId, pPassword)); });
+			this.launchAsynchMethod(delegate { addMessage(MbAsyncVulcanOperation.VULCAN_USER_LOGIN_ID, loginUser(pId, pPassword)); });
 		}
 
 
@@ -143,7 +143,7 @@ namespace Quarevo.Vulcan
 		public void beginLogoutUser()
 		{
 			MbLogger.LogInfo("Trying to call beginUserLogout()");
-			this.launchAsynchMethod(delegate { mMessages.Add(MbAsyncVulcanOperation.VULCAN_USER_LOGOUT_ID, logoutUser()); });
+			this.launchAsynchMethod(delegate { addMessage(MbAsyncVulcanOperation.VULCAN_USER_LOGOUT_ID, logoutUser()); });
 		}
 
 		/// <summary>
@@ -152,7 +152,7 @@ namespace Quarevo.Vulcan
 		public void beginGetLoggedUserCursus(MbSimulator pSimulator)
 		{
 			MbLogger.LogInfo("Trying to call beginGetLoggedUserCursus()");
-			this.launchAsynchMethod(delegate { mMessages.Add(MbAsyncVulcanOperation.VULCAN_USER_GET_CURSUS_ID, getLoggedUserCursus(pSimulator)); });
+			this.launchAsynchMethod(delegate { addMessage(MbAsyncVulcanOperation.VULCAN_USER_GET_CURSUS_ID, getLoggedUserCursus(pSimulator)); });
 		}
 
 		/// <summary>
@@ -162,7 +162,7 @@ namespace Quarevo.Vulcan
 		public void beginSendLoggedUserScore(MbScore pScore)
 		{
 			MbLogger.LogInfo("Trying to call beginSendLoggedUserScore()");
-			this.launchAsynchMethod(delegate { mMessages.Add(MbAsyncVulcanOperation.VULCAN_USER_SEND_SCORE_ID, sendLoggedUserScore(pScore)); });
+			this.launchAsynchMethod(delegate { addMessage(MbAsyncVulcanOperation.VULCAN_USER_SEND_SCORE_ID, sendLoggedUserScore(pScore)); });
 		}
 
 		/// <summary>
@@ -185,7 +185,7 @@ namespace Quarevo.Vulcan
 				object lParams = new object[2] {pId, pScore};
 
 				//Asynchronous operation is starting
-				mMessages.Add(MbAsyncVulcanOperation.VULCAN_USER_START_SEND_SAMPLING_BLOCKS_ID, true);
+				addMessage(MbAsyncVulcanOperation.VULCAN_USER_START_SEND_SAMPLING_BLOCKS_ID, true);
 
 				// The start message is added before the thread runs, so callers can see it as soon
 				// as this method returns.
@@ -234,7 +234,7 @@ namespace Quarevo.Vulcan
 					if (lTimeout.Elapsed.TotalMilliseconds >= lTimeOutLimit)
 					{
 						MbLogger.LogError("Samples streaming has timed out");
-						mMessages.Add(MbAsyncVulcanOperation.VULCAN_USER_STOP_SEND_SAMPLING_BLOCKS_ID, false);
+						addMessage(MbAsyncVulcanOperation.VULCAN_USER_STOP_SEND_SAMPLING_BLOCKS_ID, false);
 						break;
 					}
 				}
@@ -249,7 +249,7 @@ namespace Quarevo.Vulcan
 					if (this.sendLoggedUserSamplingBlocks(lId, lScore, lFirstIndex, lNbToSend))
 					{
 						MbLogger.LogDebug("Last bit of data sent");
-						mMessages.Add(MbAsyncVulcanOperation.VULCAN_USER_STOP_SEND_SAMPLING_BLOCKS_ID, false);
+						addMessage(MbAsyncVulcanOperation.VULCAN_USER_STOP_SEND_SAMPLING_BLOCKS_ID, false);
 						break;
 					}
 				}
@@ -280,7 +280,7 @@ namespace Quarevo.Vulcan
 			{
 				// This covers leaving the loop because the connection was lost. The timeout and
 				// final-send paths add their own stop message before breaking.
-				mMessages.Add(MbAsyncVulcanOperation.VULCAN_USER_STOP_SEND_SAMPLING_BLOCKS_ID, false);
+				addMessage(MbAsyncVulcanOperation.VULCAN_USER_STOP_SEND_SAMPLING_BLOCKS_ID, false);
 			}
 		}
 
@@ -295,7 +295,7 @@ namespace Quarevo.Vulcan
 				// Abort can stop the thread in the middle of a send. The stop message is added
 				// here, so a stop key that was not popped makes this Add throw.
 				mStreamThread.Abort();
-				mMessages.Add(MbAsyncVulcanOperation.VULCAN_USER_STOP_SEND_SAMPLING_BLOCKS_ID, false);
+				addMessage(MbAsyncVulcanOperation.VULCAN_USER_STOP_SEND_SAMPLING_BLOCKS_ID, false);
 				MbLogger.LogInfo("Sending sampling data blocks was aborted");
 			}
 		}
@@ -307,7 +307,7 @@ namespace Quarevo.Vulcan
 		public void beginSendLoggedUserScoreXData(MbScoreXData pScoreXData)
 		{
 			MbLogger.LogInfo("Trying to call beginSendLoggedUserScoreXData()");
-			this.launchAsynchMethod(delegate { mMessages.Add(MbAsyncVulcanOperation.VULCAN_USER_SEND_SCORE_XDATA_ID, sendLoggedUserScoreXData(pScoreXData)); });
+			this.launchAsynchMethod(delegate { addMessage(MbAsyncVulcanOperation.VULCAN_USER_SEND_SCORE_XDATA_ID, sendLoggedUserScoreXData(pScoreXData)); });
 		}
 
 		/// <summary>
@@ -317,7 +317,7 @@ namespace Quarevo.Vulcan
 		public void beginGetLoggedUserScoreXData(string pScoreXDataId)
 		{
 			MbLogger.LogInfo("Trying to call beginGetLoggedUserScoreXData(" + pScoreXDataId + ")");
-			this.launchAsynchMethod(delegate { mMessages.Add(MbAsyncVulcanOperation.VULCAN_USER_GET_SCORE_XDATA_ID, getLoggedUserScoreXData(pScoreXDataId)); });
+			this.launchAsynchMethod(delegate { addMessage(MbAsyncVulcanOperation.VULCAN_USER_GET_SCORE_XDATA_ID, getLoggedUserScoreXData(pScoreXDataId)); });
 		}
 
 		/// <summary>
@@ -327,7 +327,7 @@ namespace Quarevo.Vulcan
 		public void beginGetLoggedUserScoreXDataValue(string pScoreXDataId)
 		{
 			MbLogger.LogInfo("Trying to call beginGetLoggedUserScoreXDataValue(" + pScoreXDataId + ")");
-			this.launchAsynchMethod(delegate { mMessages.Add(MbAsyncVulcanOperation.VULCAN_USER_GET_SCORE_XDATA_VALUE_ID, getLoggedUserScoreXDataValue(pScoreXDataId)); });
+			this.launchAsynchMethod(delegate { addMessage(MbAsyncVulcanOperation.VULCAN_USER_GET_SCORE_XDATA_VALUE_ID, getLoggedUserScoreXDataValue(pScoreXDataId)); });
 		}
 
 		/// <summary>
@@ -336,7 +336,7 @@ namespace Quarevo.Vulcan
 		public void beginGetLoggedUserTrainees()
 		{
 			MbLogger.LogInfo("Trying to call beginGetLoggedUserTrainees()");
-			this.launchAsynchMethod(delegate { mMessages.Add(MbAsyncVulcanOperation.VULCAN_USER_GET_TRAINEES_ID, getLoggedUserTrainees()); });
+			this.launchAsynchMethod(delegate { addMessage(MbAsyncVulcanOperation.VULCAN_USER_GET_TRAINEES_ID, getLoggedUserTrainees()); });
 		}
 		
 		/// <summary>
@@ -345,7 +345,7 @@ namespace Quarevo.Vulcan
 		public void beginGetLoggedUserFullTrainees()
 		{
 			MbLogger.LogInfo("Trying to call beginGetLoggedUserFullTrainees()");
-			this.launchAsynchMethod(delegate { mMessages.Add(MbAsyncVulcanOperation.VULCAN_USER_GET_FULL_TRAINEES_ID, getLoggedUserFullTrainees()); });
+			this.launchAsynchMethod(delegate { addMessage(MbAsyncVulcanOperation.VULCAN_USER_GET_FULL_TRAINEES_ID, getLoggedUserFullTrainees()); });
 		}
 
 		/// <summary>
@@ -356,7 +356,7 @@ namespace Quarevo.Vulcan
 		{
 			// pTrainee must be non-null; it is dereferenced here on the calling thread.
 			MbLogger.LogInfo("Trying to call beginGetLoggedUserTraineeFullCursus(" + pTrainee.Id + ")");
-			this.launchAsynchMethod(delegate { mMessages.Add(MbAsyncVulcanOperation.VULCAN_USER_GET_TRAINEE_FULL_CURSUS_ID, getLoggedUserTraineeFullCursus(pTrainee)); });
+			this.launchAsynchMethod(delegate { addMessage(MbAsyncVulcanOperation.VULCAN_USER_GET_TRAINEE_FULL_CURSUS_ID, getLoggedUserTraineeFullCursus(pTrainee)); });
 		}
 
 		/// <summary>
@@ -365,7 +365,7 @@ namespace Quarevo.Vulcan
 		public void beginGetScoreId()
 		{
 			MbLogger.LogInfo("Trying to call beginGetScoreId()");
-			this.launchAsynchMethod(delegate { mMessages.Add(MbAsyncVulcanOperation.VULCAN_USER_GET_SCORE_ID_ID, getScoreId()); });
+			this.launchAsynchMethod(delegate { addMessage(MbAsyncVulcanOperation.VULCAN_USER_GET_SCORE_ID_ID, getScoreId()); });
 		}
 
 		/// <summary>
@@ -374,11 +374,14 @@ namespace Quarevo.Vulcan
 		/// <returns>Presence of messages</returns>
 		public bool hasMessages()
 		{
-			// mMessages is a plain Dictionary written from worker threads and read here with no
-			// lock.
-			if (this.mMessages.Count > 0)
+			// mMessages is a plain Dictionary written from worker threads, so it is read here
+			// under its lock.
+			lock (this.mMessages)
 			{
-				return true;
+				if (this.mMessages.Count > 0)
+				{
+					return true;
+				}
 			}
 
 			return false;
@@ -391,7 +394,10 @@ namespace Quarevo.Vulcan
 		/// <returns>Presence of the message</returns>
 		public bool hasMessage(MbAsyncVulcanOperation pId)
 		{
-			return this.mMessages.ContainsKey(pId);
+			lock (this.mMessages)
+			{
+				return this.mMessages.ContainsKey(pId);
+			}
 		}
 
 		/// <summary>
@@ -402,19 +408,22 @@ namespace Quarevo.Vulcan
 		/// <returns>Message content</returns>
 		protected object getMessage(MbAsyncVulcanOperation pId, bool pPop)
 		{
-			if (this.hasMessage(pId))
+			lock (this.mMessages)
 			{
-				if (pPop)
+				if (this.hasMessage(pId))
 				{
-					// With pPop set, the message is removed, which frees its key so the same
-					// operation can be started again.
-					object lMessage = this.mMessages[pId];
-					this.mMessages.Remove(pId);
-					return lMessage;
-				}
-				else
-				{
-					return this.mMessages[pId];
+					if (pPop)
+					{
+						// With pPop set, the message is removed, which frees its key so the same
+						// operation can be started again.
+						object lMessage = this.mMessages[pId];
+						this.mMessages.Remove(pId);
+						return lMessage;
+					}
+					else
+					{
+						return this.mMessages[pId];
+					}
 				}
 			}
 
@@ -457,6 +466,17 @@ namespace Quarevo.Vulcan
 				// A call made while busy is only logged. No message is ever added for it, so
 				// callers waiting on its key will wait forever.
 				MbLogger.LogError("MbAsyncVulcanManager: Can't launch async call. Something already running.");
+			}
+		}
+
+		/// <summary>
+		/// Add a message under the messages lock
+		/// </summary>
+		private void addMessage(MbAsyncVulcanOperation pId, object pMessage)
+		{
+			lock (this.mMessages)
+			{
+				this.mMessages.Add(pId, pMessage);
 			}
 		}
 	}
