@@ -316,9 +316,9 @@ namespace Quarevo.Vulcan
                 }
                 else
                 {
-                    lData = Encoding.Default.GetBytes(pObject.toJsonString());
+                    lData = Encoding.UTF8.GetBytes(pObject.toJsonString());
                 }
-                return Encoding.Default.GetString(UploadData(pRoute, pHttpMethod, lData));
+                return Encoding.UTF8.GetString(UploadData(pRoute, pHttpMethod, lData));
             }
 
             /// <summary>
