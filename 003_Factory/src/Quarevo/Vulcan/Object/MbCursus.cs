@@ -183,10 +183,11 @@ namespace Quarevo.Vulcan.Object
         /// <returns>The node exported in json format</returns>
         protected override JSONClass toJson(JSONClass pJson)
         {
-            // The path type is not written back; only Ordered is, so an exported cursus read again
-            // by parseJson loses its order flag unless "pathType" is present.
+            // The path type is not written back; only Ordered is, and parseJson also reads it when
+            // reading an exported cursus.
             pJson.Add(TAG_ID, new JSONData(Id));
             pJson.Add(TAG_ORDERED, new JSONData(Ordered));
+            pJson.Add(TAG_PROGRESS, new JSONData(Progress));
             pJson.Add(TAG_EXERCISES, Exercises.toJson());
             pJson.Add(TAG_RESULTS, Results.toJson());
             // Domains are written only when defined, so an empty domain list leaves the key out.
@@ -204,9 +205,10 @@ namespace Quarevo.Vulcan.Object
         protected override void parseJson(JSONClass pJson)
         {
             Id = MbValidator.String(pJson[TAG_ID]);
-            // Only the exact text IMPOSED, after removing quotes, marks the cursus as ordered; any
-            // other or missing value gives an unordered cursus.
-            Ordered = string.Compare(pJson[TAG_PATHTYPE].ToString().Replace("\"", ""), "IMPOSED") == 0;
+            // The exact text IMPOSED, after removing quotes, or a true "ordered" value marks the
+            // cursus as ordered; otherwise the cursus is unordered.
+            Ordered = string.Compare(pJson[TAG_PATHTYPE].ToString().Replace("\"", ""), "IMPOSED") == 0
+                || pJson[TAG_ORDERED].AsBool;
 
             Progress = pJson[TAG_PROGRESS].AsFloat;
             Exercises = ParseNode<MbExerciseSet>(pJson[TAG_EXERCISES]);
