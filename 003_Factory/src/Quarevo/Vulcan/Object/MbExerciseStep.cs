@@ -79,6 +79,7 @@ namespace Quarevo.Vulcan.Object
             LearningVars = ParseNode<MbLearningVarSet>(pJson[TAG_LEARNING_VARS]);
             MaxDuration = pJson[TAG_MAX_DURATION].AsLong;
             Status = MbEnumTools.FromString<MbProgressionStatus>(MbValidator.String(pJson[TAG_STATUS]), MbProgressionStatus.TODO, true);
+            Scores = ParseNode<MbScoreSet>(pJson[TAG_TRIES]);
             Name = MbValidator.String(pJson[TAG_NAME]);
             Enabled = pJson[TAG_ENABLED].AsBool;
             OrderCol = pJson[TAG_ORDER_COL].AsLong;
