@@ -42,9 +42,12 @@ namespace Quarevo.Vulcan.Object
             variation.ExerciseStepUId = pStepUId;
             if (pExercise.Steps.Count != 0)
             {
-                // Find returns null when no step has pStepUId, so .Id then throws; CreateAll only
-                // calls this with existing UIds or with no steps.
-                variation.ExerciseStepId = pExercise.Steps.Values.Find(s => s.UId == pStepUId).Id;
+                // Find returns null when no step has pStepUId; the step id is then left unset.
+                MbExerciseStep sourceStep = pExercise.Steps.Values.Find(s => s.UId == pStepUId);
+                if (sourceStep != null)
+                {
+                    variation.ExerciseStepId = sourceStep.Id;
+                }
             }
             return variation;
         }
