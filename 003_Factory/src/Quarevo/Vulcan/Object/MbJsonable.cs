@@ -101,8 +101,8 @@ namespace Quarevo.Vulcan.Object
             T jsonObject = default(T);
             try
             {
-                // The reader and stream are not disposed here.
-                jsonObject = ParseNode<T>(JSONNode.Parse(new StreamReader(File.OpenRead(pFileName)).ReadToEnd()));
+                // The file is read whole and closed before parsing.
+                jsonObject = ParseNode<T>(JSONNode.Parse(File.ReadAllText(pFileName)));
             }
             catch (Exception)
             {
