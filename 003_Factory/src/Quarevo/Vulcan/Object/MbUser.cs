@@ -172,8 +172,8 @@ namespace Quarevo.Vulcan.Object
                     vProfile = "TRAINER_MANAGER";
                     break;
             }
-			// Anything other than "LEFT_HANDED", including an unknown value, becomes R.
-			vLaterality = (vLaterality == "LEFT_HANDED") ? "L" : "R"; 
+			// Anything other than "LEFT_HANDED" or "L", including an unknown value, becomes R.
+			vLaterality = (vLaterality == "LEFT_HANDED" || vLaterality == "L") ? "L" : "R"; 
 
             // FullName is always rebuilt from the names, so the parsed fullname is overwritten;
             // for example "Ann" and "Lee" give "Ann Lee".
