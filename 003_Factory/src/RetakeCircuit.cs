@@ -395,5 +395,6 @@ public class RetakeCircuit : MonoBehaviour {
     {
         // Pieces destroyed elsewhere become null and are dropped here each frame.
         m_TransitingScraps.RemoveAll(p => p == null);
+        m_DetectedBillon.RemoveWhere(p => p == null);
     }
 }
