@@ -408,6 +408,12 @@ public class SawmillController : MonoBehaviour
         isDissengaged = false;
         _canMoveSlabber = true;
 
+        if (_DisengageCoroutine != null)
+        {
+            StopCoroutine(_DisengageCoroutine);
+            _DisengageCoroutine = null;
+        }
+
         if (slabberEngaged) DisengageSlabber();
 
         if (_UpdateCoroutine != null)
@@ -613,6 +619,7 @@ public class SawmillController : MonoBehaviour
         _cartPosition = 0f;
         _cartVelocity = 0f;
         _cartAnimator.SetFloat(_cartPosParamID, _cartPosition);
+        _slabberEngaged = false;
         _slabberAnimator.SetBool(_slabbedEngageParamId, false);
         _clawsHitLog = false;
         _clawsPos = 0f;
