@@ -11,8 +11,13 @@ public class ToggleObjectWithAction : MonoBehaviour
 
     void Awake()
     {
-        // Subscribed once in Awake and never removed.
+        // Subscribed once in Awake and removed in OnDestroy.
         _action.action.performed += OnActionPerformed;
+    }
+
+    void OnDestroy()
+    {
+        _action.action.performed -= OnActionPerformed;
     }
 
     private void OnActionPerformed(UnityEngine.InputSystem.InputAction.CallbackContext context)
