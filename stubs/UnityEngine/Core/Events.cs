@@ -28,6 +28,7 @@ namespace UnityEngine.Events
     {
         private readonly List<UnityAction<T0>> mListeners = new List<UnityAction<T0>>();
         public void AddListener(UnityAction<T0> pCall) { mListeners.Add(pCall); }
+        public void RemoveListener(UnityAction<T0> pCall) { mListeners.Remove(pCall); }
         public void Invoke(T0 arg0) { foreach (var l in mListeners.ToArray()) l(arg0); }
     }
 

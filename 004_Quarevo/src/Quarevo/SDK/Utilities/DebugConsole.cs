@@ -65,9 +65,13 @@ namespace Quarevo.SDK.Utilities
 		#region UnityMessages
 		private void OnEnable()
 		{
+			Application.logMessageReceived -= HandleLog;
 			Application.logMessageReceived += HandleLog;
+			_infoButton.onClick.RemoveListener(ToggleState);
 			_infoButton.onClick.AddListener(ToggleState);
+			_warningButton.onClick.RemoveListener(ToggleState);
 			_warningButton.onClick.AddListener(ToggleState);
+			_errorButton.onClick.RemoveListener(ToggleState);
 			_errorButton.onClick.AddListener(ToggleState);
 		}
 
