@@ -118,7 +118,7 @@ namespace Quarevo.SDK.Utilities
             }
 
 			if (Application.isPlaying)
-				Destroy(obj);
+				DestroyImmediate(obj);
 		}
 		#endregion
 	}
