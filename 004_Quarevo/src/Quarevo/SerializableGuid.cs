@@ -47,7 +47,7 @@ namespace Quarevo
 
 			if (((SerializableGuid)value).Value != Value)
 			{
-				return 1;
+				return string.CompareOrdinal(Value, ((SerializableGuid)value).Value);
 			}
 
 			return 0;
@@ -57,7 +57,7 @@ namespace Quarevo
 		{
 			if (other.Value != Value)
 			{
-				return 1;
+				return string.CompareOrdinal(Value, other.Value);
 			}
 
 			return 0;
