@@ -88,6 +88,12 @@ namespace FactoryTests
 				Assert.Equal(2.25f, lBack["f"].AsFloat);
 				Assert.Equal(0.1, lBack["d"].AsDouble);
 				Assert.Equal(0f, JSON.Parse("{\"x\": \"1,5\"}")["x"].AsFloat);
+
+				// The sampling arrays sent to the server are written the same way.
+				Quarevo.Vulcan.Object.MbJSONFloatArray lSamples = new Quarevo.Vulcan.Object.MbJSONFloatArray();
+				lSamples.add(1.5f);
+				lSamples.add(2f);
+				Assert.Equal("[ 1.5, 2 ]", lSamples.ToString());
 			}
 			finally
 			{

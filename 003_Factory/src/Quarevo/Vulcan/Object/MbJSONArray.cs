@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.Text;
 using Quarevo.Tools;
 
@@ -45,18 +46,18 @@ namespace Quarevo.Vulcan.Object
 
         /// <summary>
         /// Values are appended as text joined by ", ", for example adding 1.5 then 2 gives "1.5,
-        /// 2".
+        /// 2", written in the invariant culture whatever the machine's.
         /// </summary>
         public void add(T pData)
         {
             ++mCount;
             if (mCount > 1)
             {
-                mData.Append(", " + pData);
+                mData.Append(", " + System.Convert.ToString(pData, CultureInfo.InvariantCulture));
             }
             else
             {
-                mData.Append(pData);
+                mData.Append(System.Convert.ToString(pData, CultureInfo.InvariantCulture));
             }
         }
 
