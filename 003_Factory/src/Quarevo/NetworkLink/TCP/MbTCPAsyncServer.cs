@@ -120,69 +120,78 @@ namespace Quarevo.NetworkLink.TCP
         private void listenForClients()
         {
             mListener.Start();
-            mClient = null;
-            NetworkStream stream = null;
-
-            while (mRunning && mClient == null)
+            // After a client is lost, the listener waits for the next one.
+            while (mRunning)
             {
-                try
-                {
-                    if (mListener.Pending())
-                    {
-                        mClient = mListener.AcceptTcpClient();
-                        mClient.ReceiveBufferSize = C_BUFFERS_SIZE;
-                        mClient.SendBufferSize = C_BUFFERS_SIZE;
-                        stream = mClient.GetStream();
-                        mIsFirstConnection = false;
-                    }
-                    else
-                    {
-                        Thread.Sleep(C_SLEEP_CON_TIME_MS);
-                    }
-                }
-                catch (System.Exception)
-                {
-                }
-            }
-            
-            while (mRunning && stream != null && mClient.Connected)
-            {
-                try
-                {
-                    // Send massive pack of messages if any
-                    if (mPendingSend.Count > 0)
-                    {
-                        MbTCPMethods.SendMethod(stream, 2, mPendingSend.Dequeue() as string);
-                        mTimer.reset();
-                    }
+                mClient = null;
+                NetworkStream stream = null;
 
-                    // Check for Received data
-                    if( stream.DataAvailable )
+                while (mRunning && mClient == null)
+                {
+                    try
                     {
-                        bool    lSuccess   = false;
-                        string  lReadString = string.Empty;
-                        long    lMethodId   = -1;
-
-                        lSuccess = MbTCPMethods.ReceiveMethod(stream, ref lMethodId, ref lReadString);
-
-                        if( lSuccess )
+                        if (mListener.Pending())
                         {
-                            if(lMethodId == 2 && lReadString != string.Empty )
-                                receiveMessage(new MbNetworkMessage(lReadString));
-                            else if (lMethodId == 0 )
-                                MbTCPMethods.SendMethod(stream, 1, lReadString);
+                            mClient = mListener.AcceptTcpClient();
+                            mClient.ReceiveBufferSize = C_BUFFERS_SIZE;
+                            mClient.SendBufferSize = C_BUFFERS_SIZE;
+                            stream = mClient.GetStream();
+                            mIsFirstConnection = false;
                         }
-                        mTimer.reset();
+                        else
+                        {
+                            Thread.Sleep(C_SLEEP_CON_TIME_MS);
+                        }
                     }
-                    // Check if keep alive message has to be sent
-                    if (mTimer.getTime() > C_ALIVE_SEND_TIME)
-                        MbTCPMethods.SendMethod(stream, 0, "ACK");
+                    catch (System.Exception)
+                    {
+                    }
                 }
-                catch( System.Exception e)
+            
+                while (mRunning && stream != null && mClient.Connected)
                 {
-                    MbLogger.LogError("Connection error " + e);
-                    break;
+                    try
+                    {
+                        // Send massive pack of messages if any
+                        if (mPendingSend.Count > 0)
+                        {
+                            MbTCPMethods.SendMethod(stream, 2, mPendingSend.Dequeue() as string);
+                            mTimer.reset();
+                        }
+
+                        // Check for Received data
+                        if( stream.DataAvailable )
+                        {
+                            bool    lSuccess   = false;
+                            string  lReadString = string.Empty;
+                            long    lMethodId   = -1;
+
+                            lSuccess = MbTCPMethods.ReceiveMethod(stream, ref lMethodId, ref lReadString);
+
+                            if( lSuccess )
+                            {
+                                if(lMethodId == 2 && lReadString != string.Empty )
+                                    receiveMessage(new MbNetworkMessage(lReadString));
+                                else if (lMethodId == 0 )
+                                    MbTCPMethods.SendMethod(stream, 1, lReadString);
+                            }
+                            mTimer.reset();
+                        }
+                        // Check if keep alive message has to be sent
+                        if (mTimer.getTime() > C_ALIVE_SEND_TIME)
+                        {
+                            MbTCPMethods.SendMethod(stream, 0, "ACK");
+                            mTimer.reset();
+                        }
+                    }
+                    catch( System.Exception e)
+                    {
+                        MbLogger.LogError("Connection error " + e);
+                        break;
+                    }
                 }
+                if (mRunning)
+                    mClient.Close();
             }
             mRunning = false;
         }
