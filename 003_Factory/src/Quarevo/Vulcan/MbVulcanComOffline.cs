@@ -51,17 +51,17 @@ namespace Quarevo.Vulcan
 			try
 			{
 				// Load Site informations
-				string lSite = new StreamReader(File.OpenRead(pSiteFilePath)).ReadToEnd();
+				string lSite = File.ReadAllText(pSiteFilePath);
 				// Files are read in the order site, users, cursus; if a later read fails, the
 				// earlier fields are already set but the process exits anyway.
 				this.mSite = MbSite.ParseString<MbSite>(lSite);
 
 				// Load Users informations
-				string lUsers = new StreamReader(File.OpenRead(pUsersFilePath)).ReadToEnd();
+				string lUsers = File.ReadAllText(pUsersFilePath);
 				this.mUsers = MbUsers.ParseString<MbUsers>(lUsers);
 
 				// Load cursus informations
-				string lCursus = new StreamReader(File.OpenRead(pCursusFilePath)).ReadToEnd();
+				string lCursus = File.ReadAllText(pCursusFilePath);
 				this.mCursus = MbCursus.ParseString<MbCursus>(lCursus);
 			}
 			catch (Exception)
