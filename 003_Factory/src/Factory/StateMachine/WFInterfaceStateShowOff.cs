@@ -131,7 +131,7 @@ namespace Factory.StateMachine
 			// from the logged user.
 			MbCursus cursus = MbCursus.ParseString<MbCursus>
 			(
-				new StreamReader(File.OpenRead(MbUtilities.GetAssetsDirectory() + pContext.getConfManager().getKeyValue("Database", "vulcanOfflineCursus"))).ReadToEnd()
+				File.ReadAllText(MbUtilities.GetAssetsDirectory() + pContext.getConfManager().getKeyValue("Database", "vulcanOfflineCursus"))
 			);
 
 			string lSelectedExerciseUId = aShowOffData[0];
