@@ -1,4 +1,5 @@
 using Factory.Application;
+using Quarevo.Animations;
 using UnityEngine;
 
 namespace Factory.Exercise.HeadrigG4.ProvisionController
@@ -8,9 +9,9 @@ namespace Factory.Exercise.HeadrigG4.ProvisionController
         //Raw check passed, no business check user execute action on physical object, buisness check conform the action to the exercice state and business
         public static WFCouldPerformResult CouldPerform(float pValue, WFEventSender pSender, WFHeadrigG4Tool pTool)
         {
-            // The butee's current position picks which rule applies: at start it would open,
-            // otherwise close.
-            if (pTool.Butee.Animation.isAtStartPosition() == true)
+            // The butee's last move picks which rule applies, as the controller inverts it: at
+            // start or last moving backward it would open, otherwise close.
+            if (pTool.Butee.Animation.isAtStartPosition() == true || pTool.Butee.Animation.getLastDirection() != MbAnimation.MbDirection.FORWARD)
             {
                 return WFCouldPerform_ACT_BUTEE_OPEN.CouldPerform(pValue, pSender, pTool);
             } 
