@@ -127,9 +127,9 @@ namespace Quarevo.Device
             }
 
             // fallback mechanism to test known pre-installed OEM names
-            for (int deviceName = 0; deviceName < pCandidateNames.Length; ++deviceName)
+            for (int lIndex = 0; lIndex < pCandidateNames.Length; ++lIndex)
             {
-                if (pJoystick.Name == pCandidateNames[deviceName])
+                if (pJoystick.Name == pCandidateNames[lIndex])
                 {
                     return true;
                 }

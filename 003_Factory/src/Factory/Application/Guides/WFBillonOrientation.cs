@@ -17,9 +17,9 @@ namespace Factory.Application.Guides
         
         protected GameObject mObject;
 
-        protected GameObject mNarrowUp;
+        protected GameObject mArrowUp;
 
-        protected GameObject mNarrowDown;
+        protected GameObject mArrowDown;
 
         /// <summary>
         /// Both arrows are built once here and then updated through synchronize; the constructor
@@ -39,34 +39,34 @@ namespace Factory.Application.Guides
             }
             
             mObject = MbGameObjectTools.BuildGameObject("guideBillonOrientation");
-            var lNarrowUp = GameObject.CreatePrimitive(PrimitiveType.Quad);
-            lNarrowUp.name = "narrow:up";
+            var lArrowUp = GameObject.CreatePrimitive(PrimitiveType.Quad);
+            lArrowUp.name = "narrow:up";
             // The collider is removed so the guide quad cannot take part in physics or raycasts.
-            UnityEngine.Object.Destroy(lNarrowUp.GetComponent<Collider>());
-            MbGameObjectTools.Attach(mObject, lNarrowUp, MbAttachOptions.AO_NONE);
-            lNarrowUp.transform.localPosition = new Vector3(-lSizeX, 0, 0);
-            lNarrowUp.transform.localRotation = Quaternion.Euler(new Vector3(0, lAngle, 0));
-            lNarrowUp.GetComponent<Renderer>().material.shader = Shader.Find(MbConstants.C_SHADER_QUAREVO_UNLIT_TRANSPARENT_BLEND_DIFFUSE_MASK_ZTESTOFF);
+            UnityEngine.Object.Destroy(lArrowUp.GetComponent<Collider>());
+            MbGameObjectTools.Attach(mObject, lArrowUp, MbAttachOptions.AO_NONE);
+            lArrowUp.transform.localPosition = new Vector3(-lSizeX, 0, 0);
+            lArrowUp.transform.localRotation = Quaternion.Euler(new Vector3(0, lAngle, 0));
+            lArrowUp.GetComponent<Renderer>().material.shader = Shader.Find(MbConstants.C_SHADER_QUAREVO_UNLIT_TRANSPARENT_BLEND_DIFFUSE_MASK_ZTESTOFF);
             // The texture name ends with the layout enum name, so each layout needs its own asset
             // under Resources/Guides.
-            lNarrowUp.GetComponent<Renderer>().material.mainTexture = Resources.Load<Texture2D>(string.Concat("Guides/" + "guideBillonOrientationUp_", pLayout.ToString()));
-            lNarrowUp.GetComponent<Renderer>().material.color = new Color(1, 0, 0, C_MAX_ALPHA);
-            lNarrowUp.GetComponent<Renderer>().shadowCastingMode = UnityEngine.Rendering.ShadowCastingMode.Off;
-            lNarrowUp.GetComponent<Renderer>().receiveShadows = false;
-            mNarrowUp = lNarrowUp;
+            lArrowUp.GetComponent<Renderer>().material.mainTexture = Resources.Load<Texture2D>(string.Concat("Guides/" + "guideBillonOrientationUp_", pLayout.ToString()));
+            lArrowUp.GetComponent<Renderer>().material.color = new Color(1, 0, 0, C_MAX_ALPHA);
+            lArrowUp.GetComponent<Renderer>().shadowCastingMode = UnityEngine.Rendering.ShadowCastingMode.Off;
+            lArrowUp.GetComponent<Renderer>().receiveShadows = false;
+            mArrowUp = lArrowUp;
             
-            var lNarrowDown = GameObject.CreatePrimitive(PrimitiveType.Quad);
-            lNarrowDown.name = "narrow:down";
-            UnityEngine.Object.Destroy(lNarrowDown.GetComponent<Collider>());
-            MbGameObjectTools.Attach(mObject, lNarrowDown, MbAttachOptions.AO_NONE);
-            lNarrowDown.transform.localPosition = new Vector3(-lSizeX, 0, 0);
-            lNarrowDown.transform.localRotation = Quaternion.Euler(new Vector3(0, lAngle, 0));
-            lNarrowDown.GetComponent<Renderer>().material.shader = Shader.Find(MbConstants.C_SHADER_QUAREVO_UNLIT_TRANSPARENT_BLEND_DIFFUSE_MASK_ZTESTOFF);
-            lNarrowDown.GetComponent<Renderer>().material.mainTexture = Resources.Load<Texture2D>(string.Concat("Guides/" + "guideBillonOrientationDown_", pLayout.ToString()));
-            lNarrowDown.GetComponent<Renderer>().material.color = new Color(1, 0, 0, C_MAX_ALPHA);
-            lNarrowDown.GetComponent<Renderer>().shadowCastingMode = UnityEngine.Rendering.ShadowCastingMode.Off;
-            lNarrowDown.GetComponent<Renderer>().receiveShadows = false;
-            mNarrowDown = lNarrowDown;
+            var lArrowDown = GameObject.CreatePrimitive(PrimitiveType.Quad);
+            lArrowDown.name = "narrow:down";
+            UnityEngine.Object.Destroy(lArrowDown.GetComponent<Collider>());
+            MbGameObjectTools.Attach(mObject, lArrowDown, MbAttachOptions.AO_NONE);
+            lArrowDown.transform.localPosition = new Vector3(-lSizeX, 0, 0);
+            lArrowDown.transform.localRotation = Quaternion.Euler(new Vector3(0, lAngle, 0));
+            lArrowDown.GetComponent<Renderer>().material.shader = Shader.Find(MbConstants.C_SHADER_QUAREVO_UNLIT_TRANSPARENT_BLEND_DIFFUSE_MASK_ZTESTOFF);
+            lArrowDown.GetComponent<Renderer>().material.mainTexture = Resources.Load<Texture2D>(string.Concat("Guides/" + "guideBillonOrientationDown_", pLayout.ToString()));
+            lArrowDown.GetComponent<Renderer>().material.color = new Color(1, 0, 0, C_MAX_ALPHA);
+            lArrowDown.GetComponent<Renderer>().shadowCastingMode = UnityEngine.Rendering.ShadowCastingMode.Off;
+            lArrowDown.GetComponent<Renderer>().receiveShadows = false;
+            mArrowDown = lArrowDown;
 
             synchronize(pBillon, pAngleError, pMaxAngle, pAlwaysDisplay);
         }
@@ -85,19 +85,19 @@ namespace Factory.Application.Guides
         {
             mObject.transform.position = MbTransform.World(pBillon).T;
 
-            // choose the good narrows
-            GameObject lSelectedNarrow;
-            GameObject lHiddenNarrow;
+            // choose the good arrows
+            GameObject lSelectedArrow;
+            GameObject lHiddenArrow;
             if (pAngleError <= 180)
             {
-                lSelectedNarrow = mNarrowDown;
-                lHiddenNarrow = mNarrowUp;
+                lSelectedArrow = mArrowDown;
+                lHiddenArrow = mArrowUp;
             }
             else
             {
                 pAngleError = 360 - pAngleError;
-                lSelectedNarrow = mNarrowUp;
-                lHiddenNarrow = mNarrowDown;
+                lSelectedArrow = mArrowUp;
+                lHiddenArrow = mArrowDown;
             }
             
             // choose the good color
@@ -119,19 +119,19 @@ namespace Factory.Application.Guides
             if(!pAlwaysDisplay && pAngleError < pMaxAngle + C_ADVANCED_DELTA_ANGLE)
                 lColor.a = 0;
 
-            SynchronizeNarrow(lSelectedNarrow, lColor, lHiddenNarrow);
+            SynchronizeArrow(lSelectedArrow, lColor, lHiddenArrow);
         }
 
         /// <summary>
         /// Only the alpha of the hidden arrow is cleared so its RGB is kept for when it is selected
         /// again.
         /// </summary>
-        protected static void SynchronizeNarrow(GameObject pSelectedNarrow, Color pSelectedColor, GameObject pHiddenNarrow)
+        protected static void SynchronizeArrow(GameObject pSelectedArrow, Color pSelectedColor, GameObject pHiddenArrow)
         {
-            Color lColorHidden = pHiddenNarrow.GetComponent<Renderer>().material.color;
+            Color lColorHidden = pHiddenArrow.GetComponent<Renderer>().material.color;
             lColorHidden.a = 0;
-            pHiddenNarrow.GetComponent<Renderer>().material.color = lColorHidden;
-            pSelectedNarrow.GetComponent<Renderer>().material.color = pSelectedColor;
+            pHiddenArrow.GetComponent<Renderer>().material.color = lColorHidden;
+            pSelectedArrow.GetComponent<Renderer>().material.color = pSelectedColor;
         }
     }
 }

@@ -820,16 +820,16 @@ namespace Factory.Exercise.HeadrigG4
         {
             if(mVarResultObject.IsLocked == false)
             {
-                WFHeadrigG4Billon newBellon = mTool.getProcessedBillon();
-                if (mLastBillon != newBellon)
+                WFHeadrigG4Billon newBillon = mTool.getProcessedBillon();
+                if (mLastBillon != newBillon)
                 {
                     mSawingOffTime = 0;
-                    mLastBillon = newBellon;
+                    mLastBillon = newBillon;
                 }
 
                 // The frame time is measured from the previous update, so a long pause between
                 // updates is counted in full.
-                if (!newBellon.isCutting() && newBellon.isOnCart())
+                if (!newBillon.isCutting() && newBillon.isOnCart())
                 {
                     mSawingOffTime += MbUtilities.GetExecutionTimeSince(mLastUpdateTime);
                 }

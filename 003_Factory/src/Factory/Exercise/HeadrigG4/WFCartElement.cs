@@ -105,16 +105,16 @@ namespace Factory.Exercise.HeadrigG4
             var com13 = diffRef1and3 / 2;
             var min = posMin.x;
             var max = posMax.x;
-            var @abstract = 0.0f;
+            var lPositionX = 0.0f;
             provisionPos = new Dictionary<WFProvisionPos, float>();
-            @abstract = pProvisionCenterX + com23 + com12;
+            lPositionX = pProvisionCenterX + com23 + com12;
             // Divides by the x span of the cart's travel, so zero travel would give a non-finite
             // value.
-            provisionPos.Add(WFProvisionPos.PP_1_2, (@abstract - min) / (max - min));
-            @abstract = pProvisionCenterX - com23 + com13;
-            provisionPos.Add(WFProvisionPos.PP_1_2_3, (@abstract - min) / (max - min));
-            @abstract = pProvisionCenterX;
-            provisionPos.Add(WFProvisionPos.PP_1_2_3_4, (@abstract - min) / (max - min));
+            provisionPos.Add(WFProvisionPos.PP_1_2, (lPositionX - min) / (max - min));
+            lPositionX = pProvisionCenterX - com23 + com13;
+            provisionPos.Add(WFProvisionPos.PP_1_2_3, (lPositionX - min) / (max - min));
+            lPositionX = pProvisionCenterX;
+            provisionPos.Add(WFProvisionPos.PP_1_2_3_4, (lPositionX - min) / (max - min));
             provisionPos.Add(WFProvisionPos.PP_UNDEFINED, 0f);
         }
 

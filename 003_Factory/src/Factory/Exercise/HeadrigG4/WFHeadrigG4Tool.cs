@@ -626,14 +626,14 @@ namespace Factory.Exercise.HeadrigG4
 
 				// Read before update(), because a cut can set the reference. onCutStepPerformed
 				// needs to know whether this was the first cut against a reference.
-				Boolean lHadConsignment = mBillon.hasCutReference();
+				Boolean lHadCutReference = mBillon.hasCutReference();
 				// cut
 				if(mBillon.isOnCart() && mBillon.update(getRefDistanceMM()))
 				{
 					if(onBillonCut != null)
 						onBillonCut(mBillon);
 					// we inform the program of a cut
-					mDivisionProgram.onCutStepPerformed(!lHadConsignment);					
+					mDivisionProgram.onCutStepPerformed(!lHadCutReference);					
 					if(mConsignManager.hasActiveStep())
 					{
 						WFHeadrigG4ConsignStep lStep = mConsignManager.getActiveStep ();
@@ -1108,17 +1108,17 @@ namespace Factory.Exercise.HeadrigG4
 					WFHeadrigG4Billon lBillon = null;
 
 					bool lTrapped = false;
-					int lHardBillonsCount = mStdBillonsLeft + mHbBillonsLeft + mConBillonsLeft;
+					int lRegularBillonsCount = mStdBillonsLeft + mHbBillonsLeft + mConBillonsLeft;
 					if(m_TrapBillonLeft > 0)
 					{
 						// With at most one regular billon left, a pending trap billon is always
 						// chosen, so trap billons are not left over at the end. Otherwise the
 						// chance is trap/(trap+regular). Example: 2 traps and 6 regular give 2/8 =
 						// 25%.
-						if(lHardBillonsCount <= 1)
+						if(lRegularBillonsCount <= 1)
 							lTrapped = true;
 						else
-							lTrapped = UnityEngine.Random.value < (float)m_TrapBillonLeft / (float)(m_TrapBillonLeft + lHardBillonsCount);
+							lTrapped = UnityEngine.Random.value < (float)m_TrapBillonLeft / (float)(m_TrapBillonLeft + lRegularBillonsCount);
                     }
 
                     if(lTrapped)
@@ -1139,7 +1139,7 @@ namespace Factory.Exercise.HeadrigG4
 					else
                     {
 						// Get the left billon parameters
-						if(lHardBillonsCount > 0)
+						if(lRegularBillonsCount > 0)
 						{
 							// The order's next billon is popped only for regular billons.
 							m_Order?.PopNextBillon();

@@ -103,9 +103,9 @@ namespace Quarevo.Vulcan.Object
         {
             // Hands over the current buffer and starts a new one, so the returned array is not
             // affected by later addValue calls.
-            MbJSONFloatArray clone = ValueArray;
+            MbJSONFloatArray lPoppedValues = ValueArray;
             ValueArray = new MbJSONFloatArray();
-            return clone;
+            return lPoppedValues;
         }
     }
     

@@ -432,11 +432,11 @@ namespace Factory.Exercise.Canter.CanterController
 
         protected void updateCanterAnimations(WFCanterBillon pBillon)
         {
-            WFCanterBillonDiameter conveyorWidth = pBillon.getEnumDiameter();
+            WFCanterBillonDiameter lDiameter = pBillon.getEnumDiameter();
             float target = 0;
             // Larger diameters give smaller jaw targets: 240 gives 1.0, 300 gives 0.87, 350 gives
             // 0.8, and 400 or any unlisted value gives 0.7.
-            switch (conveyorWidth)
+            switch (lDiameter)
             {
                 case WFCanterBillonDiameter.CBD_240:
                     target = 1.0f;

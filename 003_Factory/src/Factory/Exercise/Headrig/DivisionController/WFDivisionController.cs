@@ -42,7 +42,7 @@ namespace Factory.Exercise.Headrig.DivisionController
             var lBuffer = mBuffer;
             // The reference distance is cast to whole millimetres, so a sub-millimetre change
             // neither shows nor triggers a resend.
-            var lWaferDistance = (int)mTool.getRefDistanceMM();
+            var lSawingRestMM = (int)mTool.getRefDistanceMM();
 
             // send consign name to Quarevo UI
             if (mLastUIConsignName != lConsignName)
@@ -63,7 +63,7 @@ namespace Factory.Exercise.Headrig.DivisionController
             // send division text to Quarevo UI
             if (mLastUIProgramText != lTextUI ||
               mLastUICommandText != lBuffer ||
-              mLastUISawingRestValue != lWaferDistance)
+              mLastUISawingRestValue != lSawingRestMM)
             {
                 // An empty programme is reported as WF_NONE whatever mode it holds.
                 var lMode = "WF_NONE";
@@ -73,10 +73,10 @@ namespace Factory.Exercise.Headrig.DivisionController
                 }
 
                 mTool.addMessageToSend(EX_MSG_TO_UI_SET_DIVISION_TEXT.ID, EX_MSG_TO_UI_SET_DIVISION_TEXT.BuildData(
-                  lTextUI, lMode, lBuffer, lWaferDistance, 2000));
+                  lTextUI, lMode, lBuffer, lSawingRestMM, 2000));
                 mLastUIProgramText = lTextUI;
                 mLastUICommandText = lBuffer;
-                mLastUISawingRestValue = lWaferDistance;
+                mLastUISawingRestValue = lSawingRestMM;
             }
         }
 

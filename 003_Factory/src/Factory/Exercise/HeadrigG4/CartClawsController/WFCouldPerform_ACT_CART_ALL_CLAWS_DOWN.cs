@@ -13,18 +13,18 @@ namespace Factory.Exercise.HeadrigG4.CartClawsController
 			WFHeadrigG4Tool pTool)
 		{
 			//If no billon on croper
-			WFHeadrigG4Billon werkit = pTool.getProcessedBillon();
-			if(!werkit.isOnCart())
+			WFHeadrigG4Billon lBillon = pTool.getProcessedBillon();
+			if(!lBillon.isOnCart())
 			{
 				return new WFRejectedCouldPerformResult(WFCouldPerformResultCode.CPRC_CANT_CLAWS_WHILE_NO_BILLON);
 			}
 			//Alrady blocked croper
-			else if(werkit.isLocked())
+			else if(lBillon.isLocked())
 			{
 				return new WFRejectedCouldPerformResult(WFCouldPerformResultCode.CPRC_CANT_CLAWS_WHILE_BILLON_ALREADY_LOCKED);
 			}
 			//Now we can test if we are able to lock the croper or not
-			else if(!pTool.CartElement.couldClawsDown(werkit.getLengthMM()))
+			else if(!pTool.CartElement.couldClawsDown(lBillon.getLengthMM()))
 			{
 				// When the bornes cannot clamp, the refusal says whether too few of them are
 				// enabled or whether the wrong ones are.
