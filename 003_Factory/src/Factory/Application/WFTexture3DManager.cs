@@ -188,12 +188,12 @@ public static Texture3D Generate(WFContext pContext, WFBillonParameters.WFWoodTy
                 // angle and displacement there are NaN and the ring index comes from the casts
                 // below.
                 Vector2 newProjectedCenterForTransformationsNormalized = newProjectedCenterForTransformations / Vector2.Distance(Vector2.zero, newProjectedCenterForTransformations);
-                float projectedCenterCerealRadialCoordinate = Mathf.Acos(newProjectedCenterForTransformationsNormalized.x);
+                float projectedCenterAngle = Mathf.Acos(newProjectedCenterForTransformationsNormalized.x);
                 if(newProjectedCenterForTransformationsNormalized.y < 0)
-                    projectedCenterCerealRadialCoordinate = Mathf.PI + (Mathf.PI - projectedCenterCerealRadialCoordinate);
+                    projectedCenterAngle = Mathf.PI + (Mathf.PI - projectedCenterAngle);
                 // The displacement map is indexed by angle around the axis (x) and by depth along
                 // the log (z), both in 0 to 1.
-                Vector2 localCoordinates = new Vector2(projectedCenterCerealRadialCoordinate / (Mathf.PI * 2), localPixelPosition.z);
+                Vector2 localCoordinates = new Vector2(projectedCenterAngle / (Mathf.PI * 2), localPixelPosition.z);
                 // A value of exactly 1 would index one tile past the end of the map.
                 if(localCoordinates.x == 1)
                     localCoordinates.x -= 0.000001f;

@@ -49,15 +49,15 @@ namespace Factory.Network {
                                        ref string pConfFileNameCanter) {
             pConfFileNameHeadrig = pMessage.getDataAsString("CONF_FILENAME_HEADRIG");
             pConfSetHeadrig = new WFHeadrigStationConfig.WFSet();
-            pConfSetHeadrig.fronJsonArray(JSON.Parse(pMessage.getDataAsString("CONF_SET_HEADRIG")).AsArray);
+            pConfSetHeadrig.fromJsonArray(JSON.Parse(pMessage.getDataAsString("CONF_SET_HEADRIG")).AsArray);
             
             pConfFileNameHeadrigG4 = pMessage.getDataAsString("CONF_FILENAME_HEADRIG_G4");
             pConfSetHeadrigG4 = new WFHeadrigG4StationConfig.WFSet();
-            pConfSetHeadrigG4.fronJsonArray(JSON.Parse(pMessage.getDataAsString("CONF_SET_HEADRIG_G4")).AsArray);
+            pConfSetHeadrigG4.fromJsonArray(JSON.Parse(pMessage.getDataAsString("CONF_SET_HEADRIG_G4")).AsArray);
 
             pConfFileNameCanter = pMessage.getDataAsString("CONF_FILENAME_CANTER");
             pConfSetCanter = new WFCanterStationConfig.WFSet();
-            pConfSetCanter.fronJsonArray(JSON.Parse(pMessage.getDataAsString("CONF_SET_CANTER")).AsArray);
+            pConfSetCanter.fromJsonArray(JSON.Parse(pMessage.getDataAsString("CONF_SET_CANTER")).AsArray);
         }
     }
 }

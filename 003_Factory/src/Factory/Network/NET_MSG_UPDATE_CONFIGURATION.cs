@@ -64,23 +64,23 @@ namespace Factory.Network {
             // order does not matter. Each key must be present in the message.
             pConfFileNameHeadrig = pMessage.getDataAsString("CONF_FILENAME_HEADRIG");
             pConfSetHeadrig = new WFHeadrigStationConfig.WFSet();
-            // AsArray lets a payload that is not an array reach fronJsonArray. What the set does
-            // with it depends on fronJsonArray.
-            pConfSetHeadrig.fronJsonArray(JSON.Parse(pMessage.getDataAsString("CONF_SET_HEADRIG")).AsArray);
+            // AsArray lets a payload that is not an array reach fromJsonArray. What the set does
+            // with it depends on fromJsonArray.
+            pConfSetHeadrig.fromJsonArray(JSON.Parse(pMessage.getDataAsString("CONF_SET_HEADRIG")).AsArray);
             pRemovedConfSetHeadrig = new WFHeadrigStationConfig.WFSet();
-            pRemovedConfSetHeadrig.fronJsonArray(JSON.Parse(pMessage.getDataAsString("RM_CONF_SET_HEADRIG")).AsArray);
+            pRemovedConfSetHeadrig.fromJsonArray(JSON.Parse(pMessage.getDataAsString("RM_CONF_SET_HEADRIG")).AsArray);
 
             pConfFileNameHeadrigG4 = pMessage.getDataAsString("CONF_FILENAME_HEADRIG_G4");
             pConfSetHeadrigG4 = new WFHeadrigG4StationConfig.WFSet();
-            pConfSetHeadrigG4.fronJsonArray(JSON.Parse(pMessage.getDataAsString("CONF_SET_HEADRIG_G4")).AsArray);
+            pConfSetHeadrigG4.fromJsonArray(JSON.Parse(pMessage.getDataAsString("CONF_SET_HEADRIG_G4")).AsArray);
             pRemovedConfSetHeadrigG4 = new WFHeadrigG4StationConfig.WFSet();
-            pRemovedConfSetHeadrigG4.fronJsonArray(JSON.Parse(pMessage.getDataAsString("RM_CONF_SET_HEADRIG_G4")).AsArray);
+            pRemovedConfSetHeadrigG4.fromJsonArray(JSON.Parse(pMessage.getDataAsString("RM_CONF_SET_HEADRIG_G4")).AsArray);
 
             pConfFileNameCanter = pMessage.getDataAsString("CONF_FILENAME_CANTER");
             pConfSetCanter = new WFCanterStationConfig.WFSet();
-            pConfSetCanter.fronJsonArray(JSON.Parse(pMessage.getDataAsString("CONF_SET_CANTER")).AsArray);
+            pConfSetCanter.fromJsonArray(JSON.Parse(pMessage.getDataAsString("CONF_SET_CANTER")).AsArray);
             pRemovedConfSetCanter = new WFCanterStationConfig.WFSet();
-            pRemovedConfSetCanter.fronJsonArray(JSON.Parse(pMessage.getDataAsString("RM_CONF_SET_CANTER")).AsArray);
+            pRemovedConfSetCanter.fromJsonArray(JSON.Parse(pMessage.getDataAsString("RM_CONF_SET_CANTER")).AsArray);
         }
     }
 }

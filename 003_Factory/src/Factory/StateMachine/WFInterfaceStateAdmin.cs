@@ -424,21 +424,21 @@ namespace Factory.StateMachine
             // New sets are always created, so the caller gets non-null sets even when the UI
             // returns an empty list.
             pHeadrigConfigSet = new WFHeadrigStationConfig.WFSet();
-            pHeadrigConfigSet.fronJsonArray( pDatas[C_CONF_FILE_HEADRIG_LIST_R_KEY].AsArray );
+            pHeadrigConfigSet.fromJsonArray( pDatas[C_CONF_FILE_HEADRIG_LIST_R_KEY].AsArray );
             pRemovedHeadrigConfigSet = new WFHeadrigStationConfig.WFSet();
-            pRemovedHeadrigConfigSet.fronJsonArray( pDatas[C_RM_CONF_FILE_HEADRIG_LIST_R_KEY].AsArray );
+            pRemovedHeadrigConfigSet.fromJsonArray( pDatas[C_RM_CONF_FILE_HEADRIG_LIST_R_KEY].AsArray );
 
             pConfFileNameHeadrigG4 = pDatas[C_CONF_FILE_HEADRIG_G4_R_KEY];
             pHeadrigG4ConfigSet = new WFHeadrigG4StationConfig.WFSet();
-            pHeadrigG4ConfigSet.fronJsonArray( pDatas[C_CONF_FILE_HEADRIG_G4_LIST_R_KEY].AsArray );
+            pHeadrigG4ConfigSet.fromJsonArray( pDatas[C_CONF_FILE_HEADRIG_G4_LIST_R_KEY].AsArray );
             pRemovedHeadrigG4ConfigSet = new WFHeadrigG4StationConfig.WFSet();
-            pRemovedHeadrigG4ConfigSet.fronJsonArray( pDatas[C_RM_CONF_FILE_HEADRIG_G4_LIST_R_KEY].AsArray );
+            pRemovedHeadrigG4ConfigSet.fromJsonArray( pDatas[C_RM_CONF_FILE_HEADRIG_G4_LIST_R_KEY].AsArray );
 
             pConfFileNameCanter = pDatas[C_CONF_FILE_CANTER_R_KEY];
             pCanterConfigSet = new WFCanterStationConfig.WFSet();
-            pCanterConfigSet.fronJsonArray( pDatas[C_CONF_FILE_CANTER_LIST_R_KEY].AsArray );
+            pCanterConfigSet.fromJsonArray( pDatas[C_CONF_FILE_CANTER_LIST_R_KEY].AsArray );
             pRemovedCanterConfigSet = new WFCanterStationConfig.WFSet();
-            pRemovedCanterConfigSet.fronJsonArray( pDatas[C_RM_CONF_FILE_CANTER_LIST_R_KEY].AsArray );
+            pRemovedCanterConfigSet.fromJsonArray( pDatas[C_RM_CONF_FILE_CANTER_LIST_R_KEY].AsArray );
         }
 
         //---------------------------------------------------

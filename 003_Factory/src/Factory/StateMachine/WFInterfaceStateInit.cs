@@ -13,7 +13,7 @@ namespace Factory.StateMachine
 	using static Quarevo.Logger.MbLogger;
 
 	using static Factory.WFComConstants;
-	using static Factory.UI.WTUIMessagesExtensions;
+	using static Factory.UI.WFUIMessagesExtensions;
 
 	public class WFInterfaceStateInit : WFInterfaceStateAdapter
 	{

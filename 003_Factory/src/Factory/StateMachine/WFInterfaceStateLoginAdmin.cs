@@ -11,7 +11,7 @@ namespace Factory.StateMachine
 	using Factory.Network;
 
 	using static Factory.WFComConstants;
-	using static Factory.UI.WTUIMessagesExtensions;
+	using static Factory.UI.WFUIMessagesExtensions;
 
 	public static class UI_MSG_LOGIN_ADMIN
 	{

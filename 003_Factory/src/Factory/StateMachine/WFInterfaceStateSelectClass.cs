@@ -10,7 +10,7 @@ namespace Factory.StateMachine
 	using Quarevo.Vulcan.Object;
 
 	using static Factory.WFComConstants;
-	using static Factory.UI.WTUIMessagesExtensions;
+	using static Factory.UI.WFUIMessagesExtensions;
 
 	public static class UI_MSG_SITE
 	{

@@ -49,7 +49,7 @@ namespace Factory.StationConfig
             return Values.GetEnumerator();
         }
 
-        public void fronJsonArray(JSONArray pArray)
+        public void fromJsonArray(JSONArray pArray)
         {
             // Appends without clearing the existing values.
             foreach (JSONNode json in pArray)

@@ -9,7 +9,7 @@ public class MbCombinedAnimationInfo {
 	protected Vector3    mMaxTranslation;
 	protected Quaternion mMaxRotation;
 	protected Vector3    mCurTranslationOffset;
-	protected Quaternion mCurtRotationOffset;
+	protected Quaternion mCurRotationOffset;
 	protected float      mAnimationPosition;
 
 	public MbCombinedAnimationInfo (GameObject pObjectTarget, GameObject pObjectOrigin) {
@@ -32,13 +32,13 @@ public class MbCombinedAnimationInfo {
 	public void setAnimationPosition (float pPos) {
 		mAnimationPosition    = pPos;
 		mCurTranslationOffset =  mMaxTranslation * getAnimationPosition();
-		mCurtRotationOffset   =  Quaternion.Lerp(Quaternion.identity, mMaxRotation, getAnimationPosition());
+		mCurRotationOffset   =  Quaternion.Lerp(Quaternion.identity, mMaxRotation, getAnimationPosition());
 	}
 
 	public float getAnimationPosition () {return mAnimationPosition;}
 
 	public Vector3    getTranslationOffset () {return mCurTranslationOffset;}
-	public Quaternion getRotationOffset    () {return mCurtRotationOffset;}
+	public Quaternion getRotationOffset    () {return mCurRotationOffset;}
 	public float getRange () {return mMaxTranslation.magnitude;}
 }
 

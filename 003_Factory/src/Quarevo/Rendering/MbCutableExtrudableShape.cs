@@ -92,8 +92,8 @@ namespace Quarevo.Rendering
 				}
 				else
 				{
-					var lCollider     = getGameObject().GetComponentInChildren<Renderer>();
-					var lClosestPoint = lCollider.bounds.ClosestPoint(pCutPosition);
+					var lRenderer     = getGameObject().GetComponentInChildren<Renderer>();
+					var lClosestPoint = lRenderer.bounds.ClosestPoint(pCutPosition);
 					var lLocalPoint   = getCurrentShapeGameObject().transform.worldToLocalMatrix.MultiplyPoint3x4(lClosestPoint);
 					// Clamps the position to the renderer bounds and converts it to UV with the
 					// same centring rule as the triangulator.
@@ -171,8 +171,8 @@ namespace Quarevo.Rendering
 				}
 				else
 				{
-					var lCollider     = getGameObject().GetComponentInChildren<Renderer>();
-					var lClosestPoint = lCollider.bounds.ClosestPoint(pCutPosition);
+					var lRenderer     = getGameObject().GetComponentInChildren<Renderer>();
+					var lClosestPoint = lRenderer.bounds.ClosestPoint(pCutPosition);
 					var lLocalPoint   = getCurrentShapeGameObject().transform.worldToLocalMatrix.MultiplyPoint3x4(lClosestPoint);
 					var lEdgeCoord    = new Vector2(lLocalPoint.x / mShapeSize.x + 0.5f,
 													lLocalPoint.z / mShapeSize.z + 0.5f);
@@ -452,7 +452,7 @@ namespace Quarevo.Rendering
 
 						var lCheckedColor = pPixels[lPixelIndex];
 
-						var lFifo = new Stack<int>();
+						var lPending = new Stack<int>();
 
 						var lTextureMaxX = mTextureWidth - 1;
 						var lTextureMaxY = mTextureHeight - 1;
@@ -466,12 +466,12 @@ namespace Quarevo.Rendering
 
 						var lZoneCount = 0;
 
-						lFifo.Push(lPixelIndex);
+						lPending.Push(lPixelIndex);
 						lZoneDone[lPixelIndex] = true;
 
-						while (lFifo.Count > 0)
+						while (lPending.Count > 0)
 						{
-							lCurPixel = lFifo.Pop();
+							lCurPixel = lPending.Pop();
 							lCurX = lCurPixel % mTextureWidth;
 							lCurY = lCurPixel / mTextureWidth;
 							lNextX = lCurX + 1;
@@ -487,7 +487,7 @@ namespace Quarevo.Rendering
 								(lZoneDone[lCurY * mTextureWidth + lPrevX] == false) &&
 								(MbColorTools.cmpColorsExFast(pPixels[lCurY * mTextureWidth + lPrevX], lCheckedColor)))
 							{
-								lFifo.Push(lCurY * mTextureWidth + lPrevX);
+								lPending.Push(lCurY * mTextureWidth + lPrevX);
 								lZoneDone[lCurY * mTextureWidth + lPrevX] = true;
 							}
 
@@ -495,7 +495,7 @@ namespace Quarevo.Rendering
 								(lZoneDone[lPrevY * mTextureWidth + lCurX] == false) &&
 								(MbColorTools.cmpColorsExFast(pPixels[lPrevY * mTextureWidth + lCurX], lCheckedColor)))
 							{
-								lFifo.Push(lPrevY * mTextureWidth + lCurX);
+								lPending.Push(lPrevY * mTextureWidth + lCurX);
 								lZoneDone[lPrevY * mTextureWidth + lCurX] = true;
 							}
 
@@ -503,7 +503,7 @@ namespace Quarevo.Rendering
 								(lZoneDone[lCurY * mTextureWidth + lNextX] == false) &&
 								(MbColorTools.cmpColorsExFast(pPixels[lCurY * mTextureWidth + lNextX], lCheckedColor)))
 							{
-								lFifo.Push(lCurY * mTextureWidth + lNextX);
+								lPending.Push(lCurY * mTextureWidth + lNextX);
 								lZoneDone[lCurY * mTextureWidth + lNextX] = true;
 							}
 
@@ -511,7 +511,7 @@ namespace Quarevo.Rendering
 								(lZoneDone[lNextY * mTextureWidth + lCurX] == false) &&
 								(MbColorTools.cmpColorsExFast(pPixels[lNextY * mTextureWidth + lCurX], lCheckedColor)))
 							{
-								lFifo.Push(lNextY * mTextureWidth + lCurX);
+								lPending.Push(lNextY * mTextureWidth + lCurX);
 								lZoneDone[lNextY * mTextureWidth + lCurX] = true;
 							}
 						}

@@ -8,19 +8,19 @@ namespace Factory.Exercise.HeadrigG4
         protected WFBorneElement[] mSet;
 
         public WFBorneElement BorneElement1 {
-            get { return @get(WFBorneId.BID_1); }
+            get { return getBorne(WFBorneId.BID_1); }
         }
 
         public WFBorneElement BorneElement2 {
-            get { return @get(WFBorneId.BID_2); }
+            get { return getBorne(WFBorneId.BID_2); }
         }
 
         public WFBorneElement BorneElement3 {
-            get { return @get(WFBorneId.BID_3); }
+            get { return getBorne(WFBorneId.BID_3); }
         }
 
         public WFBorneElement BorneElement4 {
-            get { return @get(WFBorneId.BID_4); }
+            get { return getBorne(WFBorneId.BID_4); }
         }
 
         public WFClawElement ClawElement1 {
@@ -51,7 +51,7 @@ namespace Factory.Exercise.HeadrigG4
         /// <summary>
         /// Assumes the id value is 0 to 3; any other value throws.
         /// </summary>
-        public WFBorneElement @get(WFBorneId pId) {
+        public WFBorneElement getBorne(WFBorneId pId) {
             return mSet[(int) pId];
         }
 

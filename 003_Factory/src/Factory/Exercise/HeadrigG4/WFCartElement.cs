@@ -169,7 +169,7 @@ namespace Factory.Exercise.HeadrigG4
         }
 
         public bool isBorneEnabled(WFBorneId pBorneId) {
-            return BorneElementSet.@get(pBorneId).isEnabled();
+            return BorneElementSet.getBorne(pBorneId).isEnabled();
         }
 
         public bool hasSomeAutopilotBorneChangingState() {
@@ -181,7 +181,7 @@ namespace Factory.Exercise.HeadrigG4
         /// so post 3 appears in "PP_1_2_3". An empty array means true for every post.
         /// </summary>
         public bool getExpectedAutopilotProvisioningBorneState(float pBillonLengthMM, WFBorneId pBorneId) {
-            var element = BorneElementSet.@get(pBorneId);
+            var element = BorneElementSet.getBorne(pBorneId);
             var allowedProvisioningPos = getAllowedProvisioningPos(pBillonLengthMM);
             if (allowedProvisioningPos.Length != 0) {
                 if (allowedProvisioningPos[0].ToString().Contains(element.Index.ToString())) {

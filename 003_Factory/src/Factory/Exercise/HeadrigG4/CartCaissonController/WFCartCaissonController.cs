@@ -181,7 +181,7 @@ namespace Factory.Exercise.HeadrigG4.CartCaissonController
                 else if (pAction == WFAction.ACT_BORNE_4_TOGGLE || pAction == WFAction.ACT_BORNE_4_ON || pAction == WFAction.ACT_BORNE_4_OFF)
                     lBorneId = WFBorneId.BID_4;
 
-                WFBorneElement lBorne = mTool.CartElement.BorneElementSet.get(lBorneId);
+                WFBorneElement lBorne = mTool.CartElement.BorneElementSet.getBorne(lBorneId);
 
                 switch (pAction)
                 {
@@ -308,7 +308,7 @@ namespace Factory.Exercise.HeadrigG4.CartCaissonController
                 m_RotationSpeedMultiplier[1] = 0.72f - mTool.CartElement.BorneElementSet.BorneElement2.Caisson.Animation.getPosition();
                 m_RotationSpeedMultiplier[2] = 0.46f - mTool.CartElement.BorneElementSet.BorneElement3.Caisson.Animation.getPosition();
                 m_RotationSpeedMultiplier[3] = 0.2f - mTool.CartElement.BorneElementSet.BorneElement4.Caisson.Animation.getPosition();
-                float lValueMult = -1.0f;
+                float lMaxDistance = -1.0f;
                 // Normalizes by the largest absolute distance, so the farthest caisson moves at
                 // full rate and all caissons arrive together. For example, distances 0.5, 0.2,
                 // 0.1, 0.0 give factors 1, 0.4, 0.2, 0. If every caisson is already at its target
@@ -316,14 +316,14 @@ namespace Factory.Exercise.HeadrigG4.CartCaissonController
                 for(int i = 0; i < m_RotationSpeedMultiplier.Length; ++i)
                 {
                     float lTmp = System.Math.Abs(m_RotationSpeedMultiplier[i]);
-                    if(lTmp > lValueMult)
+                    if(lTmp > lMaxDistance)
                     {
-                        lValueMult = lTmp;
+                        lMaxDistance = lTmp;
                     }
                 }
-                for(int lIdx = 0; lValueMult > 0f && lIdx < m_RotationSpeedMultiplier.Length; ++lIdx)
+                for(int lIdx = 0; lMaxDistance > 0f && lIdx < m_RotationSpeedMultiplier.Length; ++lIdx)
                 {
-                    m_RotationSpeedMultiplier[lIdx] /= lValueMult;
+                    m_RotationSpeedMultiplier[lIdx] /= lMaxDistance;
                 }
             }
             else if (pAction == WFAction.ACT_BILLON_ROTATE_RIGHT)
@@ -340,18 +340,18 @@ namespace Factory.Exercise.HeadrigG4.CartCaissonController
                 m_RotationSpeedMultiplier[1] = 0.46f - mTool.CartElement.BorneElementSet.BorneElement2.Caisson.Animation.getPosition();
                 m_RotationSpeedMultiplier[2] = 0.72f - mTool.CartElement.BorneElementSet.BorneElement3.Caisson.Animation.getPosition();
                 m_RotationSpeedMultiplier[3] = 1.0f - mTool.CartElement.BorneElementSet.BorneElement4.Caisson.Animation.getPosition();
-                float lValueMult = -1.0f;
+                float lMaxDistance = -1.0f;
                 for (int i = 0; i < m_RotationSpeedMultiplier.Length; ++i)
                 {
                     float lTmp = System.Math.Abs(m_RotationSpeedMultiplier[i]);
-                    if (lTmp > lValueMult)
+                    if (lTmp > lMaxDistance)
                     {
-                        lValueMult = lTmp;
+                        lMaxDistance = lTmp;
                     }
                 }
-                for (int lIdx = 0; lValueMult > 0f && lIdx < m_RotationSpeedMultiplier.Length; ++lIdx)
+                for (int lIdx = 0; lMaxDistance > 0f && lIdx < m_RotationSpeedMultiplier.Length; ++lIdx)
                 {
-                    m_RotationSpeedMultiplier[lIdx] /= lValueMult;
+                    m_RotationSpeedMultiplier[lIdx] /= lMaxDistance;
                 }
             }
             else if(pAction == WFAction.ACT_BILLON_ROTATE_STOP)

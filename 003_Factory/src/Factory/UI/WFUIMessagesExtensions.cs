@@ -1,6 +1,6 @@
 namespace Factory.UI
 {
-	public static class WTUIMessagesExtensions
+	public static class WFUIMessagesExtensions
 	{
 		/// <summary>
 		/// Gives the integer id that the UI manager's message queues are keyed by.
