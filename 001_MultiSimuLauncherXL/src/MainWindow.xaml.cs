@@ -194,9 +194,9 @@ namespace MultiSimuLauncherXL
                     newGrid.SetValue(Grid.ColumnProperty, currentColumnIndex);
                     // GridSize comes from grid_size in the XML, defaulting to 1 when it cannot be
                     // parsed. It is used as both the column span and the column advance.
-                    newGrid.SetValue(Grid.ColumnSpanProperty, (int)app.GridSize);
+                    newGrid.SetValue(Grid.ColumnSpanProperty, app.GridSize);
 
-                    currentColumnIndex += (int)app.GridSize;
+                    currentColumnIndex += app.GridSize;
                     // Every tile starts hidden; ShowPage reveals only the tiles of the current
                     // page.
                     newGrid.Visibility = Visibility.Hidden;

@@ -100,7 +100,7 @@ public class CalibrationUI : MonoBehaviour
         _initCalibration.sprite = _notDoneState;
         _maxCalibration.sprite = _notDoneState;
         _ValidationCalibration.sprite = _notDoneState;
-        _calibrationPanel.gameObject.SetActive(false);
+        _calibrationPanel.SetActive(false);
         _calibrationRestartButton.gameObject.SetActive(false);
         _calibrationConfirmButton.onClick.RemoveListener(ConfirmCalibrationUI);
     }

@@ -24,9 +24,9 @@ public class RetakeCircuit : MonoBehaviour {
     }
 
     [SerializeField] private List<Renderer> m_ChainRenderers = new List<Renderer>();
-    [SerializeField] private float m_ChainSpeed = 4f;
-    [SerializeField] private float m_AnimationChainSpeed = 6f;
-    [SerializeField] private float m_AnimationDuration = 2.4f;
+    [SerializeField] private float m_ChainSpeed = __DEFAULT_CHAIN_SPEED;
+    [SerializeField] private float m_AnimationChainSpeed = __DEFAULT_ANIMATION_CHAIN_SPEED;
+    [SerializeField] private float m_AnimationDuration = __DEFAULT_ANIM_DURATION;
 
     [SerializeField] Collider m_PresenceTrigger;
     [SerializeField] Collider m_TeleportTrigger;

@@ -6,7 +6,7 @@ using UnityEngine;
 public class WFConveyor : MonoBehaviour
 {
     [SerializeField]
-    private float m_ConveyorSpeed = 2.0F;
+    private float m_ConveyorSpeed = __DEFAULT_CONVEYOR_SPEED;
     private const float __DEFAULT_CONVEYOR_SPEED = 2.0F;
 
     public float conveyorSpeed { get { return m_ConveyorSpeed; }

@@ -289,8 +289,8 @@ protected static float[] GenerateDisplacementMap2D(int pNbPasses, float[] pSeeds
         {
             for(int rj=0; rj<rootSideLength; rj++)
             {
-                int targetIndex = (int)(ri * 2 * targetSideLength + rj * 2);
-                targetDisplacement[targetIndex] = rootDisplacement[(int)(ri * rootSideLength + rj)];
+                int targetIndex = ri * 2 * targetSideLength + rj * 2;
+                targetDisplacement[targetIndex] = rootDisplacement[ri * rootSideLength + rj];
             }
         }
 

@@ -9,7 +9,6 @@ using Quarevo.Animations;
 using Quarevo.Device;
 using Quarevo.Exercise;
 using Quarevo.Rendering;
-using Scene = UnityEngine.SceneManagement.SceneManager;
 using Quarevo.Logger;
 using UnityEngine.Rendering;
 

@@ -155,7 +155,7 @@ namespace Factory.Exercise.Canter
 
         if (getGameObject().transform.parent != null)
         {
-          axis = getGameObject().transform.parent.transform.right;
+          axis = getGameObject().transform.parent.right;
         }
         getGameObject().transform.RotateAround(getGameObject().transform.position, axis, pRotation);
         mRotation += pRotation;

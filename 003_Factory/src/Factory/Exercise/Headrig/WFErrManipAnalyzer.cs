@@ -66,7 +66,7 @@ namespace Factory.Exercise.Headrig
             if (lErrCount < mMaxValue)
             {
                 if (lErrCount <= mValue)
-                    lScore = mValue > 0.0d ? 90.0d + (((double)mValue - lErrCount) / mValue) * 10.0d : 100.0d;
+                    lScore = mValue > 0.0d ? 90.0d + ((mValue - lErrCount) / mValue) * 10.0d : 100.0d;
                 else
                     lScore = ((mMaxValue - mValue + 1.0d)-((lErrCount + 1) - mValue)) / (mMaxValue - mValue + 1.0d) * 100.0d;
             }

@@ -286,8 +286,8 @@ namespace Factory.Exercise.HeadrigG4
 			{
 				m_RetakeCircuit.gameObject.SetActive(true);
 				m_RetakeCircuit.G4Tool = this;
-				GameObject pRetakeCamera = MbGameObjectTools.FindByName(parseGOName("camera_" + WFConstants.C_LAYOUT_TAG, WFParseGONameOption.PN_LAYOUT), mObject); 
-				new WFScreenElement(WFScreenElementName.RETAKE,mObject, pRetakeCamera.gameObject, C_CAMERA_VERTICAL_FOV);
+				GameObject pRetakeCamera = MbGameObjectTools.FindByName(parseGOName(C_CAMERA_NAME, WFParseGONameOption.PN_LAYOUT), mObject); 
+				new WFScreenElement(WFScreenElementName.RETAKE,mObject, pRetakeCamera, C_CAMERA_VERTICAL_FOV);
 			}
 			else
 			{
@@ -295,8 +295,8 @@ namespace Factory.Exercise.HeadrigG4
 			}		
 			if(getStation().getLayout() == WFSimulatorStation.WFLayout.LAYOUT2)
 			{
-				GameObject LPCamera = MbGameObjectTools.FindByName(parseGOName("camera_" + WFConstants.C_LAYOUT_TAG , WFParseGONameOption.PN_LAYOUT), mObject);
-				new WFScreenElement(WFScreenElementName.LATERAL,mObject, LPCamera.gameObject, 6f);
+				GameObject LPCamera = MbGameObjectTools.FindByName(parseGOName(C_CAMERA_NAME, WFParseGONameOption.PN_LAYOUT), mObject);
+				new WFScreenElement(WFScreenElementName.LATERAL,mObject, LPCamera, 6f);
 			}
 			{
 				String[] clawCollliders = new String[MbEnumTools.GetValuesCount<WFClawElementCollideState.WFEntry>()];
@@ -372,10 +372,10 @@ namespace Factory.Exercise.HeadrigG4
                     {
                         var filter = scrap.GetComponent<MeshFilter>();
                         // Rotation is reset so the bounds follow the piece's own axes. The size is
-                        // scaled by 1000, which gives mm when the size is in metres, and each axis
-                        // is rounded to a whole number.
+                        // converted from Unity units to mm, and each axis is rounded to a whole
+                        // number.
                         scrap.transform.rotation = Quaternion.identity;
-                        var estimateScrapSize = filter.GetDynamicBounds().size * 1000.0f;
+                        var estimateScrapSize = filter.GetDynamicBounds().size * WFConstants.C_UNITY_TO_MM;
 
 						for(int i = 0; i < 3; i++)
 							estimateScrapSize[i] = Mathf.RoundToInt(estimateScrapSize[i]);

@@ -248,7 +248,7 @@ namespace Factory.Exercise.Canter.Element
 
             // The billon sits under the clip node, and the clip node sits under the instantiated
             // container. Going up two levels reaches the container that is destroyed here.
-            GameObject lAnim = mBillon.getGameObject().transform.parent.transform.parent.gameObject;
+            GameObject lAnim = mBillon.getGameObject().transform.parent.parent.gameObject;
 
             // The billon is detached first, so destroying the container does not destroy the
             // billon with it.
