@@ -662,7 +662,7 @@ namespace Factory.Exercise.HeadrigG4
                         {
                             return WFAnalyserResultsCode.WF_RC_WRONG_CUT_DIRECTION;
                         }
-						if (!mWarningThrew) //DM-1111 : log throw if not already sent
+						if (!mWarningThrew) // log throw if not already sent
 						{
                         	mTool.addManipulationError(WFCouldPerformResultCode.CPRC_MUST_SHIFT_CAISSON_AFTER_SAW);
                         	mWarningThrew = true;
@@ -672,7 +672,7 @@ namespace Factory.Exercise.HeadrigG4
                     }
                     else if (billon.isOverOrFrontOfBlade() && mTool.CartElement.BorneElementSet.getFirstActiveBorne().Caisson.Animation.isAtPosition(mLastCutReference) && !billon.isCuttingForward())
                     {
-						if (!mWarningThrew) //DM-1111 : log throw if not already sent
+						if (!mWarningThrew) // log throw if not already sent
 						{
                         	mTool.addManipulationError(WFCouldPerformResultCode.CPRC_MUST_SHIFT_CAISSON_AFTER_SAW);
                         	mWarningThrew = true;
