@@ -1,99 +1,101 @@
+using Quarevo.Locale;
 using Quarevo.Tools;
 using Quarevo.Vulcan.Object;
 
 namespace Factory.StateMachine
 {
 	//FROM SIMULATOR TO INTERFACE
-	public static class UI_MSG_GET_TRAINING_PATH
+	public static class UI_MSG_NETWORK_STATUS
 	{
-		public static readonly string C_IS_SEQUENCE_S_KEY = "IS_SEQUENCE";
-		public static readonly string C_DOMAIN_UID_S_KEY = "DOMAIN_UID";
-		public static readonly string C_EXERCISE_ID_S_KEY = "EXERCISE_ID";
-		public static readonly string C_EXERCISE_UID_S_KEY = "EXERCISE_UID";
-		public static readonly string C_EXERCISE_NAME_S_KEY = "EXERCISE_NAME";
-		public static readonly string C_EXERCISE_LEVEL_S_KEY = "EXERCISE_LEVEL";
-		public static readonly string C_STEPS_S_KEY = "STEPS";
-		public static readonly string C_STEPS_S_KEY_UID_S_KEY = "UID";
-		public static readonly string C_STEPS_S_KEY_STATUS_S_KEY = "STATUS";
-		public static readonly string C_STEPS_S_KEY_VARS_S_KEY = "VARS";
+		public static readonly string C_CONNECTED_S_KEY = "CONNECTED";
+		public static readonly string C_LOCAL_S_KEY = "LOCAL";
 
-		/// <summary>
-		/// Builds the training path payload: one entry per step of pEx, each with its UID, a STATUS
-		/// flag that is true only for the current step, and the UIDs of its learning variables.
-		/// </summary>
-		public static JSONNode BuildData(MbCursus pCV, MbExercise pEx)
+		public static JSONNode BuildData(bool pConnected, bool pLocal)
 		{
 			JSONClass lData = new JSONClass();
-			JSONArray lListSteps = new JSONArray();
+			// Both flags are sent as JSON booleans under CONNECTED and LOCAL.
+			lData.Add(C_CONNECTED_S_KEY, (JSONData)pConnected);
+			lData.Add(C_LOCAL_S_KEY, (JSONData)pLocal);
+			return lData;
+		}
+	}
 
-			if (pEx != null)
-			{
-				// FIRST STEP BY DEFAULT
-				string lCurrentStepUId = string.Empty;
-				// Without an ordered cursus the first step counts as current; if the exercise has
-				// no steps the current UID stays empty and no step is flagged.
-				if (pEx.Steps.isDefined())
-				{
-					lCurrentStepUId = pEx.Steps.Values[0].UId;
-				}
+	//FROM SIMULATOR TO INTERFACE
+	//FROM INTERFACE TO SIMULATOR
+	public static class UI_MSG_SOUND_STATUS
+	{
+		public static readonly string C_VALUE_S_KEY = "VALUE";		
+		public static readonly string C_VALUE_R_KEY = "VALUE";
 
-				// CURRENT STEP CASE EXO ORDER
-				if (pCV.Ordered)
-				{
-					// In an ordered cursus the current variation's step overrides the default, so
-					// the flagged step follows the trainee's progress.
-					MbExerciseVariation exoVariation = pCV.getCurrent();
-					if (exoVariation != null)
-					{
-						lCurrentStepUId = exoVariation.ExerciseStepUId;
-					}
-				}
+		public static JSONNode BuildData(int pVolume)
+		{
+			JSONClass lData = new JSONClass();
+			lData.Add(C_VALUE_S_KEY, (JSONData)pVolume);
+			return lData;
+		}
 
-				foreach (MbExerciseStep mbExerciseStep in pEx.Steps)
-				{
-					JSONClass lStep = new JSONClass();
-					// stepUid
-					lStep.Add(C_STEPS_S_KEY_UID_S_KEY, (JSONData)mbExerciseStep.UId);
-					// stepStatut
-					lStep.Add(C_STEPS_S_KEY_STATUS_S_KEY, (JSONData)(mbExerciseStep.UId == lCurrentStepUId));
+		/// <summary>
+		/// Reads VALUE as an integer; the value is passed to the sound manager and the network
+		/// without range checks.
+		/// </summary>
+		public static void ExtractData(JSONNode pData, ref int pVolume)
+		{
+			pVolume = pData[C_VALUE_R_KEY].AsInt;
+		}
+	}
 
-					JSONArray pVarsArray = new JSONArray();
-					foreach (MbLearningVar mbLearningVar in mbExerciseStep.LearningVars)
-					{
-						pVarsArray.Add((JSONData)mbLearningVar.UId);
-					}
-					lStep.Add(C_STEPS_S_KEY_VARS_S_KEY, pVarsArray);
+	//FROM SIMULATOR TO INTERFACE
+	public static class UI_MSG_USER_STATUS
+	{
+		public static readonly string C_NAME_S_KEY = "NAME";
 
-                    lListSteps.Add(lStep);
-				}
-			}
+		public static JSONNode BuildData(MbUser pUser, MbLocale pLocale)
+		{
+			JSONClass lData = new JSONClass();			
 
-			// The sequence flag and step list are always written; the exercise header fields
-			// are written only when pEx is not null.
-			lData.Add(C_IS_SEQUENCE_S_KEY, (JSONData)pCV.Ordered);
-			if (pEx != null)
-			{
-				lData.Add(C_DOMAIN_UID_S_KEY, (JSONData) pEx.Domain.UId);
-				lData.Add(C_EXERCISE_ID_S_KEY, (JSONData)pEx.Id);
-				lData.Add(C_EXERCISE_UID_S_KEY, (JSONData)pEx.UId);
-				lData.Add(C_EXERCISE_NAME_S_KEY, (JSONData)pEx.Name);
-				lData.Add(C_EXERCISE_LEVEL_S_KEY, (JSONData)pEx.Level.ToString());
-			}
-			lData.Add(C_STEPS_S_KEY, lListSteps);
+			string lDisplayedName = WFComConstants.TranslateLocalUserName(pUser, pLocale);
+			lData.Add(C_NAME_S_KEY, (JSONData)lDisplayedName);
 
 			return lData;
 		}
 	}
 
-	//FROM INTERFACE TO SIMULATOR
-	public static class UI_MSG_TRAINING_PATH_VALIDATE
+	//FROM SIMULATOR TO INTERFACE
+	public static class UI_MSG_LOCALE
 	{
-        public static readonly string C_UID_R_KEY = "UID";
+		public static readonly string C_LOCALE_S_KEY = "LOCALE";
 
-        public static void ExtractData(JSONNode pData, ref string pUId)
-        {		
-        	// The UID is read as a string from the "UID" key of the validation message.
-        	pUId = (string)pData[C_UID_R_KEY];
+		public static JSONNode BuildData(MbLocale pLocale)
+		{
+			JSONClass lData = new JSONClass();
+
+			// Each pair is copied as key then value, so the interface receives every locale string
+			// at the top level of the LOCALE object.
+			foreach (var lPair in pLocale.getValues())
+			{
+				lData.Add(lPair[0], (JSONData)lPair[1]);
+			}
+			// The loaded locale name is sent upper-cased and could collide with a locale key of
+			// the same name.
+			lData.Add("CURRENT_LOCALE", (JSONData)pLocale.getLoadedLocale().ToUpper()); //name of the appropriate file
+
+			JSONClass lData2 = new JSONClass();
+			lData2.Add(C_LOCALE_S_KEY, lData);
+
+			return lData2;
+		}
+	}
+
+    public static class UI_MSG_UNSUPPORTED_EXERCISE
+    {
+        public static readonly string C_SIMU_S_KEY = "SIMU";
+
+        public static JSONNode BuildData(string pSimulatorId)
+        {
+            JSONClass lData = new JSONClass();
+            lData.Add(C_SIMU_S_KEY, (JSONNode)pSimulatorId);
+
+            return lData;
         }
     }
 }
