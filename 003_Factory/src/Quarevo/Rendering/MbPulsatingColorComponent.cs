@@ -41,7 +41,6 @@ namespace Quarevo.Rendering
         public void setPulsatingColor(Color pColor)
         {
             mPulsatingColor = pColor;
-            mPulsatingColorSet = true;
         }
 
         // Protected members
@@ -49,8 +48,8 @@ namespace Quarevo.Rendering
         protected GameObject mGO;
 
         protected Color mDefaultColor;
-        protected Color mPulsatingColor;
-        private bool mPulsatingColorSet;
+        // Cyan unless setPulsatingColor chooses another.
+        protected Color mPulsatingColor = Color.cyan;
 
         protected long mDelay;
         protected long mStartTime;
@@ -60,17 +59,10 @@ namespace Quarevo.Rendering
 
         private void Start()
         {
+            // The component's own object pulses unless setGameObjectToPulse chose another.
             if (mGO == null)
             {
-                mGO = this.gameObject;
-
-                mGO.GetComponent<Renderer>().material.EnableKeyword("_EMISSION");
-                mDefaultColor = mGO.GetComponent<Renderer>().material.GetColor("_EmissionColor");
-            }
-
-            if (!mPulsatingColorSet)
-            {
-                mPulsatingColor = Color.cyan;
+                setGameObjectToPulse(this.gameObject);
             }
 
             // Must follow any setDelay call made before Start.
