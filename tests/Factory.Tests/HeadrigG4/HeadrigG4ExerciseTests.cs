@@ -92,6 +92,17 @@ namespace FactoryTests
 		}
 
 		[Fact]
+		public void TheTrapOf400CutsTheBoardsItsOrderShows()
+		{
+			// The consign's cut list, as the GUI shows it: each 27 mm cut, the discharge too, makes one of the order's pieces.
+			var lTrap = new WFd400.WFd400_Trap();
+			lTrap.generateSteps();
+			int lCuts = 0;
+			foreach (Quarevo.Tools.JSONNode lCut in lTrap.getConsign()["CUTLIST"].AsArray) if (lCut["CUT"].Value == "27") lCuts += lCut["COUNT"].AsInt;
+			Assert.Equal(System.Linq.Enumerable.Sum(lTrap.GetResultProducts().Values), lCuts);
+		}
+
+		[Fact]
 		public void TheOperatorTakesALogOfThreeMetresByTheBindingsThroughItsConsignToTheEnd()
 		{
 			// Seed 4 draws a standard 3 m x 300 log; its consign d300_02: 3 cuts, a half turn, 3 cuts, its discharge.

@@ -120,6 +120,7 @@ namespace Factory.Exercise.HeadrigG4
                 queue.Enqueue(new WFHeadrigG4ConsignStepCut(270 / 10, WFCutContext.CC_FINISHED));
                 queue.Enqueue(new WFHeadrigG4ConsignStepCut(270 / 10, WFCutContext.CC_FINISHED));
                 queue.Enqueue(new WFHeadrigG4ConsignStepCut(270 / 10, WFCutContext.CC_FINISHED));
+                queue.Enqueue(new WFHeadrigG4ConsignStepCut(270 / 10, WFCutContext.CC_FINISHED));
                 // The evacuation thickness is the same 27 as the finished cuts, so the last
                 // remaining piece is taken off as one more board of that size.
                 queue.Enqueue(new WFHeadrigG4ConsignStepEvacuate(WFCutContext.CC_FINISHED, 270 / 10));
