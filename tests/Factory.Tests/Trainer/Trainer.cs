@@ -158,6 +158,16 @@ namespace FactoryTests
 			Assert.True(RunUntil(() => SimuState.ToString() == "SL_SIM"), "the Simu did not start the exercise");
 		}
 
+		/// <summary>Whether the page's busy overlay is up: of APP_BUSY and APP_NOT_BUSY, the last that the page was sent is APP_BUSY.</summary>
+		public bool Busy
+		{
+			get
+			{
+				string lBusy = ((int)Factory.UI.WFUIMessages.UI_MSG_APP_BUSY).ToString(), lNotBusy = ((int)Factory.UI.WFUIMessages.UI_MSG_APP_NOT_BUSY).ToString();
+				lock (Triggered) return Triggered.Select(t => t.Split(' ')).LastOrDefault(w => w[0] == "msgFromApp" && (w[1] == lBusy || w[1] == lNotBusy))?[1] == lBusy;
+			}
+		}
+
 		/// <summary>The messages sent to the page: "msgFromApp &lt;id&gt; &lt;json&gt;".</summary>
 		public System.Collections.Generic.List<string> Triggered { get { return mView.View.Triggered; } }
 

@@ -152,6 +152,7 @@ namespace FactoryTests
 				lTrainer.SimuRights(false);
 				lTrainer.ValidatePath();
 				lTrainer.Await(WFUIMessages.UI_MSG_SIMULATOR_ERROR);
+				Assert.False(lTrainer.Busy);
 				lTrainer.Send(WFUIMessages.UI_MSG_SIMULATOR_ERROR);
 				// Back on the training path, the first visit's score Id is gone: the next one is waited for.
 				Assert.True(lTrainer.RunUntil(() => lTrainer.GuiState.ToString() == "SL_TRAINING_PATH"));
@@ -159,6 +160,45 @@ namespace FactoryTests
 				lTrainer.SimuRights(true);
 				lTrainer.ValidatePath();
 				lTrainer.InSimulation();
+			}
+		}
+
+		[Fact]
+		public void ASiteOrAUserListThatDoesNotComeLeavesThePageFree()
+		{
+			using (var lTrainer = new Trainer())
+			{
+				// The offline database answers no site: the class page is not left busy, and its reload asks again.
+				object lOffline = Engine.Get(lTrainer.Gui.getContext().getDBManager(), "mCom");
+				object lSite = Engine.Get(lOffline, "mSite");
+				TestHost.SetField(lOffline, "mSite", null);
+				lTrainer.OnPage("preloading.html");
+				lTrainer.OnPage("selectClass.html");
+				lTrainer.Await(WFUIMessages.UI_MSG_LOGIN_NO_DB);
+				lTrainer.Send(WFUIMessages.UI_MSG_LOGIN_NO_DB_ACK);
+				lTrainer.Await(WFUIMessages.UI_MSG_CALIB_START);
+				Assert.False(lTrainer.Busy);
+				TestHost.SetField(lOffline, "mSite", lSite);
+				lTrainer.Send(WFUIMessages.UI_MSG_RELOAD_INTERFACE);
+				Assert.Contains("class-1", lTrainer.Await(WFUIMessages.UI_MSG_SITE));
+				lTrainer.Send(WFUIMessages.UI_MSG_USERS_CLASS, "{\"CLASS_ID\":\"class-1\"}");
+				// Reading the class's users fails (the offline files are read again) and no list comes: the user page is not
+				// left busy, and asking again lists them.
+				TestHost.SetField(lOffline, "mUsers", null);
+				lTrainer.OnPage("selectUser.html");
+				Assert.True(lTrainer.RunUntil(() => !lTrainer.Busy));
+				lTrainer.Send(WFUIMessages.UI_MSG_USERS);
+				lTrainer.Await(WFUIMessages.UI_MSG_USERS);
+				lTrainer.Send(WFUIMessages.UI_MSG_LOGIN, "{\"ID\":\"1\",\"PWD\":\"1111\"}");
+				lTrainer.OnPage("selectStation.html");
+
+				// So too after a logout: the screen stays, not busy.
+				TestHost.SetField(Engine.Get(lTrainer.Gui.getContext().getDBManager(), "mCom"), "mUsers", null);
+				lTrainer.Send(WFUIMessages.UI_MSG_LOGOUT);
+				lTrainer.Step();
+				Assert.True(lTrainer.RunUntil(() => !(bool)Engine.Get(Trainer.ActiveState(lTrainer.Gui), "mWaitingLocalDBManagerResponse")));
+				Assert.False(lTrainer.Busy);
+				Assert.Equal("SL_SELECT_STATION", lTrainer.GuiState.ToString());
 			}
 		}
 

@@ -86,12 +86,11 @@ namespace Factory.StateMachine
 					{
 						mWaitingLocalDBManagerResponse = false;
 						MbUserSet lUserSet = pContext.getDBManager().popMessage<MbUserSet>(MbAsyncVulcanOperation.VULCAN_GET_USERS_ID);
-						// On a null user set the wait has ended but the state is kept and the busy
-						// overlay stays.
+						// On a null user set the wait has ended, the overlay is cleared and the state
+						// is kept.
+						setAppNotBusyOverlay(pContext);
 						if (lUserSet != null)
 						{
-							setAppNotBusyOverlay(pContext);
-
 							return WFInterfaceStatesList.SL_SELECT_CLASS;
 						}
 					}

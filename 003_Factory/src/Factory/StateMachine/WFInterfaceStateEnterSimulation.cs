@@ -60,6 +60,7 @@ namespace Factory.StateMachine
 				if (pContext.getNetworkLink().popMessage(NET_MSG_ENTER_SIMULATION_FAILED.ID) != null)
 				{
 					// affiche l'erreur sur l'IHM : on indique que le simulateur ne répond pas
+					setAppNotBusyOverlay(pContext);
 					pContext.getUIManager().sendMessage(new MbUIMessage(WFUIMessages.UI_MSG_SIMULATOR_ERROR.Val()));
 					// The error page is shown; acknowledging it sends the UI_MSG_SIMULATOR_ERROR
 					// message that leads back to the training path.

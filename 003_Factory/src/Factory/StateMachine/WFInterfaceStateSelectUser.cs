@@ -81,9 +81,8 @@ namespace Factory.StateMachine
 					{
 						//Prise en compte de la liste des utilisateurs sur la classe précédente.
 						pContext.getUIManager().sendMessage(new MbUIMessage(WFUIMessages.UI_MSG_USERS.Val(),UI_MSG_USERS.BuildData(hComUserSet, mSelectedClass, pContext.getLocaleManager())));
-
-						setAppNotBusyOverlay(pContext);
 					}
+					setAppNotBusyOverlay(pContext);
 				}
 				else if (pContext.getDBManager().hasMessage(MbAsyncVulcanOperation.VULCAN_USER_LOGIN_ID))
 				{
