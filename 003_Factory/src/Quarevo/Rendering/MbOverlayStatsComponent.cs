@@ -74,9 +74,9 @@ namespace Quarevo.Rendering
                 mText = pText;
             }
 
-            public string getStyle()
+            public GUIStyle getStyle()
             {
-                return mText;
+                return mStyle;
             }
 
             public void setStyle(GUIStyle pStyle)

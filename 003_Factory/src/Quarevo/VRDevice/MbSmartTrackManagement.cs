@@ -109,8 +109,7 @@ namespace Quarevo.VRDevice
         public void stop(int pMilliseconds = 1000)
         {
             MbLogger.LogInfo("MbSmartTrackManagement: stop request (delay " + pMilliseconds + " ms)");
-            // stop passes the same "1" argument as start.
-            runCtlCommand("1", pMilliseconds);
+            runCtlCommand("0", pMilliseconds);
         }
         public void turnOff(int pMilliseconds = 1000)
         {

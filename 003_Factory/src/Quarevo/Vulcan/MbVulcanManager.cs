@@ -588,9 +588,7 @@ namespace Quarevo.Vulcan
                     // always empty (raise exception in mode offline)
                     return new MbUserSet();
                 }
-                // This calls the same trainee query as getLoggedUserTrainees; only the log text
-                // and method name differ.
-                return mCom.getLoggedUserTrainees();
+                return mCom.getLoggedUserFullTrainees();
             }
             catch (Exception e)
             {
