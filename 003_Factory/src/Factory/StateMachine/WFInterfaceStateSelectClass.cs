@@ -107,13 +107,13 @@ namespace Factory.StateMachine
 					// The site reply may be null. The busy overlay is cleared either way, and the
 					// licence and calibration checks below still run.
 					mSite = pContext.getDBManager().popMessage<MbSite>(MbAsyncVulcanOperation.VULCAN_GET_SITE_ID);
+					setAppNotBusyOverlay(pContext);
 
 					if (mSite != null)
 					{
 						//Lancement du message contenant les infos du site
 						pContext.getUIManager().sendMessage(new MbUIMessage(WFUIMessages.UI_MSG_SITE.Val(), UI_MSG_SITE.BuildData(mSite, pContext.getLocaleManager())));
 					}
-					setAppNotBusyOverlay(pContext);
 					// Else => Le site n'est pas récupéré
 					if (!mLicenseWarnDone && pContext.getLicenseManager().getDaysLeft() < WFConstants.C_LICENSE_ALMOST_EXPIRED_DAYS)
 					{
